@@ -1,0 +1,49 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// Handlers for the result scene's OK button and the pause key.
+/// </summary>
+public class ButtonsResultScene :MonoBehaviour
+{
+    public void OkButton(){
+		// Does nothing during the tutorial.
+		if(MainManager.Instance.IsTutorial()) {
+			return;
+		}
+
+		SoundManager.Instance.PlayMenuTheme();
+        if(MainManager.Instance.BattleClear()) {
+			// Mythril and loot are kept only on a clear; each key must already exist in
+			// mythrilAmount or the indexer throws.
+			foreach(KeyValuePair<string, int> mythril in MainManager.Instance.lootMythril) {
+				MainManager.Instance.mythrilAmount[mythril.Key] += mythril.Value;
+			}
+			MainManager.Instance.AddLootToInventory();
+			SceneManager.LoadScene(SceneControlManager.EVENT_ID);
+        }
+        else {
+            SceneManager.LoadScene(SceneControlManager.TITLESCENE_ID);
+        }	
+    }
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        
+    }
+
+    // Update is called once per frame
+   void Update()
+    {
+        if(Input.GetKeyDown (KeyCode.Escape) || Input.GetKeyDown(SaveDataManager.Instance.playerSettings.keybindings["MenuKey"])){
+			// Stops the pause scene being loaded twice.
+			if(!SceneManager.GetSceneByBuildIndex(SceneControlManager.PAUSE_ID).isLoaded){
+				SceneManager.LoadScene(SceneControlManager.PAUSE_ID, LoadSceneMode.Additive);
+			}
+        }
+    }
+}

@@ -1,0 +1,96 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class ItemDropBehaviourTest : MonoBehaviour
+{
+    private ParticleSystem _normalPS;
+    private ParticleSystem _goodPS;
+    private ParticleSystem _rarePS;
+    private ParticleSystem _epicPS;
+    private ParticleSystem _legendaryPS;
+    private ParticleSystem _mythicPS;
+
+    List<ParticleSystem> _particleSystems = new List<ParticleSystem>();
+
+    private float _timestamp;
+    private int counter = 0;
+    private bool _stop = false;
+
+    void Awake()
+    {
+        // These are scene-wide lookups, so there must be exactly one object with each of these
+        // names in the scene.
+        _normalPS = GameObject.Find("NormalPS").GetComponent<ParticleSystem>();
+        _goodPS = GameObject.Find("GoodPS").GetComponent<ParticleSystem>();
+        _rarePS = GameObject.Find("RarePS").GetComponent<ParticleSystem>();
+        _epicPS = GameObject.Find("EpicPS").GetComponent<ParticleSystem>();
+        _legendaryPS = GameObject.Find("LegendaryPS").GetComponent<ParticleSystem>();
+        _mythicPS = GameObject.Find("MythicPS").GetComponent<ParticleSystem>();
+        // The list order must match the names in NumberToAnnouncement, since the same counter
+        // indexes both.
+        _particleSystems.Add(_normalPS);
+        _particleSystems.Add(_goodPS);
+        _particleSystems.Add(_rarePS);
+        _particleSystems.Add(_epicPS);
+        _particleSystems.Add(_legendaryPS);
+        _particleSystems.Add(_mythicPS);
+    }
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        _timestamp = Time.time;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        // Advances every three seconds. When the counter moves on, it stops the previous system
+        // first, so after the last step nothing is left playing.
+        if(!_stop && Time.time > (_timestamp + 3f))
+        {
+            if(counter > 0) _particleSystems[counter-1].Stop();
+            // Runs after the stop above, so the final system is stopped before the loop ends.
+            if(counter >= _particleSystems.Count)
+            {
+                _stop = true;
+                return;
+            }
+            NumberToAnnouncement(counter);
+            _particleSystems[counter].Play();
+            counter++;
+            _timestamp = Time.time;
+        }
+    }
+
+    private void NumberToAnnouncement(int number)
+    {
+        var announcement = "";
+        switch (number)
+        {
+            case 0:
+                announcement = "normal";
+                break;
+            case 1:
+                announcement = "good";
+                break;
+            case 2:
+                announcement = "rare";
+                break;
+            case 3:
+                announcement = "epic";
+                break;
+            case 4:
+                announcement = "legendary";
+                break;
+            case 5:
+                announcement = "mythic";
+                break;
+            default:
+                announcement = "default";
+                break;
+        }
+
+        BattleManager.Instance.DisplayAnnouncement(announcement, Color.white, 0);
+    }
+}

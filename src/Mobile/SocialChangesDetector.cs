@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Mobile
+{
+    /// <summary>
+    /// This component has no members.
+    /// </summary>
+    public class SocialChangesDetector : MonoBehaviour
+    {
+    }
+}
