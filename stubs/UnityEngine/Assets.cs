@@ -1,0 +1,293 @@
+// Stand-in for the Unity engine's asset types and Resources: data (TextAsset) is read from the files
+// that ship with the game (src/Resources, copied beside the build); art (Sprite, AudioClip, Texture2D,
+// Material, prefabs …) is a blank placeholder, one per path.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeReference : Attribute { }
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)] public sealed class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class MinAttribute : Attribute { public MinAttribute(float min) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class ColorUsageAttribute : Attribute { public ColorUsageAttribute(bool showAlpha) { } public ColorUsageAttribute(bool showAlpha, bool hdr) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class InspectorNameAttribute : Attribute { public InspectorNameAttribute(string displayName) { } }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } public int order { get; set; } }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteAlwaysAttribute : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditModeAttribute : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponentAttribute : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenuAttribute : Attribute { public AddComponentMenuAttribute(string menuName) { } public AddComponentMenuAttribute(string menuName, int order) { } }
+    [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenuAttribute : Attribute { public ContextMenuAttribute(string itemName) { } public ContextMenuAttribute(string itemName, bool isValidateFunction) { } }
+    [AttributeUsage(AttributeTargets.Method)] public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute { public RuntimeInitializeOnLoadMethodAttribute() { } public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType loadType) { } }
+    public enum RuntimeInitializeLoadType { AfterSceneLoad, BeforeSceneLoad, AfterAssembliesLoaded, BeforeSplashScreen, SubsystemRegistration }
+
+    public class ScriptableObject : Object
+    {
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            var o = (ScriptableObject)Activator.CreateInstance(type, true);
+            foreach (var f in Placeholders.SerializedFields(type))
+                if (!typeof(Object).IsAssignableFrom(f.FieldType) && f.GetValue(o) == null) f.SetValue(o, Placeholders.EmptyValue(f.FieldType, 0));
+            World.RegisterAsset(o);
+            var awake = type.GetMethod("Awake", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+            awake?.Invoke(o, null);
+            var enable = type.GetMethod("OnEnable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+            enable?.Invoke(o, null);
+            return o;
+        }
+        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
+    }
+
+    public class TextAsset : Object
+    {
+        readonly byte[] m_Bytes;
+        public TextAsset() : this("") { }
+        public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
+        internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
+        public string text => Encoding.UTF8.GetString(m_Bytes);
+        public byte[] bytes => m_Bytes;
+        public long dataSize => m_Bytes.Length;
+        public override string ToString() => text;
+    }
+
+    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
+    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; } = 1;
+        public virtual int height { get; set; } = 1;
+        public FilterMode filterMode { get; set; }
+        public TextureWrapMode wrapMode { get; set; }
+    }
+
+    public class Texture2D : Texture
+    {
+        Color[] m_Pixels;
+        public Texture2D() : this(1, 1) { }
+        public Texture2D(int width, int height) { this.width = width; this.height = height; m_Pixels = new Color[width * height]; }
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
+        public static Texture2D whiteTexture => new Texture2D(4, 4);
+        public Color GetPixel(int x, int y) => m_Pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
+        public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) m_Pixels[y * width + x] = c; }
+        public Color[] GetPixels() => (Color[])m_Pixels.Clone();
+        public void SetPixels(Color[] colors) { Array.Copy(colors, m_Pixels, Math.Min(colors.Length, m_Pixels.Length)); }
+        public void Apply() { }
+        public void Apply(bool updateMipmaps) { }
+        public bool LoadImage(byte[] data) => data != null && data.Length > 0;
+        public byte[] EncodeToPNG() => new byte[0];
+    }
+
+    public class RenderTexture : Texture
+    {
+        public RenderTexture() { }
+        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
+        public void Release() { }
+    }
+
+    public enum SpriteMeshType { FullRect, Tight }
+
+    public class Sprite : Object
+    {
+        public Texture2D texture { get; internal set; }
+        public Rect rect { get; internal set; } = new Rect(0, 0, 100, 100);
+        public Rect textureRect => rect;
+        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
+        public Vector2 pivot { get; internal set; } = new Vector2(50, 50);
+        public float pixelsPerUnit { get; internal set; } = 100f;
+        public Vector4 border { get; internal set; }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+            => new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "" };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) => Create(texture, rect, pivot, pixelsPerUnit);
+    }
+
+    public class Shader : Object
+    {
+        static readonly Dictionary<string, int> s_Ids = new Dictionary<string, int>();
+        public static int PropertyToID(string name)
+        {
+            if (!s_Ids.TryGetValue(name, out int id)) s_Ids[name] = id = s_Ids.Count + 1;
+            return id;
+        }
+        public static Shader Find(string name) => new Shader { name = name };
+    }
+
+    /// <summary>Holds the properties set on it, so what a script sets it reads back; nothing is drawn.</summary>
+    public class Material : Object
+    {
+        internal readonly Dictionary<int, object> m_Props = new Dictionary<int, object>();
+        readonly HashSet<string> m_Keywords = new HashSet<string>();
+        public Material() { }
+        public Material(Shader shader) { this.shader = shader; }
+        public Material(Material source) { if (source != null) { shader = source.shader; foreach (var kv in source.m_Props) m_Props[kv.Key] = kv.Value; name = source.name; } }
+        public Shader shader { get; set; }
+        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
+        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
+        public int renderQueue { get; set; }
+        T Get<T>(int id, T def) => m_Props.TryGetValue(id, out var v) && v is T t ? t : def;
+        public void SetFloat(string n, float v) => m_Props[Shader.PropertyToID(n)] = v;
+        public void SetFloat(int id, float v) => m_Props[id] = v;
+        public float GetFloat(string n) => Get(Shader.PropertyToID(n), 0f);
+        public float GetFloat(int id) => Get(id, 0f);
+        public void SetInt(string n, int v) => m_Props[Shader.PropertyToID(n)] = (float)v;
+        public void SetInt(int id, int v) => m_Props[id] = (float)v;
+        public int GetInt(string n) => (int)GetFloat(n);
+        public int GetInt(int id) => (int)GetFloat(id);
+        public void SetColor(string n, Color v) => m_Props[Shader.PropertyToID(n)] = v;
+        public void SetColor(int id, Color v) => m_Props[id] = v;
+        public Color GetColor(string n) => Get(Shader.PropertyToID(n), Color.white);
+        public Color GetColor(int id) => Get(id, Color.white);
+        public void SetVector(string n, Vector4 v) => m_Props[Shader.PropertyToID(n)] = v;
+        public void SetVector(int id, Vector4 v) => m_Props[id] = v;
+        public Vector4 GetVector(string n) => Get(Shader.PropertyToID(n), Vector4.zero);
+        public Vector4 GetVector(int id) => Get(id, Vector4.zero);
+        public void SetTexture(string n, Texture v) => m_Props[Shader.PropertyToID(n)] = v;
+        public void SetTexture(int id, Texture v) => m_Props[id] = v;
+        public Texture GetTexture(string n) => Get<Texture>(Shader.PropertyToID(n), null);
+        public Texture GetTexture(int id) => Get<Texture>(id, null);
+        public bool HasProperty(string n) => true;
+        public bool HasProperty(int id) => true;
+        public void EnableKeyword(string k) => m_Keywords.Add(k);
+        public void DisableKeyword(string k) => m_Keywords.Remove(k);
+        public bool IsKeywordEnabled(string k) => m_Keywords.Contains(k);
+    }
+
+    public class MaterialPropertyBlock
+    {
+        readonly Material m_Values = new Material();
+        public void SetFloat(string n, float v) => m_Values.SetFloat(n, v);
+        public void SetFloat(int id, float v) => m_Values.SetFloat(id, v);
+        public float GetFloat(string n) => m_Values.GetFloat(n);
+        public float GetFloat(int id) => m_Values.GetFloat(id);
+        public void SetColor(string n, Color v) => m_Values.SetColor(n, v);
+        public void SetColor(int id, Color v) => m_Values.SetColor(id, v);
+        public Color GetColor(int id) => m_Values.GetColor(id);
+        public void SetVector(int id, Vector4 v) => m_Values.SetVector(id, v);
+        public void SetVector(string n, Vector4 v) => m_Values.SetVector(n, v);
+        public void SetTexture(int id, Texture v) => m_Values.SetTexture(id, v);
+        public void SetTexture(string n, Texture v) => m_Values.SetTexture(n, v);
+        public void Clear() => m_Values.m_Props.Clear();
+        public bool isEmpty => m_Values.m_Props.Count == 0;
+    }
+
+    public enum AudioType { UNKNOWN = 0, ACC = 1, AIFF = 2, MOD = 12, MPEG = 13, OGGVORBIS = 14, S3M = 17, WAV = 20, XM = 21 }
+    public enum AudioDataLoadState { Unloaded, Loading, Loaded, Failed }
+
+    public class AudioClip : Object
+    {
+        public float length { get; internal set; } = 1f;
+        public int samples => (int)(length * frequency);
+        public int frequency { get; internal set; } = 44100;
+        public int channels { get; internal set; } = 2;
+        public AudioDataLoadState loadState { get; internal set; } = AudioDataLoadState.Loaded;
+        public bool LoadAudioData() { loadState = AudioDataLoadState.Loaded; return true; }
+        public bool UnloadAudioData() { loadState = AudioDataLoadState.Unloaded; return true; }
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+            => new AudioClip { name = name, length = (float)lengthSamples / frequency, channels = channels, frequency = frequency };
+    }
+
+    public class Mesh : Object { }
+    public class Font : Object { }
+    public class AnimationClip : Object { public float length { get; set; } = 1f; public bool legacy { get; set; } }
+    public class RuntimeAnimatorController : Object { public AnimationClip[] animationClips { get; internal set; } = new AnimationClip[0]; }
+    public class PhysicsMaterial2D : Object { public float friction { get; set; } = 0.4f; public float bounciness { get; set; } }
+
+    public static class Resources
+    {
+        static readonly Dictionary<(string, Type), Object> s_Cache = new Dictionary<(string, Type), Object>();
+        internal static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
+        internal static void Reset() => s_Cache.Clear();
+
+        static string Normalize(string path) => (path ?? "").Replace('\\', '/').Trim('/');
+
+        static string DataFile(string path)
+        {
+            string baseName = Path.Combine(Root, Normalize(path));
+            string dir = Path.GetDirectoryName(baseName);
+            if (dir == null || !Directory.Exists(dir)) return null;
+            string file = Path.GetFileName(baseName);
+            return Directory.GetFiles(dir).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == file);
+        }
+
+        /// <summary>Where the engine would tell the asset's type from the file, the stand-in tells it from the folder.</summary>
+        static Type GuessType(string path)
+        {
+            string p = Normalize(path).ToLowerInvariant();
+            if (DataFile(path) != null) return typeof(TextAsset);
+            if (p.StartsWith("sounds/") || p.StartsWith("audio/") || p.StartsWith("music/")) return typeof(AudioClip);
+            if (p.StartsWith("materials/")) return typeof(Material);
+            return typeof(GameObject);
+        }
+
+        public static Object Load(string path) => Load(path, GuessType(path));
+        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            path = Normalize(path);
+            if (s_Cache.TryGetValue((path, systemTypeInstance), out var cached) && !Object.IsNull(cached)) return cached;
+            Object result;
+            if (systemTypeInstance == typeof(TextAsset))
+            {
+                string f = DataFile(path);
+                if (f == null) return null;
+                result = new TextAsset(File.ReadAllBytes(f)) { name = Path.GetFileName(path) };
+                World.RegisterAsset(result);
+            }
+            else if (systemTypeInstance == typeof(GameObject) || typeof(Component).IsAssignableFrom(systemTypeInstance))
+            {
+                var go = Placeholders.NewPlaceholderObject(Path.GetFileName(path), null, true, 0);
+                result = systemTypeInstance == typeof(GameObject) ? go : (Object)go.AddFilledComponent(systemTypeInstance, 0, null);
+            }
+            else result = Placeholders.MakeAsset(systemTypeInstance, Path.GetFileName(path));
+            s_Cache[(path, systemTypeInstance)] = result;
+            return result;
+        }
+
+        /// <summary>Art folders hold a fixed number of blank sprites (name_0 …); data folders their files.</summary>
+        public const int PlaceholderCount = 64;
+        public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
+        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
+        public static Object[] LoadAll(string path, Type systemTypeInstance)
+        {
+            path = Normalize(path);
+            string dir = Path.Combine(Root, path);
+            if (systemTypeInstance == typeof(TextAsset))
+                return Directory.Exists(dir) ? Directory.GetFiles(dir).OrderBy(f => f, StringComparer.Ordinal).Select(f => Load(path + "/" + Path.GetFileNameWithoutExtension(f), typeof(TextAsset))).ToArray() : new Object[0];
+            var t = systemTypeInstance == typeof(Object) ? typeof(Sprite) : systemTypeInstance;
+            string leaf = Path.GetFileName(path);
+            return Enumerable.Range(0, PlaceholderCount).Select(i => Load($"{path}/{leaf}_{i}", t)).ToArray();
+        }
+
+        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, GuessType(path));
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
+        public static ResourceRequest LoadAsync(string path, Type type)
+        {
+            var r = new ResourceRequest { m_Asset = Load(path, type) };
+            r.Complete();
+            return r;
+        }
+        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
+        public static void UnloadAsset(Object assetToUnload) { }
+    }
+}
+
+namespace UnityEngine.Serialization
+{
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    public sealed class FormerlySerializedAs : Attribute
+    {
+        public FormerlySerializedAs(string oldName) { this.oldName = oldName; }
+        public string oldName { get; }
+    }
+}

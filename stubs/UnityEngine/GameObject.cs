@@ -1,0 +1,227 @@
+// Stand-in for the Unity engine's GameObject: components, hierarchy activity, tags, layers, scenes,
+// and the placeholder behaviour for missing scene and prefab content (see Placeholders.cs).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+
+    public sealed partial class GameObject : Object
+    {
+        internal readonly List<Component> m_Components = new List<Component>();
+        internal bool m_ActiveSelf = true;
+        internal SceneData m_Scene;         // scene of a root object; children read their root's
+        internal bool m_IsAsset;            // a prefab: not in any scene, gets no messages
+        internal bool m_IsPlaceholder;      // missing content: answers lacking components and children
+        internal int m_PlaceholderDepth;
+        private Transform m_Transform;
+        private string m_Tag = "Untagged";
+        private int m_Layer;
+
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name) : this(name, null) { }
+        public GameObject(string name, params Type[] components)
+        {
+            m_Name = name ?? "";
+            World.Register(this, World.CurrentTargetScene());
+            m_Transform = new RectTransform();
+            AttachComponent(m_Transform, false);
+            if (components != null) foreach (var t in components) AddComponent(t);
+        }
+
+        internal GameObject(string name, SceneData scene, bool isAsset)
+        {
+            m_Name = name ?? "";
+            m_IsAsset = isAsset;
+            World.Register(this, isAsset ? null : scene);
+            m_Transform = new RectTransform();
+            AttachComponent(m_Transform, false);
+        }
+
+        public Transform transform => m_Transform;
+        public GameObject gameObject => this;
+        public bool activeSelf => m_ActiveSelf;
+        public bool activeInHierarchy => !m_Destroyed && !m_IsAsset && m_ActiveSelf && (m_Transform.parent == null || m_Transform.parent.gameObject.activeInHierarchy);
+        public bool isStatic { get; set; }
+        public string tag { get => m_Tag; set => m_Tag = value; }
+        public int layer { get => m_Layer; set => m_Layer = value; }
+        public Scene scene { get { var root = m_Transform.root.gameObject; return root.m_Scene != null ? new Scene(root.m_Scene) : default; } }
+        public bool CompareTag(string tag) => m_Tag == tag;
+
+        internal void MoveToScene(SceneData scene)
+        {
+            m_Scene = scene;
+        }
+
+        public void SetActive(bool value)
+        {
+            if (m_Destroyed || value == m_ActiveSelf) return;
+            bool wasActive = activeInHierarchy;
+            m_ActiveSelf = value;
+            bool nowActive = activeInHierarchy;
+            if (wasActive != nowActive) World.OnHierarchyActiveChanged(this, nowActive);
+        }
+
+        // ---- components ----
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+        public Component AddComponent(Type componentType)
+        {
+            if (m_Destroyed) return null;
+            if (componentType.IsAbstract || componentType.IsInterface) componentType = Placeholders.ConcreteTypeFor(componentType);
+            if (componentType == null) return null;
+            if (typeof(Transform).IsAssignableFrom(componentType)) return m_Transform;
+            var c = (Component)Activator.CreateInstance(componentType, true);
+            AttachComponent(c, true);
+            return c;
+        }
+
+        /// <summary>Adds a component created by the engine for scene or placeholder content: its serialized fields are filled.</summary>
+        internal Component AddFilledComponent(Type componentType, int depth, object[] refs)
+        {
+            if (componentType.IsAbstract || componentType.IsInterface) componentType = Placeholders.ConcreteTypeFor(componentType);
+            if (componentType == null) return null;
+            if (typeof(Transform).IsAssignableFrom(componentType)) return m_Transform;
+            var c = (Component)Activator.CreateInstance(componentType, true);
+            Placeholders.AssignRefs(c, refs);
+            Placeholders.Fill(c, depth);
+            AttachComponent(c, true);
+            return c;
+        }
+
+        internal void AttachComponent(Component c, bool sendMessages)
+        {
+            c.m_GameObject = this;
+            m_Components.Add(c);
+            foreach (var req in RequiredComponents.Required(c.GetType()))
+                if (GetComponentDirect(req) == null) AddComponent(req);
+            if (sendMessages) World.OnComponentAdded(c);
+        }
+
+        internal Component GetComponentDirect(Type type)
+        {
+            foreach (var c in m_Components) if (!IsNull(c) && type.IsInstanceOfType(c)) return c;
+            return null;
+        }
+
+        internal Component GetOrAnswer(Type type)
+        {
+            var c = GetComponentDirect(type);
+            if (c == null && m_IsPlaceholder && !m_Destroyed && (typeof(Component).IsAssignableFrom(type) || type.IsInterface))
+            {
+                var concrete = type.IsInterface ? Placeholders.ConcreteTypeFor(type) : type;
+                if (concrete != null) c = AddFilledComponent(concrete, m_PlaceholderDepth + 1, null);
+            }
+            return c;
+        }
+
+        public T GetComponent<T>() => (T)(object)GetOrAnswer(typeof(T));
+        public Component GetComponent(Type type) => GetOrAnswer(type);
+        public Component GetComponent(string type) => m_Components.FirstOrDefault(c => !IsNull(c) && c.GetType().Name == type);
+        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
+        public bool TryGetComponent(Type type, out Component component) { component = GetComponent(type); return component != null; }
+        public T[] GetComponents<T>() => m_Components.Where(c => !IsNull(c) && c is T).Cast<T>().ToArray();
+        public Component[] GetComponents(Type type) => m_Components.Where(c => !IsNull(c) && type.IsInstanceOfType(c)).ToArray();
+        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
+
+        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
+        public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
+        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
+        public Component GetComponentInChildren(Type type, bool includeInactive)
+        {
+            foreach (var go in Hierarchy(this, includeInactive))
+            {
+                var c = go.GetComponentDirect(type);
+                if (c != null) return c;
+            }
+            if (m_IsPlaceholder && (includeInactive || activeInHierarchy)) return GetOrAnswer(type);
+            return null;
+        }
+        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
+        public T[] GetComponentsInChildren<T>(bool includeInactive) => Hierarchy(this, includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => Hierarchy(this, includeInactive).SelectMany(g => g.GetComponents(type)).ToArray();
+        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
+
+        public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
+        public T GetComponentInParent<T>(bool includeInactive) => (T)(object)GetComponentInParent(typeof(T), includeInactive);
+        public Component GetComponentInParent(Type type) => GetComponentInParent(type, false);
+        public Component GetComponentInParent(Type type, bool includeInactive)
+        {
+            for (Transform t = m_Transform; t != null; t = t.parent)
+            {
+                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
+                var c = t.gameObject.GetComponentDirect(type);
+                if (c != null) return c;
+            }
+            return null;
+        }
+        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
+        public T[] GetComponentsInParent<T>(bool includeInactive)
+        {
+            var list = new List<T>();
+            for (Transform t = m_Transform; t != null; t = t.parent)
+                if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<T>());
+            return list.ToArray();
+        }
+
+        internal static IEnumerable<GameObject> Hierarchy(GameObject root, bool includeInactive)
+        {
+            if (IsNull(root) || (!includeInactive && !root.activeInHierarchy)) yield break;
+            yield return root;
+            foreach (var child in root.m_Transform.m_Children.ToArray())
+                foreach (var g in Hierarchy(child.gameObject, includeInactive)) yield return g;
+        }
+
+        // ---- messages ----
+        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
+        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
+        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            foreach (var c in m_Components.ToArray())
+                if (c is MonoBehaviour mb) Messages.Invoke(mb, methodName, value);
+        }
+        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            foreach (var go in Hierarchy(this, false).ToArray()) go.SendMessage(methodName, parameter, options);
+        }
+
+        // ---- find ----
+        public static GameObject Find(string name)
+        {
+            if (string.IsNullOrEmpty(name)) return null;
+            if (name.Contains('/'))
+            {
+                bool rooted = name.StartsWith("/");
+                string[] parts = name.Trim('/').Split('/');
+                foreach (var go in World.SceneObjects())
+                {
+                    if (go.m_Transform.parent != null || go.name != parts[0] || !go.activeInHierarchy) continue;
+                    Transform t = go.m_Transform;
+                    for (int i = 1; i < parts.Length && t != null; i++) t = t.FindDirect(parts[i]);
+                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                }
+                if (rooted) return null;
+                foreach (var go in World.SceneObjects())
+                {
+                    if (go.name != parts[0] || !go.activeInHierarchy) continue;
+                    Transform t = go.m_Transform;
+                    for (int i = 1; i < parts.Length && t != null; i++) t = t.FindDirect(parts[i]);
+                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                }
+                return null;
+            }
+            return World.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+        }
+        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
+        public static GameObject FindGameObjectWithTag(string tag) => World.SceneObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
+        public static GameObject[] FindGameObjectsWithTag(string tag) => World.SceneObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
+
+        public static GameObject CreatePrimitive(PrimitiveType type) => new GameObject(type.ToString());
+    }
+
+    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+}

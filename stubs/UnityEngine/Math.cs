@@ -1,0 +1,540 @@
+// Stand-in for the Unity engine's math value types (Vector2/3/4, Quaternion, Color, Rect, Bounds, Mathf):
+// plain C# structs with the members the game's scripts call.
+using System;
+
+namespace UnityEngine
+{
+    public static class Mathf
+    {
+        public const float PI = (float)Math.PI;
+        public const float Infinity = float.PositiveInfinity;
+        public const float NegativeInfinity = float.NegativeInfinity;
+        public const float Deg2Rad = PI / 180f;
+        public const float Rad2Deg = 180f / PI;
+        public const float Epsilon = float.Epsilon;
+
+        public static float Sin(float f) => (float)Math.Sin(f);
+        public static float Cos(float f) => (float)Math.Cos(f);
+        public static float Tan(float f) => (float)Math.Tan(f);
+        public static float Atan(float f) => (float)Math.Atan(f);
+        public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
+        public static float Acos(float f) => (float)Math.Acos(f);
+        public static float Asin(float f) => (float)Math.Asin(f);
+        public static float Sqrt(float f) => (float)Math.Sqrt(f);
+        public static float Abs(float f) => Math.Abs(f);
+        public static int Abs(int v) => Math.Abs(v);
+        public static float Min(float a, float b) => a < b ? a : b;
+        public static float Min(params float[] v) { float m = v[0]; foreach (var x in v) if (x < m) m = x; return m; }
+        public static int Min(int a, int b) => a < b ? a : b;
+        public static int Min(params int[] v) { int m = v[0]; foreach (var x in v) if (x < m) m = x; return m; }
+        public static float Max(float a, float b) => a > b ? a : b;
+        public static float Max(params float[] v) { float m = v[0]; foreach (var x in v) if (x > m) m = x; return m; }
+        public static int Max(int a, int b) => a > b ? a : b;
+        public static int Max(params int[] v) { int m = v[0]; foreach (var x in v) if (x > m) m = x; return m; }
+        public static float Pow(float f, float p) => (float)Math.Pow(f, p);
+        public static float Exp(float p) => (float)Math.Exp(p);
+        public static float Log(float f) => (float)Math.Log(f);
+        public static float Log(float f, float p) => (float)Math.Log(f, p);
+        public static float Log10(float f) => (float)Math.Log10(f);
+        public static float Ceil(float f) => (float)Math.Ceiling(f);
+        public static float Floor(float f) => (float)Math.Floor(f);
+        public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
+        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
+        public static int FloorToInt(float f) => (int)Math.Floor(f);
+        public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
+        public static float Sign(float f) => f >= 0f ? 1f : -1f;
+        public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
+        public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
+        public static float Clamp01(float value) => Clamp(value, 0f, 1f);
+        public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
+        public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
+        public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
+        public static float MoveTowards(float current, float target, float maxDelta)
+            => Math.Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
+        public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
+        public static float PingPong(float t, float length) { t = Repeat(t, length * 2f); return length - Math.Abs(t - length); }
+        public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), 1.1E-44f);
+        public static float SmoothStep(float from, float to, float t) { t = Clamp01(t); t = -2f * t * t * t + 3f * t * t; return to * t + from * (1f - t); }
+        public static float DeltaAngle(float current, float target) { float d = Repeat(target - current, 360f); if (d > 180f) d -= 360f; return d; }
+        public static float LerpAngle(float a, float b, float t) => a + DeltaAngle(a, b) * Clamp01(t);
+        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed = Infinity)
+            => SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
+        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
+        {
+            smoothTime = Max(0.0001f, smoothTime);
+            float omega = 2f / smoothTime, x = omega * deltaTime;
+            float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
+            float change = current - target, originalTo = target, maxChange = maxSpeed * smoothTime;
+            change = Clamp(change, -maxChange, maxChange);
+            target = current - change;
+            float temp = (currentVelocity + omega * change) * deltaTime;
+            currentVelocity = (currentVelocity - omega * temp) * exp;
+            float output = target + (change + temp) * exp;
+            if (originalTo - current > 0f == output > originalTo) { output = originalTo; currentVelocity = (output - originalTo) / deltaTime; }
+            return output;
+        }
+        public static float PerlinNoise(float x, float y)
+        {
+            // Smooth value noise from a hash of the lattice points; enough for camera shake and drift.
+            static float H(int i, int j) { unchecked { int n = i * 374761393 + j * 668265263; n = (n ^ (n >> 13)) * 1274126177; return ((n ^ (n >> 16)) & 0xffff) / 65535f; } }
+            int xi = FloorToInt(x), yi = FloorToInt(y); float xf = x - xi, yf = y - yi;
+            float u = xf * xf * (3 - 2 * xf), v = yf * yf * (3 - 2 * yf);
+            return LerpUnclamped(LerpUnclamped(H(xi, yi), H(xi + 1, yi), u), LerpUnclamped(H(xi, yi + 1), H(xi + 1, yi + 1), u), v);
+        }
+        public static bool IsPowerOfTwo(int value) => value > 0 && (value & (value - 1)) == 0;
+        public static int NextPowerOfTwo(int value) { int p = 1; while (p < value) p <<= 1; return p; }
+    }
+
+    [Serializable]
+    public struct Vector2 : IEquatable<Vector2>
+    {
+        public float x, y;
+        public Vector2(float x, float y) { this.x = x; this.y = y; }
+        public float this[int i] { get => i == 0 ? x : y; set { if (i == 0) x = value; else y = value; } }
+        public static Vector2 zero => new Vector2(0, 0);
+        public static Vector2 one => new Vector2(1, 1);
+        public static Vector2 up => new Vector2(0, 1);
+        public static Vector2 down => new Vector2(0, -1);
+        public static Vector2 left => new Vector2(-1, 0);
+        public static Vector2 right => new Vector2(1, 0);
+        public float magnitude => (float)Math.Sqrt(x * x + y * y);
+        public float sqrMagnitude => x * x + y * y;
+        public Vector2 normalized { get { float m = magnitude; return m > 1E-05f ? this / m : zero; } }
+        public void Normalize() { this = normalized; }
+        public void Set(float x, float y) { this.x = x; this.y = y; }
+        public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
+        public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
+        public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t); }
+        public static Vector2 LerpUnclamped(Vector2 a, Vector2 b, float t) => new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
+        public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)
+        { Vector2 d = target - current; float m = d.magnitude; return m <= maxDistanceDelta || m == 0f ? target : current + d / m * maxDistanceDelta; }
+        public static Vector2 Scale(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
+        public static Vector2 Min(Vector2 a, Vector2 b) => new Vector2(Math.Min(a.x, b.x), Math.Min(a.y, b.y));
+        public static Vector2 Max(Vector2 a, Vector2 b) => new Vector2(Math.Max(a.x, b.x), Math.Max(a.y, b.y));
+        public static float Angle(Vector2 from, Vector2 to)
+        { float d = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude); return d < 1E-15f ? 0f : (float)Math.Acos(Mathf.Clamp(Dot(from, to) / d, -1f, 1f)) * Mathf.Rad2Deg; }
+        public static float SignedAngle(Vector2 from, Vector2 to) => Angle(from, to) * Mathf.Sign(from.x * to.y - from.y * to.x);
+        public static Vector2 ClampMagnitude(Vector2 v, float max) => v.sqrMagnitude > max * max ? v.normalized * max : v;
+        public static Vector2 Perpendicular(Vector2 d) => new Vector2(-d.y, d.x);
+        public static Vector2 Reflect(Vector2 dir, Vector2 n) => -2f * Dot(n, dir) * n + dir;
+        public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 currentVelocity, float smoothTime, float maxSpeed = Mathf.Infinity)
+            => SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
+        public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
+        {
+            float vx = currentVelocity.x, vy = currentVelocity.y;
+            var r = new Vector2(Mathf.SmoothDamp(current.x, target.x, ref vx, smoothTime, maxSpeed, deltaTime), Mathf.SmoothDamp(current.y, target.y, ref vy, smoothTime, maxSpeed, deltaTime));
+            currentVelocity = new Vector2(vx, vy);
+            return r;
+        }
+        public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
+        public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
+        public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
+        public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
+        public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
+        public static Vector2 operator *(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
+        public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
+        public static Vector2 operator /(Vector2 a, Vector2 b) => new Vector2(a.x / b.x, a.y / b.y);
+        public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
+        public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
+        public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
+        public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
+        public bool Equals(Vector2 o) => x == o.x && y == o.y;
+        public override bool Equals(object o) => o is Vector2 v && Equals(v);
+        public override int GetHashCode() => HashCode.Combine(x, y);
+        public override string ToString() => $"({x:F2}, {y:F2})";
+        public string ToString(string format) => $"({x.ToString(format)}, {y.ToString(format)})";
+    }
+
+    [Serializable]
+    public struct Vector2Int : IEquatable<Vector2Int>
+    {
+        public int x, y;
+        public Vector2Int(int x, int y) { this.x = x; this.y = y; }
+        public static Vector2Int zero => new Vector2Int(0, 0);
+        public static Vector2Int one => new Vector2Int(1, 1);
+        public static Vector2Int up => new Vector2Int(0, 1);
+        public static Vector2Int down => new Vector2Int(0, -1);
+        public static Vector2Int left => new Vector2Int(-1, 0);
+        public static Vector2Int right => new Vector2Int(1, 0);
+        public static Vector2Int operator +(Vector2Int a, Vector2Int b) => new Vector2Int(a.x + b.x, a.y + b.y);
+        public static Vector2Int operator -(Vector2Int a, Vector2Int b) => new Vector2Int(a.x - b.x, a.y - b.y);
+        public static Vector2Int operator *(Vector2Int a, int d) => new Vector2Int(a.x * d, a.y * d);
+        public static bool operator ==(Vector2Int a, Vector2Int b) => a.x == b.x && a.y == b.y;
+        public static bool operator !=(Vector2Int a, Vector2Int b) => !(a == b);
+        public static implicit operator Vector2(Vector2Int v) => new Vector2(v.x, v.y);
+        public bool Equals(Vector2Int o) => this == o;
+        public override bool Equals(object o) => o is Vector2Int v && this == v;
+        public override int GetHashCode() => HashCode.Combine(x, y);
+        public override string ToString() => $"({x}, {y})";
+    }
+
+    [Serializable]
+    public struct Vector3Int : IEquatable<Vector3Int>
+    {
+        public int x, y, z;
+        public Vector3Int(int x, int y, int z = 0) { this.x = x; this.y = y; this.z = z; }
+        public static Vector3Int zero => new Vector3Int(0, 0, 0);
+        public static Vector3Int operator +(Vector3Int a, Vector3Int b) => new Vector3Int(a.x + b.x, a.y + b.y, a.z + b.z);
+        public static bool operator ==(Vector3Int a, Vector3Int b) => a.x == b.x && a.y == b.y && a.z == b.z;
+        public static bool operator !=(Vector3Int a, Vector3Int b) => !(a == b);
+        public static implicit operator Vector3(Vector3Int v) => new Vector3(v.x, v.y, v.z);
+        public bool Equals(Vector3Int o) => this == o;
+        public override bool Equals(object o) => o is Vector3Int v && this == v;
+        public override int GetHashCode() => HashCode.Combine(x, y, z);
+        public override string ToString() => $"({x}, {y}, {z})";
+    }
+
+    [Serializable]
+    public struct Vector3 : IEquatable<Vector3>
+    {
+        public float x, y, z;
+        public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
+        public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
+        public float this[int i] { get => i == 0 ? x : i == 1 ? y : z; set { if (i == 0) x = value; else if (i == 1) y = value; else z = value; } }
+        public static Vector3 zero => new Vector3(0, 0, 0);
+        public static Vector3 one => new Vector3(1, 1, 1);
+        public static Vector3 up => new Vector3(0, 1, 0);
+        public static Vector3 down => new Vector3(0, -1, 0);
+        public static Vector3 left => new Vector3(-1, 0, 0);
+        public static Vector3 right => new Vector3(1, 0, 0);
+        public static Vector3 forward => new Vector3(0, 0, 1);
+        public static Vector3 back => new Vector3(0, 0, -1);
+        public static Vector3 positiveInfinity => new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity);
+        public static Vector3 negativeInfinity => new Vector3(float.NegativeInfinity, float.NegativeInfinity, float.NegativeInfinity);
+        public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
+        public float sqrMagnitude => x * x + y * y + z * z;
+        public Vector3 normalized { get { float m = magnitude; return m > 1E-05f ? this / m : zero; } }
+        public void Normalize() { this = normalized; }
+        public void Set(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
+        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
+        public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
+        public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
+        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
+        public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) => new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
+        public static Vector3 Slerp(Vector3 a, Vector3 b, float t) => Lerp(a, b, t);
+        public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
+        { Vector3 d = target - current; float m = d.magnitude; return m <= maxDistanceDelta || m == 0f ? target : current + d / m * maxDistanceDelta; }
+        public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
+        public void Scale(Vector3 s) { x *= s.x; y *= s.y; z *= s.z; }
+        public static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
+        public static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z));
+        public static Vector3 Project(Vector3 v, Vector3 n) { float s = Dot(n, n); return s < Mathf.Epsilon ? zero : n * Dot(v, n) / s; }
+        public static Vector3 ProjectOnPlane(Vector3 v, Vector3 n) => v - Project(v, n);
+        public static Vector3 ClampMagnitude(Vector3 v, float max) => v.sqrMagnitude > max * max ? v.normalized * max : v;
+        public static Vector3 Reflect(Vector3 dir, Vector3 n) => -2f * Dot(n, dir) * n + dir;
+        public static float Angle(Vector3 from, Vector3 to)
+        { float d = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude); return d < 1E-15f ? 0f : (float)Math.Acos(Mathf.Clamp(Dot(from, to) / d, -1f, 1f)) * Mathf.Rad2Deg; }
+        public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis) => Angle(from, to) * Mathf.Sign(Dot(axis, Cross(from, to)));
+        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed = Mathf.Infinity)
+            => SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
+        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
+        {
+            float vx = currentVelocity.x, vy = currentVelocity.y, vz = currentVelocity.z;
+            var r = new Vector3(Mathf.SmoothDamp(current.x, target.x, ref vx, smoothTime, maxSpeed, deltaTime),
+                                Mathf.SmoothDamp(current.y, target.y, ref vy, smoothTime, maxSpeed, deltaTime),
+                                Mathf.SmoothDamp(current.z, target.z, ref vz, smoothTime, maxSpeed, deltaTime));
+            currentVelocity = new Vector3(vx, vy, vz);
+            return r;
+        }
+        public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
+        public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
+        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
+        public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
+        public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
+        public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
+        public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
+        public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
+        public bool Equals(Vector3 o) => x == o.x && y == o.y && z == o.z;
+        public override bool Equals(object o) => o is Vector3 v && Equals(v);
+        public override int GetHashCode() => HashCode.Combine(x, y, z);
+        public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
+        public string ToString(string format) => $"({x.ToString(format)}, {y.ToString(format)}, {z.ToString(format)})";
+    }
+
+    [Serializable]
+    public struct Vector4 : IEquatable<Vector4>
+    {
+        public float x, y, z, w;
+        public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+        public Vector4(float x, float y, float z) : this(x, y, z, 0f) { }
+        public static Vector4 zero => new Vector4(0, 0, 0, 0);
+        public static Vector4 one => new Vector4(1, 1, 1, 1);
+        public static Vector4 operator +(Vector4 a, Vector4 b) => new Vector4(a.x + b.x, a.y + b.y, a.z + b.z, a.w + b.w);
+        public static Vector4 operator -(Vector4 a, Vector4 b) => new Vector4(a.x - b.x, a.y - b.y, a.z - b.z, a.w - b.w);
+        public static Vector4 operator *(Vector4 a, float d) => new Vector4(a.x * d, a.y * d, a.z * d, a.w * d);
+        public static bool operator ==(Vector4 a, Vector4 b) => a.Equals(b);
+        public static bool operator !=(Vector4 a, Vector4 b) => !a.Equals(b);
+        public static implicit operator Vector4(Vector3 v) => new Vector4(v.x, v.y, v.z, 0f);
+        public static implicit operator Vector3(Vector4 v) => new Vector3(v.x, v.y, v.z);
+        public static implicit operator Vector4(Vector2 v) => new Vector4(v.x, v.y, 0f, 0f);
+        public static implicit operator Vector2(Vector4 v) => new Vector2(v.x, v.y);
+        public bool Equals(Vector4 o) => x == o.x && y == o.y && z == o.z && w == o.w;
+        public override bool Equals(object o) => o is Vector4 v && Equals(v);
+        public override int GetHashCode() => HashCode.Combine(x, y, z, w);
+        public override string ToString() => $"({x:F2}, {y:F2}, {z:F2}, {w:F2})";
+    }
+
+    [Serializable]
+    public struct Quaternion : IEquatable<Quaternion>
+    {
+        public float x, y, z, w;
+        public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+        public static Quaternion identity => new Quaternion(0, 0, 0, 1);
+
+        public static Quaternion operator *(Quaternion l, Quaternion r) => new Quaternion(
+            l.w * r.x + l.x * r.w + l.y * r.z - l.z * r.y,
+            l.w * r.y + l.y * r.w + l.z * r.x - l.x * r.z,
+            l.w * r.z + l.z * r.w + l.x * r.y - l.y * r.x,
+            l.w * r.w - l.x * r.x - l.y * r.y - l.z * r.z);
+
+        public static Vector3 operator *(Quaternion q, Vector3 v)
+        {
+            float x2 = q.x * 2f, y2 = q.y * 2f, z2 = q.z * 2f;
+            float xx = q.x * x2, yy = q.y * y2, zz = q.z * z2, xy = q.x * y2, xz = q.x * z2, yz = q.y * z2;
+            float wx = q.w * x2, wy = q.w * y2, wz = q.w * z2;
+            return new Vector3(
+                (1f - (yy + zz)) * v.x + (xy - wz) * v.y + (xz + wy) * v.z,
+                (xy + wz) * v.x + (1f - (xx + zz)) * v.y + (yz - wx) * v.z,
+                (xz - wy) * v.x + (yz + wx) * v.y + (1f - (xx + yy)) * v.z);
+        }
+
+        public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 0.999999f;
+        public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
+        public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
+        public static Quaternion Inverse(Quaternion q) { float n = Dot(q, q); return n == 0 ? identity : new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n); }
+        public Quaternion normalized { get { float m = (float)Math.Sqrt(Dot(this, this)); return m < Mathf.Epsilon ? identity : new Quaternion(x / m, y / m, z / m, w / m); } }
+        public void Normalize() { this = normalized; }
+
+        public static Quaternion AngleAxis(float angle, Vector3 axis)
+        {
+            axis = axis.normalized;
+            float h = angle * Mathf.Deg2Rad * 0.5f, s = (float)Math.Sin(h);
+            return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(h));
+        }
+
+        // Unity applies Euler angles in Z, X, Y order (rotation about z first).
+        public static Quaternion Euler(float x, float y, float z) => AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
+        public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
+
+        public Vector3 eulerAngles
+        {
+            get
+            {
+                // Inverse of Euler(x, y, z) = Ry * Rx * Rz.
+                float sinX = 2f * (w * x - y * z);
+                float ex, ey, ez;
+                if (Math.Abs(sinX) >= 0.99999f)
+                {
+                    ex = Math.Sign(sinX) * 90f;
+                    ey = (float)Math.Atan2(-2f * (x * z - w * y), 1f - 2f * (y * y + z * z)) * Mathf.Rad2Deg;
+                    ez = 0f;
+                }
+                else
+                {
+                    ex = (float)Math.Asin(sinX) * Mathf.Rad2Deg;
+                    ey = (float)Math.Atan2(2f * (x * z + w * y), 1f - 2f * (x * x + y * y)) * Mathf.Rad2Deg;
+                    ez = (float)Math.Atan2(2f * (x * y + w * z), 1f - 2f * (x * x + z * z)) * Mathf.Rad2Deg;
+                }
+                return new Vector3(Mathf.Repeat(ex, 360f), Mathf.Repeat(ey, 360f), Mathf.Repeat(ez, 360f));
+            }
+            set => this = Euler(value);
+        }
+
+        public static float Angle(Quaternion a, Quaternion b)
+        {
+            float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
+            return d > 0.999999f ? 0f : (float)Math.Acos(d) * 2f * Mathf.Rad2Deg;
+        }
+
+        public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
+        public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
+        {
+            float d = Dot(a, b);
+            if (d < 0f) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); d = -d; }
+            if (d > 0.9995f) return Lerp(a, b, t);
+            float th = (float)Math.Acos(d), s = (float)Math.Sin(th);
+            float wa = (float)Math.Sin((1 - t) * th) / s, wb = (float)Math.Sin(t * th) / s;
+            return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
+        }
+        public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
+        {
+            t = Mathf.Clamp01(t);
+            if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
+            return new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t).normalized;
+        }
+        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
+        {
+            float angle = Angle(from, to);
+            return angle == 0f ? to : SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
+        }
+        public static Quaternion FromToRotation(Vector3 from, Vector3 to)
+        {
+            Vector3 axis = Vector3.Cross(from, to);
+            float angle = Vector3.Angle(from, to);
+            if (axis.sqrMagnitude < 1e-10f) axis = Vector3.forward;
+            return AngleAxis(angle, axis);
+        }
+        public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
+        public static Quaternion LookRotation(Vector3 forward, Vector3 up)
+        {
+            forward = forward.normalized;
+            Vector3 right = Vector3.Cross(up, forward).normalized;
+            if (right.sqrMagnitude < 1e-10f) return FromToRotation(Vector3.forward, forward);
+            up = Vector3.Cross(forward, right);
+            float m00 = right.x, m01 = up.x, m02 = forward.x, m10 = right.y, m11 = up.y, m12 = forward.y, m20 = right.z, m21 = up.z, m22 = forward.z;
+            float tr = m00 + m11 + m22;
+            if (tr > 0) { float s = (float)Math.Sqrt(tr + 1f) * 2f; return new Quaternion((m21 - m12) / s, (m02 - m20) / s, (m10 - m01) / s, 0.25f * s); }
+            if (m00 > m11 && m00 > m22) { float s = (float)Math.Sqrt(1f + m00 - m11 - m22) * 2f; return new Quaternion(0.25f * s, (m01 + m10) / s, (m02 + m20) / s, (m21 - m12) / s); }
+            if (m11 > m22) { float s = (float)Math.Sqrt(1f + m11 - m00 - m22) * 2f; return new Quaternion((m01 + m10) / s, 0.25f * s, (m12 + m21) / s, (m02 - m20) / s); }
+            { float s = (float)Math.Sqrt(1f + m22 - m00 - m11) * 2f; return new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s); }
+        }
+
+        public bool Equals(Quaternion o) => x == o.x && y == o.y && z == o.z && w == o.w;
+        public override bool Equals(object o) => o is Quaternion q && Equals(q);
+        public override int GetHashCode() => HashCode.Combine(x, y, z, w);
+        public override string ToString() => $"({x:F5}, {y:F5}, {z:F5}, {w:F5})";
+    }
+
+    [Serializable]
+    public struct Color : IEquatable<Color>
+    {
+        public float r, g, b, a;
+        public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+        public Color(float r, float g, float b) : this(r, g, b, 1f) { }
+        public static Color white => new Color(1, 1, 1, 1);
+        public static Color black => new Color(0, 0, 0, 1);
+        public static Color clear => new Color(0, 0, 0, 0);
+        public static Color red => new Color(1, 0, 0, 1);
+        public static Color green => new Color(0, 1, 0, 1);
+        public static Color blue => new Color(0, 0, 1, 1);
+        public static Color yellow => new Color(1, 0.92156863f, 0.015686275f, 1);
+        public static Color cyan => new Color(0, 1, 1, 1);
+        public static Color magenta => new Color(1, 0, 1, 1);
+        public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1);
+        public static Color gray => grey;
+        public float this[int i] { get => i switch { 0 => r, 1 => g, 2 => b, _ => a }; set { switch (i) { case 0: r = value; break; case 1: g = value; break; case 2: b = value; break; default: a = value; break; } } }
+        public float grayscale => 0.299f * r + 0.587f * g + 0.114f * b;
+        public static Color Lerp(Color x, Color y, float t) { t = Mathf.Clamp01(t); return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t); }
+        public static Color operator +(Color x, Color y) => new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
+        public static Color operator -(Color x, Color y) => new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a);
+        public static Color operator *(Color x, Color y) => new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a);
+        public static Color operator *(Color x, float f) => new Color(x.r * f, x.g * f, x.b * f, x.a * f);
+        public static Color operator *(float f, Color x) => x * f;
+        public static Color operator /(Color x, float f) => new Color(x.r / f, x.g / f, x.b / f, x.a / f);
+        public static bool operator ==(Color x, Color y) => x.Equals(y);
+        public static bool operator !=(Color x, Color y) => !x.Equals(y);
+        public static implicit operator Vector4(Color c) => new Vector4(c.r, c.g, c.b, c.a);
+        public static implicit operator Color(Vector4 v) => new Color(v.x, v.y, v.z, v.w);
+
+        public static void RGBToHSV(Color rgb, out float H, out float S, out float V)
+        {
+            float max = Math.Max(rgb.r, Math.Max(rgb.g, rgb.b)), min = Math.Min(rgb.r, Math.Min(rgb.g, rgb.b)), d = max - min;
+            V = max; S = max == 0 ? 0 : d / max;
+            if (d == 0) { H = 0; return; }
+            if (max == rgb.r) H = (rgb.g - rgb.b) / d + (rgb.g < rgb.b ? 6 : 0);
+            else if (max == rgb.g) H = (rgb.b - rgb.r) / d + 2;
+            else H = (rgb.r - rgb.g) / d + 4;
+            H /= 6f;
+        }
+        public static Color HSVToRGB(float H, float S, float V) => HSVToRGB(H, S, V, true);
+        public static Color HSVToRGB(float H, float S, float V, bool hdr)
+        {
+            if (S == 0) return new Color(V, V, V, 1);
+            float h = (H - (float)Math.Floor(H)) * 6f; int i = (int)Math.Floor(h); float f = h - i;
+            float p = V * (1 - S), q = V * (1 - S * f), t = V * (1 - S * (1 - f));
+            return i switch { 0 => new Color(V, t, p), 1 => new Color(q, V, p), 2 => new Color(p, V, t), 3 => new Color(p, q, V), 4 => new Color(t, p, V), _ => new Color(V, p, q) };
+        }
+        public bool Equals(Color o) => r == o.r && g == o.g && b == o.b && a == o.a;
+        public override bool Equals(object o) => o is Color c && Equals(c);
+        public override int GetHashCode() => HashCode.Combine(r, g, b, a);
+        public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
+    }
+
+    [Serializable]
+    public struct Color32 : IEquatable<Color32>
+    {
+        public byte r, g, b, a;
+        public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+        public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
+        public static implicit operator Color32(Color c) => new Color32(B(c.r), B(c.g), B(c.b), B(c.a));
+        static byte B(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255f);
+        public bool Equals(Color32 o) => r == o.r && g == o.g && b == o.b && a == o.a;
+        public override bool Equals(object o) => o is Color32 c && Equals(c);
+        public override int GetHashCode() => HashCode.Combine(r, g, b, a);
+        public override string ToString() => $"RGBA({r}, {g}, {b}, {a})";
+    }
+
+    public static class ColorUtility
+    {
+        public static bool TryParseHtmlString(string htmlString, out Color color)
+        {
+            color = Color.white;
+            if (string.IsNullOrEmpty(htmlString)) return false;
+            string s = htmlString.TrimStart('#');
+            if (s.Length == 3 || s.Length == 4) s = string.Concat(System.Linq.Enumerable.Select(s, c => new string(c, 2)));
+            if ((s.Length != 6 && s.Length != 8) || !uint.TryParse(s, System.Globalization.NumberStyles.HexNumber, null, out uint v)) return false;
+            if (s.Length == 6) v = (v << 8) | 0xff;
+            color = new Color32((byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v);
+            return true;
+        }
+        public static string ToHtmlStringRGB(Color c) { Color32 k = c; return $"{k.r:X2}{k.g:X2}{k.b:X2}"; }
+        public static string ToHtmlStringRGBA(Color c) { Color32 k = c; return $"{k.r:X2}{k.g:X2}{k.b:X2}{k.a:X2}"; }
+    }
+
+    [Serializable]
+    public struct Rect : IEquatable<Rect>
+    {
+        public float x, y, width, height;
+        public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+        public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
+        public static Rect zero => new Rect(0, 0, 0, 0);
+        public Vector2 position { get => new Vector2(x, y); set { x = value.x; y = value.y; } }
+        public Vector2 size { get => new Vector2(width, height); set { width = value.x; height = value.y; } }
+        public Vector2 center { get => new Vector2(x + width / 2f, y + height / 2f); set { x = value.x - width / 2f; y = value.y - height / 2f; } }
+        public Vector2 min => new Vector2(xMin, yMin);
+        public Vector2 max => new Vector2(xMax, yMax);
+        public float xMin { get => Math.Min(x, x + width); set { float xm = xMax; x = value; width = xm - x; } }
+        public float yMin { get => Math.Min(y, y + height); set { float ym = yMax; y = value; height = ym - y; } }
+        public float xMax { get => Math.Max(x, x + width); set => width = value - x; }
+        public float yMax { get => Math.Max(y, y + height); set => height = value - y; }
+        public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
+        public bool Contains(Vector3 p) => Contains((Vector2)p);
+        public bool Overlaps(Rect o) => o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax;
+        public static bool operator ==(Rect a, Rect b) => a.Equals(b);
+        public static bool operator !=(Rect a, Rect b) => !a.Equals(b);
+        public bool Equals(Rect o) => x == o.x && y == o.y && width == o.width && height == o.height;
+        public override bool Equals(object o) => o is Rect r && Equals(r);
+        public override int GetHashCode() => HashCode.Combine(x, y, width, height);
+        public override string ToString() => $"(x:{x:F2}, y:{y:F2}, width:{width:F2}, height:{height:F2})";
+    }
+
+    [Serializable]
+    public struct Bounds
+    {
+        public Vector3 center, extents;
+        public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
+        public Vector3 size { get => extents * 2f; set => extents = value * 0.5f; }
+        public Vector3 min { get => center - extents; }
+        public Vector3 max { get => center + extents; }
+        public bool Contains(Vector3 p) => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
+        public bool Intersects(Bounds b) => min.x <= b.max.x && max.x >= b.min.x && min.y <= b.max.y && max.y >= b.min.y && min.z <= b.max.z && max.z >= b.min.z;
+        public void Encapsulate(Vector3 p) { Vector3 mn = Vector3.Min(min, p), mx = Vector3.Max(max, p); center = (mn + mx) * 0.5f; extents = (mx - mn) * 0.5f; }
+        public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
+        public Vector3 ClosestPoint(Vector3 p) => Vector3.Max(min, Vector3.Min(max, p));
+    }
+
+    [Serializable]
+    public struct Matrix4x4
+    {
+        public float m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33;
+        public static Matrix4x4 identity => new Matrix4x4 { m00 = 1, m11 = 1, m22 = 1, m33 = 1 };
+        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
+        {
+            Vector3 r = q * new Vector3(s.x, 0, 0), u = q * new Vector3(0, s.y, 0), f = q * new Vector3(0, 0, s.z);
+            return new Matrix4x4 { m00 = r.x, m10 = r.y, m20 = r.z, m01 = u.x, m11 = u.y, m21 = u.z, m02 = f.x, m12 = f.y, m22 = f.z, m03 = pos.x, m13 = pos.y, m23 = pos.z, m33 = 1 };
+        }
+        public Vector3 MultiplyPoint(Vector3 p) => MultiplyPoint3x4(p);
+        public Vector3 MultiplyPoint3x4(Vector3 p) => new Vector3(m00 * p.x + m01 * p.y + m02 * p.z + m03, m10 * p.x + m11 * p.y + m12 * p.z + m13, m20 * p.x + m21 * p.y + m22 * p.z + m23);
+        public Vector3 MultiplyVector(Vector3 p) => new Vector3(m00 * p.x + m01 * p.y + m02 * p.z, m10 * p.x + m11 * p.y + m12 * p.z, m20 * p.x + m21 * p.y + m22 * p.z);
+    }
+}

@@ -1,0 +1,319 @@
+// Stand-in only: blank placeholders for missing scene and prefab content, and Instantiate's cloning.
+// - Fill: when the stand-in creates a component for a scene or a placeholder, each serialized
+//   reference field (public or [SerializeField]) of a UnityEngine.Object type that is still null gets
+//   a blank placeholder of that type (a child GameObject named after the field carrying that
+//   component; an abstract type takes a plain concrete one), filled the same way to a small depth.
+//   Serialized strings, lists, arrays and [Serializable] classes get the empty values the engine's
+//   deserializer gives them.
+// - A placeholder GameObject, and a clone of one, answers a component or child that it lacks
+//   (GetComponent, GetComponentInChildren, GetChild, Find) by adding a blank one.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+namespace UnityEngine
+{
+    internal static class Placeholders
+    {
+        internal const int MaxDepth = 2;
+        const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+        static readonly Dictionary<Type, Type> s_Concrete = new Dictionary<Type, Type>
+        {
+            { typeof(Renderer), typeof(SpriteRenderer) },
+        };
+        static readonly Dictionary<Type, FieldInfo[]> s_SerializedFields = new Dictionary<Type, FieldInfo[]>();
+
+        internal static void RegisterConcrete(Type abstractType, Type concrete) => s_Concrete[abstractType] = concrete;
+
+        internal static Type ConcreteTypeFor(Type t)
+        {
+            if (!t.IsAbstract && !t.IsInterface) return t;
+            if (s_Concrete.TryGetValue(t, out var c)) return c;
+            var candidates = AppDomain.CurrentDomain.GetAssemblies()
+                .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null); } })
+                .Where(x => !x.IsAbstract && !x.IsInterface && !x.IsGenericTypeDefinition && t.IsAssignableFrom(x) && typeof(Object).IsAssignableFrom(x)
+                            && x.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                .OrderBy(x => Distance(x, t)).ThenBy(x => x.FullName, StringComparer.Ordinal).ToList();
+            c = candidates.FirstOrDefault();
+            s_Concrete[t] = c;
+            return c;
+        }
+
+        static int Distance(Type x, Type baseType)
+        {
+            if (baseType.IsInterface) { int n = 0; for (var b = x; b != null; b = b.BaseType) n++; return n; }
+            int d = 0;
+            for (var b = x; b != null && b != baseType; b = b.BaseType) d++;
+            return d;
+        }
+
+        internal static bool IsSerialized(FieldInfo f)
+        {
+            if (f.IsStatic || f.IsInitOnly || f.IsLiteral) return false;
+            if (f.IsDefined(typeof(NonSerializedAttribute))) return false;
+            if (f.IsPublic) return true;
+            return f.IsDefined(typeof(SerializeField)) || f.IsDefined(typeof(SerializeReference));
+        }
+
+        internal static FieldInfo[] SerializedFields(Type type)
+        {
+            if (s_SerializedFields.TryGetValue(type, out var r)) return r;
+            var list = new List<FieldInfo>();
+            var chain = new List<Type>();
+            for (var t = type; t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType) chain.Add(t);
+            chain.Reverse();
+            foreach (var t in chain) list.AddRange(t.GetFields(Fields).Where(IsSerialized));
+            return s_SerializedFields[type] = list.ToArray();
+        }
+
+        internal static void AssignRefs(object target, object[] refs)
+        {
+            if (refs == null) return;
+            var fields = SerializedFields(target.GetType());
+            foreach (var r in refs)
+            {
+                if (r is ValueTuple<string, object> named)
+                {
+                    var f = AllFields(target.GetType()).FirstOrDefault(x => x.Name == named.Item1)
+                            ?? throw new ArgumentException($"{target.GetType().Name} has no field {named.Item1}");
+                    f.SetValue(target, named.Item2);
+                    continue;
+                }
+                var slot = fields.FirstOrDefault(f => f.FieldType.IsInstanceOfType(r) && f.GetValue(target) == null);
+                if (slot == null) throw new ArgumentException($"{target.GetType().Name} has no empty serialized field for a {r?.GetType().Name}");
+                slot.SetValue(target, r);
+            }
+        }
+
+        static IEnumerable<FieldInfo> AllFields(Type type)
+        {
+            for (var t = type; t != null && t != typeof(object); t = t.BaseType)
+                foreach (var f in t.GetFields(Fields)) if (!f.IsStatic) yield return f;
+        }
+
+        /// <summary>Gives a freshly created component the values a scene's deserializer would.</summary>
+        internal static void Fill(Component c, int depth)
+        {
+            foreach (var f in SerializedFields(c.GetType()))
+            {
+                object v = f.GetValue(c);
+                if (typeof(Object).IsAssignableFrom(f.FieldType))
+                {
+                    if (!Object.IsNull(v as Object) || depth >= MaxDepth) continue;
+                    var ph = MakePlaceholder(f.FieldType, f.Name, c, depth + 1);
+                    if (ph != null) f.SetValue(c, ph);
+                }
+                else if (v == null) f.SetValue(c, EmptyValue(f.FieldType, 0));
+            }
+        }
+
+        /// <summary>The value the engine's deserializer gives a serialized non-object field with no data.</summary>
+        internal static object EmptyValue(Type type, int depth)
+        {
+            if (type == typeof(string)) return "";
+            if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+            if (depth > 3 || type.IsAbstract || type.IsInterface || typeof(Delegate).IsAssignableFrom(type) || type.IsValueType) return null;
+            if (!type.IsDefined(typeof(SerializableAttribute), false)) return null;
+            var ctor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+            if (ctor == null) return null;
+            var o = ctor.Invoke(null);
+            foreach (var f in SerializedFields(type))
+                if (!typeof(Object).IsAssignableFrom(f.FieldType) && f.GetValue(o) == null) f.SetValue(o, EmptyValue(f.FieldType, depth + 1));
+            return o;
+        }
+
+        static bool LooksLikePrefab(string fieldName) => fieldName.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
+
+        static string CleanName(string fieldName)
+        {
+            if (fieldName.StartsWith("<") && fieldName.Contains(">")) fieldName = fieldName.Substring(1, fieldName.IndexOf('>') - 1);
+            return fieldName.TrimStart('_');
+        }
+
+        internal static Object MakePlaceholder(Type type, string fieldName, Component owner, int depth)
+        {
+            string n = CleanName(fieldName);
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                bool asAsset = LooksLikePrefab(fieldName) || owner.gameObject.m_IsAsset;
+                var go = NewPlaceholderObject(n, owner.gameObject, asAsset, depth);
+                if (type == typeof(GameObject)) return go;
+                if (type == typeof(Transform) || type == typeof(RectTransform)) return go.transform;
+                var concrete = ConcreteTypeFor(type);
+                return concrete == null ? null : go.AddFilledComponent(concrete, depth, null);
+            }
+            return MakeAsset(type, n);
+        }
+
+        internal static GameObject NewPlaceholderObject(string name, GameObject owner, bool asAsset, int depth)
+        {
+            var go = new GameObject(name, owner?.m_Scene ?? World.CurrentTargetScene(), asAsset);
+            go.m_IsPlaceholder = true;
+            go.m_PlaceholderDepth = depth;
+            if (asAsset) go.m_ActiveSelf = true;
+            if (!asAsset && owner != null && !owner.m_IsAsset) go.transform.SetParent(owner.transform, false);
+            return go;
+        }
+
+        internal static Transform AddBlankChild(Transform parent, string name)
+        {
+            var go = new GameObject(name, parent.gameObject.m_Scene, parent.gameObject.m_IsAsset);
+            go.m_IsPlaceholder = true;
+            go.m_PlaceholderDepth = parent.gameObject.m_PlaceholderDepth + 1;
+            go.transform.SetParent(parent, false);
+            return go.transform;
+        }
+
+        /// <summary>A blank asset (Sprite, Material, AudioClip, ScriptableObject …) of the given type.</summary>
+        internal static Object MakeAsset(Type type, string name)
+        {
+            var concrete = ConcreteTypeFor(type);
+            if (concrete == null) return null;
+            Object o;
+            if (typeof(ScriptableObject).IsAssignableFrom(concrete)) o = ScriptableObject.CreateInstance(concrete);
+            else
+            {
+                var ctor = concrete.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+                if (ctor == null) return null;
+                o = (Object)ctor.Invoke(null);
+            }
+            o.name = name;
+            World.RegisterAsset(o);
+            return o;
+        }
+    }
+
+    internal static class Cloner
+    {
+        const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+        internal static Object Clone(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
+        {
+            if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
+            if (Object.IsNull(parent)) parent = null;
+            GameObject srcGo = original as GameObject ?? (original as Component)?.gameObject;
+            if (srcGo == null) return CloneAsset(original);
+
+            var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+            World.BeginDefer();
+            GameObject clone;
+            try
+            {
+                var scene = parent != null ? parent.root.gameObject.m_Scene : World.CurrentTargetScene();
+                clone = CloneObject(srcGo, scene, map);
+                clone.name = srcGo.name + "(Clone)";
+                foreach (var kv in map.ToArray())
+                    if (kv.Key is Component sc && !(sc is Transform)) CopyFields(sc, (Component)kv.Value, map);
+                if (parent != null) clone.transform.SetParent(parent, worldPositionStays && position == null);
+                if (position.HasValue) clone.transform.position = position.Value;
+                if (rotation.HasValue) clone.transform.rotation = rotation.Value;
+            }
+            finally { World.EndDefer(); }
+            if (original is Component oc) return (Object)map[oc];
+            return clone;
+        }
+
+        static GameObject CloneObject(GameObject src, SceneManagement.SceneData scene, Dictionary<object, object> map)
+        {
+            var go = new GameObject(src.name, scene, false);
+            go.m_ActiveSelf = src.m_ActiveSelf;
+            go.tag = src.tag; go.layer = src.layer;
+            go.m_IsPlaceholder = src.m_IsPlaceholder;
+            go.m_PlaceholderDepth = src.m_PlaceholderDepth;
+            map[src] = go;
+            var st = src.transform; var dt = go.transform;
+            map[st] = dt;
+            dt.m_LocalPosition = st.m_LocalPosition; dt.m_LocalRotation = st.m_LocalRotation; dt.m_LocalScale = st.m_LocalScale;
+            if (st is RectTransform sr && dt is RectTransform dr) { dr.anchorMin = sr.anchorMin; dr.anchorMax = sr.anchorMax; dr.pivot = sr.pivot; dr.sizeDelta = sr.sizeDelta; }
+            foreach (var c in src.m_Components.ToArray())
+            {
+                if (c is Transform || Object.IsNull(c)) continue;
+                var nc = (Component)Activator.CreateInstance(c.GetType(), true);
+                nc.m_GameObject = go;
+                go.m_Components.Add(nc);
+                if (c is Behaviour b) ((Behaviour)nc).m_Enabled = b.m_Enabled;
+                map[c] = nc;
+            }
+            foreach (Transform child in st.m_Children.ToArray())
+            {
+                var cc = CloneObject(child.gameObject, scene, map);
+                cc.transform.m_Parent = dt;
+                dt.m_Children.Add(cc.transform);
+            }
+            foreach (var c in src.m_Components)
+                if (map.TryGetValue(c, out var nc) && !(c is Transform)) World.OnComponentAdded((Component)nc);
+            return go;
+        }
+
+        static Object CloneAsset(Object original)
+        {
+            var copy = (Object)Activator.CreateInstance(original.GetType(), true);
+            var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance) { [original] = copy };
+            CopyAllFields(original, copy, map, true);
+            copy.name = original.name + "(Clone)";
+            World.RegisterAsset(copy);
+            return copy;
+        }
+
+        static bool IsStandIn(Type t) => t.Assembly == typeof(Object).Assembly;
+
+        static void CopyFields(Component src, Component dst, Dictionary<object, object> map) => CopyAllFields(src, dst, map, false);
+
+        static void CopyAllFields(object src, object dst, Dictionary<object, object> map, bool everything)
+        {
+            for (var t = src.GetType(); t != null && t != typeof(object) && t != typeof(Object) && t != typeof(Component); t = t.BaseType)
+            {
+                bool all = everything || IsStandIn(t);
+                foreach (var f in t.GetFields(Fields))
+                {
+                    if (f.IsStatic || f.IsLiteral) continue;
+                    if (t == typeof(Behaviour) || t == typeof(MonoBehaviour)) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute))) continue;
+                    if (!all && !Placeholders.IsSerialized(f)) continue;
+                    if (f.IsInitOnly && !all) continue;
+                    f.SetValue(dst, CopyValue(f.GetValue(src), map, 0));
+                }
+            }
+        }
+
+        static object CopyValue(object v, Dictionary<object, object> map, int depth)
+        {
+            switch (v)
+            {
+                case null: return null;
+                case Object o: return map.TryGetValue(o, out var m) ? m : o;
+                case string _: return v;
+                case Delegate _: return v;
+            }
+            var type = v.GetType();
+            if (type.IsPrimitive || type.IsEnum || type.IsValueType && IsStandIn(type)) return v;
+            if (depth > 6) return v;
+            if (v is Array arr)
+            {
+                var na = Array.CreateInstance(type.GetElementType(), arr.Length);
+                for (int i = 0; i < arr.Length; i++) na.SetValue(CopyValue(arr.GetValue(i), map, depth + 1), i);
+                return na;
+            }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                var nl = (IList)Activator.CreateInstance(type);
+                foreach (var x in (IList)v) nl.Add(CopyValue(x, map, depth + 1));
+                return nl;
+            }
+            if (!type.IsValueType && (type.IsDefined(typeof(SerializableAttribute), false) || IsStandIn(type)) && !(v is IEnumerable) && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+            {
+                if (map.TryGetValue(v, out var done)) return done;
+                var copy = Activator.CreateInstance(type, true);
+                map[v] = copy;
+                CopyAllFields(v, copy, map, IsStandIn(type));
+                return copy;
+            }
+            return v;
+        }
+    }
+}
