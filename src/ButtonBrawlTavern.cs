@@ -1,5 +1,4 @@
 using Platforms.Ui;
-using Platforms.Ui.Layers;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
-using RDG;
 
 public class ButtonCreator : MonoBehaviour
 {

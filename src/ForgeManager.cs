@@ -4,12 +4,9 @@ using System.Linq;
 using Platforms.Ui;
 using Rewired;
 using TMPro;
-using UI.Presentation;
-using Unity.VisualScripting;
 using UnityEngine;
 using UnityEngine.UI;
 using Utility;
-using Achievement = Common.Achievement;
 using Platforms.Desktop.Rewired_Integration;
 
 public class ForgeManager : MonoBehaviour

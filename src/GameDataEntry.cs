@@ -1,7 +1,6 @@
 using Common.UI;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Localization.Settings;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 

@@ -1,4 +1,3 @@
-using Common.Debug;
 using Common.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;
-using UnityEngine.Assertions.Must;
 using OPS.AntiCheat.Field;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Common.InputActionsForJoypad;
 using OPS.AntiCheat.Field;
 
 /// <summary>

@@ -1,9 +1,7 @@
 using System.Collections;
-using Common.Networking;
 using Common.UI;
 using DG.Tweening;
 using TMPro;
-using Unity.VisualScripting;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

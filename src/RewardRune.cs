@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Common.Networking;
 using Common.UI;
 using DG.Tweening;
 using UnityEngine;

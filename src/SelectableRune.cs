@@ -1,6 +1,4 @@
-using CSTools;
-using I2.Loc;
-using SpriteOutline;
+using static SpriteOutline;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Cauldron;
 
 /// <summary>
 /// Spawns distance signposts 10 units apart in batches spanning 100 units, adding at most one batch

@@ -1,7 +1,4 @@
-using Localization;
-using OPS.Api;
 using OPS.AntiCheat;
-using OPS.Sample;
 using Platforms.Ui;
 using TMPro;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
-using UnityEngine.Localization.Components;
 
 public class TooltipInfoSkill : FindableBaseTooltip
 {

@@ -1,4 +1,3 @@
-using Platforms.Ui.Layers;
 using Rewired;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using TMPro;
-using UnityEngine.Localization.Components;
 
 public class UIManagerSkills : MonoBehaviour
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
-using Platforms.Constants;
 using Platforms.Ui;
 using System.Linq;
 

@@ -1,5 +1,4 @@
 using BayatGames.SaveGameFree;
-using BayatGames.SaveGameFree.Examples;
 using BayatGames.SaveGameFree.Serializers;
 
 using System;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.TextCore.LowLevel;
 using UnityEngine.UI;
 
 namespace Platforms.Mobile

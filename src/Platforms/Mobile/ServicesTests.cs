@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Common;
 using Platforms.Handler;
-using Platforms.Menus;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Ateo.Common;
-using Ateo.Localization;
 
 using Platforms.Ui;
 

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using TMPro;
 
 using Ateo.Common;
-using Ateo.Localization;
 
 using DG.Tweening;
 

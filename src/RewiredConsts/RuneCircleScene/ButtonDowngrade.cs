@@ -2,14 +2,12 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
-using UnityEngine.Localization;
 
 using TMPro;
 
 using DG.Tweening;
 
 using Ateo.Common;
-using Ateo.Localization;
 
 namespace RewiredConsts.RuneCircleScene
 {
