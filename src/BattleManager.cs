@@ -128,7 +128,7 @@ public class BattleManager : MonoBehaviour
             snowParticleSystem.gameObject.SetActive(true);
             _glacierWeatherCoroutine = StartCoroutine(GlacierWeatherRoutine());
         }
-        if (_biome == MainManager.Biome.Rainforest)
+        if (_biome == MainManager.Biome.Forest)
         {
             leafParticleSystem.gameObject.SetActive(true);
         }

@@ -17,6 +17,8 @@
             Fist,
             Claw,
             None,
+            Ranged,
+            Underhand
         }
         
         public GameObject               ShoulderPoint;
@@ -74,7 +76,7 @@
         {
             _direction                  = direction;
 
-            if ( dwarfStats.race == DwarfRace.Dwarf )
+            if ( dwarfStats.race == Race.Dwarf )
             {
                 _isDwarf                    = true;
             }
@@ -382,7 +384,7 @@
             _dwarfOutfitter.GetHealEffectAnimator ( ).Play ( "Idle", 0 );
         }
 
-        public virtual void RotateArms ( float targetAngle, float targetTime, bool resetRotation )
+        public virtual void RotateArms ( float targetAngle, float targetTime, bool resetRotation = true )
         {
             _targetTime		                = targetTime;
             _targetAngle	                = targetAngle;

@@ -35,16 +35,16 @@ public class BrawlSettingsValueSelectable : RewiredSelectable
         if (currentSelectionState != SelectionState.Selected) return;
 
         // The analog axis is read first; the arrow buttons override it with a full -1 or 1.
-        _direction = player.GetAxis(RewiredConsts.Action.MoveHorizontal);
+        _direction = player.GetAxis(RewiredConsts.Action.UiHorizontal);
 
-        if (player.GetButton(RewiredConsts.Action.UIArrowRight))
+        if (player.GetButton(RewiredConsts.Action.UiRightButton))
         {
             _direction = 1;
             // An explicit arrow press always counts, even right after selection.
             _ignoreFirstTrigger = false;
         };
 
-        if (player.GetButton(RewiredConsts.Action.UIArrowLeft))
+        if (player.GetButton(RewiredConsts.Action.UiLeftButton))
         {
             _direction = -1;
             _ignoreFirstTrigger = false;

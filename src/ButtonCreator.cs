@@ -73,7 +73,8 @@ public class ButtonCreator : MonoBehaviour
     {
         Battle,
         Recruit,
-        Item
+        Item,
+        NextBiome
     }
     public enum SpecialCard
     {
@@ -1039,7 +1040,7 @@ public class ButtonCreator : MonoBehaviour
                 Item item = ItemHelpers.Instance.GetRandomItemForShopTier((int)MainManager.Instance.shopTier, "random", bHasItem, true);
                 // Profession helmets and shoulders are skipped, and items for the listed
                 // professions are never given to recruits.
-                if ((item.type != "Helmet" && item.type != "Shoulders") || item.profession == Profession.None)
+                if ((item.type != "Helmet" && item.type != "Shoulders") || item.profession == Profession.All)
                 {
                     if (item.profession != Profession.Paladin &&
                         item.profession != Profession.Warpriest &&
@@ -1287,6 +1288,6 @@ public class ButtonCreator : MonoBehaviour
         for (var i = 0; i < uiCount; i += 1)
             Utility.NavigationHelper.SetNavigation(uIEnemys[i], _enemyUpTarget, null, null, null);
 
-        Utility.NavigationHelper.SetGridNavigation(uIEnemys);
+        Utility.NavigationHelper.SetGridNavigation(uIEnemys, 2);
     }
 }

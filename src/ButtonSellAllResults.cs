@@ -20,7 +20,7 @@ public class ButtonSellAllResults : IconButton {
 
         base.Start();
 		// Hidden when there is no loot or the battle was not Normal.
-		if(lootLayoutCreator.isLootEmpty || MainManager.Instance.battleType != MainManager.BattleType.Normal) {
+		if(lootLayoutCreator.isLootEmpty || MainManager.Instance.battleType != MainManager.BattleType.Orc) {
 			this.gameObject.SetActive(false);
 		}
     }

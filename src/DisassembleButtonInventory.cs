@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using Common;
 
 /// <summary>
 /// Click: disassembles the held item or toggles disassemble mode. Hold for DISASSEMBLE_TIME:

@@ -1336,7 +1336,7 @@ public class DwarfCombat : MonoBehaviour
 		}
 	}
 
-	public void ReceiveHealing(float amount, bool isCrit, DwarfCombat healerCombat, string source)
+	public void ReceiveHealing(float amount, bool isCrit, DwarfCombat healerCombat, string source = "autoAttack")
 	{
 		if (suddenDeath) return;
 

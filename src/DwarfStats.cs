@@ -140,7 +140,7 @@ public class DwarfStats : MonoBehaviour
     /// the mana reset and after isUltimateSingleTarget is set. CheckRacials needs _maxHealth.
     /// UpdateResistances must follow CheckRacials, and CheckFormation must follow InitRange.
     /// </summary>
-    public void SetFromData(Dwarf dwarf, bool isPlayer)
+    public void SetFromData(Dwarf dwarf, bool isPlayer = false)
     {
         this.isPlayer = isPlayer;
         var stats = DwarfHelpers.Instance.GetTotalStats(dwarf, calculateMax: true);

@@ -773,7 +773,7 @@ public class EnemyDatabase : MonoBehaviour {
 	/// Returns (a random squad size, a median). The median is what exp estimation and callers use
 	/// as a typical value. Both bounds grow with level.
 	/// </summary>
-	public (int, int) GetMaxSquadNum(int level, int eliteLevel, int orcID) {
+	public (int maxSquad, int median) GetMaxSquadNum(int level, int eliteLevel, int orcID) {
 		int min = 2;
 		int max = 1;
 		if(level > 4) {

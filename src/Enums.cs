@@ -22,7 +22,23 @@ public enum BasicAttack {
     Blast,
     Slash,
     Bolt,
-    Punch
+    Punch,
+    Fists,
+    FireStaff,
+    EmberStaff,
+    Bow,
+    ThunderStaff,
+    HolyStaff,
+    Banner,
+    Crossbow,
+    Cannon,
+    HolyHammer1,
+    Sword,
+    DarkStaff,
+    IceStaff,
+    Scythe,
+    Spear,
+    Medic
 }
 public enum MainStat {
     Stamina, Wisdom, Strength, Intelligence, Dexterity, Weight, Speed, AttackMin, AttackMax, AttackSpeed, AttackMana
@@ -74,7 +90,19 @@ public enum OutOfCombatStat {
     inheritanceTier,
     trasureChanceIncrease,
     chieftainChanceIncrease,
-    potionChanceIncrease
+    potionChanceIncrease,
+    TreasureHuntGoldGain,
+    OfferingEffect,
+    TreasureHuntPlunderChance,
+    TreasureHuntShardGain,
+    MineEffect,
+    ItemEnhancementBoost,
+    BrewCastAmount,
+    TreasureHuntSpeed,
+    ChallengeSpeed,
+    ExperimentalFormationSpeed,
+    ReviveEffect,
+    ForgeDirectiveSuccessRate
 }
 public enum GlobalRuneStat {
     martyrdomRestored,
@@ -91,7 +119,22 @@ public enum GlobalRuneStat {
     elementalEquilibriumChance,
     flowOfChiChance,
     frostfireChance,
-    conductorChance
+    conductorChance,
+    ThunderDotRuneValueIncrease,
+    FireDotRuneValueIncrease,
+    FreezeStackIncrease,
+    Tier3HintValueBoost,
+    Tier3RuneValueBoost,
+    FullBarAndCrit,
+    CritCooldownBoost,
+    ColorCombo,
+    HintDamageIncreaseOnPartyAttackDamage,
+    EphemeralEcho,
+    Elementalist,
+    ShardBoostBasedOnBloodlust,
+    RuneValueIncreaseBasedOnUptime,
+    DamageDecreaseAndBuffEnhanceWithAttuned,
+    AdditionalMultiplierEffectiveness
 }
 public enum OnUltimateStat {
     maxHealthRestored,
@@ -103,7 +146,17 @@ public enum OnUltimateStat {
     chanceToToxicFlask,
     chanceToSmite,
     chanceToCleanse,
-    chanceToSkull
+    chanceToSkull,
+    OnUltimateChargeRecovery,
+    OnUltimateDualAttackSpeedIncrease,
+    OnUltimateDualDamageBoost,
+    OnUltimatePatriotismAmplify,
+    OnUltimatePoisonAmplify,
+    OnUltimateBonusDispel,
+    OnUltimateBarrierAmplify,
+    OnUltimateLifeStealAmplify,
+    OnUltimateChargeBoost,
+    OnUltimateHealingBarrierConversion
 }
 public enum Achievement {
   ACH_KILLS_ORCS_10,
@@ -170,7 +223,8 @@ public enum Achievement {
 /// Dwarf is 0, so an unassigned Race reads as Dwarf.
 /// </summary>
 public enum Race {
-    Dwarf, Orc, Troll, Dragon, Boar, Spider, Demon
+    Dwarf, Orc, Troll, Dragon, Boar, Spider, Demon,
+    Monster
 }
 
 /// <summary>

@@ -144,7 +144,7 @@ public class ForgeManager : MonoBehaviour
       mythrilIconForge1.gameObject.SetActive(false);
       mythrilIconForge2.gameObject.SetActive(false);
       mythrilIconForge3.gameObject.SetActive(false);
-      anvilItem.UpdateItem(null, forceMythicLock: true);
+      anvilItem.UpdateItem(null, isPreview: true);
     }
 
     if (anvilItem.item != null)
@@ -174,7 +174,7 @@ public class ForgeManager : MonoBehaviour
       Item reforgeOutput = GetReforgeItem(true);
       if (reforgeOutput != null)
       {
-        anvilItem.UpdateItem(reforgeOutput, forceMythicLock: true);
+        anvilItem.UpdateItem(reforgeOutput, isPreview: true);
       }
     }
     else
@@ -723,7 +723,7 @@ public class ForgeManager : MonoBehaviour
     // Forge recipes win over class combinations and random output; a recipe matches when its
     // ingredient titles all appear among the three slot titles. The list is rebuilt for each
     // recipe.
-    foreach (var recipe in ItemDatabase.Instance.forgeRecipeItems)
+    foreach (var recipe in DwarfDatabase.ForgeRecipeItems)
     {
       List<string> ingredients = new List<string>() { ingredientItem1.item.title, ingredientItem2.item.title, ingredientItem3.item.title };
       if (recipe.Value.All(ingredients.Contains))

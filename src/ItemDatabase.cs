@@ -154,7 +154,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 3, "helmet_paladin","Helmet of Wrath","Helmet","None",
-                Profession.Initiate,120, new Dictionary<MainStat, int>
+                Profession.All,120, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 4 },
                     { MainStat.Wisdom, 4 },
@@ -166,7 +166,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 4, "shoulders_paladin","Shoulders of Wrath","Shoulders","None",
-                Profession.Initiate,100, new Dictionary<MainStat, int>
+                Profession.All,100, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 4 },
                     { MainStat.Wisdom, 4 },
@@ -178,7 +178,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 5,"helmet_copper","Copper Helmet","Helmet","None",
-                Profession.Initiate,60,new Dictionary<MainStat, int>
+                Profession.All,60,new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 4 },
                     { MainStat.Wisdom, 0 },
@@ -190,7 +190,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 6,"helmet_knight","Knight Helmet","Helmet","None",
-                Profession.Initiate,70,new Dictionary<MainStat, int>
+                Profession.All,70,new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 8 },
                     { MainStat.Wisdom, 0 },
@@ -202,7 +202,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 7,"helmet_knight_gold","Golden Knight Helmet","Helmet","None",
-                Profession.Initiate,580, new Dictionary<MainStat, int>
+                Profession.All,580, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 10 },
                     { MainStat.Wisdom, 2 },
@@ -214,7 +214,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 8,"helmet_steel","Steel Helmet","Helmet","None",
-                Profession.Initiate,80,new Dictionary<MainStat, int>
+                Profession.All,80,new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 6 },
                     { MainStat.Wisdom, 0 },
@@ -226,7 +226,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 9,"helmet_wizard","Wizard Hat","Helmet","None",
-                Profession.Initiate,75,new Dictionary<MainStat, int>
+                Profession.All,75,new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 0 },
                     { MainStat.Wisdom, 5 },
@@ -268,7 +268,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 12,"shoulders_copper","Copper Shoulders","Shoulders","None",
-                Profession.Initiate,60,new Dictionary<MainStat, int>
+                Profession.All,60,new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 2 },
                     { MainStat.Wisdom, 0 },
@@ -280,7 +280,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 13,"shoulders_knight","Knight Shoulders","Shoulders","None",
-                Profession.Initiate,65,new Dictionary<MainStat, int>
+                Profession.All,65,new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 8 },
                     { MainStat.Wisdom, 0 },
@@ -292,7 +292,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 14,"shoulders_steel_red","Red Steel Shoulders","Shoulders","None",
-                Profession.Initiate,70,new Dictionary<MainStat, int>
+                Profession.All,70,new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 6 },
                     { MainStat.Wisdom, 0 },
@@ -304,7 +304,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 15,"shoulders_wizard","Cloth Shoulders","Shoulders","None",
-                Profession.Initiate,50,new Dictionary<MainStat, int>
+                Profession.All,50,new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 0 },
                     { MainStat.Wisdom, 3 },
@@ -415,7 +415,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 22, "helmet_leather","Leather Helmet","Helmet","None",
-                Profession.Initiate,30,new Dictionary<MainStat, int>
+                Profession.All,30,new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 3 },
                     { MainStat.Wisdom, 0 },
@@ -442,7 +442,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 24, "shoulders_leather","Leather Shoulders","Shoulders","None",
-                Profession.Initiate,30,new Dictionary<MainStat, int>
+                Profession.All,30,new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 2 },
                     { MainStat.Wisdom, 0 },
@@ -484,7 +484,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 27, "weapon_dagger","Assassins Blade","Dagger (main-hand)","Dancing Dagger",
-                Profession.Rogue,160, new Dictionary<MainStat, int>
+                Profession.Thief,160, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 3 },
                     { MainStat.Wisdom, 0 },
@@ -500,7 +500,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 28, "helmet_assassin","Assassins Mask","Helmet","None",
-                Profession.Initiate,150,new Dictionary<MainStat, int>
+                Profession.All,150,new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 5 },
                     { MainStat.Wisdom, 0 },
@@ -512,7 +512,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 29, "shoulders_assassin","Assassins Shoulders","Shoulders","None",
-                Profession.Initiate,130,new Dictionary<MainStat, int>
+                Profession.All,130,new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 5 },
                     { MainStat.Wisdom, 0 },
@@ -556,7 +556,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Holy),
             new Item(
                 32, "helmet_priest","Divine Crown","Helmet","None",
-                Profession.Initiate,100,new Dictionary<MainStat, int>
+                Profession.All,100,new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 6 },
                     { MainStat.Wisdom, 8 },
@@ -568,7 +568,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 33, "shoulders_priest","Divine Shoulders","Shoulders","None",
-                Profession.Initiate,90,new Dictionary<MainStat, int>
+                Profession.All,90,new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 4 },
                     { MainStat.Wisdom, 5 },
@@ -580,7 +580,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 34, "helmet_iron","Recruit Helmet","Helmet","None",
-                Profession.Initiate,30,new Dictionary<MainStat, int>
+                Profession.All,30,new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 0 },
                     { MainStat.Wisdom, 0 },
@@ -622,7 +622,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 37, "helmet_shaman","Shamanic Mask","Helmet","None",
-                Profession.Initiate,120, new Dictionary<MainStat, int>
+                Profession.All,120, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 0 },
                     { MainStat.Wisdom, 5 },
@@ -634,7 +634,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 38, "helmet_war","Helmet of War","Helmet","None",
-                Profession.Initiate,120, new Dictionary<MainStat, int>
+                Profession.All,120, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 10 },
                     { MainStat.Wisdom, 0 },
@@ -646,7 +646,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 39, "shoulders_shaman","Shamanic Shoulders","Shoulders","None",
-                Profession.Initiate,100, new Dictionary<MainStat, int>
+                Profession.All,100, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 2 },
                     { MainStat.Wisdom, 4 },
@@ -658,7 +658,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 40, "shoulders_war","Shoulders of War","Shoulders","None",
-                Profession.Initiate,100, new Dictionary<MainStat, int>
+                Profession.All,100, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 8 },
                     { MainStat.Wisdom, 0 },
@@ -731,7 +731,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 45, "helmet_dark","Dark Helmet","Helmet","None",
-                Profession.Initiate,100,new Dictionary<MainStat, int>
+                Profession.All,100,new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 5 },
                     { MainStat.Wisdom, 5 },
@@ -743,7 +743,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 46, "shoulders_dark_quiver","Dark Quiver","Shoulders","None",
-                Profession.Initiate,100,new Dictionary<MainStat, int>
+                Profession.All,100,new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 0 },
                     { MainStat.Wisdom, 2 },
@@ -771,7 +771,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 48, "helmet_sun_archer","Helmet of the Sun Archer","Helmet","None",
-                Profession.Initiate,220, new Dictionary<MainStat, int>
+                Profession.All,220, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 6 },
                     { MainStat.Wisdom, 4 },
@@ -814,7 +814,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 51, "helmet_dwarven","Dwarven Helmet","Helmet","None",
-                Profession.Initiate,220,new Dictionary<MainStat, int>
+                Profession.All,220,new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 10 },
                     { MainStat.Wisdom, 0 },
@@ -826,7 +826,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 52, "shoulders_dwarven","Dwarven Cloak","Shoulders","None",
-                Profession.Initiate,200, new Dictionary<MainStat, int>
+                Profession.All,200, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 6 },
                     { MainStat.Wisdom, 0 },
@@ -918,7 +918,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Fire),
             new Item(
                 58, "helmet_black_mage","Black Mage Hood","Helmet","None",
-                Profession.Initiate,120, new Dictionary<MainStat, int>
+                Profession.All,120, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 4 },
                     { MainStat.Wisdom, 3 },
@@ -930,7 +930,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 59, "shoulders_black_mage","Black Mage Shoulders","Shoulders","None",
-                Profession.Initiate,100, new Dictionary<MainStat, int>
+                Profession.All,100, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 2 },
                     { MainStat.Wisdom, 3 },
@@ -958,7 +958,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Holy),
             new Item(
                 61, "weapon_dagger_white_death","White Death","Dagger (main-hand)","Bloodseeker",
-                Profession.Rogue,350, new Dictionary<MainStat, int>
+                Profession.Thief,350, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 10 },
                     { MainStat.Wisdom, 0 },
@@ -974,7 +974,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 62, "helmet_white_reaver","White Reavers Hood","Helmet","None",
-                Profession.Initiate,300, new Dictionary<MainStat, int>
+                Profession.All,300, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 8 },
                     { MainStat.Wisdom, 2 },
@@ -986,7 +986,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 63, "shoulders_white_reaver","White Reavers Cape","Shoulders","None",
-                Profession.Initiate,280, new Dictionary<MainStat, int>
+                Profession.All,280, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 7 },
                     { MainStat.Wisdom, 2 },
@@ -1014,7 +1014,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 65, "helmet_rune","Titan Faceguard","Helmet","None",
-                Profession.Initiate,540, new Dictionary<MainStat, int>
+                Profession.All,540, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 16 },
                     { MainStat.Wisdom, 6 },
@@ -1026,7 +1026,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 66, "shoulders_rune","Titan Shoulderguards","Shoulders","None",
-                Profession.Initiate,520, new Dictionary<MainStat, int>
+                Profession.All,520, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 12 },
                     { MainStat.Wisdom, 4 },
@@ -1084,7 +1084,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 70, "weapon_dagger_elite","Elite Dagger","Dagger (main-hand)","Bloodseeker",
-                Profession.Rogue,250, new Dictionary<MainStat, int>
+                Profession.Thief,250, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 10 },
                     { MainStat.Wisdom, 0 },
@@ -1100,7 +1100,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 71, "helmet_elite","Elite Helmet","Helmet","None",
-                Profession.Initiate,200, new Dictionary<MainStat, int>
+                Profession.All,200, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 10 },
                     { MainStat.Wisdom, 5 },
@@ -1112,7 +1112,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 72, "shoulders_elite","Elite Shoulders","Shoulders","None",
-                Profession.Initiate,180, new Dictionary<MainStat, int>
+                Profession.All,180, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 8 },
                     { MainStat.Wisdom, 5 },
@@ -1124,7 +1124,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 73, "helmet_djinn","Djinn Headcover","Helmet","None",
-                Profession.Initiate,280, new Dictionary<MainStat, int>
+                Profession.All,280, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 8 },
                     { MainStat.Wisdom, 9 },
@@ -1151,7 +1151,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Holy),
             new Item(
                 75, "shoulders_djinn","Djinn Shoulderwraps","Shoulders","None",
-                Profession.Initiate,240, new Dictionary<MainStat, int>
+                Profession.All,240, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 6 },
                     { MainStat.Wisdom, 8 },
@@ -1238,7 +1238,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 81, "helmet_moonlight","Moonlight Hood","Helmet","None",
-                Profession.Initiate,250, new Dictionary<MainStat, int>
+                Profession.All,250, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 8 },
                     { MainStat.Wisdom, 0 },
@@ -1265,7 +1265,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 83, "weapon_offhand_dagger","Assassins Razor","Dagger (off-hand)","None",
-                Profession.Rogue,160, new Dictionary<MainStat, int>
+                Profession.Thief,160, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 3 },
                     { MainStat.Wisdom, 0 },
@@ -1284,7 +1284,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 84, "weapon_offhand_dagger_white_death","White Demise","Dagger (off-hand)","None",
-                Profession.Rogue,350, new Dictionary<MainStat, int>
+                Profession.Thief,350, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 10 },
                     { MainStat.Wisdom, 0 },
@@ -1302,7 +1302,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 85, "weapon_offhand_dagger_elite","Elite Dirk","Dagger (off-hand)","None",
-                Profession.Rogue,250, new Dictionary<MainStat, int>
+                Profession.Thief,250, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 10 },
                     { MainStat.Wisdom, 0 },
@@ -1376,7 +1376,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Holy),
             new Item(
                 90, "helmet_holy","Holy Crown","Helmet","None",
-                Profession.Templar,800, new Dictionary<MainStat, int>
+                Profession.Paladin,800, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 12 },
                     { MainStat.Wisdom, 7 },
@@ -1388,7 +1388,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 91, "shoulders_holy","Holy Mantle","Shoulders","None",
-                Profession.Templar,600, new Dictionary<MainStat, int>
+                Profession.Paladin,600, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 10 },
                     { MainStat.Wisdom, 6 },
@@ -1440,7 +1440,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 95, "helmet_bucket","Bucket","Helmet","None",
-                Profession.Initiate,0, new Dictionary<MainStat, int>
+                Profession.All,0, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 0 },
                     { MainStat.Wisdom, 0 },
@@ -1452,7 +1452,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 96, "shield_holy","Sentry of Heaven","Holy Shield","Leap of Faith",
-                Profession.Templar,1000, new Dictionary<MainStat, int>
+                Profession.Paladin,1000, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 25 },
                     { MainStat.Wisdom, 5 },
@@ -1468,7 +1468,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 97, "hammer_offhand_holy","Justice","Hammer (1H)","None",
-                Profession.Templar,600, new Dictionary<MainStat, int>
+                Profession.Paladin,600, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 12 },
                     { MainStat.Wisdom, 6 },
@@ -1553,7 +1553,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 103, "helmet_veteran","Veteran Helmet","Helmet","None",
-                Profession.Initiate,300,new Dictionary<MainStat, int>
+                Profession.All,300,new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 0 },
                     { MainStat.Wisdom, 0 },
@@ -1612,7 +1612,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Holy),
             new Item(
                 107, "weapon_dagger_emberstrike","Emberstrike","Dagger (main-hand)","Meteor Strike",
-                Profession.Rogue,350, new Dictionary<MainStat, int>
+                Profession.Thief,350, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 10 },
                     { MainStat.Wisdom, 0 },
@@ -1628,7 +1628,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Fire),
             new Item(
                 108, "weapon_offhand_dagger_flamefang","Flamefang","Dagger (off-hand)","None",
-                Profession.Rogue,350, new Dictionary<MainStat, int>
+                Profession.Thief,350, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 10 },
                     { MainStat.Wisdom, 0 },
@@ -1726,7 +1726,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 114, "weapon_twinblade_solstice","Solstice","Twinblade (main-hand)","Chakram Throw",
-                Profession.Rogue,350, new Dictionary<MainStat, int>
+                Profession.Thief,350, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 8 },
                     { MainStat.Wisdom, 0 },
@@ -1742,7 +1742,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 115, "weapon_offhand_twinblade_equinox","Equinox","Twinblade (off-hand)","None",
-                Profession.Rogue,350, new Dictionary<MainStat, int>
+                Profession.Thief,350, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 8 },
                     { MainStat.Wisdom, 0 },
@@ -1865,7 +1865,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 123, "helmet_storm","Storm Cowl","Helmet","None",
-                Profession.Initiate,400, new Dictionary<MainStat, int>
+                Profession.All,400, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 6 },
                     { MainStat.Wisdom, 4 },
@@ -1877,7 +1877,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 124, "shoulders_storm","Storm Shoulders","Shoulders","None",
-                Profession.Initiate,380, new Dictionary<MainStat, int>
+                Profession.All,380, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 4 },
                     { MainStat.Wisdom, 3 },
@@ -1971,7 +1971,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 131, "helmet_dragon","Dragon Gaze","Helmet","None",
-                Profession.Initiate,500, new Dictionary<MainStat, int>
+                Profession.All,500, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 8 },
                     { MainStat.Wisdom, 8 },
@@ -1983,7 +1983,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 132, "shoulders_dragon","Dragon Wings","Shoulders","None",
-                Profession.Initiate,400, new Dictionary<MainStat, int>
+                Profession.All,400, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 6 },
                     { MainStat.Wisdom, 6 },
@@ -2014,7 +2014,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 134, "helmet_skybreaker","Sky Visor","Helmet","None",
-                Profession.Initiate,500, new Dictionary<MainStat, int>
+                Profession.All,500, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 8 },
                     { MainStat.Wisdom, 0 },
@@ -2026,7 +2026,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 135, "shoulders_skybreaker","Sky Wings","Shoulders","None",
-                Profession.Initiate,400, new Dictionary<MainStat, int>
+                Profession.All,400, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 6 },
                     { MainStat.Wisdom, 0 },
@@ -2041,7 +2041,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 136, "helmet_umbra","Umbra Visor","Helmet","None",
-                Profession.Initiate,500, new Dictionary<MainStat, int>
+                Profession.All,500, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 15 },
                     { MainStat.Wisdom, 4 },
@@ -2053,7 +2053,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 137, "shoulders_umbra","Umbra Wings","Shoulders","None",
-                Profession.Initiate,400, new Dictionary<MainStat, int>
+                Profession.All,400, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 12 },
                     { MainStat.Wisdom, 3 },
@@ -2118,7 +2118,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Thunder),
             new Item(
                 141, "helmet_centurion","Centurion Helmet","Helmet","None",
-                Profession.Initiate,360, new Dictionary<MainStat, int>
+                Profession.All,360, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 8 },
                     { MainStat.Wisdom, 4 },
@@ -2130,7 +2130,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 142, "shoulders_centurion","Centurion Mantle","Shoulders","None",
-                Profession.Initiate,320, new Dictionary<MainStat, int>
+                Profession.All,320, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 6 },
                     { MainStat.Wisdom, 3 },
@@ -2142,7 +2142,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 143, "twinblade_moon","Lunar Crescent","Twinblade (main-hand)","Nightfall",
-                Profession.Rogue,650, new Dictionary<MainStat, int>
+                Profession.Thief,650, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 6 },
                     { MainStat.Wisdom, 4 },
@@ -2158,7 +2158,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Ice),
             new Item(
                 144, "twinblade_moon_offhand","Glacial Crescent","Twinblade (off-hand)","None",
-                Profession.Rogue,650, new Dictionary<MainStat, int>
+                Profession.Thief,650, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 6 },
                     { MainStat.Wisdom, 4 },
@@ -2176,7 +2176,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Ice),
             new Item(
                 145, "dagger_storm","Starshard","Dagger (main-hand)","Thundering Shuriken",
-                Profession.Rogue,350, new Dictionary<MainStat, int>
+                Profession.Thief,350, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 6 },
                     { MainStat.Wisdom, 0 },
@@ -2192,7 +2192,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Thunder),
             new Item(
                 146, "dagger_storm_offhand","Stormshard","Dagger (off-hand)","None",
-                Profession.Rogue,350, new Dictionary<MainStat, int>
+                Profession.Thief,350, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 6 },
                     { MainStat.Wisdom, 0 },
@@ -2226,7 +2226,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Thunder),
             new Item(
                 148, "helmet_executioner","Executioner Mask","Helmet","None",
-                Profession.Initiate,180, new Dictionary<MainStat, int>
+                Profession.All,180, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 6 },
                     { MainStat.Wisdom, 3 },
@@ -2238,7 +2238,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 149, "shoulders_executioner","Executioner Shoulders","Shoulders","None",
-                Profession.Initiate,160, new Dictionary<MainStat, int>
+                Profession.All,160, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 6 },
                     { MainStat.Wisdom, 2 },
@@ -2250,7 +2250,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 150, "helmet_moon","Crescent Blindfold","Helmet","None",
-                Profession.Initiate,450, new Dictionary<MainStat, int>
+                Profession.All,450, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 10 },
                     { MainStat.Wisdom, 4 },
@@ -2262,7 +2262,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 151, "shoulders_moon","Crescent Shoulders","Shoulders","None",
-                Profession.Initiate,300, new Dictionary<MainStat, int>
+                Profession.All,300, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 8 },
                     { MainStat.Wisdom, 3 },
@@ -2274,7 +2274,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 152, "helmet_serpent","Hat of the Serpent","Helmet","None",
-                Profession.Initiate,600, new Dictionary<MainStat, int>
+                Profession.All,600, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 8 },
                     { MainStat.Wisdom, 10 },
@@ -2286,7 +2286,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 153, "shoulders_serpent","Gown of the Serpent","Shoulders","None",
-                Profession.Initiate,520, new Dictionary<MainStat, int>
+                Profession.All,520, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 6 },
                     { MainStat.Wisdom, 8 },
@@ -2298,7 +2298,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 154, "helmet_demon_hunter","Demon Hunter Blindfold","Helmet","None",
-                Profession.Rogue,500, new Dictionary<MainStat, int>
+                Profession.Thief,500, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 12 },
                     { MainStat.Wisdom, 0 },
@@ -2310,7 +2310,7 @@ public class ItemDatabase : MonoBehaviour
                 }, DamageType.Physical),
             new Item(
                 155, "shoulders_demon_hunter","Demon Hunter Shoulders","Shoulders","None",
-                Profession.Rogue,350, new Dictionary<MainStat, int>
+                Profession.Thief,350, new Dictionary<MainStat, int>
                 {
                     { MainStat.Stamina, 9 },
                     { MainStat.Wisdom, 0 },

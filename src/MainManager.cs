@@ -34,7 +34,8 @@ public class MainManager : MonoBehaviour
         Brawl,
         Endless,
         RaidSpider,
-        RaidDemon
+        RaidDemon,
+        Tutorial
     }
     public enum Biome
     {
@@ -48,7 +49,8 @@ public class MainManager : MonoBehaviour
     public enum BattleMode
     {
         Card,
-        Eternal
+        Eternal,
+        Conquest
     }
     public enum BlackMarketMode
     {

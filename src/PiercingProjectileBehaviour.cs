@@ -34,7 +34,7 @@ public class PiercingProjectileBehaviour : Projectile
             _attackEffects = new DamageAndEffectContainer(combatOrigin, combatOrigin.combatStats.GetUltimateAmount());
             _attackEffects.ultimate = "Phoenix";
             _attackEffects.impactForce.y = 0f;
-            _attackEffects.debuffs.Add(StatusHandler.Debuff.Burned, new List<float>(){0.5f, 10f});
+            _attackEffects.debuffs.Add(StatusHandler.Debuff.Burning, new List<float>(){0.5f, 10f});
         }
 
 

@@ -141,7 +141,7 @@ public class QuestDatabase : MonoBehaviour
 
         foreach (DamageType type in Enum.GetValues(typeof(DamageType)))
         {
-            if (type != DamageType.None)
+            if (type != DamageType.All)
             {
                 quest = new Quest(Quest.QuestType.Vanquish, "QUEST_INFO_VANQUISH");
                 quest.targetQuantity = 50; quest.targetName = type.ToString();

@@ -1730,7 +1730,7 @@ public class RangedCombat : ScriptableObject
         attackContainer.ultimate = "Nightmare";
         attackContainer.isDodgeable = false;
         attackContainer.isBlockable = false;
-        attackContainer.debuffs.Add(StatusHandler.Debuff.Confused, new List<float> { 1.0f, 10f });
+        attackContainer.debuffs.Add(StatusHandler.Debuff.Feared, new List<float> { 1.0f, 10f });
         _dwarfCombat.teamManager.persistentEffects?.AddRangedAttackEffects(attackContainer);
 
         var targets = BattleManager.Instance.GetTeamManagerOpponent(isPlayer).FindAlliesWithDebuff(StatusHandler.Debuff.Feared);

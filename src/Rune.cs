@@ -139,13 +139,13 @@ public class Rune
         {
             runeScaling = 2f;
         }
-        else if (damageType != DamageType.None)
+        else if (damageType != DamageType.All)
         {
             runeScaling = 3f;
         }
         
         // A profession rune always gets factor 3, even when it is also Physical.
-        if (profession != Profession.None)
+        if (profession != Profession.All)
         {
             runeScaling = 3f;
         }

@@ -238,12 +238,12 @@ public class RuneCircleManager : MonoBehaviour
                 continue;
             }
             Profession professionToCheck = GetProfessionToCheck(rune.profession, profession);
-            if (professionToCheck != Profession.None && professionToCheck != profession) // skip profession specific runes that don't match the player's profession
+            if (professionToCheck != Profession.All && professionToCheck != profession) // skip profession specific runes that don't match the player's profession
             {
                 continue;
             }
             // Poison runes and "Fatality:" runes apply to every damage type here.
-            if (rune.damageType != DamageType.None && rune.damageType != DamageType.Poison & rune.damageType != damageType && !rune.title.Contains("Fatality:")) // skip damage type specific runes that don't match the player's damage type
+            if (rune.damageType != DamageType.All && rune.damageType != DamageType.Poison & rune.damageType != damageType && !rune.title.Contains("Fatality:")) // skip damage type specific runes that don't match the player's damage type
             {
                 continue;
             }
@@ -352,11 +352,11 @@ public class RuneCircleManager : MonoBehaviour
                 continue;
             }
             Profession professionToCheck = GetProfessionToCheck(rune.profession, profession);
-            if (professionToCheck != Profession.None && professionToCheck != profession) // skip profession specific runes that don't match the player's profession
+            if (professionToCheck != Profession.All && professionToCheck != profession) // skip profession specific runes that don't match the player's profession
             {
                 continue;
             }
-            if (rune.damageType != DamageType.None && rune.damageType != damageType) // skip damage type specific runes that don't match the player's damage type
+            if (rune.damageType != DamageType.All && rune.damageType != damageType) // skip damage type specific runes that don't match the player's damage type
             {
                 continue;
             }

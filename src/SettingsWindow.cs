@@ -393,7 +393,7 @@ public class SettingsWindow : MonoBehaviour
     /// </summary>
     public void UpdateAllOptionTexts()
     {
-        AutosellSettings currentAutosell = SaveDataManager.Instance.playerSettings.mode;
+        string currentAutosell = SaveDataManager.Instance.playerSettings.mode;
         // GetModeForClan is called only outside the title scene, before the labels are read.
         if (!SceneManager.GetSceneByBuildIndex(SceneControlManager.TITLESCENE_ID).isLoaded)
         {

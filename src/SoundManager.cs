@@ -340,7 +340,7 @@ public class SoundManager : MonoBehaviour
 		musicAudio.Stop();
 		var eliteLevel = MainManager.Instance.GetEliteLevel(0);
 
-		if (MainManager.Instance.battleType == MainManager.BattleType.Default && eliteLevel > 0)
+		if (MainManager.Instance.battleType == MainManager.BattleType.Orc && eliteLevel > 0)
 		{
 			// Specific elite boss every 11 battles and onwards
 			if (eliteLevel >= 11 && eliteLevel % 2 == 1) // every 11, 13, 15 etc

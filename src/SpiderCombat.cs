@@ -128,7 +128,7 @@ public class SpiderCombat : DwarfCombat
     {
         // Front hits attach to the body and every other position to the head, which expects the
         // body animator to be a BodyAnimationSpider.
-        if (dummyPosition == CombatDummy.DummyPosition.Front)
+        if (dummyPosition == CombatDummy.DummyPosition.Body)
             projectile.transform.parent = ((BodyAnimationSpider)this._bodyAnimator).Body.transform;
         else
             projectile.transform.parent = ((BodyAnimationSpider)this._bodyAnimator).Head.transform;

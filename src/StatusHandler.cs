@@ -76,7 +76,9 @@ public class StatusHandler : ScriptableObject
         Arrow,
         Silenced,
         Pinned,
-        Fractured
+        Fractured,
+        Weakened,
+        Exposed
     }
 
     public class EffectContainer

@@ -91,7 +91,7 @@ public class SummaryPopout : MonoBehaviour
 
 
         // main stats
-        if (_professions[_infoSite] == Profession.None)
+        if (_professions[_infoSite] == Profession.All)
         {
             foreach (var mainStatEntry in RuneCircleManager.Instance.GetMainStats())
             {
@@ -137,7 +137,7 @@ public class SummaryPopout : MonoBehaviour
 
 
             string damageTypePrefix = "";
-            if (damageType != DamageType.None)
+            if (damageType != DamageType.All)
             {
                 damageTypePrefix = LocalizationManager.Instance.GetLocalizedString("Classes and Stats", damageType.ToString()) + " - ";
             }
@@ -151,7 +151,7 @@ public class SummaryPopout : MonoBehaviour
                     if (entry.Key != SecondaryStat.blockChance || _professions[_infoSite] != Profession.Beastmaster)
                     {
                         // if damage type is none, save stat for damage type calculation
-                        if (damageType == DamageType.None)
+                        if (damageType == DamageType.All)
                         {
                             // Add throws if a key repeats. Each key appears once per dictionary
                             // from a single None pass.
@@ -210,7 +210,7 @@ public class SummaryPopout : MonoBehaviour
         {
             // On-ultimate lines are indented by two spaces under their heading.
             string damageTypePrefix = "  ";
-            if (damageType != DamageType.None)
+            if (damageType != DamageType.All)
             {
                 damageTypePrefix = damageTypePrefix + LocalizationManager.Instance.GetLocalizedString("Classes and Stats", damageType.ToString()) + " - ";
             }
@@ -220,7 +220,7 @@ public class SummaryPopout : MonoBehaviour
                 if (entry.Value != 0)
                 {
                     // if damage type is none, save stat for damage type calculation
-                    if (damageType == DamageType.None)
+                    if (damageType == DamageType.All)
                     {
                         onUltimateStatDict.Add(entry.Key, entry.Value);
                     }

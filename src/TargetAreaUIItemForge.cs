@@ -44,7 +44,7 @@ public class TargetAreaUIItemForge : TargetAreaBase<UIItemForge>
             return;
         }
 
-        if(Utility.RewiredHelper.CheckActionUp(player, Action.QuickSwap, ref _quickSwapDown, null))
+        if(Utility.RewiredHelper.CheckActionUp(player, Action.UiSecondaryAction, ref _quickSwapDown, null))
         {
             bool success;
             UIItemStorage storageItem;

@@ -294,9 +294,9 @@ public class TavernManager : MonoBehaviour
             return;
         }
 
-        Player player = ReInput.players.GetPlayer(RewiredConsts.Player.PlayerOne);
+        Player player = ReInput.players.GetPlayer(RewiredConsts.Player.Player0);
 
-        if (RewiredHelper.CheckActionUp(player, RewiredConsts.Action.Cancel, ref _cancelUp))
+        if (RewiredHelper.CheckActionUp(player, RewiredConsts.Action.UiCancel, ref _cancelUp))
         {
             TryCancelControllerAction();
         }

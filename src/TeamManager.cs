@@ -547,7 +547,7 @@ public class TeamManager : MonoBehaviour
     /*
     * Return the current frontline dwarf. If it's flying we move backwards again to get back an aerial dwarf (fair enough for now)
     */
-    public DwarfCombat FindFrontline(bool grounded)
+    public DwarfCombat FindFrontline(bool grounded = false)
     {
         // The cache ignores the grounded argument: a call with grounded=false after one with
         // grounded=true in the same frame returns the grounded result, and the reverse also holds.

@@ -451,7 +451,7 @@ public class TeaserDwarfCreator : MonoBehaviour
         if (dwarf == null) { return true; }
         if (item == null) { return true; }
 
-        if (item.profession != Profession.None)
+        if (item.profession != Profession.All)
         {
             // if it has a profession, it should belong to it, helmets and shoulders can only belong to their professions
             if (item.type == "Shoulders" || item.type == "Helmet")

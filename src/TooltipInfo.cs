@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using Common;
 
 /// <summary>
 /// Fills a single text element with localized content and rebuilds its layout before the follower

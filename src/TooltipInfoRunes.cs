@@ -78,7 +78,7 @@ public class TooltipInfoRunes : FindableBaseTooltip
     /// count, zero marks the rune inactive, and -2 selects the second variations hint. source picks
     /// the trailing hint block ("UnlockedRune", "BuyableRune", "RuneSlot").
     /// </summary>
-    public void GenerateTooltipRune(Rune rune, int pointsInvestedSlot, int upgradeCost, int pointsRequired = 0,
+    public void GenerateTooltipRune(Rune rune, int pointsInvestedSlot = -1, int upgradeCost = 0, int pointsRequired = 0,
         int pointsInvestedArm = 0, RuneArm runeArm = null, string source = "")
     {
         string tooltipTitle = GetColorTagForRuneType(rune.runeType) + LocalizationManager.Instance.GetLocalizedString("Runes", rune.title);
@@ -95,7 +95,7 @@ public class TooltipInfoRunes : FindableBaseTooltip
 
         string tooltipText = GetColorTagForRuneType(rune.runeType);
 
-        if (rune.damageType != DamageType.None)
+        if (rune.damageType != DamageType.All)
             tooltipText += LocalizationManager.Instance.GetLocalizedString("Classes and Stats", rune.damageType.ToString());
         else
             tooltipText += LocalizationManager.Instance.GetLocalizedString("Classes and Stats", rune.profession.ToString());

@@ -552,7 +552,7 @@ public class UIDwarf : RewiredSelectable, IPointerClickHandler, IDragHandler, IB
 
         // Only helmets and shoulders are tied to a profession. Other profession items pass this
         // check.
-        if (selectedItem.item.profession != Profession.Normal)
+        if (selectedItem.item.profession != Profession.All)
         {
             if (selectedItem.item.type == "Shoulders" || selectedItem.item.type == "Helmet")
             {
@@ -824,7 +824,7 @@ public class UIDwarf : RewiredSelectable, IPointerClickHandler, IDragHandler, IB
 
         // The item is added to the inventory display first. If that fails, it stays equipped and
         // the player's item list is unchanged.
-        if (!_uIInventory.AddNewItem(dwarf.items[itemSlot], instantiateImmediate: false))
+        if (!_uIInventory.AddNewItem(dwarf.items[itemSlot]))
         {
             return;
         }

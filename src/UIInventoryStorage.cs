@@ -58,7 +58,7 @@ public class UIInventoryStorage : MonoBehaviour
     /// position go in first, then items with a negative position fill the free slots, so placed
     /// items keep their spots.
     /// </summary>
-    public void LoadItemsFromInventory(Item selectedItem)
+    public void LoadItemsFromInventory(Item selectedItem = null)
     {
         foreach (var item in uIItems)
         {

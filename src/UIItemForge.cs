@@ -51,7 +51,7 @@ public class UIItemForge : SlotBase, Common.ITargetAreaPointerReceiver
         UpdateItem(null);
     }
 
-    public void UpdateItem(Item item)
+    public void UpdateItem(Item item = null)
     {
         UpdateItem(item, false);
     }
@@ -462,7 +462,7 @@ public class UIItemForge : SlotBase, Common.ITargetAreaPointerReceiver
 
         // The first mythic Arkenstone unlocks the black market once, grants the achievement and
         // saves right away.
-        if(MainManager.Instance.blackMarketMode == MainManager.BlackMarketMode.NotDiscoveredYet && newItem.title == "Arkenstone" && newRarity == "mythic")
+        if(MainManager.Instance.blackMarketMode == MainManager.BlackMarketMode.None && newItem.title == "Arkenstone" && newRarity == "mythic")
         {
             MainManager.Instance.blackMarketMode = MainManager.BlackMarketMode.Arkenstone;
             MainManager.PlatformHandler.UnlockAchievement(Achievement.ACH_ARKENSTONE);

@@ -72,7 +72,7 @@ public class UIItemStorage : SlotBase, ITargetAreaPointerReceiver {
         return selectedItem.Item != null;
     }
     
-    public void UpdateItem(Item item)
+    public void UpdateItem(Item item = null)
     {
         this.item = item;
         

@@ -170,7 +170,7 @@ public class UIManagerEventScene : MonoBehaviour
 		{
 			return CardAnimation.None;
 		}
-		if (fromNavigation == NavigationOption.None || toNavigation == NavigationOption.None)
+		if (fromNavigation == NavigationOption.Invalid || toNavigation == NavigationOption.Invalid)
 		{
 			return CardAnimation.None;
 		}

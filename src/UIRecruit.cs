@@ -190,7 +190,7 @@ public class UIRecruit : MonoBehaviour, IPointerEnterHandler, IEventSystemHandle
 	{
 		if (dwarf != null)
 		{
-			_tooltip.GenerateTooltip(dwarf, includeComparisons: true, inEventScene: true);
+			_tooltip.GenerateTooltip(dwarf, isRecruit: true, activateTooltip: true);
 		}
 	}
 

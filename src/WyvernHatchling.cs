@@ -28,7 +28,7 @@ public class WyvernHatchling : MonoBehaviour
         _animator = GetComponent<Animator>();
 
         WyvernHatchlingColor color = SaveDataManager.Instance.playerSettings.wyvernHatchlingColor;
-        if (color == WyvernHatchlingColor.Random)
+        if (color == WyvernHatchlingColor.random)
         {
             System.Array values = System.Enum.GetValues(typeof(WyvernHatchlingColor));
             // Index 0 is skipped so the Random value itself is never picked; this assumes Random

@@ -8,6 +8,7 @@ using TMPro;
 using DG.Tweening;
 
 using Ateo.Common;
+using Common;
 
 namespace RewiredConsts.RuneCircleScene
 {

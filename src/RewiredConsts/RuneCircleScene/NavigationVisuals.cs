@@ -8,6 +8,7 @@ using DG.Tweening;
 using Ateo.Common;
 using OPS.AntiCheat;
 using Platforms.Ui;
+using Common;
 
 namespace RewiredConsts.RuneCircleScene
 {

@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using Ateo.Common;
 
 using Platforms.Ui;
+using Common;
 
 namespace RewiredConsts.UI
 {

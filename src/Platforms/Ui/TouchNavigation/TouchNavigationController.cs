@@ -127,7 +127,7 @@ namespace Platforms.Ui.TouchNavigation
         
         private void ShowArrow(NavigationOption option)
         {
-            if (option == NavigationOption.None)
+            if (option == NavigationOption.Invalid)
             {
                 _arrow.gameObject.SetActive(false);
                 return;
@@ -319,7 +319,7 @@ namespace Platforms.Ui.TouchNavigation
             
             HideArrow();
             _selectionRequested = false;
-            _requestedOption = NavigationOption.None;
+            _requestedOption = NavigationOption.Invalid;
             TouchIcon.OnNavigationChangeRequested -= OnNavigationPressed;
         }
         
