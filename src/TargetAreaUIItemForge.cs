@@ -36,7 +36,7 @@ public class TargetAreaUIItemForge : TargetAreaBase<UIItemForge>
         get { return -1; }
     }
 
-    protected override void AdditionalButtonsToCheck(Player player)
+    protected override void AdditionalButtonsToCheck(Rewired.Player player)
     {
         // Quick swap is only handled while this slot is the selected one.
         if(currentSelectionState != Selectable.SelectionState.Selected)

@@ -1,7 +1,6 @@
 using System.Runtime.CompilerServices;
 using Common;
 using Platforms.Ui;
-using Rewired.UI.ControlMapper;
 using Unity.Mathematics;
 using UnityEngine;
 using UnityEngine.EventSystems;

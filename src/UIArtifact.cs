@@ -3,7 +3,6 @@ using System.Linq;
 using Platforms.Ui.Radial;
 using Platforms.Ui.TouchNavigation;
 using Rewired;
-using Rewired.ComponentControls.Effects;
 using Utility;
 using UnityEngine;
 using UnityEngine.EventSystems;
