@@ -1,0 +1,245 @@
+// Stand-in for UnityEngine.EventSystems.EventSystem: the current event system (the most recently
+// enabled one), the selected object with its select/deselect events, raycasts against the UI, and the
+// work of the standalone input module: once a frame the current event system turns the mouse or
+// touches into enter/exit, down/up/click, drag/drop events, and, while sendNavigationEvents is on,
+// the arrow keys into navigation between Selectables and Return into a submit event.
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using UnityEngine.UI;
+
+namespace UnityEngine.EventSystems
+{
+    /// <summary>A component that takes the keyboard while it has focus (an input field being edited).</summary>
+    internal interface IKeyboardFocus { bool HasKeyboardFocus { get; } }
+
+    public class EventSystem : UIBehaviour
+    {
+        static readonly List<EventSystem> s_Systems = new List<EventSystem>();
+        const float DragThreshold = 10f;
+        const float DoubleClickTime = 0.3f;
+
+        [System.NonSerialized] GameObject m_CurrentSelected;
+        [System.NonSerialized] bool m_SelectionGuard;
+        [System.NonSerialized] readonly Dictionary<int, PointerEventData> m_Pointers = new Dictionary<int, PointerEventData>();
+
+        public static EventSystem current => s_Systems.Count > 0 ? s_Systems[0] : null;
+        public GameObject currentSelectedGameObject => m_CurrentSelected;
+        public bool alreadySelecting => m_SelectionGuard;
+        public bool sendNavigationEvents { get; set; } = true;
+
+        [ModuleInitializer]
+        internal static void Register()
+        {
+            Engine.OnFrame(() => current?.Process());
+            Engine.OnReset(() => s_Systems.Clear());
+        }
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            s_Systems.Remove(this);
+            s_Systems.Insert(0, this);
+        }
+
+        protected override void OnDisable()
+        {
+            s_Systems.Remove(this);
+            base.OnDisable();
+        }
+
+        public void SetSelectedGameObject(GameObject selected) => SetSelectedGameObject(selected, new BaseEventData(this));
+
+        internal void SetSelectedGameObject(GameObject selected, BaseEventData eventData)
+        {
+            if (m_SelectionGuard)
+            {
+                Debug.LogError($"Attempting to select {selected} while already selecting an object.");
+                return;
+            }
+            m_SelectionGuard = true;
+            try
+            {
+                if (selected == m_CurrentSelected) return;
+                ExecuteEvents.Execute(m_CurrentSelected, eventData, ExecuteEvents.deselectHandler);
+                m_CurrentSelected = selected;
+                ExecuteEvents.Execute(m_CurrentSelected, eventData, ExecuteEvents.selectHandler);
+            }
+            finally { m_SelectionGuard = false; }
+        }
+
+        /// <summary>Every UI graphic under the screen position, topmost first.</summary>
+        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+        {
+            raycastResults.Clear();
+            GraphicRaycast.Raycast(eventData.position, raycastResults);
+        }
+
+        // ---- the input module's work ----
+        void Process()
+        {
+            if (!isActiveAndEnabled) return;
+            if (Input.touchCount > 0) ProcessTouches();
+            else ProcessMouse();
+            if (sendNavigationEvents) ProcessNavigation();
+        }
+
+        PointerEventData GetPointer(int id, out bool created)
+        {
+            created = !m_Pointers.TryGetValue(id, out var data);
+            if (created) m_Pointers[id] = data = new PointerEventData(this) { pointerId = id };
+            return data;
+        }
+
+        static RaycastResult Hit(Vector2 position)
+        {
+            var hits = new List<RaycastResult>();
+            GraphicRaycast.Raycast(position, hits);
+            return hits.Count > 0 ? hits[0] : default;
+        }
+
+        static GameObject Move(PointerEventData data, Vector2 position, RaycastResult hit, bool created)
+        {
+            data.delta = created ? Vector2.zero : position - data.position;
+            data.position = position;
+            data.pointerCurrentRaycast = hit;
+            return hit.gameObject;
+        }
+
+        void ProcessMouse()
+        {
+            Vector2 pos = Input.mousePosition;
+            var hit = Hit(pos);
+            PointerEventData left = null;
+            for (int b = 0; b < 3; b++)
+            {
+                var data = GetPointer(-1 - b, out bool created);
+                data.button = (PointerEventData.InputButton)b;
+                var over = Move(data, pos, hit, created);
+                if (left != null) data.pointerEnter = left.pointerEnter;
+                ProcessPress(data, over, Input.GetMouseButtonDown(b), Input.GetMouseButtonUp(b));
+                if (left == null) { HandleEnterExit(data, over); left = data; }
+                ProcessDrag(data);
+            }
+        }
+
+        void ProcessTouches()
+        {
+            for (int i = 0; i < Input.touchCount; i++)
+            {
+                var touch = Input.GetTouch(i);
+                var data = GetPointer(touch.fingerId, out bool created);
+                data.button = PointerEventData.InputButton.Left;
+                var over = Move(data, touch.position, Hit(touch.position), created);
+                bool pressed = touch.phase == TouchPhase.Began;
+                bool released = touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled;
+                if (pressed) HandleEnterExit(data, over);
+                ProcessPress(data, over, pressed, released);
+                if (released)
+                {
+                    HandleEnterExit(data, null);
+                    m_Pointers.Remove(touch.fingerId);
+                }
+                else
+                {
+                    HandleEnterExit(data, over);
+                    ProcessDrag(data);
+                }
+            }
+        }
+
+        void ProcessPress(PointerEventData data, GameObject over, bool pressed, bool released)
+        {
+            if (pressed)
+            {
+                data.eligibleForClick = true;
+                data.delta = Vector2.zero;
+                data.dragging = false;
+                data.pressPosition = data.position;
+                if (ExecuteEvents.GetEventHandler<ISelectHandler>(over) != m_CurrentSelected) SetSelectedGameObject(null, data);
+
+                var press = ExecuteEvents.ExecuteHierarchy(over, data, ExecuteEvents.pointerDownHandler);
+                var click = ExecuteEvents.GetEventHandler<IPointerClickHandler>(over);
+                if (press == null) press = click;
+                float now = Time.unscaledTime;
+                data.clickCount = press == data.lastPress && now - data.clickTime < DoubleClickTime ? data.clickCount + 1 : 1;
+                data.clickTime = now;
+                data.lastPress = press;
+                data.pointerPress = press;
+                data.rawPointerPress = over;
+                data.pointerClick = click;
+                data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(over);
+            }
+            if (released)
+            {
+                ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
+                var click = ExecuteEvents.GetEventHandler<IPointerClickHandler>(over);
+                if (data.pointerClick != null && data.pointerClick == click && data.eligibleForClick)
+                    ExecuteEvents.Execute(data.pointerClick, data, ExecuteEvents.pointerClickHandler);
+                if (data.pointerDrag != null && data.dragging) ExecuteEvents.ExecuteHierarchy(over, data, ExecuteEvents.dropHandler);
+                data.eligibleForClick = false;
+                data.pointerPress = data.rawPointerPress = data.pointerClick = null;
+                if (data.pointerDrag != null && data.dragging) ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
+                data.dragging = false;
+                data.pointerDrag = null;
+            }
+        }
+
+        void ProcessDrag(PointerEventData data)
+        {
+            if (data.pointerDrag == null || data.delta.sqrMagnitude == 0f) return;
+            if (!data.dragging && (data.position - data.pressPosition).sqrMagnitude >= DragThreshold * DragThreshold)
+            {
+                ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.beginDragHandler);
+                data.dragging = true;
+            }
+            if (!data.dragging) return;
+            if (data.pointerPress != data.pointerDrag)
+            {
+                ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
+                data.eligibleForClick = false;
+                data.pointerPress = data.rawPointerPress = null;
+            }
+            ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
+        }
+
+        /// <summary>Exit to the objects the pointer left (up to the common parent), enter to the ones it came over.</summary>
+        static void HandleEnterExit(PointerEventData data, GameObject target)
+        {
+            if (target != null && data.pointerEnter == target) return;
+            Transform common = null;
+            if (target != null && data.pointerEnter != null)
+                for (var t = data.pointerEnter.transform; t != null && common == null; t = t.parent)
+                    if (target.transform.IsChildOf(t)) common = t;
+
+            data.fullyExited = true;
+            foreach (var go in data.hovered.ToArray())
+            {
+                if (go != null && common != null && common.IsChildOf(go.transform)) continue;
+                ExecuteEvents.Execute(go, data, ExecuteEvents.pointerExitHandler);
+                data.hovered.Remove(go);
+            }
+            data.fullyExited = false;
+            data.pointerEnter = target;
+            for (var t = target != null ? target.transform : null; t != null && t != common; t = t.parent)
+            {
+                ExecuteEvents.Execute(t.gameObject, data, ExecuteEvents.pointerEnterHandler);
+                data.hovered.Add(t.gameObject);
+            }
+        }
+
+        void ProcessNavigation()
+        {
+            if (m_CurrentSelected == null) return;
+            foreach (var k in m_CurrentSelected.GetComponents<IKeyboardFocus>()) if (k.HasKeyboardFocus) return;
+            if (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter))
+                ExecuteEvents.Execute(m_CurrentSelected, new BaseEventData(this), ExecuteEvents.submitHandler);
+            Vector3 dir = Input.GetKeyDown(KeyCode.LeftArrow) ? Vector3.left : Input.GetKeyDown(KeyCode.RightArrow) ? Vector3.right
+                : Input.GetKeyDown(KeyCode.UpArrow) ? Vector3.up : Input.GetKeyDown(KeyCode.DownArrow) ? Vector3.down : Vector3.zero;
+            if (dir == Vector3.zero || m_CurrentSelected == null) return;
+            var from = m_CurrentSelected.GetComponent<Selectable>();
+            if (from == null || !from.isActiveAndEnabled) return;
+            var next = from.FindSelectableIn(dir);
+            if (next != null && next.isActiveAndEnabled) SetSelectedGameObject(next.gameObject, new AxisEventData(this));
+        }
+    }
+}
