@@ -38,13 +38,8 @@ namespace UnityEngine.EventSystems
         public GameObject pointerEnter { get; set; }
         public bool fullyExited { get; set; }
 
-        internal int pointerId;
-        internal GameObject pointerPress, rawPointerPress, pointerClick, pointerDrag, lastPress;
-        internal RaycastResult pointerCurrentRaycast;
+        internal GameObject pointerPress, pointerClick, pointerDrag;
         internal bool eligibleForClick, dragging;
-        internal int clickCount;
-        internal float clickTime;
-        internal readonly List<GameObject> hovered = new List<GameObject>();
     }
 
     public struct RaycastResult

@@ -16,7 +16,6 @@ namespace UnityEngine.EventSystems
     {
         static readonly List<EventSystem> s_Systems = new List<EventSystem>();
         const float DragThreshold = 10f;
-        const float DoubleClickTime = 0.3f;
 
         [System.NonSerialized] GameObject m_CurrentSelected;
         [System.NonSerialized] bool m_SelectionGuard;
@@ -86,35 +85,34 @@ namespace UnityEngine.EventSystems
         PointerEventData GetPointer(int id, out bool created)
         {
             created = !m_Pointers.TryGetValue(id, out var data);
-            if (created) m_Pointers[id] = data = new PointerEventData(this) { pointerId = id };
+            if (created) m_Pointers[id] = data = new PointerEventData(this);
             return data;
         }
 
-        static RaycastResult Hit(Vector2 position)
+        /// <summary>The topmost UI object under the screen position.</summary>
+        static GameObject Hit(Vector2 position)
         {
             var hits = new List<RaycastResult>();
             GraphicRaycast.Raycast(position, hits);
-            return hits.Count > 0 ? hits[0] : default;
+            return hits.Count > 0 ? hits[0].gameObject : null;
         }
 
-        static GameObject Move(PointerEventData data, Vector2 position, RaycastResult hit, bool created)
+        static void Move(PointerEventData data, Vector2 position, bool created)
         {
             data.delta = created ? Vector2.zero : position - data.position;
             data.position = position;
-            data.pointerCurrentRaycast = hit;
-            return hit.gameObject;
         }
 
         void ProcessMouse()
         {
             Vector2 pos = Input.mousePosition;
-            var hit = Hit(pos);
+            var over = Hit(pos);
             PointerEventData left = null;
             for (int b = 0; b < 3; b++)
             {
                 var data = GetPointer(-1 - b, out bool created);
                 data.button = (PointerEventData.InputButton)b;
-                var over = Move(data, pos, hit, created);
+                Move(data, pos, created);
                 if (left != null) data.pointerEnter = left.pointerEnter;
                 ProcessPress(data, over, Input.GetMouseButtonDown(b), Input.GetMouseButtonUp(b));
                 if (left == null) { HandleEnterExit(data, over); left = data; }
@@ -129,7 +127,8 @@ namespace UnityEngine.EventSystems
                 var touch = Input.GetTouch(i);
                 var data = GetPointer(touch.fingerId, out bool created);
                 data.button = PointerEventData.InputButton.Left;
-                var over = Move(data, touch.position, Hit(touch.position), created);
+                Move(data, touch.position, created);
+                var over = Hit(touch.position);
                 bool pressed = touch.phase == TouchPhase.Began;
                 bool released = touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled;
                 if (pressed) HandleEnterExit(data, over);
@@ -160,12 +159,7 @@ namespace UnityEngine.EventSystems
                 var press = ExecuteEvents.ExecuteHierarchy(over, data, ExecuteEvents.pointerDownHandler);
                 var click = ExecuteEvents.GetEventHandler<IPointerClickHandler>(over);
                 if (press == null) press = click;
-                float now = Time.unscaledTime;
-                data.clickCount = press == data.lastPress && now - data.clickTime < DoubleClickTime ? data.clickCount + 1 : 1;
-                data.clickTime = now;
-                data.lastPress = press;
                 data.pointerPress = press;
-                data.rawPointerPress = over;
                 data.pointerClick = click;
                 data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(over);
             }
@@ -177,7 +171,7 @@ namespace UnityEngine.EventSystems
                     ExecuteEvents.Execute(data.pointerClick, data, ExecuteEvents.pointerClickHandler);
                 if (data.pointerDrag != null && data.dragging) ExecuteEvents.ExecuteHierarchy(over, data, ExecuteEvents.dropHandler);
                 data.eligibleForClick = false;
-                data.pointerPress = data.rawPointerPress = data.pointerClick = null;
+                data.pointerPress = data.pointerClick = null;
                 if (data.pointerDrag != null && data.dragging) ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
                 data.dragging = false;
                 data.pointerDrag = null;
@@ -197,12 +191,12 @@ namespace UnityEngine.EventSystems
             {
                 ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
                 data.eligibleForClick = false;
-                data.pointerPress = data.rawPointerPress = null;
+                data.pointerPress = null;
             }
             ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
         }
 
-        /// <summary>Exit to the objects the pointer left (up to the common parent), enter to the ones it came over.</summary>
+        /// <summary>Exit to the object the pointer left and its parents, enter to the one it came over and its parents, short of the parent they share.</summary>
         static void HandleEnterExit(PointerEventData data, GameObject target)
         {
             if (target != null && data.pointerEnter == target) return;
@@ -212,19 +206,12 @@ namespace UnityEngine.EventSystems
                     if (target.transform.IsChildOf(t)) common = t;
 
             data.fullyExited = true;
-            foreach (var go in data.hovered.ToArray())
-            {
-                if (go != null && common != null && common.IsChildOf(go.transform)) continue;
-                ExecuteEvents.Execute(go, data, ExecuteEvents.pointerExitHandler);
-                data.hovered.Remove(go);
-            }
+            for (var t = data.pointerEnter != null ? data.pointerEnter.transform : null; t != null && t != common; t = t.parent)
+                ExecuteEvents.Execute(t.gameObject, data, ExecuteEvents.pointerExitHandler);
             data.fullyExited = false;
             data.pointerEnter = target;
             for (var t = target != null ? target.transform : null; t != null && t != common; t = t.parent)
-            {
                 ExecuteEvents.Execute(t.gameObject, data, ExecuteEvents.pointerEnterHandler);
-                data.hovered.Add(t.gameObject);
-            }
         }
 
         void ProcessNavigation()

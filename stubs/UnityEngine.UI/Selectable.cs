@@ -170,12 +170,12 @@ namespace UnityEngine.UI
             if (isActiveAndEnabled && IsInteractable()) onClick.Invoke();
         }
 
-        void IPointerClickHandler.OnPointerClick(PointerEventData eventData)
+        public virtual void OnPointerClick(PointerEventData eventData)
         {
             if (eventData.button == PointerEventData.InputButton.Left) Press();
         }
 
-        void ISubmitHandler.OnSubmit(BaseEventData eventData) => Press();
+        public virtual void OnSubmit(BaseEventData eventData) => Press();
     }
 
     public class Slider : Selectable
