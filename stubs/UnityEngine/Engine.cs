@@ -62,10 +62,11 @@ namespace UnityEngine
         }
 
         /// <summary>Adds a component T to an existing scene object the way a scene would (filled).</summary>
-        public static T AddTo<T>(GameObject go, params object[] refs) where T : Component
+        public static T AddTo<T>(GameObject go, params object[] refs) where T : Component => (T)AddTo(go, typeof(T), refs);
+        public static Component AddTo(GameObject go, Type type, params object[] refs)
         {
             World.BeginDefer();
-            try { return (T)go.AddFilledComponent(typeof(T), 0, refs); }
+            try { return go.AddFilledComponent(type, 0, refs); }
             finally { World.EndDefer(); }
         }
 

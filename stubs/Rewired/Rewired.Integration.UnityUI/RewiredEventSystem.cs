@@ -1,7 +1,5 @@
 // Stand-in for the Rewired input library's Unity UI event system: it behaves as the engine's EventSystem.
-#if UI_STUBS
 namespace Rewired.Integration.UnityUI
 {
     public class RewiredEventSystem : UnityEngine.EventSystems.EventSystem { }
 }
-#endif
