@@ -56,7 +56,7 @@ namespace BayatGames.SaveGameFree.Serializers
 
         const BindingFlags InstanceFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-        static bool Skipped(FieldInfo f) => (f.Attributes & FieldAttributes.NotSerialized) != 0 || typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType);
+        static bool Skipped(FieldInfo f) => f.IsDefined(typeof(NonSerializedAttribute)) || typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType);
 
         /// <summary>Serialized members are the fields the engine would serialize; classes without a public parameterless constructor use their private one.</summary>
         static void EngineFieldRules(JsonTypeInfo info)
