@@ -18,7 +18,6 @@ namespace DG.Tweening
         internal LoopType m_LoopType;
         internal Ease m_Ease = Ease.OutQuad;
         internal TweenCallback m_OnUpdate, m_OnComplete;
-        internal Sequence m_Parent;
         internal bool m_Active = true, m_Started, m_Completed;
         internal int m_Loop;
 
@@ -28,6 +27,8 @@ namespace DG.Tweening
 
         internal abstract void Startup();
         internal abstract void Apply(float eased, int loop);
+        /// <summary>Back to the start values, so a looping sequence can play its parts again.</summary>
+        internal virtual void Rewind() { m_Completed = false; if (m_Started) Apply(Easing.Evaluate(m_Ease, 0f), 0); }
 
         /// <summary>Puts the tween where it is `elapsed` seconds after it began (delay included); true once complete.</summary>
         internal bool Goto(float elapsed)
@@ -60,7 +61,6 @@ namespace DG.Tweening
         void Add(Tween t, float at)
         {
             DOTween.Detach(t);
-            t.m_Parent = this;
             m_Parts.Add((t, at));
             m_LastAt = at;
             m_Duration = Math.Max(m_Duration, at + t.FullLength);
@@ -75,10 +75,16 @@ namespace DG.Tweening
 
         internal override void Apply(float eased, int loop)
         {
-            if (m_Loop != m_AppliedLoop) { m_AppliedLoop = m_Loop; foreach (var p in m_Parts) p.tween.m_Completed = false; }
+            if (m_Loop != m_AppliedLoop) { m_AppliedLoop = m_Loop; Rewind(); }
             float pos = eased >= 1f ? float.PositiveInfinity : eased * m_Duration;
             foreach (var (tween, at) in m_Parts)
                 if (tween.m_Active && !tween.m_Completed && pos >= at && !tween.TargetDestroyed) tween.Goto(pos - at);
+        }
+
+        internal override void Rewind()
+        {
+            m_Completed = false;
+            for (int i = m_Parts.Count - 1; i >= 0; i--) if (!m_Parts[i].tween.TargetDestroyed) m_Parts[i].tween.Rewind();
         }
 
         internal void KillParts() { foreach (var p in m_Parts) { p.tween.m_Active = false; (p.tween as Sequence)?.KillParts(); } }
