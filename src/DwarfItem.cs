@@ -4,7 +4,6 @@ using UnityEngine.EventSystems;
 using TMPro;
 using Common.UI;
 using System.Collections.Generic;
-using OPS.AntiCheat.Prefs;
 
 /// <summary>
 /// One fighter on the results screen: body sprites tinted by fate, used artifacts, level up and

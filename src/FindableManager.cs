@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using OPS.AntiCheat;
 
 /// <summary>
 /// Runs first so the registry is in place before findables register in their Awake.

@@ -1,5 +1,4 @@
 // Stand-in for DOTween's TextMesh Pro module: the text's alpha fade.
-#if UI_STUBS
 using TMPro;
 using DG.Tweening.Core;
 
@@ -11,4 +10,3 @@ namespace DG.Tweening
             => ShortcutExtensions.Alpha(target, () => target.color, c => target.color = c, endValue, duration);
     }
 }
-#endif

@@ -1,5 +1,4 @@
 // Stand-in for DOTween's UI module: fades and colour tweens on CanvasGroup and Image.
-#if UI_STUBS
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening.Core;
@@ -16,4 +15,3 @@ namespace DG.Tweening
             => ShortcutExtensions.Col(target, () => target.color, c => target.color = c, endValue, duration);
     }
 }
-#endif

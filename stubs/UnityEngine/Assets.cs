@@ -106,6 +106,7 @@ namespace UnityEngine
         public Vector2 pivot { get; internal set; } = new Vector2(50, 50);
         public float pixelsPerUnit { get; internal set; } = 100f;
         public Vector4 border { get; internal set; }
+        public Vector2 textureRectOffset { get; internal set; }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
             => new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "" };
