@@ -85,6 +85,7 @@ namespace UnityEngine
             if (componentType == null) return null;
             if (typeof(Transform).IsAssignableFrom(componentType)) return m_Transform;
             var c = (Component)Activator.CreateInstance(componentType, true);
+            c.m_GameObject = this;
             Placeholders.AssignRefs(c, refs);
             Placeholders.Fill(c, depth);
             AttachComponent(c, true);
