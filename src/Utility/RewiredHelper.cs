@@ -8,6 +8,19 @@ namespace Utility
     public static class RewiredHelper
     {
         /// <summary>
+        /// Rewired action ids of the rune screens; the values are the ids in RewiredConsts.Action.
+        /// MenuLeft and MenuRight are the shoulder buttons, so they never clash with navigation or
+        /// Confirm.
+        /// </summary>
+        public enum EAction
+        {
+            Confirm = RewiredConsts.Action.UiSubmit,
+            Back = RewiredConsts.Action.UiCancel,
+            MenuLeft = RewiredConsts.Action.PreviousTab,
+            MenuRight = RewiredConsts.Action.NextTab
+        }
+
+        /// <summary>
         /// Reports true on release only if the matching press was seen through this same flag. A
         /// release without a recorded press, for example when the press happened before this screen
         /// started polling, is swallowed. The caller owns the flag and must keep it between frames.
