@@ -124,10 +124,11 @@ public class InfoMessageManager : MonoBehaviour
 			return null;
 		}
 
-		Canvas canvas = source.GetComponentInParent<Canvas>();
-		if (canvas != null)
+		// Ordered from the source upwards, so the last one is the root canvas.
+		Canvas[] canvases = source.GetComponentsInParent<Canvas>();
+		if (canvases.Length > 0)
 		{
-			return canvas.rootCanvas.transform;
+			return canvases[canvases.Length - 1].transform;
 		}
 
 		return source.transform.root;

@@ -5,8 +5,10 @@ using UnityEngine;
 /// Persistent singleton that reads the touches each frame and tells the UI what the finger does: a
 /// press, a long press (held still), a drag of an item, a swipe or a two-finger pinch. The state of
 /// a touch stays readable on the frame it ends, so click, drop and end-drag handlers of that frame
-/// still see it; it is cleared on the next frame without touches.
+/// still see it; it is cleared on the next frame without touches. Runs before other scripts, so
+/// their updates see this frame's touch.
 /// </summary>
+[DefaultExecutionOrder(-10)]
 public class TouchController : MonoBehaviour
 {
 	public static TouchController Instance;
