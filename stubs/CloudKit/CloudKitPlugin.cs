@@ -8,10 +8,14 @@ public class CloudKitPlugin
 
     public static CloudKitPlugin Instance { get; } = new CloudKitPlugin();
 
-    public event Action<string> OnSaveSuccess;
     public event Action<string> OnError;
+
+    // Never raised: without CloudKit no call succeeds, loads data or meets a conflict.
+#pragma warning disable CS0067
+    public event Action<string> OnSaveSuccess;
     public event Action<string, byte[]> OnDataLoaded;
     public event Action<string, byte[], byte[], long, long> OnConflictDetected;
+#pragma warning restore CS0067
 
     public bool IsCloudKitAvailable() => false;
 
