@@ -23,7 +23,7 @@ namespace BayatGames.SaveGameFree.Serializers
 
     public class SaveGameJsonSerializer : ISaveGameSerializer
     {
-        static readonly JsonSerializerOptions s_Options = CreateOptions();
+        internal static readonly JsonSerializerOptions s_Options = CreateOptions();
 
         public void Serialize<T>(T obj, Stream stream, Encoding encoding)
         {

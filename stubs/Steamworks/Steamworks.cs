@@ -7,6 +7,7 @@ namespace Steamworks
 {
     public enum EResult { k_EResultOK = 1, k_EResultInvalidParam = 8 }
     public enum ELeaderboardUploadScoreMethod { k_ELeaderboardUploadScoreMethodKeepBest = 1 }
+    public enum EOverlayToStoreFlag { k_EOverlayToStoreFlag_None = 0 }
     public enum ELeaderboardDataRequest { k_ELeaderboardDataRequestGlobal = 0, k_ELeaderboardDataRequestGlobalAroundUser = 1, k_ELeaderboardDataRequestFriends = 2 }
 
     public struct AppId_t
@@ -147,11 +148,30 @@ namespace Steamworks
         public static string GetFriendPersonaName(CSteamID steamIDFriend) => "";
         /// <summary>There is no Steam overlay to open without Steam.</summary>
         public static void ActivateGameOverlayToWebPage(string pchURL) { }
+        public static void ActivateGameOverlayToStore(AppId_t nAppID, EOverlayToStoreFlag eFlag) { }
+    }
+
+    public static class SteamUser
+    {
+        public static CSteamID GetSteamID() => default;
+    }
+
+    /// <summary>Without Steam no DLC is listed or owned.</summary>
+    public static class SteamApps
+    {
+        public static int GetDLCCount() => 0;
+        public static bool BGetDLCDataByIndex(int iDLC, out AppId_t pAppID, out bool pbAvailable, out string pchName, int cchNameBufferSize)
+        {
+            pAppID = default; pbAvailable = false; pchName = "";
+            return false;
+        }
+        public static bool BIsDlcInstalled(AppId_t appID) => false;
     }
 
     public static class SteamUtils
     {
         public static uint GetServerRealTime() => 0;
         public static AppId_t GetAppID() => new AppId_t(0);
+        public static bool IsSteamRunningOnSteamDeck() => false;
     }
 }
