@@ -2,23 +2,21 @@
 // objects that hold the game's managers for that scene. Their serialized references are blank
 // placeholders (the engine stand-in fills them); references between the managers are wired here.
 using System;
-using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-public static class Scenes
+public static partial class Scenes
 {
-    static readonly Dictionary<string, Action> s_Builders = new Dictionary<string, Action>
-    {
-        { "Bootstrap", Bootstrap },
-    };
-
+    /// <summary>Builds a scene through the method Build&lt;scene name&gt; of this class (one file per scene area).</summary>
     public static void Build(Scene scene)
     {
-        if (s_Builders.TryGetValue(scene.name, out var build)) build();
+        var build = typeof(Scenes).GetMethod("Build" + scene.name, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
+        if (build != null) build.Invoke(null, null);
+        else Debug.LogWarning($"[Host] no objects known for scene {scene.name}");
     }
 
-    static void Bootstrap()
+    static void BuildBootstrap()
     {
         var sound = Engine.Create<SoundManager>("SoundManager");
         var splash = Engine.Create<Common.SplashScreen>("SplashScreen");
@@ -30,7 +28,8 @@ public static class Scenes
                      typeof(ItemPassiveDatabase), typeof(EnemyDatabase), typeof(ItemOrcDatabase), typeof(ItemHelpers),
                      typeof(DwarfHelpers), typeof(RuneDatabase), typeof(RuneCircleManager), typeof(QuestDatabase),
                      typeof(QuestManager), typeof(ClanManager), typeof(SkillTreeManager), typeof(SceneControlManager),
-                     typeof(CursorManager), typeof(InfoMessageManager), typeof(TouchController),
+                     typeof(CursorManager), typeof(InfoMessageManager), typeof(TouchController), typeof(FindableManager),
+                     typeof(Common.GlyphManager), typeof(Platforms.Ui.SelectableChangeManager), typeof(UnityEngine.EventSystems.EventSystem),
                  })
             Engine.AddTo(managers, type);
     }
