@@ -19,7 +19,7 @@ namespace Platforms.Handler
 
         protected const string BACKUP_DIRECTORY = "backup";
         /// <summary>
-        /// Matches names like globalData_29082025_155537.save, which TryParseBackupDate reads back.
+        /// Matches names like globalData_20250829_155537.save, which TryParseBackupDate reads back.
         /// </summary>
         protected const string BACKUP_PATTERN = "globalData_*.save";
 
@@ -74,7 +74,7 @@ namespace Platforms.Handler
         }
 
         /// <summary>
-        /// Parses the date of a backup name like globalData_29082025_155537.save
+        /// Parses the date of a backup name like globalData_20250829_155537.save
         /// </summary>
         public bool TryParseBackupDate(string backupName, out DateTime date)
         {
@@ -95,8 +95,6 @@ namespace Platforms.Handler
 
             try
             {
-                // The digits in the example name run day, month, year, but this reads year, month,
-                // day, so such a name gives false or a different date.
                 return DateTime.TryParseExact(datePart + timePart, "yyyyMMddHHmmss", null, System.Globalization.DateTimeStyles.None, out date);
             }
             catch
