@@ -34,7 +34,7 @@ public class SaveDataManager : MonoBehaviour
     private const string LOADOUT_DIRECTORY = "runeCircleLoadouts/";
     private const string BACKUP_DIRECTORY = "backup/";
 
-    private static readonly JsonSerializerOptions s_json = new JsonSerializerOptions { IncludeFields = true };
+    private static readonly JsonSerializerOptions s_json = new JsonSerializerOptions { IncludeFields = true, IgnoreReadOnlyProperties = true };
 
     private readonly Dictionary<int, GameData> _gameDatas = new Dictionary<int, GameData>();
     private readonly Dictionary<int, ChecksumData> _checksumDatas = new Dictionary<int, ChecksumData>();
