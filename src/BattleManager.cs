@@ -112,8 +112,8 @@ public class BattleManager : MonoBehaviour
         // First frontline check waits one second after Awake.
         _frontlineTimer = Time.time + 1f;
 
-        // Endless, Tutorial and Brawl are non-raid; every other battle type counts as a raid.
-        if (MainManager.Instance.battleType == MainManager.BattleType.Endless || MainManager.Instance.battleType == MainManager.BattleType.Tutorial || MainManager.Instance.battleType == MainManager.BattleType.Brawl)
+        // Endless, Orc and Brawl are non-raid; every other battle type counts as a raid.
+        if (MainManager.Instance.battleType == MainManager.BattleType.Endless || MainManager.Instance.battleType == MainManager.BattleType.Orc || MainManager.Instance.battleType == MainManager.BattleType.Brawl)
         {
             _isRaid = false;
         }

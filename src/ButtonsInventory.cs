@@ -48,8 +48,8 @@ public class ButtonsInventory : MonoBehaviour
                 MainManager.Instance.battleChosen = false;
             }
             
-            // Tutorial battles add no retreat charges.
-            if(MainManager.Instance.battleType != MainManager.BattleType.Tutorial)
+            // Orc battles add no retreat charges.
+            if(MainManager.Instance.battleType != MainManager.BattleType.Orc)
             {
                 MainManager.Instance.IncreaseRetreatCharges(5);
             }

@@ -763,10 +763,12 @@ public class SaveDataManager : MonoBehaviour
             return;
         }
         globalData.gems += amount;
-        // Kept in step with the rune circle's purse, which SaveRuneCircle writes back.
-        if (RuneCircleManager.Instance != null)
+        // Kept in step with the rune circle's purse, which SaveRuneCircle writes back; before any
+        // slot was loaded into it, it simply takes the global count.
+        RuneCircleManager rcm = RuneCircleManager.Instance;
+        if (rcm != null)
         {
-            RuneCircleManager.Instance.gems += amount;
+            rcm.gems = rcm.GetCurrentSlotID() > 0 ? rcm.gems + amount : globalData.gems;
         }
         SaveGlobalData(true);
     }

@@ -82,10 +82,10 @@ public class UIManager : MonoBehaviour
                 MainManager.Instance.battleRerolls = 0;
                 SoundManager.Instance.PlayVictoryTheme();
 
-                // Endless and tutorial runs end here, so they count as game over and save an
-                // endless highscore.
+                // Orc and endless victories advance the level here and post the score as a live
+                // highscore; raids go to the branch below.
                 if (MainManager.Instance.battleType == MainManager.BattleType.Endless ||
-                    MainManager.Instance.battleType == MainManager.BattleType.Tutorial)
+                    MainManager.Instance.battleType == MainManager.BattleType.Orc)
                 {
                     UpdateSteamStatsAndAchievements();
                     isGameOver = true;
@@ -166,9 +166,9 @@ public class UIManager : MonoBehaviour
     /// <returns>True if the stats are consistent, false if they are inconsistent.</returns>
     private bool CheckStatConsistency()
     {
-        // Only endless and tutorial runs get the time and health checks; every mode gets the
+        // Only orc and endless battles get the time and health checks; every mode gets the
         // damage check.
-        if (MainManager.Instance.battleType is MainManager.BattleType.Endless or MainManager.BattleType.Tutorial)
+        if (MainManager.Instance.battleType is MainManager.BattleType.Endless or MainManager.BattleType.Orc)
         {
             // Each kill is assumed to take at least 0.05 s; 200 kills in under 10 s fail.
             if (0.05f * MainManager.Instance.totalBattleStats["exp"] > MainManager.Instance.lastBattleTime)
@@ -268,7 +268,7 @@ public class UIManager : MonoBehaviour
 
     private void UpdateSteamStatsAndAchievements()
     {
-        if (MainManager.Instance.battleType == MainManager.BattleType.Tutorial)
+        if (MainManager.Instance.battleType == MainManager.BattleType.Orc)
         {
             if(MainManager.Instance.level == 50)
                 MainManager.PlatformHandler.UnlockAchievement(Achievement.ACH_VICTORIOUS_I);
