@@ -243,7 +243,9 @@ public class QuestDatabase : MonoBehaviour
         }
         // If every quest of the chosen type is already in use, the filtered list is empty and
         // Range(0, 0) gives index 0, which throws.
-        Quest newRandomQuest = potentialQuestsBase[UnityEngine.Random.Range(0, potentialQuestsBase.Count)];
+        Quest template = potentialQuestsBase[UnityEngine.Random.Range(0, potentialQuestsBase.Count)];
+        // A copy, so progress and the collected flag never carry over to a later pick of the same quest.
+        Quest newRandomQuest = new Quest(template.questType, template.questInfo) { targetQuantity = template.targetQuantity, targetName = template.targetName };
         // Stores the pick in the slot as well as returning it, so callers need not assign it
         // again.
         QuestManager.Instance.currentQuests[slotID] = newRandomQuest;
