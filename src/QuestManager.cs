@@ -185,8 +185,8 @@ public class QuestManager : MonoBehaviour
     }
 
     /// <summary>
-    /// On the first check of a new UTC day every banner gets a new quest (the banners roll it when
-    /// they start) and the rerolls are refilled.
+    /// On the first check of a new UTC day every banner gets a new quest from QuestDatabase (or, if
+    /// the database is not up yet, rolls it itself when it starts) and the rerolls are refilled.
     /// </summary>
     public void CheckDailyReset()
     {
@@ -199,6 +199,14 @@ public class QuestManager : MonoBehaviour
         foreach (int slotID in currentQuests.Keys.ToList())
         {
             currentQuests[slotID] = null;
+        }
+        if (QuestDatabase.Instance != null)
+        {
+            // GetRandomQuest stores each pick in its slot and skips targets already taken.
+            foreach (int slotID in currentQuests.Keys.ToList())
+            {
+                QuestDatabase.Instance.GetRandomQuest(slotID);
+            }
         }
         dailyRerolls = DAILY_REROLLS;
         _lastResetUtc = now;
