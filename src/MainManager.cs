@@ -34,8 +34,7 @@ public class MainManager : MonoBehaviour
         Brawl,
         Endless,
         RaidSpider,
-        RaidDemon,
-        Tutorial
+        RaidDemon
     }
     public enum Biome
     {
