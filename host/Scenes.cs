@@ -1,0 +1,36 @@
+// The scene files are assets that are not here: this builds, for each scene as it loads, the
+// objects that hold the game's managers for that scene. Their serialized references are blank
+// placeholders (the engine stand-in fills them); references between the managers are wired here.
+using System;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static partial class Scenes
+{
+    /// <summary>Builds a scene through the method Build&lt;scene name&gt; of this class (one file per scene area).</summary>
+    public static void Build(Scene scene)
+    {
+        var build = typeof(Scenes).GetMethod("Build" + scene.name, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
+        if (build != null) build.Invoke(null, null);
+        else Debug.LogWarning($"[Host] no objects known for scene {scene.name}");
+    }
+
+    static void BuildBootstrap()
+    {
+        var sound = Engine.Create<SoundManager>("SoundManager");
+        var splash = Engine.Create<Common.SplashScreen>("SplashScreen");
+        Engine.Create<Common.Bootstrapper>("Bootstrapper", splash, sound);
+        var managers = Engine.Create<MainManager>("Managers").gameObject;
+        foreach (var type in new[]
+                 {
+                     typeof(SaveDataManager), typeof(LocalizationManager), typeof(ItemDatabase), typeof(ArtifactDatabase),
+                     typeof(ItemPassiveDatabase), typeof(EnemyDatabase), typeof(ItemOrcDatabase), typeof(ItemHelpers),
+                     typeof(DwarfHelpers), typeof(RuneDatabase), typeof(RuneCircleManager), typeof(QuestDatabase),
+                     typeof(QuestManager), typeof(ClanManager), typeof(SkillTreeManager), typeof(SceneControlManager),
+                     typeof(CursorManager), typeof(InfoMessageManager), typeof(TouchController), typeof(FindableManager),
+                     typeof(Common.GlyphManager), typeof(Platforms.Ui.SelectableChangeManager), typeof(UnityEngine.EventSystems.EventSystem),
+                 })
+            Engine.AddTo(managers, type);
+    }
+}
