@@ -316,7 +316,7 @@ public class StatusHandler : ScriptableObject
                 // Fear opacity is 0.28 plus 0.12 per remaining stack, capped at 1; this matches
                 // the formula used when applying, one stack lower.
                 var opacity = Mathf.Min(1f, 0.28f + (debuffs[effect].numStacks - 1) * 0.12f);
-                debuffs[effect].effectAnimation.ExtendDuration(0f, _dwarfCombat.transform, opacity: opacity);
+                debuffs[effect].effectAnimation.ExtendDuration(0f, _dwarfCombat.transform, alpha: opacity);
             }
             
             debuffs[effect].numStacks -= 1;
@@ -602,7 +602,7 @@ public class StatusHandler : ScriptableObject
             var opacity = Mathf.Min(1f, 0.28f + debuffs[effect].numStacks * 0.12f);
             if (debuffs[effect].effectAnimation != null)
             {
-                debuffs[effect].effectAnimation.ExtendDuration(duration, _dwarfCombat.transform, opacity: opacity);
+                debuffs[effect].effectAnimation.ExtendDuration(duration, _dwarfCombat.transform, alpha: opacity);
             }
             else
             {

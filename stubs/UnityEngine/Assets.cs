@@ -32,6 +32,12 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
+        public static ScriptableObject CreateInstance(string className)
+        {
+            var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(className, false)).FirstOrDefault(t => t != null && typeof(ScriptableObject).IsAssignableFrom(t));
+            if (type == null) { Debug.LogError($"Instance of {className} couldn't be created because there is no script with that name."); return null; }
+            return CreateInstance(type);
+        }
         public static ScriptableObject CreateInstance(Type type)
         {
             var o = (ScriptableObject)Activator.CreateInstance(type, true);
@@ -81,6 +87,16 @@ namespace UnityEngine
         public Color GetPixel(int x, int y) => m_Pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
         public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) m_Pixels[y * width + x] = c; }
         public Color[] GetPixels() => (Color[])m_Pixels.Clone();
+        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
+        {
+            var block = new Color[blockWidth * blockHeight];
+            for (int j = 0; j < blockHeight; j++)
+                for (int i = 0; i < blockWidth; i++) block[j * blockWidth + i] = GetPixel(x + i, y + j);
+            return block;
+        }
+        public Color GetPixelBilinear(float u, float v) => GetPixel(Mathf.FloorToInt(u * (width - 1)), Mathf.FloorToInt(v * (height - 1)));
+        public bool isReadable => true;
+        public TextureFormat format { get; } = TextureFormat.RGBA32;
         public void SetPixels(Color[] colors) { Array.Copy(colors, m_Pixels, Math.Min(colors.Length, m_Pixels.Length)); }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
@@ -99,7 +115,8 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; internal set; }
+        Texture2D m_Texture;
+        public Texture2D texture { get => m_Texture ??= new Texture2D((int)rect.width, (int)rect.height) { name = name }; internal set => m_Texture = value; }
         public Rect rect { get; internal set; } = new Rect(0, 0, 100, 100);
         public Rect textureRect => rect;
         public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));

@@ -179,6 +179,7 @@ namespace UnityEngine
         public float normalizedTime => m_Length > 0 ? m_Time / m_Length : 1f;
         public float length => m_Length;
         public float speed => 1f;
+        public bool loop => false;
     }
 
     public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }

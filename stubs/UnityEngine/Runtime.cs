@@ -272,3 +272,13 @@ namespace UnityEngine
         public static string deviceName => Environment.MachineName;
     }
 }
+
+namespace UnityEngine.Device
+{
+    /// <summary>The device's screen; on this desktop it is the engine's Screen.</summary>
+    public static class Screen
+    {
+        public static int width => UnityEngine.Screen.width;
+        public static int height => UnityEngine.Screen.height;
+    }
+}

@@ -114,6 +114,17 @@ namespace UnityEngine
         public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
         public Matrix4x4 localToWorldMatrix => Matrix4x4.TRS(position, rotation, lossyScale);
+        public Matrix4x4 worldToLocalMatrix
+        {
+            get
+            {
+                Vector3 s = lossyScale;
+                Vector3 o = InverseTransformPoint(Vector3.zero);
+                Vector3 x = InverseTransformDirection(Vector3.right), y = InverseTransformDirection(Vector3.up), z = InverseTransformDirection(Vector3.forward);
+                x = new Vector3(Div(x.x, s.x), Div(x.y, s.y), Div(x.z, s.z)); y = new Vector3(Div(y.x, s.x), Div(y.y, s.y), Div(y.z, s.z)); z = new Vector3(Div(z.x, s.x), Div(z.y, s.y), Div(z.z, s.z));
+                return new Matrix4x4 { m00 = x.x, m10 = x.y, m20 = x.z, m01 = y.x, m11 = y.y, m21 = y.z, m02 = z.x, m12 = z.y, m22 = z.z, m03 = o.x, m13 = o.y, m23 = o.z, m33 = 1 };
+            }
+        }
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
         public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
