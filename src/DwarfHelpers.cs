@@ -1205,9 +1205,12 @@ public class DwarfHelpers : MonoBehaviour
         {
             attributeGrowth += growthPotions;
         }
-        foreach (MainStat attribute in dwarf.GetMainAttributes())
+        if (DwarfDatabase.ProfessionAttributes.TryGetValue(dwarf.GetProfession(), out List<MainStat> attributes))
         {
-            perLevel[attribute] += attributeGrowth;
+            foreach (MainStat attribute in attributes)
+            {
+                perLevel[attribute] += attributeGrowth;
+            }
         }
         foreach (Item item in EquippedItems(dwarf))
         {
