@@ -21,8 +21,8 @@ public class DetailsScript : FindableMonoBehaviour
     public TMP_Text dwarfNameTMP;
     public DetailsDwarfBase detailsDwarf;
 
-    // Equipment slots laid out as in the inventory slot: the main hand shows the shield when no
-    // main-hand weapon is worn.
+    // Equipment slots laid out as in the inventory slot: the main hand shows what the shield slot
+    // holds (a shield, or a main-hand claw) when no main-hand weapon is worn.
     public DetailsSingleItem itemMainhand;
     public DetailsSingleItem itemOffhand;
     public DetailsSingleItem itemHelmet;
@@ -89,8 +89,7 @@ public class DetailsScript : FindableMonoBehaviour
         Item offhand = dwarf.items["WeaponOffhand"];
 
         itemMainhand.UpdateItem(mainhand, dwarf);
-        // A two-handed weapon (claws too, kept in the shield slot) fills both hands, so an empty
-        // off hand shows it as a ghost.
+        // A two-handed weapon fills both hands, so an empty off hand shows it as a ghost.
         if (offhand == null && mainhand != null && mainhand.type.Contains("(2H)"))
         {
             itemOffhand.UpdateItem(mainhand, dwarf, true);

@@ -13,9 +13,13 @@ public class TooltipRaidInfo : BaseTooltip
 
     private void Awake()
     {
-        FindTexts();
-        // Starts hidden; GenerateTooltip shows it.
-        gameObject.SetActive(false);
+        // Starts hidden; GenerateTooltip shows it. When the tooltip was inactive since its scene
+        // loaded, GenerateTooltip wakes it up itself, and it stays shown.
+        if (_tooltipText == null)
+        {
+            FindTexts();
+            gameObject.SetActive(false);
+        }
     }
 
     private void FindTexts()
@@ -26,7 +30,6 @@ public class TooltipRaidInfo : BaseTooltip
 
     public void GenerateTooltip(string passiveString, List<int> scalingNumbers)
     {
-        // A tooltip that was inactive since its scene loaded has not woken up yet.
         if (_tooltipText == null)
         {
             FindTexts();
