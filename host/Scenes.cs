@@ -16,6 +16,34 @@ public static partial class Scenes
         else Debug.LogWarning($"[Host] no objects known for scene {scene.name}");
     }
 
+    /// <summary>A scene object with component T under the given parent (null: a root), wired like a scene file would.</summary>
+    internal static T Make<T>(string name, Component parent = null, params object[] refs) where T : Component
+    {
+        var c = Engine.Create<T>(name, refs);
+        if (parent != null) c.transform.SetParent(parent.transform, false);
+        return c;
+    }
+
+    /// <summary>A plain scene object (a group or a panel) under the given parent.</summary>
+    internal static Transform Group(string name, Component parent = null, bool active = true)
+    {
+        var go = new GameObject(name);
+        if (parent != null) go.transform.SetParent(parent.transform, false);
+        go.SetActive(active);
+        return go.transform;
+    }
+
+    /// <summary>What every scene with a view has: its camera (tagged MainCamera) and its main canvas (tagged MainCanvas).</summary>
+    internal static Canvas View()
+    {
+        var camera = Make<Camera>("Main Camera");
+        camera.tag = "MainCamera";
+        var canvas = Make<Canvas>("Canvas");
+        canvas.tag = "MainCanvas";
+        canvas.worldCamera = camera;
+        return canvas;
+    }
+
     static void BuildBootstrap()
     {
         var sound = Engine.Create<SoundManager>("SoundManager");
