@@ -222,7 +222,7 @@ public class InventoryManager : MonoBehaviour
 			{
 				return;
 			}
-			Item item = ItemHelpers.Instance.DisassembleItem(this._selectedItem.item);
+			var item = ItemHelpers.Instance.DisassembleItem(this._selectedItem.item);
 			// A null result means the item cannot be disassembled; it stays in hand.
 			if (item == null)
 			{
