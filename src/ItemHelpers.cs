@@ -426,6 +426,8 @@ public class ItemHelpers : MonoBehaviour
         return rebuilt;
     }
 
+    // The first set of DwarfDatabase.ItemSets holding the item, and how many pieces it has. The
+    // Golden Aegis's "Golden Set Substitute" is the Golden Set, as DwarfHelpers.GetItemSet names it.
     public (string set, int coat) GetSetForItem(Item item)
     {
         if (item != null)
@@ -434,7 +436,7 @@ public class ItemHelpers : MonoBehaviour
             {
                 if (set.Value.Contains(item.title))
                 {
-                    return (set.Key, set.Value.Count);
+                    return (set.Key == "Golden Set Substitute" ? "Golden Set" : set.Key, set.Value.Count);
                 }
             }
         }
