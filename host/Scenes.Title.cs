@@ -7,7 +7,7 @@ public static partial class Scenes
     {
         var canvas = View();
         Make<TitleScreenManager>("TitleScreenManager", null, ("mainCamera", (object)canvas.worldCamera));
-        Make<TeaserDwarfCreator>("TeaserDwarfCreator");
+        Make<TeaserDwarfCreator>("TeaserDwarfCreator", null, ("dwarfPrefab", (object)Prefabs.Character<DwarfOutfitter>("Dwarf")));
         Make<TitleLocalizationScript>("TitleLocalization", canvas);
         Make<ButtonStartTitle>("ButtonStart", canvas);
         Make<ButtonSettingsTitle>("ButtonSettings", canvas);

@@ -53,8 +53,8 @@ public static partial class Scenes
         foreach (var type in new[]
                  {
                      typeof(SaveDataManager), typeof(LocalizationManager), typeof(ItemDatabase), typeof(ArtifactDatabase),
-                     typeof(ItemPassiveDatabase), typeof(EnemyDatabase), typeof(ItemOrcDatabase), typeof(ItemHelpers),
-                     typeof(DwarfHelpers), typeof(RuneDatabase), typeof(RuneCircleManager), typeof(QuestDatabase),
+                     typeof(ItemPassiveDatabase), typeof(RuneDatabase), typeof(RuneCircleManager), typeof(EnemyDatabase),
+                     typeof(ItemOrcDatabase), typeof(ItemHelpers), typeof(DwarfHelpers), typeof(QuestDatabase),
                      typeof(QuestManager), typeof(ClanManager), typeof(SkillTreeManager), typeof(SceneControlManager),
                      typeof(CursorManager), typeof(InfoMessageManager), typeof(TouchController), typeof(FindableManager),
                      typeof(Common.GlyphManager), typeof(Platforms.Ui.SelectableChangeManager), typeof(UnityEngine.EventSystems.EventSystem),

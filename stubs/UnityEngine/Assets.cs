@@ -265,7 +265,8 @@ namespace UnityEngine
             else if (systemTypeInstance == typeof(GameObject) || typeof(Component).IsAssignableFrom(systemTypeInstance))
             {
                 var go = Placeholders.NewPlaceholderObject(Path.GetFileName(path), null, true, 0);
-                result = systemTypeInstance == typeof(GameObject) ? go : (Object)go.AddFilledComponent(systemTypeInstance, 0, null);
+                Engine.PrefabHook?.Invoke(path, go);
+                result = systemTypeInstance == typeof(GameObject) ? go : (Object)go.GetComponent(systemTypeInstance);
             }
             else result = Placeholders.MakeAsset(systemTypeInstance, Path.GetFileName(path));
             s_Cache[(path, systemTypeInstance)] = result;

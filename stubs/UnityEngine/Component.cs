@@ -61,7 +61,7 @@ namespace UnityEngine
 
     public partial class MonoBehaviour : Behaviour
     {
-        internal bool m_Awoken, m_Started;
+        internal bool m_Awoken, m_Started, m_Dormant;
         internal bool m_EnabledCalled;
         internal int m_Order;
         internal long m_Sequence;

@@ -19,6 +19,8 @@ namespace UnityEngine
 
         /// <summary>Builds a scene's objects when it loads (the engine reads them from the scene file).</summary>
         public static Action<Scene> SceneHook;
+        /// <summary>Gives a prefab that Resources.Load makes for a path the structure its scripts need (the engine reads it from the asset).</summary>
+        public static Action<string, GameObject> PrefabHook;
         public static bool LogToConsole = true;
         public static bool QuitRequested { get; internal set; }
         public static readonly List<string> OpenedUrls = new List<string>();
@@ -39,6 +41,7 @@ namespace UnityEngine
             QuitRequested = false;
             s_FixedAccumulator = 0f;
             SceneHook = null;
+            PrefabHook = null;
         }
 
         /// <summary>Loads the scene at build index 0, as the player does when it starts.</summary>
@@ -55,10 +58,23 @@ namespace UnityEngine
             World.BeginDefer();
             try
             {
-                var go = new GameObject(name ?? type.Name, World.CurrentTargetScene(), false);
+                // The scene's own content is missing too, so the object is a placeholder: what its
+                // scripts ask of it that the host did not make is answered blank.
+                var go = new GameObject(name ?? type.Name, World.CurrentTargetScene(), false) { m_IsPlaceholder = true };
                 return go.AddFilledComponent(type, 0, refs);
             }
             finally { World.EndDefer(); }
+        }
+
+        /// <summary>A prefab: an object outside every scene that gets no messages until it is instantiated; a placeholder like other missing content.</summary>
+        public static GameObject CreatePrefab(string name) => Placeholders.NewPlaceholderObject(name, null, true, 0);
+
+        /// <summary>A child object of a scene object or a prefab (a prefab's children are part of the prefab).</summary>
+        public static GameObject AddChild(GameObject parent, string name)
+        {
+            var go = new GameObject(name, parent.m_Scene, parent.m_IsAsset) { m_IsPlaceholder = true };
+            go.transform.SetParent(parent.transform, false);
+            return go;
         }
 
         /// <summary>Adds a component T to an existing scene object the way a scene would (filled).</summary>

@@ -79,7 +79,7 @@ namespace UnityEngine
         }
 
         /// <summary>Adds a component created by the engine for scene or placeholder content: its serialized fields are filled.</summary>
-        internal Component AddFilledComponent(Type componentType, int depth, object[] refs)
+        internal Component AddFilledComponent(Type componentType, int depth, object[] refs, bool dormant = false)
         {
             if (componentType.IsAbstract || componentType.IsInterface) componentType = Placeholders.ConcreteTypeFor(componentType);
             if (componentType == null) return null;
@@ -88,6 +88,8 @@ namespace UnityEngine
             c.m_GameObject = this;
             Placeholders.AssignRefs(c, refs);
             Placeholders.Fill(c, depth);
+            // A game script answered blank stays dormant (disabled, not awoken) until the game enables it.
+            if (dormant && c is MonoBehaviour mb && !Placeholders.IsStandIn(componentType)) { mb.m_Enabled = false; mb.m_Dormant = true; }
             AttachComponent(c, true);
             return c;
         }
@@ -113,7 +115,8 @@ namespace UnityEngine
             if (c == null && m_IsPlaceholder && !m_Destroyed && (typeof(Component).IsAssignableFrom(type) || type.IsInterface))
             {
                 var concrete = type.IsInterface ? Placeholders.ConcreteTypeFor(type) : type;
-                if (concrete != null) c = AddFilledComponent(concrete, m_PlaceholderDepth + 1, null);
+                // Asked for on demand, it is filled as a fresh piece of content (its depth starts over).
+                if (concrete != null) c = AddFilledComponent(concrete, 0, null, true);
             }
             return c;
         }

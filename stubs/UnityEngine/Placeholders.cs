@@ -7,6 +7,10 @@
 //   deserializer gives them.
 // - A placeholder GameObject, and a clone of one, answers a component or child that it lacks
 //   (GetComponent, GetComponentInChildren, GetChild, Find) by adding a blank one.
+// - Blank content stays inert until the game uses it: a placeholder object made for a field starts
+//   inactive (a prefab is a template and is instantiated active), and a game script added as an
+//   answer starts disabled and unawoken, so neither runs its own logic on blank data unless the
+//   game activates or enables it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -28,6 +32,7 @@ namespace UnityEngine
         static readonly Dictionary<Type, FieldInfo[]> s_SerializedFields = new Dictionary<Type, FieldInfo[]>();
 
         internal static void RegisterConcrete(Type abstractType, Type concrete) => s_Concrete[abstractType] = concrete;
+        internal static bool IsStandIn(Type t) => t.Assembly == typeof(Object).Assembly;
 
         internal static Type ConcreteTypeFor(Type t)
         {
@@ -155,7 +160,7 @@ namespace UnityEngine
             var go = new GameObject(name, owner?.m_Scene ?? World.CurrentTargetScene(), asAsset);
             go.m_IsPlaceholder = true;
             go.m_PlaceholderDepth = depth;
-            if (asAsset) go.m_ActiveSelf = true;
+            go.m_ActiveSelf = asAsset || owner == null;
             if (!asAsset && owner != null && !owner.m_IsAsset) go.transform.SetParent(owner.transform, false);
             return go;
         }
@@ -260,7 +265,6 @@ namespace UnityEngine
             return copy;
         }
 
-        static bool IsStandIn(Type t) => t.Assembly == typeof(Object).Assembly;
 
         static void CopyFields(Component src, Component dst, Dictionary<object, object> map) => CopyAllFields(src, dst, map, false);
 
@@ -268,7 +272,7 @@ namespace UnityEngine
         {
             for (var t = src.GetType(); t != null && t != typeof(object) && t != typeof(Object) && t != typeof(Component); t = t.BaseType)
             {
-                bool all = everything || IsStandIn(t);
+                bool all = everything || Placeholders.IsStandIn(t);
                 foreach (var f in t.GetFields(Fields))
                 {
                     if (f.IsStatic || f.IsLiteral) continue;
@@ -291,7 +295,7 @@ namespace UnityEngine
                 case Delegate _: return v;
             }
             var type = v.GetType();
-            if (type.IsPrimitive || type.IsEnum || type.IsValueType && IsStandIn(type)) return v;
+            if (type.IsPrimitive || type.IsEnum || type.IsValueType && Placeholders.IsStandIn(type)) return v;
             if (depth > 6) return v;
             if (v is Array arr)
             {
@@ -305,12 +309,12 @@ namespace UnityEngine
                 foreach (var x in (IList)v) nl.Add(CopyValue(x, map, depth + 1));
                 return nl;
             }
-            if (!type.IsValueType && (type.IsDefined(typeof(SerializableAttribute), false) || IsStandIn(type)) && !(v is IEnumerable) && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+            if (!type.IsValueType && (type.IsDefined(typeof(SerializableAttribute), false) || Placeholders.IsStandIn(type)) && !(v is IEnumerable) && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
             {
                 if (map.TryGetValue(v, out var done)) return done;
                 var copy = Activator.CreateInstance(type, true);
                 map[v] = copy;
-                CopyAllFields(v, copy, map, IsStandIn(type));
+                CopyAllFields(v, copy, map, Placeholders.IsStandIn(type));
                 return copy;
             }
             return v;

@@ -212,6 +212,7 @@ namespace UnityEngine.SceneManagement
                 s_Active = s_Loaded.FirstOrDefault();
                 if (s_Active != null) activeSceneChanged?.Invoke(new Scene(old), new Scene(s_Active));
             }
+            Debug.Log($"[Engine] Scene unloaded: {data.name}");
             sceneUnloaded?.Invoke(new Scene(data));
         }
 
