@@ -1,7 +1,6 @@
 using UnityEngine;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public class PopoutTests
 {

@@ -1,0 +1,51 @@
+// Test helper: each test starts the game the way the host does, on a fresh world and data folder,
+// and drives it as a player would (clicks through the EventSystem, keys, the player loop).
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class GameTest : IDisposable
+{
+    protected readonly string DataFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+
+    protected GameTest()
+    {
+        Engine.LogToConsole = false;
+    }
+
+    /// <summary>Starts the game from its bootstrap scene and runs until the title scene is active.</summary>
+    protected void Boot()
+    {
+        Startup.Boot(DataFolder);
+        Assert.True(Engine.RunUntil(() => Bootstrapped, 20f), "the bootstrap did not reach the title");
+    }
+
+    protected static bool Bootstrapped => !Common.Bootstrapper.Loading && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "TitleScene";
+
+    protected static void Frames(int n = 1) { for (int i = 0; i < n; i++) Engine.Frame(); }
+
+    protected static void Until(Func<bool> condition, float seconds = 20f, string what = null)
+        => Assert.True(Engine.RunUntil(condition, seconds), what ?? "condition not reached");
+
+    protected static bool SceneLoaded(string name) => UnityEngine.SceneManagement.SceneManager.GetSceneByName(name).isLoaded;
+
+    protected static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>(true);
+
+    protected static void Click(Component target, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
+    {
+        var data = new PointerEventData(EventSystem.current) { button = button };
+        ExecuteEvents.Execute(target.gameObject, data, ExecuteEvents.pointerClickHandler);
+    }
+
+    protected static void NoExceptions() => Assert.True(Engine.Exceptions.Count == 0, string.Join("\n\n", Engine.Exceptions.Select(e => e.ToString())));
+
+    public void Dispose()
+    {
+        try { if (Directory.Exists(DataFolder)) Directory.Delete(DataFolder, true); } catch (IOException) { }
+    }
+}

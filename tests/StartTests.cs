@@ -1,0 +1,42 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class StartTests : GameTest
+{
+    [Fact]
+    public void BootReachesTheTitleWithTheBootstrapSceneUnloaded()
+    {
+        Boot();
+        Assert.True(SceneLoaded("TitleScene"));
+        Assert.False(SceneLoaded("Bootstrap"));
+        Assert.True(MainManager.PlatformHandler.Initialized);
+        Assert.IsType<Platforms.Handler.SteamHandler>(MainManager.PlatformHandler);
+        Assert.Equal(2, MainManager.Instance.playerDwarfs.Count);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void ANewClanIsStartedFromTheTitleThroughTheClanSelection()
+    {
+        Boot();
+        Click(Find<ButtonStartTitle>());
+        Until(() => SceneLoaded("ClanScene"));
+        Frames(2);
+
+        var banner = System.Array.Find(Object.FindObjectsOfType<BannerSlot>(), b => b.slotID == 1);
+        Click(banner.GetComponentInChildren<ButtonSelectClan>());
+        var difficulty = Find<DifficultyPopout>();
+        Assert.True(difficulty.gameObject.activeSelf);
+        difficulty.NormalButton();
+        var tutorial = Find<TutorialPopout>();
+        Assert.True(tutorial.gameObject.activeSelf);
+        tutorial.DeclineTutorial();
+        Until(() => SceneLoaded("EventScene"));
+
+        Assert.Equal(1, MainManager.Instance.saveSlotID);
+        Assert.Equal("Glory", SaveDataManager.Instance.GetModeForClan());
+        Assert.Equal(2, MainManager.Instance.playerDwarfs.Count);
+        NoExceptions();
+    }
+}
