@@ -2,18 +2,29 @@
 // objects that hold the game's managers for that scene. Their serialized references are blank
 // placeholders (the engine stand-in fills them); references between the managers are wired here.
 using System;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
 public static partial class Scenes
 {
-    /// <summary>Builds a scene through the method Build&lt;scene name&gt; of this class (one file per scene area).</summary>
+    /// <summary>The main canvas of the scene being built, for the parts that add to it.</summary>
+    internal static Canvas SceneCanvas;
+
+    /// <summary>
+    /// Builds a scene through the method Build&lt;scene name&gt; of this class (a view only, when there
+    /// is none), then the parts Build&lt;scene name&gt;_&lt;part&gt; in name order (one file per scene area).
+    /// </summary>
     public static void Build(Scene scene)
     {
-        var build = typeof(Scenes).GetMethod("Build" + scene.name, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
+        const BindingFlags flags = BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
+        SceneCanvas = null;
+        var build = typeof(Scenes).GetMethod("Build" + scene.name, flags);
         if (build != null) build.Invoke(null, null);
-        else Debug.LogWarning($"[Host] no objects known for scene {scene.name}");
+        else if (scene.buildIndex > 0) View();
+        foreach (var part in typeof(Scenes).GetMethods(flags).Where(m => m.Name.StartsWith("Build" + scene.name + "_")).OrderBy(m => m.Name, StringComparer.Ordinal))
+            part.Invoke(null, null);
     }
 
     /// <summary>A scene object with component T under the given parent (null: a root), wired like a scene file would.</summary>
@@ -41,7 +52,7 @@ public static partial class Scenes
         var canvas = Make<Canvas>("Canvas");
         canvas.tag = "MainCanvas";
         canvas.worldCamera = camera;
-        return canvas;
+        return SceneCanvas = canvas;
     }
 
     static void BuildBootstrap()
