@@ -69,6 +69,9 @@ namespace UnityEngine
         /// <summary>A prefab: an object outside every scene that gets no messages until it is instantiated; a placeholder like other missing content.</summary>
         public static GameObject CreatePrefab(string name) => Placeholders.NewPlaceholderObject(name, null, true, 0);
 
+        /// <summary>Says that the host built all the game scripts of this scene object or prefab (and its clones): it still answers missing engine parts (art, sound) blank, but no game script it lacks.</summary>
+        public static void MarkScriptsComplete(GameObject go) => go.m_ScriptsComplete = true;
+
         /// <summary>A child object of a scene object or a prefab (a prefab's children are part of the prefab).</summary>
         public static GameObject AddChild(GameObject parent, string name)
         {

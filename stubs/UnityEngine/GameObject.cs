@@ -17,6 +17,7 @@ namespace UnityEngine
         internal bool m_IsAsset;            // a prefab: not in any scene, gets no messages
         internal bool m_IsPlaceholder;      // missing content: answers lacking components and children
         internal int m_PlaceholderDepth;
+        internal bool m_ScriptsComplete;    // built by the host with all its game scripts: answers only engine parts blank
         private Transform m_Transform;
         private string m_Tag = "Untagged";
         private int m_Layer;
@@ -116,7 +117,7 @@ namespace UnityEngine
             {
                 var concrete = type.IsInterface ? Placeholders.ConcreteTypeFor(type) : type;
                 // Asked for on demand, it is filled as a fresh piece of content (its depth starts over).
-                if (concrete != null) c = AddFilledComponent(concrete, 0, null, true);
+                if (concrete != null && !(m_ScriptsComplete && !Placeholders.IsStandIn(concrete))) c = AddFilledComponent(concrete, 0, null, true);
             }
             return c;
         }

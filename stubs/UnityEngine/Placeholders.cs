@@ -60,6 +60,10 @@ namespace UnityEngine
         {
             if (f.IsStatic || f.IsInitOnly || f.IsLiteral) return false;
             if (f.IsDefined(typeof(NonSerializedAttribute))) return false;
+            // The engine does not serialize dictionaries, sets or queues: such a field keeps what its
+            // initializer gives (a clone gets its own), only List<T> and arrays are serialized.
+            var t = f.FieldType;
+            if (t.IsGenericType && t.GetGenericTypeDefinition() != typeof(List<>) && typeof(IEnumerable).IsAssignableFrom(t)) return false;
             if (f.IsPublic) return true;
             return f.IsDefined(typeof(SerializeField)) || f.IsDefined(typeof(SerializeReference));
         }
@@ -230,6 +234,7 @@ namespace UnityEngine
             go.tag = src.tag; go.layer = src.layer;
             go.m_IsPlaceholder = src.m_IsPlaceholder;
             go.m_PlaceholderDepth = src.m_PlaceholderDepth;
+            go.m_ScriptsComplete = src.m_ScriptsComplete;
             map[src] = go;
             var st = src.transform; var dt = go.transform;
             map[st] = dt;
