@@ -3,10 +3,19 @@
 // everything else on them is a blank placeholder, as the engine stand-in answers it.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
-public static class Prefabs
+public static partial class Prefabs
 {
+    /// <summary>
+    /// Engine.PrefabHook: shapes a prefab that Resources.Load makes for a path through the method of
+    /// this class named after the path ('/' as '_', e.g. Prefabs_QuitPopout), one per prefab, in the
+    /// file of the area that needs it.
+    /// </summary>
+    public static void Shape(string path, GameObject prefab)
+        => typeof(Prefabs).GetMethod(path.Replace('/', '_'), BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)?.Invoke(null, new object[] { prefab });
+
     /// <summary>A character prefab carrying outfitter T with an animator/renderer pair for every role.</summary>
     public static GameObject Character<T>(string name) where T : DwarfOutfitter
     {

@@ -1,4 +1,7 @@
-// ClanScene: the six save-slot banners on two pages, their popouts, and the clan panel's buttons.
+// ClanScene: the six save-slot banners on two pages, their popouts (difficulty with its mode, Eternal
+// and free black-market buttons, tutorial, retire, rename with its name field), and the clan panel's
+// buttons. Other areas add their parts (BuildClanScene_<Part>).
+using TMPro;
 using UnityEngine;
 
 public static partial class Scenes
@@ -17,8 +20,15 @@ public static partial class Scenes
 
         var tutorial = Make<TutorialPopout>("TutorialPopout", canvas);
         var difficulty = Make<DifficultyPopout>("DifficultyPopout", canvas, ("tutorialPopout", (object)tutorial.gameObject));
+        foreach (var mode in new[] { "EASY", "NORMAL", "HARD" }) Make<ButtonDifficultyClan>("Button" + mode, difficulty, ("buttonName", (object)mode));
+        Make<ButtonEternalClan>("ButtonEternalClan", difficulty);
+        Make<ButtonBlackMarketClan>("ButtonBlackMarketClan", difficulty);
         var retire = Make<RetirePopout>("RetirePopout", canvas);
-        var rename = Make<RenameClanPopout>("RenameClanPopout", canvas);
+        // The name field hands the name on when its edit ends.
+        var input = Make<TMP_InputField>("ClanNameInputField", canvas);
+        var rename = Make<RenameClanPopout>("RenameClanPopout", canvas, ("inputFieldRef", (object)input));
+        input.transform.SetParent(rename.transform, false);
+        input.onEndEdit.AddListener(rename.HandleStringInput);
         for (int slot = 1; slot <= 6; slot++)
         {
             var banner = Make<BannerSlot>("BannerSlot" + slot, slot <= 3 ? group1 : group2, ("slotID", (object)slot),

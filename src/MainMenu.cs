@@ -225,9 +225,8 @@ public class MainMenu : MonoBehaviour {
     }
 
     public void OpenSteamURL () {
-        // Uses the Steam overlay when the platform layer has started; otherwise it opens the
-        // system browser.
-        if (MainManager.PlatformHandler.Initialized) {
+        // Uses the Steam overlay while Steam is running; otherwise it opens the system browser.
+        if (SteamManager.Initialized) {
             Steamworks.SteamFriends.ActivateGameOverlayToWebPage("https://store.steampowered.com/app/YOUR_STEAM_APP_ID?utm_source=demo&utm_medium=overlay");
         }
         else {

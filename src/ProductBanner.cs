@@ -11,8 +11,8 @@ public class ProductBanner : MonoBehaviour
 
     public void OpenProductPage()
     {
-        // The overlay is used only for Steam products with an initialized platform handler.
-        if (isSteamProduct && MainManager.PlatformHandler.Initialized)
+        // The overlay is used only for Steam products while Steam is running.
+        if (isSteamProduct && SteamManager.Initialized)
         {
             SteamFriends.ActivateGameOverlayToWebPage(bannerURL);
             return;

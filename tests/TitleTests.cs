@@ -1,0 +1,195 @@
+// Areas A, B and R: the title (idle gems, clan selection, credits, patch notes, links), the clan
+// banners (new clan, continue, rename, retire) and the pause menu (open/close, return, retire, quit).
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class TitleTests : GameTest
+{
+    static MainManager Mm => MainManager.Instance;
+
+    /// <summary>A left click on the screen where the given world point shows.</summary>
+    static void ClickAt(Vector3 world)
+    {
+        Input.SetMousePosition(Camera.main.WorldToScreenPoint(world));
+        Input.Press(KeyCode.Mouse0);
+        Frames();
+        Input.Release(KeyCode.Mouse0);
+        Frames();
+    }
+
+    static void OpenClans()
+    {
+        Click(Find<ButtonStartTitle>());
+        Until(() => SceneLoaded("ClanScene"));
+        Frames(2);
+    }
+
+    static BannerSlot Banner(int slot) => System.Array.Find(Object.FindObjectsOfType<BannerSlot>(true), b => b.slotID == slot);
+
+    /// <summary>From the title: a new Glory clan in slot 1, tutorial declined, into the run.</summary>
+    static void StartRun()
+    {
+        OpenClans();
+        Click(Banner(1).GetComponentInChildren<ButtonSelectClan>());
+        Find<DifficultyPopout>().NormalButton();
+        Find<TutorialPopout>().DeclineTutorial();
+        Until(() => SceneLoaded("EventScene"));
+    }
+
+    static void OpenPause()
+    {
+        SceneControlManager.Instance.LoadOrUnloadPauseMenu();
+        Until(() => SceneLoaded("PauseMenu"));
+    }
+
+    [Fact]
+    public void GemsCollectedOnTheTitleAreGrantedWhenLeavingIt()
+    {
+        Boot();
+        int before = SaveDataManager.Instance.globalData.gems;
+        // Clicks the marching dwarves that carry gems until one drops its chest, then opens the chest.
+        IdleGemChest chest = null;
+        Until(() =>
+        {
+            chest = Find<IdleGemChest>();
+            var dwarf = Object.FindObjectsOfType<DwarfControllerTitle>().FirstOrDefault(d => d.gemAmount > 0 && Mathf.Abs(d.transform.position.x) < 4f);
+            if (chest == null && dwarf != null) ClickAt(dwarf.transform.position);
+            return chest != null;
+        }, 1200f, "no gem chest dropped");
+        int gems = chest.gemAmount;
+        Engine.Run(1f);
+        ClickAt(chest.transform.position);
+        Engine.Run(2f);
+        Click(Find<ButtonStartTitle>());
+        Until(() => SceneLoaded("ClanScene"));
+        Assert.True(gems > 0);
+        Assert.Equal(before + gems, SaveDataManager.Instance.globalData.gems);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void ClanSelectionPagesThroughTheBannersAndGoesBack()
+    {
+        Boot();
+        OpenClans();
+        Assert.True(Banner(1).gameObject.activeInHierarchy);
+        Assert.False(Banner(4).gameObject.activeInHierarchy);
+        Click(Find<ButtonNextClan>());
+        Assert.True(Banner(4).gameObject.activeInHierarchy);
+        Assert.False(Banner(1).gameObject.activeInHierarchy);
+        Click(Find<ButtonPrevClan>());
+        Assert.True(Banner(1).gameObject.activeInHierarchy);
+        Find<ButtonsClan>().BackButton();
+        Until(() => !SceneLoaded("ClanScene"));
+        Assert.True(SceneLoaded("TitleScene"));
+        NoExceptions();
+    }
+
+    [Fact]
+    public void CreditsPatchNotesAndLinks()
+    {
+        Boot();
+        var notes = Find<PatchNotes>();
+        Until(() => notes.gameObject.activeSelf, 5f, "unread patch notes did not open");
+        Assert.Contains("Patch v2.1.0", notes.patchNoteText.text);
+        Click(Find<ButtonPatchNotesTitle>());
+        Assert.False(notes.gameObject.activeSelf);
+
+        var start = Find<ButtonStartTitle>().gameObject;
+        Click(Find<ButtonCreditsTitle>());
+        var credits = Find<RollingCredits>().gameObject;
+        Assert.True(credits.activeSelf);
+        Assert.False(start.activeSelf);
+        Until(() => !credits.activeSelf, 40f, "the credits did not close at their end");
+        Assert.True(start.activeSelf);
+
+        Click(Find<ButtonCommunityTitle>());
+        Find<ProductBanner>().OpenProductPage();
+        Assert.Equal(2, Engine.OpenedUrls.Count);
+
+        // Read notes stay closed on the next start.
+        Boot();
+        Frames(30);
+        Assert.False(Find<PatchNotes>().gameObject.activeSelf);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void ANewClanTakesOnlyTheUnlockedModes()
+    {
+        Boot();
+        SaveDataManager.Instance.globalData.unlockedFunctionalities.Add("BLACK_MARKET_FREE");
+        OpenClans();
+        Click(Banner(2).GetComponentInChildren<ButtonSelectClan>());
+        Frames();
+        Click(Find<ButtonEternalClan>());
+        Click(Find<ButtonBlackMarketClan>());
+        Find<DifficultyPopout>().HardButton();
+        Find<TutorialPopout>().DeclineTutorial();
+        Until(() => SceneLoaded("EventScene"));
+        Assert.Equal(MainManager.BattleMode.Card, Mm.battleMode);
+        Assert.Equal(MainManager.BlackMarketMode.Free, Mm.blackMarketMode);
+        Assert.Equal(0, (int)Mm.season);
+        Assert.Equal("Death", SaveDataManager.Instance.GetModeForClan());
+        NoExceptions();
+    }
+
+    [Fact]
+    public void ASavedClanContinuesWhereItWasLeft()
+    {
+        Boot();
+        StartRun();
+        Mm.level = 7;
+        OpenPause();
+        Find<PauseMenu>().ReturnToMainButton();
+        Until(() => Bootstrapped && SceneLoaded("TitleScene") && !SceneLoaded("EventScene"));
+        Boot();
+        OpenClans();
+        Click(Banner(1).GetComponentInChildren<ButtonSelectClan>());
+        Until(() => SceneLoaded("EventScene"));
+        Assert.Equal(7, (int)Mm.level);
+        Assert.Equal(1, Mm.saveSlotID);
+        Assert.Equal(2, Mm.playerDwarfs.Count);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void ABannerFallsBackToTheBackupWhenTheChecksumDoesNotMatch()
+    {
+        Boot();
+        StartRun();
+        Mm.level = 5;
+        SaveDataManager.Instance.SaveProgress();
+        Mm.level = 6;
+        SaveDataManager.Instance.SaveProgress();
+        File.Delete(Path.Combine(DataFolder, "checksumData_1.save"));
+        Boot();
+        OpenClans();
+        Click(Banner(1).GetComponentInChildren<ButtonSelectClan>());
+        Until(() => SceneLoaded("EventScene"));
+        Assert.Equal(5, (int)Mm.level);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void AClanIsRenamedFromItsBanner()
+    {
+        Boot();
+        OpenClans();
+        Click(Banner(3).GetComponentInChildren<ButtonRenameClan>());
+        Frames(3);
+        Input.SetInputString(new string('\b', 30) + "Ironhold");
+        Frames();
+        Input.SetInputString("");
+        Input.Press(KeyCode.Return);
+        Frames();
+        Input.Release(KeyCode.Return);
+        Input.Press(KeyCode.Return);
+        Frames();
+        Assert.False(Find<RenameClanPopout>().gameObject.activeSelf);
+        Assert.Equal("Ironhold", SaveDataManager.Instance.playerSettings.clanNames[2]);
+        NoExceptions();
+    }
+}
