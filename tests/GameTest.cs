@@ -21,6 +21,8 @@ public abstract class GameTest : IDisposable
     /// <summary>Starts the game from its bootstrap scene and runs until the title scene is active.</summary>
     protected void Boot()
     {
+        // A fresh process: no quit confirmed yet (the game keeps it in a static).
+        typeof(SceneControlManager).GetField("_isQuitting", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, false);
         Startup.Boot(DataFolder);
         Assert.True(Engine.RunUntil(() => Bootstrapped, 20f), "the bootstrap did not reach the title");
     }
