@@ -17,12 +17,7 @@ public class ButtonsResultScene :MonoBehaviour
 
 		SoundManager.Instance.PlayMenuTheme();
         if(MainManager.Instance.BattleClear()) {
-			// Mythril and loot are kept only on a clear; each key must already exist in
-			// mythrilAmount or the indexer throws.
-			foreach(KeyValuePair<string, int> mythril in MainManager.Instance.lootMythril) {
-				MainManager.Instance.mythrilAmount[mythril.Key] += mythril.Value;
-			}
-			MainManager.Instance.AddLootToInventory();
+			// UIManager.Start already put the loot and mythril away.
 			SceneManager.LoadScene(SceneControlManager.EVENT_ID);
         }
         else {
