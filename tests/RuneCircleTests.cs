@@ -1,0 +1,97 @@
+// Rune circle (jobs 39–48): opened from the clan selection, driven by clicks on its arms, slots,
+// runes and buttons.
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+public class RuneCircleTests : GameTest
+{
+    /// <summary>A player who has unlocked the runes hall and holds the given gems opens the rune circle of slot 1's clan (at the given level) from the clan selection.</summary>
+    void OpenRuneCircle(int gems, int level = 1)
+    {
+        Boot();
+        SaveDataManager.Instance.GetGameData(1).level = level;
+        SaveDataManager.Instance.globalData.unlockedHalls.Add("runes");
+        SaveDataManager.Instance.globalData.gems = gems;
+        Click(Find<ButtonStartTitle>());
+        Until(() => SceneLoaded("ClanScene"));
+        Frames(2);
+        Click(System.Array.Find(Object.FindObjectsOfType<BannerSlot>(), b => b.slotID == 1).GetComponentInChildren<ButtonRunesClan>());
+        Until(() => SceneLoaded("RuneCircleScene") && !SceneLoaded("ClanScene"));
+        Frames(2);
+    }
+
+    static RuneArm Arm(RuneArmProperty property) => Object.FindObjectsOfType<RuneArm>().Single(a => a.property == property);
+
+    [Fact]
+    public void TheRuneCircleOpensFromTheClanSelectionShowsItsSummaryAndSavesOnClose()
+    {
+        OpenRuneCircle(10);
+        Assert.Equal("Block", Object.FindObjectsOfType<RuneSlot>().Single(s => s.id == 0).rune.title);
+        Click(Arm(RuneArmProperty.Stamina));
+        Click(Find<ButtonSummaryRunes>());
+        Frames(30);
+        var summary = Find<SummaryPopout>();
+        Assert.True(summary.gameObject.activeSelf);
+        Assert.Contains("+1", summary.infoLeftText.text);
+
+        Click(Find<BackButtonRunes>());
+        Until(() => SceneLoaded("ClanScene") && !SceneLoaded("RuneCircleScene"));
+        Assert.Equal(9, SaveDataManager.Instance.globalData.gems);
+        Assert.Equal(1, SaveDataManager.Instance.GetSlotRuneData(1).runeArmInvestments[RuneArmProperty.Stamina]);
+        NoExceptions();
+    }
+
+    static T Circle<T>(System.Func<T, bool> which) where T : Component => Object.FindObjectsOfType<T>().Single(which);
+
+    [Fact]
+    public void RunePointsAreSpentOnArmsSlotsAndAdvancedClassesWithGemsCoveringTheShortfall()
+    {
+        OpenRuneCircle(520);
+        for (int i = 0; i < 15; i++) { Click(Arm(RuneArmProperty.Stamina)); Click(Arm(RuneArmProperty.Wisdom)); }
+        Click(Circle<RuneUpgradeButton>(b => b.id == 0));
+        Click(Circle<AdvancedClassButton>(b => b.profession == Profession.Paladin));
+        var manager = RuneCircleManager.Instance;
+        Assert.Equal((0, 520, 520, 0), (manager.gems, manager.totalRunePoints, manager.investedRunePoints, manager.availableRunePoints));
+
+        Click(Find<BackButtonRunes>());
+        Until(() => SceneLoaded("ClanScene"));
+        var saved = SaveDataManager.Instance.GetSlotRuneData(1);
+        Assert.Equal((15, 15, 1, true), (saved.runeArmInvestments[RuneArmProperty.Stamina], saved.runeArmInvestments[RuneArmProperty.Wisdom],
+            saved.investedRuneSlotPoints[0], saved.professionsUnlocked[Profession.Paladin]));
+        NoExceptions();
+    }
+
+    [Fact]
+    public void ANewClanRefundsPointsByRightClickAndResetsTheCircleButAClanUnderWayCannot()
+    {
+        OpenRuneCircle(6);
+        var stamina = Arm(RuneArmProperty.Stamina);
+        for (int i = 0; i < 3; i++) Click(stamina);
+        Click(stamina, PointerEventData.InputButton.Right);
+        Assert.Equal((2, 3), (stamina.GetInvestedPoints(), RuneCircleManager.Instance.availableRunePoints));
+        Click(stamina);
+        Assert.Equal((3, 0, 0), (stamina.GetInvestedPoints(), RuneCircleManager.Instance.availableRunePoints, RuneCircleManager.Instance.gems));
+
+        Click(Find<ButtonResetRunes>());
+        Click(Circle<UnityEngine.UI.Button>(b => b.name == "ConfirmReset"));
+        Assert.Equal((0, 6), (stamina.GetInvestedPoints(), RuneCircleManager.Instance.availableRunePoints));
+        NoExceptions();
+    }
+
+    [Fact]
+    public void AClanUnderWayGetsNoRefundAndNoUpgradeItsPointsAndGemsCannotPay()
+    {
+        OpenRuneCircle(1, level: 2);
+        var stamina = Arm(RuneArmProperty.Stamina);
+        Click(stamina);
+        Click(stamina);
+        Assert.Equal("INFO_MESSAGE_NOT_ENOUGH_GEMS", InfoMessageManager.Instance.LastMessageKey);
+        Click(stamina, PointerEventData.InputButton.Right);
+        Assert.Equal((1, 0, 0), (stamina.GetInvestedPoints(), RuneCircleManager.Instance.availableRunePoints, RuneCircleManager.Instance.gems));
+        Assert.False(Find<ButtonResetRunes>().gameObject.activeSelf);
+        NoExceptions();
+    }
+}
