@@ -51,11 +51,13 @@ public static partial class Scenes
         var slot = Engine.AddChild(slotPrefab, "Rune");
         Engine.AddTo<UIRuneSlot>(slot, ("borderImage", (object)Engine.AddChild(slot, "Border").AddComponent<Image>()), ("lockImageObject", (object)Engine.AddChild(slot, "Lock")));
         var inventory = Make<UIRuneInventory>("UIRuneInventory", inventoryPanel, ("slotPrefab", (object)slotPrefab));
+        inventory.slotPanel = Group("Slots", inventory);
 
         var selectablePrefab = Engine.CreatePrefab("SelectableRune");
         Engine.AddTo<SelectableRune>(selectablePrefab, ("borderImage", (object)Engine.AddChild(selectablePrefab, "Border").AddComponent<Image>()),
             ("spriteImage", (object)Engine.AddChild(selectablePrefab, "Sprite").AddComponent<Image>()));
         var selection = Make<RuneSelectionPanel>("RuneSelectionPanel", canvas, ("runePrefab", (object)selectablePrefab), ("buyRunePopout", (object)buyPopout));
+        selection.runePanel = Group("Runes", selection);
         selection.gameObject.AddComponent<CloseableWindow>().iconGemClose = close;
         selection.gameObject.SetActive(false);
 

@@ -94,4 +94,51 @@ public class RuneCircleTests : GameTest
         Assert.False(Find<ButtonResetRunes>().gameObject.activeSelf);
         NoExceptions();
     }
+
+    /// <summary>The icon of the selection panel showing the given rune (of the given profession, where it has variations).</summary>
+    static SelectableRune Icon(string title, Profession? profession = null)
+    {
+        Frames(1);
+        return Circle<SelectableRune>(r => r.rune.title == title && (profession == null || r.rune.profession == profession));
+    }
+
+    [Fact]
+    public void ARuneIsSocketedFromTheSelectionButAPlacedUniqueRuneOrASupportRuneOfAClanUnderWayIsNot()
+    {
+        OpenRuneCircle(0, level: 2);
+        Click(Circle<RuneSlot>(s => s.id == 3));
+        Click(Icon("Plunder"));
+        Assert.Equal("INFO_MESSAGE_SUPPORT_RUNE_CANNOT_CHANGE", InfoMessageManager.Instance.LastMessageKey);
+        var slot = Circle<RuneSlot>(s => s.id == 6);
+        Click(slot);
+        Click(Icon("Protection"));
+        Assert.Equal("INFO_MESSAGE_UNIQUE_RUNE_ALREADY_PLACED", InfoMessageManager.Instance.LastMessageKey);
+        Assert.Equal("Vampiric", slot.rune.title);
+
+        Click(Icon("Solace: Freeze"));
+        Click(Icon("Solace: Freeze", Profession.Knight));
+        Assert.Equal("INFO_MESSAGE_NOT_ENOUGH_GEMS", InfoMessageManager.Instance.LastMessageKey);
+        Click(Icon("Solace: Freeze", Profession.All));
+        Assert.Equal(("Solace: Freeze", "Gold Rush"), (slot.rune.title, Circle<RuneSlot>(s => s.id == 3).rune.title));
+        Click(Find<BackButtonRunes>());
+        Until(() => SceneLoaded("ClanScene"));
+        Assert.Equal("Solace: Freeze", SaveDataManager.Instance.GetSlotRuneData(1).activeRunes[6].title);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void ARuneIsBoughtWithGemsOnlyWhenTheyCoverItsPrice()
+    {
+        OpenRuneCircle(39);
+        Click(Circle<RuneSlot>(s => s.id == 0));
+        Click(Icon("Frostborn"));
+        Find<BuyRunePopout>().ConfirmBuy();
+        Assert.Equal(9, RuneCircleManager.Instance.gems);
+        Assert.Contains(SaveDataManager.Instance.GetSlotRuneData(1).inventoryRunes, r => r.title == "Frostborn");
+        Click(Icon("Iron Blood"));
+        Click(Icon("Iron Blood", Profession.Knight));
+        Assert.Equal("INFO_MESSAGE_NOT_ENOUGH_GEMS", InfoMessageManager.Instance.LastMessageKey);
+        Assert.Equal(9, RuneCircleManager.Instance.gems);
+        NoExceptions();
+    }
 }
