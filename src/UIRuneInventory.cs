@@ -54,8 +54,18 @@ public class UIRuneInventory : MonoBehaviour
         headlineText.text = _originalHeadline;
     }
 
+    /// <summary>
+    /// Shows a page of the owned runes that sit in no slot of the circle (placementPosition -1),
+    /// 20 to a page.
+    /// </summary>
     public void LoadRuneSlots(int storagePage)
     {
+        List<Rune> runes = RuneCircleManager.Instance.inventoryRunes.FindAll(r => r.placementPosition == -1);
+        for (int i = 0; i < uIRuneSlots.Count; i++)
+        {
+            int index = storagePage * uIRuneSlots.Count + i;
+            UpdateSlot(i, index < runes.Count ? runes[index] : null);
+        }
     }
 
     public void UpdateSlot(int slot, Rune rune)

@@ -141,4 +141,33 @@ public class RuneCircleTests : GameTest
         Assert.Equal(9, RuneCircleManager.Instance.gems);
         NoExceptions();
     }
+
+    [Fact]
+    public void ARuneFromTheInventoryIsSoldForThreeQuartersOfItsPriceUnlessItIsLocked()
+    {
+        OpenRuneCircle(30);
+        Click(Circle<RuneSlot>(s => s.id == 0));
+        Click(Icon("Frostborn"));
+        Find<BuyRunePopout>().ConfirmBuy();
+        Click(Find<RuneInventoryButton>());
+        Frames(2);
+        var slot = Find<UIRuneInventory>().uIRuneSlots[0];
+        var target = slot.GetComponentInParent<TargetAreaUIRuneSlot>();
+        Assert.Equal("Frostborn", slot.rune.title);
+
+        Input.Press(KeyCode.LeftControl);
+        Click(target);
+        Input.Release(KeyCode.LeftControl);
+        Click(Find<ButtonSellRunes>());
+        Click(target);
+        Assert.Equal((true, 0), (slot.rune.locked, RuneCircleManager.Instance.gems));
+        Input.Press(KeyCode.LeftControl);
+        Click(target);
+        Input.Release(KeyCode.LeftControl);
+        Click(target);
+        Assert.Null(slot.rune);
+        Assert.Equal(22, RuneCircleManager.Instance.gems);
+        Assert.DoesNotContain(RuneCircleManager.Instance.inventoryRunes, r => r.title == "Frostborn");
+        NoExceptions();
+    }
 }
