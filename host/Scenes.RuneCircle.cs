@@ -69,7 +69,8 @@ public static partial class Scenes
         var missing = Popout<MissingRunesPopout>("MissingRunesPopout", canvas);
         var confirm = Popout<ConfirmPopout>("ConfirmPopout", canvas);
         var entryPrefab = Engine.CreatePrefab("RuneCircleLoadoutEntry");
-        Engine.AddTo<RuneCircleLoadoutEntry>(entryPrefab, ("_deleteButton", (object)Engine.AddChild(entryPrefab, "DeleteButton").AddComponent<Button>()));
+        Engine.AddTo<RuneCircleLoadoutEntry>(entryPrefab, ("_entryText", (object)Engine.AddChild(entryPrefab, "Text").AddComponent<TMPro.TextMeshPro>()),
+            ("_backgroundImage", (object)entryPrefab.AddComponent<Image>()), ("_deleteButton", (object)Engine.AddChild(entryPrefab, "DeleteButton").AddComponent<Button>()));
         var loadPanel = Make<LoadRuneCirclePanel>("LoadRuneCirclePanel", loadouts, ("runeCircleLoadoutEntryPrefab", (object)entryPrefab),
             ("closeableWindow", (object)loadouts), ("confirmPopoutRef", (object)confirm.gameObject), ("missingRunesPopoutRef", (object)missing));
         var saveName = Popout<SaveNamePopout>("SaveNamePopout", canvas, ("loadRuneCirclePanelRef", (object)loadPanel));

@@ -170,4 +170,105 @@ public class RuneCircleTests : GameTest
         Assert.DoesNotContain(RuneCircleManager.Instance.inventoryRunes, r => r.title == "Frostborn");
         NoExceptions();
     }
+
+    /// <summary>Opens the circle of a player with gems for all of it, buys every arm point, slot level and class, and opens the loadout window that this unlocks.</summary>
+    void OpenLoadoutsOfAFullCircle()
+    {
+        OpenRuneCircle(RuneCircleManager.MAX_RUNE_POINTS);
+        foreach (var arm in Object.FindObjectsOfType<RuneArm>()) for (int i = 0; i < 15; i++) Click(arm);
+        foreach (var button in Object.FindObjectsOfType<RuneUpgradeButton>()) for (int i = 0; i < 5; i++) Click(button);
+        foreach (var button in Object.FindObjectsOfType<AdvancedClassButton>()) Click(button);
+        Assert.Equal((300, RuneCircleManager.MAX_RUNE_POINTS), (RuneCircleManager.Instance.gems, RuneCircleManager.Instance.investedRunePoints));
+        Click(Find<LoadoutVisibility>());
+        Frames(2);
+    }
+
+    static SettingsButton LoadoutButton(string name) => Circle<SettingsButton>(b => b.buttonName == name);
+
+    static RuneCircleLoadoutEntry[] Entries() => Object.FindObjectsOfType<RuneCircleLoadoutEntry>();
+
+    [Fact]
+    public void AFullCircleIsSavedAsALoadoutUnderAValidName()
+    {
+        OpenLoadoutsOfAFullCircle();
+        Click(LoadoutButton("SAVE_RUNE_CIRCLE_LOADOUT"));
+        var popout = Find<SaveNamePopout>();
+        popout.inputFieldRef.text = "a/b";
+        Input.Press(KeyCode.Return);
+        Frames(1);
+        Input.Release(KeyCode.Return);
+        Assert.Equal("INFO_MESSAGE_FILENAME_INVALID", InfoMessageManager.Instance.LastMessageKey);
+        popout.inputFieldRef.text = "Full";
+        Input.Press(KeyCode.Return);
+        Frames(1);
+        Assert.False(popout.gameObject.activeSelf);
+        Assert.True(File.Exists(Path.Combine(DataFolder, "runeCircleLoadouts", "Full.save")));
+        Assert.Equal("Full", Entries().Single().GetComponentInChildren<TMPro.TMP_Text>().text);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void ALoadoutIsLoadedWithAReportOfTheRunesNoLongerOwnedAndIsDeleted()
+    {
+        OpenLoadoutsOfAFullCircle();
+        var slot = Circle<RuneSlot>(s => s.id == 0);
+        Click(slot);
+        Click(Icon("Frostborn"));
+        Find<BuyRunePopout>().ConfirmBuy();
+        Click(Icon("Frostborn"));
+        Click(LoadoutButton("SAVE_RUNE_CIRCLE_LOADOUT"));
+        Find<SaveNamePopout>().inputFieldRef.text = "A";
+        Find<SaveNamePopout>().NewNameOK();
+        Click(Find<RuneInventoryButton>());
+        Click(Find<ButtonSellRunes>());
+        Frames(2);
+        Click(Find<UIRuneInventory>().uIRuneSlots[0].GetComponentInParent<TargetAreaUIRuneSlot>());
+        Assert.Equal("Frostborn", slot.rune.title);
+
+        Click(Entries().Single());
+        Frames(30);
+        Assert.Equal("Block", slot.rune.title);
+        Assert.Contains("Frostborn", Find<MissingRunesPopout>().infoText.text);
+        Assert.False(Find<LoadRuneCirclePanel>().gameObject.activeInHierarchy);
+        Assert.Equal(RuneCircleManager.MAX_RUNE_POINTS, RuneCircleManager.Instance.investedRunePoints);
+
+        Click(Find<LoadoutVisibility>());
+        Frames(2);
+        Click(Entries().Single(), PointerEventData.InputButton.Right);
+        Find<ConfirmPopout>().Confirm();
+        Frames(1);
+        Assert.False(File.Exists(Path.Combine(DataFolder, "runeCircleLoadouts", "A.save")));
+        Assert.Equal(LocalizationManager.Instance.GetLocalizedString("Main Menu", "NO_DATA_FOUND"), Entries().Single().GetComponentInChildren<TMPro.TMP_Text>().text);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void ACircleExportedAsAStringIsImportedBackButAStringThatIsNoCircleIsRefused()
+    {
+        OpenLoadoutsOfAFullCircle();
+        Click(LoadoutButton("EXPORT_RUNE_CIRCLE_LOADOUT"));
+        var export = Find<ExportDataStringPopout>();
+        export.CopyToClipboard();
+        Assert.Equal(export.inputField.text, GUIUtility.systemCopyBuffer);
+        Assert.Contains("Vampiric", System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String(GUIUtility.systemCopyBuffer)));
+        var slot = Circle<RuneSlot>(s => s.id == 6);
+        Click(slot);
+        Click(Icon("Solace: Freeze"));
+        Click(Icon("Solace: Freeze", Profession.All));
+        Assert.Equal("Solace: Freeze", slot.rune.title);
+
+        Click(LoadoutButton("IMPORT_RUNE_CIRCLE_LOADOUT"));
+        var import = Find<ImportDataStringPopout>();
+        import.PasteFromClipboard();
+        import.LoadFromString();
+        Assert.Equal("Vampiric", slot.rune.title);
+        Assert.Equal("Vampiric", SaveDataManager.Instance.GetSlotRuneData(1).activeRunes[6].title);
+        Click(Find<LoadoutVisibility>());
+        Frames(2);
+        Click(LoadoutButton("IMPORT_RUNE_CIRCLE_LOADOUT"));
+        import.transferField.text = "no circle";
+        import.LoadFromString();
+        Assert.Equal("INFO_MESSAGE_CANNOT_DO_THAT", InfoMessageManager.Instance.LastMessageKey);
+        NoExceptions();
+    }
 }
