@@ -23,13 +23,16 @@ public class RuneCircleTests : GameTest
         Frames(2);
     }
 
-    static RuneArm Arm(RuneArmProperty property) => Object.FindObjectsOfType<RuneArm>().Single(a => a.property == property);
+    /// <summary>The one active object of the circle's scene with component T that fits.</summary>
+    static T Circle<T>(System.Func<T, bool> which) where T : Component => Object.FindObjectsOfType<T>().Single(which);
+
+    static RuneArm Arm(RuneArmProperty property) => Circle<RuneArm>(a => a.property == property);
 
     [Fact]
     public void TheRuneCircleOpensFromTheClanSelectionShowsItsSummaryAndSavesOnClose()
     {
         OpenRuneCircle(10);
-        Assert.Equal("Block", Object.FindObjectsOfType<RuneSlot>().Single(s => s.id == 0).rune.title);
+        Assert.Equal("Block", Circle<RuneSlot>(s => s.id == 0).rune.title);
         Click(Arm(RuneArmProperty.Stamina));
         Click(Find<ButtonSummaryRunes>());
         Frames(30);
@@ -43,8 +46,6 @@ public class RuneCircleTests : GameTest
         Assert.Equal(1, SaveDataManager.Instance.GetSlotRuneData(1).runeArmInvestments[RuneArmProperty.Stamina]);
         NoExceptions();
     }
-
-    static T Circle<T>(System.Func<T, bool> which) where T : Component => Object.FindObjectsOfType<T>().Single(which);
 
     [Fact]
     public void RunePointsAreSpentOnArmsSlotsAndAdvancedClassesWithGemsCoveringTheShortfall()

@@ -1,0 +1,32 @@
+// Formation (job 51): the active formation chosen in the FormationScene of a run.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class FormationTests : GameTest
+{
+    [Fact]
+    public void TheActiveFormationIsChosenInTheFormationScene()
+    {
+        Boot();
+        Click(Find<ButtonStartTitle>());
+        Until(() => SceneLoaded("ClanScene"));
+        Frames(2);
+        Click(System.Array.Find(Object.FindObjectsOfType<BannerSlot>(), b => b.slotID == 1).GetComponentInChildren<ButtonSelectClan>());
+        Find<DifficultyPopout>().NormalButton();
+        Find<TutorialPopout>().DeclineTutorial();
+        Until(() => SceneLoaded("EventScene"));
+        SceneControlManager.Instance.NavigateScene(NavigationOption.Formation);
+        Until(() => SceneLoaded("FormationScene"));
+        Frames(2);
+        var group = Find<ActiveFormationGroup>();
+        Assert.Equal(MainManager.ActiveFormation.FreeForAll, group.selectedButton.activeFormation);
+
+        Click(group.formationButtons.Single(b => b.activeFormation == MainManager.ActiveFormation.Phalanx));
+        Assert.Equal(MainManager.ActiveFormation.Phalanx, MainManager.Instance.activeFormation);
+        Assert.Equal(group.buttonActive, group.selectedButton.background.sprite);
+        Input.Press(KeyCode.Escape);
+        Until(() => !SceneLoaded("FormationScene"));
+        NoExceptions();
+    }
+}
