@@ -145,8 +145,9 @@ namespace UnityEngine
             string n = CleanName(fieldName);
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
-                bool asAsset = LooksLikePrefab(fieldName) || owner.gameObject.m_IsAsset;
-                var go = NewPlaceholderObject(n, owner.gameObject, asAsset, depth);
+                // A field naming a prefab refers to a prefab of its own; any other reference is part of
+                // its owner (in a prefab, a part of the prefab that each instance gets its own copy of).
+                var go = LooksLikePrefab(fieldName) ? NewPlaceholderObject(n, null, true, depth) : NewPlaceholderObject(n, owner.gameObject, owner.gameObject.m_IsAsset, depth);
                 if (type == typeof(GameObject)) return go;
                 if (type == typeof(Transform) || type == typeof(RectTransform)) return go.transform;
                 var concrete = ConcreteTypeFor(type);
@@ -160,8 +161,8 @@ namespace UnityEngine
             var go = new GameObject(name, owner?.m_Scene ?? World.CurrentTargetScene(), asAsset);
             go.m_IsPlaceholder = true;
             go.m_PlaceholderDepth = depth;
-            go.m_ActiveSelf = asAsset || owner == null;
-            if (!asAsset && owner != null && !owner.m_IsAsset) go.transform.SetParent(owner.transform, false);
+            go.m_ActiveSelf = owner == null;
+            if (owner != null) go.transform.SetParent(owner.transform, false);
             return go;
         }
 
