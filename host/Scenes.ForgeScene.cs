@@ -1,0 +1,79 @@
+// ForgeScene (an overlay on the EventScene): the forge manager with its anvil and three ingredient
+// slots, the hammer, the upgrade panel with its three modifier cards, the mythril panel, the
+// inventory grid, the carried item ("SelectedItem"), and the recipe and help popouts.
+using UnityEngine;
+using UnityEngine.UI;
+using Platforms.Ui;
+
+public static partial class Scenes
+{
+    static void BuildForgeScene()
+    {
+        var canvas = View();
+        var layer = Make<NavigationLayer>("Forge", canvas);
+        Make<UIItemStorage>("SelectedItem", canvas);
+        var forgePanel = Group("ForgePanel", layer);
+        var upgradePanel = Group("UpgradePanel", layer, false);
+        var animationPanel = Group("AnimationPanel", layer, false);
+
+        // The four forge slots: a target area (the selectable the pointer hits) holding the slot.
+        UIItemForge Slot(string name, bool ingredient) =>
+            Make<UIItemForge>(name, Make<TargetAreaUIItemForge>(name + "Area", forgePanel), ("isIngredient", (object)ingredient));
+        var anvil = Slot("AnvilItem", false);
+        var ingredients = new[] { Slot("IngredientItem1", true), Slot("IngredientItem2", true), Slot("IngredientItem3", true) };
+
+        var hammer = Make<HammerButtonForge>("HammerButtonForge", forgePanel);
+        Engine.AddTo<UISymbol>(hammer.gameObject);
+        var icons = new MythrilIconForge[3];
+        for (int i = 0; i < 3; i++) icons[i] = Make<MythrilIconForge>("MythrilIconForge" + (i + 1), forgePanel, ("mythrilNumber", (object)i));
+        var upgradeInfo = Make<UpgradeInfoPanel>("UpgradeInfoPanel", forgePanel);
+
+        // The mythril panel lists one MythrilItem per rarity held; the same prefab shows the drops.
+        var mythrilPrefab = Engine.CreatePrefab("MythrilItem");
+        Engine.AddTo<MythrilItem>(Engine.AddChild(mythrilPrefab, "Mythril"));
+        var mythrilPanel = Make<MythrilPanel>("MythrilPanel", forgePanel, ("mythrilPrefab", (object)mythrilPrefab));
+        var dropPanel = Group("MythrilDropPanel", animationPanel);
+
+        // The inventory grid: each slot is a target area holding its UIItemStorage.
+        var slotPrefab = Engine.CreatePrefab("InventorySlot");
+        Engine.AddTo<TargetAreaUIItemStorage>(slotPrefab);
+        Engine.AddTo<UIItemStorage>(Engine.AddChild(slotPrefab, "Item"));
+        var inventory = Make<UIInventoryStorage>("UIInventoryStorage", layer, ("slotPrefab", (object)slotPrefab), ("_navigationLayer", (object)layer));
+        inventory.slotPanel = Group("SlotPanel", inventory);
+
+        // The upgrade panel: three cards (each with its gem and lock icons), reroll and cancel.
+        var cards = new ModifierCard[3];
+        for (int i = 0; i < 3; i++)
+        {
+            cards[i] = Make<ModifierCard>("ModifierCard" + (i + 1), upgradePanel);
+            Make<UIBuy>("UIBuy", cards[i]);
+            Make<IconGemForge>("IconGemForge", cards[i]);
+            Make<IconLockForge>("IconLockForge", cards[i]);
+        }
+        Make<ReforgeButton>("ReforgeButton", upgradePanel, ("modCard1", (object)cards[0]), ("modCard2", (object)cards[1]), ("modCard3", (object)cards[2]));
+        Make<IconCancelForge>("IconCancelForge", upgradePanel);
+
+        // The recipe list and the help pages, opened by their icons.
+        var entryPrefab = Engine.CreatePrefab("ForgeRecipeEntry");
+        var entry = Engine.AddTo<ForgeRecipeEntry>(Engine.AddChild(entryPrefab, "Entry"));
+        foreach (var field in new[] { "resultItem", "ingredientItem1", "ingredientItem2", "ingredientItem3" })
+            typeof(ForgeRecipeEntry).GetField(field).SetValue(entry, Engine.AddTo<UILootItem>(Engine.AddChild(entry.gameObject, field)));
+        var recipes = Make<RecipeInfoPanel>("RecipeInfoPanel", canvas, ("recipeEntryPrefab", (object)entryPrefab));
+        Engine.AddTo<ObjectFadeInOutAnimations>(recipes.gameObject);
+        recipes.recipeEntryPanel = Group("RecipeEntryPanel", recipes).gameObject;
+        var help = Make<InstructionInfo>("InstructionInfo", canvas);
+        Engine.AddTo<ObjectFadeInOutAnimations>(help.gameObject);
+        recipes.gameObject.SetActive(false);
+        help.gameObject.SetActive(false);
+        Make<IconRecipesForge>("IconRecipesForge", forgePanel, ("recipesPopout", (object)recipes.gameObject));
+        Make<HelpButtonForge>("HelpButtonForge", forgePanel, ("helpPopout", (object)help.gameObject));
+        Make<ButtonsForge>("ButtonsForge", canvas);
+
+        Make<ForgeManager>("ForgeManager", layer, ("_navigationLayer", (object)layer), ("anvilItem", (object)anvil),
+            ("ingredientItem1", (object)ingredients[0]), ("ingredientItem2", (object)ingredients[1]), ("ingredientItem3", (object)ingredients[2]),
+            ("upgradePanel", (object)upgradePanel.gameObject), ("animationPanel", (object)animationPanel.gameObject), ("forgePanel", (object)forgePanel.gameObject),
+            ("mythrilPanel", (object)mythrilPanel), ("mythrilPrefab", (object)mythrilPrefab), ("mythrilDropPanel", (object)dropPanel.gameObject),
+            ("uIInventoryStorage", (object)inventory), ("hammerButton", (object)hammer), ("mythrilIconForge1", (object)icons[0]),
+            ("mythrilIconForge2", (object)icons[1]), ("mythrilIconForge3", (object)icons[2]), ("upgradeInfoPanel", (object)upgradeInfo));
+    }
+}
