@@ -30,14 +30,16 @@ public static partial class Scenes
 
         // The mythril panel lists one MythrilItem per rarity held; the same prefab shows the drops.
         var mythrilPrefab = Engine.CreatePrefab("MythrilItem");
-        Engine.AddTo<MythrilItem>(Engine.AddChild(mythrilPrefab, "Mythril"));
+        var mythril = Engine.AddChild(mythrilPrefab, "Mythril");
+        Engine.AddTo<MythrilItem>(mythril, ("mythrilImage", (object)Part<Image>(mythril, "Image")), ("mythrilAmountText", (object)Part<TMPro.TextMeshPro>(mythril, "Amount")));
         var mythrilPanel = Make<MythrilPanel>("MythrilPanel", forgePanel, ("mythrilPrefab", (object)mythrilPrefab));
         var dropPanel = Group("MythrilDropPanel", animationPanel);
 
         // The inventory grid: each slot is a target area holding its UIItemStorage.
         var slotPrefab = Engine.CreatePrefab("InventorySlot");
         Engine.AddTo<TargetAreaUIItemStorage>(slotPrefab);
-        Engine.AddTo<UIItemStorage>(Engine.AddChild(slotPrefab, "Item"));
+        var slotItem = Engine.AddChild(slotPrefab, "Item");
+        Engine.AddTo<UIItemStorage>(slotItem, ("borderImage", (object)Part<Image>(slotItem, "Border")), ("lockImageObject", (object)Engine.AddChild(slotItem, "Lock")));
         var inventory = Make<UIInventoryStorage>("UIInventoryStorage", layer, ("slotPrefab", (object)slotPrefab), ("_navigationLayer", (object)layer));
         inventory.slotPanel = Group("SlotPanel", inventory);
 
@@ -57,7 +59,10 @@ public static partial class Scenes
         var entryPrefab = Engine.CreatePrefab("ForgeRecipeEntry");
         var entry = Engine.AddTo<ForgeRecipeEntry>(Engine.AddChild(entryPrefab, "Entry"));
         foreach (var field in new[] { "resultItem", "ingredientItem1", "ingredientItem2", "ingredientItem3" })
-            typeof(ForgeRecipeEntry).GetField(field).SetValue(entry, Engine.AddTo<UILootItem>(Engine.AddChild(entry.gameObject, field)));
+        {
+            var slot = Engine.AddChild(entry.gameObject, field);
+            typeof(ForgeRecipeEntry).GetField(field).SetValue(entry, Engine.AddTo<UILootItem>(slot, ("spriteImage", (object)Part<Image>(slot, "Sprite"))));
+        }
         var recipes = Make<RecipeInfoPanel>("RecipeInfoPanel", canvas, ("recipeEntryPrefab", (object)entryPrefab));
         Engine.AddTo<ObjectFadeInOutAnimations>(recipes.gameObject);
         recipes.recipeEntryPanel = Group("RecipeEntryPanel", recipes).gameObject;
@@ -76,4 +81,7 @@ public static partial class Scenes
             ("uIInventoryStorage", (object)inventory), ("hammerButton", (object)hammer), ("mythrilIconForge1", (object)icons[0]),
             ("mythrilIconForge2", (object)icons[1]), ("mythrilIconForge3", (object)icons[2]), ("upgradeInfoPanel", (object)upgradeInfo));
     }
+
+    /// <summary>A part of a prefab that its scripts reference (a reference within a prefab points into it).</summary>
+    static T Part<T>(GameObject prefab, string name) where T : Component => Engine.AddChild(prefab, name).AddComponent<T>();
 }
