@@ -1,6 +1,7 @@
 // ForgeScene (an overlay on the EventScene): the forge manager with its anvil and three ingredient
 // slots, the hammer, the upgrade panel with its three modifier cards, the mythril panel, the
-// inventory grid, the carried item ("SelectedItem"), and the recipe and help popouts.
+// inventory grid, the carried item ("SelectedItem"), the recipe and help popouts, and the popout
+// that confirms disassembling a locked item.
 using UnityEngine;
 using UnityEngine.UI;
 using Platforms.Ui;
@@ -73,13 +74,16 @@ public static partial class Scenes
         Make<IconRecipesForge>("IconRecipesForge", forgePanel, ("recipesPopout", (object)recipes.gameObject));
         Make<HelpButtonForge>("HelpButtonForge", forgePanel, ("helpPopout", (object)help.gameObject));
         Make<ButtonsForge>("ButtonsForge", canvas);
+        var confirm = Make<ConfirmDisassemblePopout>("ConfirmDisassemblePopout", canvas);
+        confirm.gameObject.SetActive(false);
 
         Make<ForgeManager>("ForgeManager", layer, ("_navigationLayer", (object)layer), ("anvilItem", (object)anvil),
             ("ingredientItem1", (object)ingredients[0]), ("ingredientItem2", (object)ingredients[1]), ("ingredientItem3", (object)ingredients[2]),
             ("upgradePanel", (object)upgradePanel.gameObject), ("animationPanel", (object)animationPanel.gameObject), ("forgePanel", (object)forgePanel.gameObject),
             ("mythrilPanel", (object)mythrilPanel), ("mythrilPrefab", (object)mythrilPrefab), ("mythrilDropPanel", (object)dropPanel.gameObject),
             ("uIInventoryStorage", (object)inventory), ("hammerButton", (object)hammer), ("mythrilIconForge1", (object)icons[0]),
-            ("mythrilIconForge2", (object)icons[1]), ("mythrilIconForge3", (object)icons[2]), ("upgradeInfoPanel", (object)upgradeInfo));
+            ("mythrilIconForge2", (object)icons[1]), ("mythrilIconForge3", (object)icons[2]), ("upgradeInfoPanel", (object)upgradeInfo),
+            ("confirmDisassemblePopout", (object)confirm.gameObject));
     }
 
     /// <summary>A part of a prefab that its scripts reference (a reference within a prefab points into it).</summary>

@@ -32,10 +32,19 @@ public class ForgeTests : GameTest
     static void PlaceAsIngredient(Item item)
     {
         Input.Press(KeyCode.LeftShift);
-        Click(Forge.uIInventoryStorage.uIItems.First(s => s.item == item).GetComponentInParent<TargetAreaUIItemStorage>());
+        Click(SlotOf(item));
         Input.Release(KeyCode.LeftShift);
         Frames();
     }
+
+    /// <summary>A click on the inventory slot that shows the item picks it up, a click on the anvil puts it there.</summary>
+    static void PutOnAnvil(Item item)
+    {
+        Click(SlotOf(item));
+        Click(Forge.anvilItem.GetComponentInParent<TargetAreaUIItemForge>());
+    }
+
+    static TargetAreaUIItemStorage SlotOf(Item item) => Forge.uIInventoryStorage.uIItems.First(s => s.item == item).GetComponentInParent<TargetAreaUIItemStorage>();
 
     [Fact]
     public void ReforgingTheThreeIngredientsOfARecipeMakesItsItemAndRemembersTheRecipe()
@@ -60,15 +69,14 @@ public class ForgeTests : GameTest
     {
         var item = OpenForge(3, "Steel Helmet")[0];
         double gold = MainManager.Instance.GetCurrentGold();
-        Click(Forge.uIInventoryStorage.uIItems.First(s => s.item == item).GetComponentInParent<TargetAreaUIItemStorage>());
-        Click(Forge.anvilItem.GetComponentInParent<TargetAreaUIItemForge>());
+        PutOnAnvil(item);
         Assert.Equal(ForgeManager.ForgeMode.upgrade, Forge.forgeMode);
         int cost = Forge.hammerCost;
         Assert.True(cost > 0);
 
         Click(Forge.hammerButton);
         Assert.True(Forge.upgradePanel.activeSelf);
-        Frames(60);
+        Frames(60); // the cards flip in
         Click(Find<IconCancelForge>());
         Assert.True(Forge.forgePanel.activeSelf);
         Assert.Equal(gold - cost, MainManager.Instance.GetCurrentGold());
@@ -175,8 +183,7 @@ public class ForgeTests : GameTest
     public void AnArtifactIsUpgradedAtOnceAndAMythicArkenstoneOpensTheBlackMarket()
     {
         var arkenstone = OpenForge("legendary", 3, "Arkenstone")[0];
-        Click(Forge.uIInventoryStorage.uIItems.First(s => s.item == arkenstone).GetComponentInParent<TargetAreaUIItemStorage>());
-        Click(Forge.anvilItem.GetComponentInParent<TargetAreaUIItemForge>());
+        PutOnAnvil(arkenstone);
         MainManager.Instance.SetGold(Forge.hammerCost); // the precondition: its price in gold
         Click(Forge.hammerButton);
         Until(() => Forge.forgePanel.activeSelf, what: "the hammer animation did not end");
@@ -198,8 +205,7 @@ public class ForgeTests : GameTest
         Assert.Equal(3, MainManager.Instance.mythrilAmount["normal"]);
         Assert.Equal(0, MainManager.Instance.mythrilAmount["good"]);
 
-        Click(Forge.uIInventoryStorage.uIItems.First(s => s.item == item).GetComponentInParent<TargetAreaUIItemStorage>());
-        Click(Forge.anvilItem.GetComponentInParent<TargetAreaUIItemForge>());
+        PutOnAnvil(item);
         int cost = Forge.hammerCost;
         // The preconditions of each case: the mythril, then the gold, one short.
         MainManager.Instance.mythrilAmount["normal"] = 2;
