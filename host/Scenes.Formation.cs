@@ -1,7 +1,6 @@
 // FormationScene: the four active formations to choose from, the bonus formations and the class
 // indicators of the clan.
 using UnityEngine;
-using UnityEngine.UI;
 
 public static partial class Scenes
 {
@@ -15,11 +14,10 @@ public static partial class Scenes
             Make<ActiveFormationButton>(formation.ToString(), group, ("activeFormation", (object)formation));
 
         var bonus = Engine.CreatePrefab("BonusFormation");
-        Engine.AddTo<BonusFormationScript>(bonus, ("background", (object)bonus.AddComponent<Image>()), ("symbol", (object)Engine.AddChild(bonus, "Symbol").AddComponent<Image>()));
+        Engine.AddTo<BonusFormationScript>(bonus);
         Make<BonusFormationGroup>("BonusFormationGroup", canvas, ("bonusFormationPrefab", (object)bonus));
         var indicator = Engine.CreatePrefab("ClassIndicator");
-        Engine.AddTo<ClassIndicatorScript>(indicator, ("symbol", (object)Engine.AddChild(indicator, "Symbol").AddComponent<Image>()),
-            ("amountText", (object)Engine.AddChild(indicator, "Amount").AddComponent<TMPro.TextMeshPro>()));
+        Engine.AddTo<ClassIndicatorScript>(indicator);
         Make<ClassIndicatorGroup>("ClassIndicatorGroup", canvas, ("classIndicatorPrefab", (object)indicator));
         Make<ButtonsFormation>("ButtonsFormation", canvas);
         Make<IconGemClose>("IconGemClose", canvas);

@@ -48,14 +48,12 @@ public static partial class Scenes
         var inventoryPanel = Popout<CanvasGroup>("RunePanel", canvas);
         var slotPrefab = Engine.CreatePrefab("UIRuneSlot");
         Engine.AddTo<TargetAreaUIRuneSlot>(slotPrefab);
-        var slot = Engine.AddChild(slotPrefab, "Rune");
-        Engine.AddTo<UIRuneSlot>(slot, ("borderImage", (object)Engine.AddChild(slot, "Border").AddComponent<Image>()), ("lockImageObject", (object)Engine.AddChild(slot, "Lock")));
+        Engine.AddTo<UIRuneSlot>(Engine.AddChild(slotPrefab, "Rune"));
         var inventory = Make<UIRuneInventory>("UIRuneInventory", inventoryPanel, ("slotPrefab", (object)slotPrefab));
         inventory.slotPanel = Group("Slots", inventory);
 
         var selectablePrefab = Engine.CreatePrefab("SelectableRune");
-        Engine.AddTo<SelectableRune>(selectablePrefab, ("borderImage", (object)Engine.AddChild(selectablePrefab, "Border").AddComponent<Image>()),
-            ("spriteImage", (object)Engine.AddChild(selectablePrefab, "Sprite").AddComponent<Image>()));
+        Engine.AddTo<SelectableRune>(selectablePrefab);
         var selection = Make<RuneSelectionPanel>("RuneSelectionPanel", canvas, ("runePrefab", (object)selectablePrefab), ("buyRunePopout", (object)buyPopout));
         selection.runePanel = Group("Runes", selection);
         selection.gameObject.AddComponent<CloseableWindow>().iconGemClose = close;
