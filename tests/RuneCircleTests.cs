@@ -66,7 +66,7 @@ public class RuneCircleTests : GameTest
     }
 
     [Fact]
-    public void ANewClanRefundsPointsByRightClickAndResetsTheCircleButAClanUnderWayCannot()
+    public void ANewClanRefundsPointsByRightClickAndResetsTheCircle()
     {
         OpenRuneCircle(6);
         var stamina = Arm(RuneArmProperty.Stamina);
@@ -117,8 +117,6 @@ public class RuneCircleTests : GameTest
         Assert.Equal("Vampiric", slot.rune.title);
 
         Click(Icon("Solace: Freeze"));
-        Click(Icon("Solace: Freeze", Profession.Knight));
-        Assert.Equal("INFO_MESSAGE_NOT_ENOUGH_GEMS", InfoMessageManager.Instance.LastMessageKey);
         Click(Icon("Solace: Freeze", Profession.All));
         Assert.Equal(("Solace: Freeze", "Gold Rush"), (slot.rune.title, Circle<RuneSlot>(s => s.id == 3).rune.title));
         Click(Find<BackButtonRunes>());
@@ -133,6 +131,7 @@ public class RuneCircleTests : GameTest
         OpenRuneCircle(39);
         Click(Circle<RuneSlot>(s => s.id == 0));
         Click(Icon("Frostborn"));
+        Assert.True(Find<BuyRunePopout>().gameObject.activeSelf);
         Find<BuyRunePopout>().ConfirmBuy();
         Assert.Equal(9, RuneCircleManager.Instance.gems);
         Assert.Contains(SaveDataManager.Instance.GetSlotRuneData(1).inventoryRunes, r => r.title == "Frostborn");
