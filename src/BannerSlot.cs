@@ -256,8 +256,7 @@ public class BannerSlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHandl
         MainManager.Instance.saveSlotID = this.slotID;
         MainManager.Instance.modeForSkillTree = this._gameData.clanMode;
         // Rune resets are allowed only for clans that have not progressed past level 1.
-        if (_gameData.level <= 1)
-            RuneCircleManager.Instance.canReset = true;
+        RuneCircleManager.Instance.canReset = _gameData.level <= 1;
         RuneCircleManager.Instance.Init(this.slotID);
         SceneControlManager.Instance.UnloadAndLoadScene(SceneControlManager.CLAN_ID, SceneControlManager.RUNECIRCLE_ID);
     }

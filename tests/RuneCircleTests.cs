@@ -8,17 +8,22 @@ using Xunit;
 
 public class RuneCircleTests : GameTest
 {
-    /// <summary>A player who has unlocked the runes hall and holds the given gems opens the rune circle of slot 1's clan (at the given level) from the clan selection.</summary>
-    void OpenRuneCircle(int gems, int level = 1)
+    /// <summary>A player who has unlocked the runes hall and holds the given gems, with slot 1's clan at the given level, opens the rune circle of a slot's clan from the clan selection.</summary>
+    void OpenRuneCircle(int gems, int level = 1, int slot = 1)
     {
         Boot();
         SaveDataManager.Instance.GetGameData(1).level = level;
         SaveDataManager.Instance.globalData.unlockedHalls.Add("runes");
         SaveDataManager.Instance.globalData.gems = gems;
         Click(Find<ButtonStartTitle>());
+        OpenRuneCircleOf(slot);
+    }
+
+    static void OpenRuneCircleOf(int slot)
+    {
         Until(() => SceneLoaded("ClanScene"));
         Frames(2);
-        Click(System.Array.Find(Object.FindObjectsOfType<BannerSlot>(), b => b.slotID == 1).GetComponentInChildren<ButtonRunesClan>());
+        Click(System.Array.Find(Object.FindObjectsOfType<BannerSlot>(), b => b.slotID == slot).GetComponentInChildren<ButtonRunesClan>());
         Until(() => SceneLoaded("RuneCircleScene") && !SceneLoaded("ClanScene"));
         Frames(2);
     }
@@ -83,9 +88,11 @@ public class RuneCircleTests : GameTest
     }
 
     [Fact]
-    public void AClanUnderWayGetsNoRefundAndNoUpgradeItsPointsAndGemsCannotPay()
+    public void AClanUnderWayGetsNoRefundEvenAfterANewClansCircleAndNoUpgradeItsGemsCannotPay()
     {
-        OpenRuneCircle(1, level: 2);
+        OpenRuneCircle(1, level: 2, slot: 2);
+        Click(Find<BackButtonRunes>());
+        OpenRuneCircleOf(1);
         var stamina = Arm(RuneArmProperty.Stamina);
         Click(stamina);
         Click(stamina);
