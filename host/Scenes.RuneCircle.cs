@@ -79,7 +79,7 @@ public static partial class Scenes
             Make<SettingsButton>(name, loadouts, ("buttonName", (object)name), ("popoutWindow", (object)popout.gameObject));
         loadouts.gameObject.SetActive(false);
 
-        var sell = Make<ButtonSellRunes>("ButtonSellRunes", canvas, ("symbolName", (object)"SellKey"));
+        var sell = Make<ButtonSellRunes>("ButtonSellRunes", canvas);
         var circle = Make<RuneCircle>("RuneCircle", canvas, ("uIRuneInventory", (object)inventory), ("sellButton", (object)sell),
             ("runeSelectionPanel", (object)selection), ("loadoutVisibilityButton", (object)loadoutButton));
         var arms = new System.Collections.Generic.Dictionary<RuneArmProperty, RuneArm>();
