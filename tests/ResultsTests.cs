@@ -7,7 +7,7 @@ using Xunit;
 public abstract class BattleEndTest : GameTest
 {
     /// <summary>A new clan in a save slot (Normal unless told), started from the title as a player does, in its EventScene.</summary>
-    internal void NewClan(System.Action<DifficultyPopout> difficulty = null, int slot = 1)
+    internal void NewClan(System.Action<DifficultyPopout> difficulty = null, int slot = 1, bool tutorial = false)
     {
         Boot();
         Click(Find<ButtonStartTitle>());
@@ -15,7 +15,8 @@ public abstract class BattleEndTest : GameTest
         Frames(2);
         Click(System.Array.Find(Object.FindObjectsOfType<BannerSlot>(), b => b.slotID == slot).GetComponentInChildren<ButtonSelectClan>());
         (difficulty ?? (d => d.NormalButton()))(Find<DifficultyPopout>());
-        Find<TutorialPopout>().DeclineTutorial();
+        if (tutorial) Find<TutorialPopout>().ConfirmTutorial();
+        else Find<TutorialPopout>().DeclineTutorial();
         Until(() => SceneLoaded("EventScene"));
     }
 
@@ -59,6 +60,7 @@ public abstract class BattleEndTest : GameTest
 public class ResultsTests : BattleEndTest
 {
     static Item Loot(string title, string rarity = "normal") => ItemHelpers.Instance.GetItem(title, rarity);
+
     [Fact]
     public void AWonBattleIsSettledAndALootItemTaken()
     {
@@ -183,6 +185,20 @@ public class ResultsTests : BattleEndTest
         Click(Find<ButtonExitResults>());
         Until(() => SceneLoaded("EventScene"));
         Assert.Equal(15, (int)MainManager.Instance.level);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void InTheTutorialOkWaitsAndTakingTheLootFinishesIt()
+    {
+        NewClan(tutorial: true);
+        EndBattle(6, 0, Loot("Recruit Helmet"));
+        Find<ButtonsResultScene>().OkButton();
+        Frames(2);
+        Assert.True(SceneLoaded("ResultScene"));
+        Click(Find<UILootItem>());
+        Assert.False(MainManager.Instance.IsTutorial());
+        Assert.Equal("off", SaveDataManager.Instance.playerSettings.showTutorial);
         NoExceptions();
     }
 }
