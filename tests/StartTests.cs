@@ -13,6 +13,8 @@ public class StartTests : GameTest
         Assert.True(MainManager.PlatformHandler.Initialized);
         Assert.IsType<Platforms.Handler.SteamHandler>(MainManager.PlatformHandler);
         Assert.Equal(2, MainManager.Instance.playerDwarfs.Count);
+        Assert.Equal("menu", SoundManager.Instance.GetThemeString());
+        Assert.True(SoundManager.Instance.musicAudio.isPlaying);
         NoExceptions();
     }
 
