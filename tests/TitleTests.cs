@@ -130,6 +130,9 @@ public class TitleTests : GameTest
         OpenClans();
         Click(Banner(2).GetComponentInChildren<ButtonSelectClan>());
         Frames();
+        // Another banner is not started while the popout is open.
+        Click(Banner(3).GetComponentInChildren<ButtonSelectClan>());
+        Assert.Equal(2, Mm.saveSlotID);
         Click(Find<ButtonEternalClan>());
         Click(Find<ButtonBlackMarketClan>());
         Banner(2).difficultyPopout.HardButton();
@@ -249,21 +252,36 @@ public class TitleTests : GameTest
         NoExceptions();
     }
 
+    /// <summary>Types into the focused field, ends the edit with Return and confirms with Return.</summary>
+    static void TypeName(string name)
+    {
+        Input.SetInputString(new string('\b', 30) + name);
+        Frames();
+        Input.SetInputString("");
+        foreach (var _ in new[] { 1, 2 })
+        {
+            Input.Press(KeyCode.Return);
+            Frames();
+            Input.Release(KeyCode.Return);
+        }
+    }
+
     [Fact]
     public void AClanIsRenamedFromItsBanner()
     {
         Boot();
         OpenClans();
+        string old = SaveDataManager.Instance.playerSettings.clanNames[2];
         Click(Banner(3).GetComponentInChildren<ButtonRenameClan>());
         Frames(3);
-        Input.SetInputString(new string('\b', 30) + "Ironhold");
-        Frames();
-        Input.SetInputString("");
-        Input.Press(KeyCode.Return);
-        Frames();
-        Input.Release(KeyCode.Return);
-        Input.Press(KeyCode.Return);
-        Frames();
+        // A name under three letters is not taken: the popout stays open.
+        TypeName("Ab");
+        Assert.True(Banner(3).renamePopout.gameObject.activeSelf);
+        Assert.Equal(old, SaveDataManager.Instance.playerSettings.clanNames[2]);
+        Banner(3).renamePopout.NewNameCancel();
+        Click(Banner(3).GetComponentInChildren<ButtonRenameClan>());
+        Frames(3);
+        TypeName("Ironhold");
         Assert.False(Banner(3).renamePopout.gameObject.activeSelf);
         Assert.Equal("Ironhold", SaveDataManager.Instance.playerSettings.clanNames[2]);
         NoExceptions();
