@@ -278,11 +278,21 @@ namespace UnityEngine
                     if (f.IsStatic || f.IsLiteral) continue;
                     if (t == typeof(Behaviour) || t == typeof(MonoBehaviour)) continue;
                     if (f.IsDefined(typeof(NonSerializedAttribute))) continue;
-                    if (!all && !Placeholders.IsSerialized(f)) continue;
+                    if (!all && !(Placeholders.IsSerialized(f) && Serializable(f.FieldType))) continue;
                     if (f.IsInitOnly && !all) continue;
                     f.SetValue(dst, CopyValue(f.GetValue(src), map, 0));
                 }
             }
+        }
+
+        /// <summary>A type the engine serializes (and so copies on Instantiate); a field of another type, such as a Dictionary, keeps the value the new instance was constructed with.</summary>
+        static bool Serializable(Type t)
+        {
+            if (t.IsArray) return t.GetArrayRank() == 1 && Serializable(t.GetElementType());
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || Placeholders.IsStandIn(t)) return true;
+            if (t.IsGenericType || t.IsAbstract || t.IsInterface || typeof(Delegate).IsAssignableFrom(t)) return false;
+            return t.IsDefined(typeof(SerializableAttribute), false);
         }
 
         static object CopyValue(object v, Dictionary<object, object> map, int depth)
