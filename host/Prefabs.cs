@@ -8,9 +8,10 @@ using UnityEngine;
 public static class Prefabs
 {
     /// <summary>A character prefab carrying outfitter T with an animator/renderer pair for every role.</summary>
-    public static GameObject Character<T>(string name) where T : DwarfOutfitter
+    public static GameObject Character<T>(string name) where T : DwarfOutfitter => Outfit<T>(Engine.CreatePrefab(name));
+
+    static GameObject Outfit<T>(GameObject prefab) where T : DwarfOutfitter
     {
-        var prefab = Engine.CreatePrefab(name);
         var pairs = new List<DwarfOutfitter.AnimatorPair>();
         foreach (DwarfOutfitter.AnimatorRole role in Enum.GetValues(typeof(DwarfOutfitter.AnimatorRole)))
         {
@@ -21,4 +22,73 @@ public static class Prefabs
         Engine.AddTo<T>(prefab, ("animatorPairs", (object)pairs));
         return prefab;
     }
+
+    /// <summary>
+    /// A battle unit as the unit prefabs hold it: on the root its body (Rigidbody2D, a collider with
+    /// CombatDummy on its side's tag and layer), stats, combat and outfitter (with an animator pair
+    /// per role); as children the body animation with its arm and head points, the artifact
+    /// controller and the attack audio source.
+    /// </summary>
+    public static GameObject Unit<TCombat, TStats, TOutfitter, TBody>(string name, bool player, Vector2 size)
+        where TCombat : DwarfCombat where TStats : DwarfStats where TOutfitter : DwarfOutfitter where TBody : BodyAnimation
+        => Unit<TCombat, TStats, TOutfitter, TBody>(Engine.CreatePrefab(name), player, size);
+
+    static GameObject Unit<TCombat, TStats, TOutfitter, TBody>(GameObject prefab, bool player, Vector2 size)
+        where TCombat : DwarfCombat where TStats : DwarfStats where TOutfitter : DwarfOutfitter where TBody : BodyAnimation
+    {
+        Outfit<TOutfitter>(prefab);
+        prefab.tag = player ? "Player" : "Enemy";
+        prefab.layer = LayerMask.NameToLayer(player ? "Player" : "Enemy");
+        var rb = prefab.AddComponent<Rigidbody2D>();
+        rb.freezeRotation = true;
+        prefab.AddComponent<BoxCollider2D>().size = size;
+        var stats = Engine.AddTo<TStats>(prefab);
+        var combat = Engine.AddTo<TCombat>(prefab, ("dwarfStats", (object)stats));
+        var dummy = Engine.AddTo<CombatDummy>(prefab);
+        dummy.dwarfCombat = combat; dummy.trollCombat = combat as TrollCombat; dummy.dragonCombat = combat as DragonCombat;
+        dummy.spiderCombat = combat as SpiderCombat; dummy.demonCombat = combat as DemonCombat;
+        Engine.AddChild(prefab, "Artifacts").AddComponent<SpriteRenderer>().gameObject.AddComponent<ArtifactController>();
+        Engine.AddChild(prefab, "AttackAudio").AddComponent<AudioSource>();
+        var body = Engine.AddChild(prefab, "Body");
+        GameObject Point(string n, GameObject parent) => Engine.AddChild(parent, n);
+        var shoulderPoint = Point("ShoulderPoint", body);
+        var offhandPoint = Point("OffhandPoint", body);
+        Engine.AddTo<TBody>(body, ("ShoulderPoint", (object)shoulderPoint), ("Mainhand", (object)Point("Mainhand", shoulderPoint)),
+            ("Shoulder", (object)Point("Shoulder", shoulderPoint)), ("OffhandPoint", (object)offhandPoint), ("Offhand", (object)Point("Offhand", offhandPoint)),
+            ("Helmet", (object)Point("Helmet", body)), ("Head", (object)Point("Head", body)));
+        return prefab;
+    }
+
+    /// <summary>Gives a prefab that Resources.Load makes for a path the structure its scripts need (Engine.PrefabHook).</summary>
+    public static void Shape(string path, GameObject prefab)
+    {
+        if (path.StartsWith("Combat/Prefabs/") && Projectiles.TryGetValue(path.Substring("Combat/Prefabs/".Length), out var behaviour))
+        {
+            prefab.layer = LayerMask.NameToLayer("ArrowPlayer");
+            foreach (var t in new[] { typeof(SpriteRenderer), typeof(Animator), typeof(AudioSource) }) prefab.AddComponent(t);
+            if (!Drops.Contains(behaviour))
+            {
+                prefab.AddComponent<Rigidbody2D>();
+                prefab.AddComponent<CircleCollider2D>().isTrigger = behaviour != typeof(SkullBehaviour);
+            }
+            Engine.AddTo(prefab, behaviour);
+        }
+        else if (path == "Combat/Prefabs/Boar") Unit<BoarCombat, DwarfStats, BoarOutfitter, BodyAnimationBoar>(prefab, true, new Vector2(0.3f, 0.3f));
+        else if (path == "Prefabs/NumberPopupLeft" || path == "Prefabs/TextPopup") { prefab.AddComponent<TMPro.TextMeshPro>(); Engine.AddTo<NumberPopup>(prefab); }
+    }
+
+    /// <summary>The effects among them that neither fly nor hit: no body, no collider.</summary>
+    static readonly Type[] Drops = { typeof(ItemDropBehaviour), typeof(MythrilDropBehaviour), typeof(DisintegrateBehaviour) };
+
+    /// <summary>The projectile and effect prefabs under Combat/Prefabs and the behaviour each carries on its body.</summary>
+    static readonly Dictionary<string, Type> Projectiles = new Dictionary<string, Type>
+    {
+        { "Arrow", typeof(ArrowBehaviour) }, { "Raven", typeof(RavenProjectileBehaviour) }, { "Frostbolt", typeof(FrostboltBehaviour) },
+        { "Fireball", typeof(StraightProjectileBehaviour) }, { "Kugelblitz", typeof(KugelblitzBehaviour) }, { "Tornado", typeof(TornadoBehaviour) },
+        { "Skull", typeof(SkullBehaviour) }, { "Grenade", typeof(GrenadeBehaviour) }, { "Thunderwave", typeof(ThunderwaveBehaviour) },
+        { "ThrowingAxe", typeof(ThrowingAxeBehaviour) }, { "Shuriken", typeof(ShurikenBehaviour) }, { "RimuBerry", typeof(RimuBerryBehaviour) },
+        { "PiercingArrow", typeof(PiercingArrowBehaviour) }, { "Phoenix", typeof(PiercingProjectileBehaviour) }, { "MythrilDrop", typeof(MythrilDropBehaviour) },
+        { "ItemDrop", typeof(ItemDropBehaviour) }, { "Disintegrate", typeof(DisintegrateBehaviour) }, { "Chakram", typeof(ChakramBehaviour) },
+        { "ChainHeal", typeof(ChainHealBehaviour) }, { "Cannonball", typeof(CannonballBehaviour) },
+    };
 }

@@ -38,6 +38,7 @@ public static class Startup
     {
         Engine.Reset(dataFolder, BuildScenes);
         Engine.SceneHook = Scenes.Build;
+        Engine.PrefabHook = Prefabs.Shape;
         Engine.LoadFirstScene();
     }
 }

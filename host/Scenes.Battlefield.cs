@@ -1,0 +1,90 @@
+// Battlefield: the battle's manager, one team manager per side with its deployers and their unit
+// prefabs, the object pool, the battle runes, the camera, the DPS meters and portraits, and the
+// battle buttons.
+using UnityEngine;
+
+public static partial class Scenes
+{
+    static void BuildBattlefield()
+    {
+        var canvas = View();
+        var camera = canvas.worldCamera;
+        Make<ObjectPoolingManager>("ObjectPoolingManager", null, ("specialEffectPrefab", (object)SpecialEffectPrefab()));
+        var runes = Make<BattleruneManager>("BattleruneManager", canvas);
+        foreach (var (field, name) in new[] { ("infernoRuneUI", "Inferno"), ("celestialArrowsRuneUI", "Celestial Arrows"), ("cataclysmRuneUI", "Cataclysm") })
+        {
+            var ui = Make<BattleruneUI>(name, runes);
+            Make<IconActivateBattlerune>("IconActivateBattlerune", ui, ("battleruneName", (object)name));
+            ui.gameObject.SetActive(false);
+            typeof(BattleruneManager).GetField(field).SetValue(runes, ui);
+        }
+
+        var dpsDwarves = Make<DPSMeter>("DPSMeterDwarves", canvas, ("isPlayer", (object)true), ("dpsBarPrefab", (object)UiPrefab<DPSBar>("DPSBar")));
+        var dpsOrcs = Make<DPSMeter>("DPSMeterOrcs", canvas, ("isPlayer", (object)false), ("dpsBarPrefab", (object)UiPrefab<DPSBar>("DPSBar")));
+        var portraits = Make<DwarfPortraitCreator>("DwarfPortraitCreator", canvas, ("dwarfPortraitPrefab", (object)PortraitPrefab()));
+
+        var player = Make<TeamManager>("Dwarfs", null, ("isPlayer", (object)true), ("battleruneManager", (object)runes));
+        var enemy = Make<TeamManager>("Orcs", null, ("isPlayer", (object)false), ("battleruneManager", (object)runes));
+        var runner = Engine.AddTo<CameraRunner>(camera.gameObject, ("teamManager", (object)player), ("dpsMeter", (object)dpsDwarves), ("dpsMeterEnemy", (object)dpsOrcs));
+        player.cameraRunner = runner; enemy.cameraRunner = runner;
+
+        var sides = new object[] { ("playerManager", (object)player), ("enemyManager", (object)enemy) };
+        object[] With(params object[] more) { var all = new object[sides.Length + more.Length]; sides.CopyTo(all, 0); more.CopyTo(all, sides.Length); return all; }
+        Engine.AddTo<DeployDwarfs>(player.gameObject, With(("dwarfPrefab", (object)Prefabs.Unit<DwarfCombat, DwarfStats, DwarfOutfitter, BodyAnimation>("Dwarf", true, UnitSize)),
+            ("portraitCreator", (object)portraits), ("dpsMeter", (object)dpsDwarves)));
+        var orcPrefab = Prefabs.Unit<DwarfCombat, DwarfStats, DwarfOutfitter, BodyAnimation>("Orc", false, UnitSize);
+        var trollPrefab = Prefabs.Unit<TrollCombat, DwarfStats, TrollOutfitter, BodyAnimationTroll>("Troll", false, new Vector2(0.8f, 1.2f));
+        var deployOrcs = Engine.AddTo<DeployOrcs>(enemy.gameObject, With(("OrcPrefab", (object)orcPrefab), ("dpsMeter", (object)dpsOrcs)));
+        Engine.AddTo<DeployTrolls>(enemy.gameObject, With(("TrollPrefab", (object)trollPrefab), ("dpsMeter", (object)dpsOrcs)));
+        Engine.AddTo<DeploySpiders>(enemy.gameObject, With(("SpiderPrefab", (object)Prefabs.Unit<SpiderCombat, DwarfStats, SpiderOutfitter, BodyAnimationSpider>("Spider", false, new Vector2(0.8f, 0.6f))), ("dpsMeter", (object)dpsOrcs)));
+        Engine.AddTo<DeployDragons>(enemy.gameObject, With(("DragonPrefab", (object)Prefabs.Unit<DragonCombat, DwarfStats, DragonOutfitter, BodyAnimationDragon>("Dragon", false, new Vector2(1.5f, 1.2f))), ("dpsMeter", (object)dpsOrcs)));
+        Engine.AddTo<DeployDemons>(enemy.gameObject, With(("DemonPrefab", (object)Prefabs.Unit<DemonCombat, DwarfStats, DemonOutfitter, BodyAnimationDemon>("Demon", false, new Vector2(1f, 1.5f))), ("dpsMeter", (object)dpsOrcs)));
+        Engine.AddTo<DeployTrainingDummies>(enemy.gameObject, With(("TrainingDummyPrefab", (object)Prefabs.Unit<DwarfCombat, TrainingDummyStats, TrainingDummyOutfitter, BodyAnimationTrainingDummy>("TrainingDummy", false, UnitSize))));
+        var deployEternal = Engine.AddTo<DeployEternal>(enemy.gameObject, With(("orcPrefab", (object)orcPrefab), ("trollPrefab", (object)trollPrefab), ("dpsMeter", (object)dpsOrcs)));
+
+        var overlay = Group("OverlayUI", canvas);
+        var charge = Make<ButtonCharge>("ButtonCharge", overlay);
+        var increase = Make<ButtonIncreaseBattle>("ButtonIncreaseBattle", overlay);
+        var retreat = Make<ButtonRetreat>("ButtonRetreat", overlay);
+        var endless = Make<EndlessCounter>("EndlessCounter", overlay);
+        Make<BattleManager>("BattleManager", null, ("deployEternal", (object)deployEternal), ("deployOrcs", (object)deployOrcs),
+            ("dpsMeterDwarves", (object)dpsDwarves), ("dpsMeterOrcs", (object)dpsOrcs), ("buttonCharge", (object)charge),
+            ("buttonIncreaseBattle", (object)increase), ("retreatButton", (object)retreat.gameObject), ("overlayUI", (object)overlay.gameObject),
+            ("endlessCounterObject", (object)endless.gameObject), ("battleAnnouncement", (object)UiPrefab<BattleAnnouncement>("BattleAnnouncement", typeof(TMPro.TextMeshPro)).transform));
+        Make<ButtonSpeedUp>("ButtonSpeedUp", overlay);
+        Make<ButtonSpeedDown>("ButtonSpeedDown", overlay);
+        Make<ButtonTime>("ButtonTime", overlay);
+        Make<ButtonCameraMode>("ButtonCameraMode", overlay, ("cameraRunner", (object)runner));
+        Make<ButtonShowPortraits>("ButtonShowPortraits", canvas);
+        Make<ButtonAutoprogress>("ButtonAutoprogress", overlay);
+        charge.gameObject.SetActive(false);
+        increase.gameObject.SetActive(false);
+    }
+
+    static readonly Vector2 UnitSize = new Vector2(0.3f, 0.5f);
+
+    /// <summary>A prefab carrying component T (and the given other components) on its root.</summary>
+    static GameObject UiPrefab<T>(string name, params System.Type[] with) where T : Component
+    {
+        var prefab = Engine.CreatePrefab(name);
+        foreach (var type in with) prefab.AddComponent(type);
+        Engine.AddTo<T>(prefab);
+        return prefab;
+    }
+
+    /// <summary>The portrait prefab: DwarfPortrait on its root, its status effects on a child.</summary>
+    static GameObject PortraitPrefab()
+    {
+        var prefab = UiPrefab<DwarfPortrait>("DwarfPortrait");
+        Engine.AddTo<DwarfPortraitStatusEffects>(Engine.AddChild(prefab, "StatusEffects"));
+        return prefab;
+    }
+
+    /// <summary>The special effect prefab: an animator whose controller holds a clip per effect phase.</summary>
+    static GameObject SpecialEffectPrefab()
+    {
+        var prefab = UiPrefab<SpecialEffectBehavior>("SpecialEffect", typeof(SpriteRenderer), typeof(Animator));
+        prefab.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { name = "SpecialEffect" };
+        return prefab;
+    }
+}
