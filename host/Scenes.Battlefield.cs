@@ -57,8 +57,9 @@ public static partial class Scenes
         Make<ButtonCameraMode>("ButtonCameraMode", overlay, ("cameraRunner", (object)runner));
         Make<ButtonShowPortraits>("ButtonShowPortraits", canvas);
         Make<ButtonAutoprogress>("ButtonAutoprogress", overlay);
-        charge.gameObject.SetActive(false);
-        increase.gameObject.SetActive(false);
+        var dpsToggle = Make<ToggleDpsVisibility>("ToggleDpsVisibility", canvas, ("_dwarvesDpsWindow", (object)dpsDwarves.gameObject), ("_enemyDpsWindow", (object)dpsOrcs.gameObject));
+        Make<ButtonShowDPS>("ButtonShowDPS", overlay, ("_toggleDpsVisibility", (object)dpsToggle));
+        Make<ButtonShowDPSEnemy>("ButtonShowDPSEnemy", overlay, ("_toggleDpsVisibility", (object)dpsToggle));
     }
 
     static readonly Vector2 UnitSize = new Vector2(0.3f, 0.5f);

@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 public class BattleTests : GameTest
@@ -18,8 +19,15 @@ public class BattleTests : GameTest
         Until(() => SceneLoaded("EventScene"));
     }
 
-    /// <summary>The chosen battle as ButtonCreator.ButtonClick sets it: n orcs of the given level, then the game's StartBattle.</summary>
-    static void GoToWar(int orcs, int level)
+    /// <summary>Every clan dwarf's main stats raised by the given amount.</summary>
+    static void Train(int by)
+    {
+        foreach (var d in MainManager.Instance.playerDwarfs)
+            foreach (var k in d.stats.Keys.ToList()) d.stats[k] += by;
+    }
+
+    /// <summary>A battle chosen as ButtonCreator.ButtonClick chooses it: n orcs of the given level (shaped if asked).</summary>
+    static void ChooseBattle(int orcs, int level, System.Action<Dwarf> shape = null)
     {
         var m = MainManager.Instance;
         m.ClearAllEnemies();
@@ -27,27 +35,50 @@ public class BattleTests : GameTest
         {
             var orc = EnemyDatabase.Instance.GetNormalOrcForLevel(level, EnemyDatabase.NormalOrc.SpearOrc);
             orc.Position = i; orc.id = i;
+            shape?.Invoke(orc);
             m.enemyOrcs.Add(orc);
         }
         m.battleChosen = true;
         m.battleType = MainManager.BattleType.Orc;
+    }
+
+    static void GoToWar(int orcs, int level, System.Action<Dwarf> shape = null)
+    {
+        ChooseBattle(orcs, level, shape);
         SceneControlManager.Instance.StartBattle();
     }
 
-    static void Dump()
+    /// <summary>An orc that neither dies nor harms: the battle goes on until the player ends it.</summary>
+    static void Unbeatable(Dwarf orc)
     {
-        var sb = new System.Text.StringBuilder();
-        sb.AppendLine($"t={Time.time} scenes={string.Join(",", Enumerable.Range(0, UnityEngine.SceneManagement.SceneManager.sceneCount).Select(i => UnityEngine.SceneManagement.SceneManager.GetSceneAt(i).name))}");
-        foreach (var e in Engine.Exceptions.Take(5)) sb.AppendLine(e.ToString());
-        foreach (var l in Engine.Log.Where(l => l.type != LogType.Log).Take(40)) sb.AppendLine(l.type + " " + l.text);
-        System.IO.File.WriteAllText("/tmp/battle.log", sb.ToString());
+        foreach (var k in orc.stats.Keys.ToList()) orc.stats[k] = 1;
+        orc.stats[MainStat.Stamina] = 1000000;
     }
 
-    /// <summary>Every clan dwarf's main stats raised (or lowered) by the given amount.</summary>
-    static void Train(int by)
+    static TeamManager Side(bool player) => Object.FindObjectsOfType<TeamManager>().First(t => t.isPlayer == player);
+
+    /// <summary>A trained clan against one unbeatable orc, until every dwarf fights.</summary>
+    void AtWar()
     {
-        foreach (var d in MainManager.Instance.playerDwarfs)
-            foreach (var k in d.stats.Keys.ToList()) d.stats[k] = System.Math.Max(1, d.stats[k] + by);
+        NewClan();
+        Train(200);
+        GoToWar(1, 1, Unbeatable);
+        Until(() => SceneLoaded("Battlefield"));
+        Until(() => Side(true).GetNumMembersAlive() == MainManager.Instance.playerDwarfs.Count);
+    }
+
+    [Fact]
+    public void AChosenBattleStartsFromTheInventoryAfterItsPreparation()
+    {
+        NewClan();
+        ChooseBattle(4, 1);
+        SceneControlManager.Instance.NavigateScene(NavigationOption.Inventory);
+        Until(() => SceneLoaded("Inventory"));
+        Click(Find<ButtonToWarInventory>());
+        Until(() => SceneLoaded("Battlefield"));
+        Until(() => Side(false).GetNumMembersAlive() == 4 && Side(true).GetNumMembersAlive() == 2);
+        Assert.False(MainManager.Instance.battleChosen);
+        NoExceptions();
     }
 
     [Fact]
@@ -57,12 +88,11 @@ public class BattleTests : GameTest
         Train(200);
         double gold = MainManager.Instance.GetCurrentGold();
         GoToWar(3, 1);
-        Until(() => SceneLoaded("Battlefield"));
         Until(() => SceneLoaded("ResultScene"), 600f);
         Assert.True(MainManager.Instance.GetCurrentGold() > gold);
         Assert.True(MainManager.Instance.totalBattleStats["exp"] > 0);
-        Assert.False(MainManager.Instance.isGameOver());
         Assert.Equal(3.0, MainManager.Instance.totalBattleStats["kills"]);
+        Assert.False(MainManager.Instance.isGameOver());
         NoExceptions();
     }
 
@@ -77,6 +107,50 @@ public class BattleTests : GameTest
         Assert.Equal(0, MainManager.Instance.totalBattleStats["exp"]);
         Assert.True(MainManager.Instance.isGameOver());
         Assert.Empty(MainManager.Instance.loot);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void SpeedIsCappedAndPauseStopsTheBattleClock()
+    {
+        AtWar();
+        for (int i = 0; i < 6; i++) Click(Find<ButtonSpeedUp>());
+        Assert.Equal(4f, Time.timeScale);
+        for (int i = 0; i < 6; i++) Click(Find<ButtonSpeedDown>());
+        Assert.Equal(0.5f, Time.timeScale);
+        Click(Find<ButtonTime>());
+        float t = Time.time;
+        Frames(30);
+        Assert.Equal(t, Time.time);
+        Click(Find<ButtonTime>());
+        Assert.Equal(0.5f, Time.timeScale);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void AChargeAfterAMinuteSendsTheClanIntoSuddenDeath()
+    {
+        AtWar();
+        var charge = Find<ButtonCharge>();
+        Until(() => charge.gameObject.activeSelf, 120f);
+        Click(charge);
+        Assert.False(charge.gameObject.activeSelf);
+        Assert.True(BattleManager.Instance.isSuddenDeath(true));
+        Assert.All(Side(true).teamMembersCombat, d => Assert.True(d.suddenDeath));
+        NoExceptions();
+    }
+
+    [Fact]
+    public void ARetreatEndsTheBattleWithoutLootOrLosses()
+    {
+        AtWar();
+        double gold = MainManager.Instance.GetCurrentGold();
+        Click(Find<ButtonRetreat>());
+        Until(() => SceneLoaded("ResultScene"), 30f);
+        Assert.Equal(gold, MainManager.Instance.GetCurrentGold());
+        Assert.Equal(0, MainManager.Instance.totalBattleStats["exp"]);
+        Assert.Empty(MainManager.Instance.loot);
+        Assert.False(MainManager.Instance.isGameOver());
         NoExceptions();
     }
 }
