@@ -15,7 +15,6 @@ public static partial class Scenes
         {
             var ui = Make<BattleruneUI>(name, runes);
             Make<IconActivateBattlerune>("IconActivateBattlerune", ui, ("battleruneName", (object)name));
-            ui.gameObject.SetActive(false);
             typeof(BattleruneManager).GetField(field).SetValue(runes, ui);
         }
 

@@ -153,4 +153,53 @@ public class BattleTests : GameTest
         Assert.False(MainManager.Instance.isGameOver());
         NoExceptions();
     }
+
+    [Fact]
+    public void TheInfernoRuneShowsForItsThreeUltimatesAndTogglesItsAutoCast()
+    {
+        NewClan();
+        var clan = MainManager.Instance.playerDwarfs;
+        clan.Add(new Dwarf(clan[0]) { id = 99, Position = 2 });
+        foreach (var (d, staff) in clan.Zip(new[] { "Wizard Staff", "Staff of Fire", "Serpent Staff" }))
+        {
+            d.items["WeaponMainhand"] = null; d.items["Shield"] = null; d.items["WeaponOffhand"] = null;
+            d.GiveItem(ItemHelpers.Instance.GetItem(staff, "normal"));
+        }
+        GoToWar(1, 1, Unbeatable);
+        Until(() => SceneLoaded("Battlefield"));
+        var inferno = Object.FindObjectsOfType<BattleruneUI>(true).First(u => u.name == "Inferno");
+        Until(() => inferno.gameObject.activeInHierarchy);
+        Frames(2);
+        Assert.False(Object.FindObjectsOfType<BattleruneUI>(true).Single(u => u.name == "Cataclysm").gameObject.activeSelf);
+        var icon = inferno.GetComponentInChildren<IconActivateBattlerune>();
+        Click(icon);
+        Assert.True(SaveDataManager.Instance.playerSettings.battleRuneInfernoAuto);
+        Click(icon);
+        Assert.False(SaveDataManager.Instance.playerSettings.battleRuneInfernoAuto);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void TheBattleViewFollowsCameraZoomFocusPortraitAndDpsChoices()
+    {
+        AtWar();
+        var settings = SaveDataManager.Instance.playerSettings;
+        Click(Find<ButtonCameraMode>());
+        Assert.Equal("manual", settings.cameraMode);
+        MainManager.CurrentControlScheme = Common.EControlScheme.Mouse;
+        Input.SetScrollDelta(new Vector2(0f, 5f));
+        Frames(1);
+        Assert.True(settings.cameraZoom < 2.7f);
+        var portrait = Object.FindObjectsOfType<DwarfPortrait>().First();
+        portrait.OnPointerDown(new PointerEventData(EventSystem.current));
+        Assert.Same(portrait.dwarfCombat, BattleManager.Instance.GetFocusDwarf());
+        string dps = settings.dpsMeterDwarves;
+        Click(Find<ButtonShowDPS>());
+        Assert.NotEqual(dps, settings.dpsMeterDwarves);
+        Assert.Equal(settings.dpsMeterDwarves == "on", BattleManager.Instance.dpsMeterDwarves.gameObject.activeSelf);
+        bool overlay = BattleManager.Instance.overlayUI.activeSelf;
+        Click(Find<ButtonShowPortraits>());
+        Assert.NotEqual(overlay, BattleManager.Instance.overlayUI.activeSelf);
+        NoExceptions();
+    }
 }
