@@ -133,8 +133,10 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
         public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
+        /// <summary>The object itself is always searched, active or not; its children only when active, unless includeInactive.</summary>
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
+            if (!m_Destroyed && GetComponentDirect(type) is Component own) return own;
             foreach (var go in Hierarchy(this, includeInactive))
             {
                 var c = go.GetComponentDirect(type);
