@@ -49,6 +49,7 @@ public static class Prefabs
         dummy.spiderCombat = combat as SpiderCombat; dummy.demonCombat = combat as DemonCombat;
         Engine.AddChild(prefab, "Artifacts").AddComponent<SpriteRenderer>().gameObject.AddComponent<ArtifactController>();
         Engine.AddChild(prefab, "AttackAudio").AddComponent<AudioSource>();
+        if (typeof(TCombat) == typeof(TrollCombat)) Engine.AddChild(prefab, "ExtraAudio").AddComponent<AudioSource>();
         var body = Engine.AddChild(prefab, "Body");
         GameObject Point(string n, GameObject parent) => Engine.AddChild(parent, n);
         var shoulderPoint = Point("ShoulderPoint", body);

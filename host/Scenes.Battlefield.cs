@@ -21,9 +21,11 @@ public static partial class Scenes
         var dpsDwarves = Make<DPSMeter>("DPSMeterDwarves", canvas, ("isPlayer", (object)true), ("dpsBarPrefab", (object)UiPrefab<DPSBar>("DPSBar")));
         var dpsOrcs = Make<DPSMeter>("DPSMeterOrcs", canvas, ("isPlayer", (object)false), ("dpsBarPrefab", (object)UiPrefab<DPSBar>("DPSBar")));
         var portraits = Make<DwarfPortraitCreator>("DwarfPortraitCreator", canvas, ("dwarfPortraitPrefab", (object)PortraitPrefab()));
+        Engine.AddTo<TooltipFrameReference>(portraits.gameObject);
 
-        var player = Make<TeamManager>("Dwarfs", null, ("isPlayer", (object)true), ("battleruneManager", (object)runes));
-        var enemy = Make<TeamManager>("Orcs", null, ("isPlayer", (object)false), ("battleruneManager", (object)runes));
+        var rumble = Make<RumbleManager>("RumbleManager");
+        var player = Make<TeamManager>("Dwarfs", null, ("isPlayer", (object)true), ("battleruneManager", (object)runes), ("rumbleManager", (object)rumble));
+        var enemy = Make<TeamManager>("Orcs", null, ("isPlayer", (object)false), ("battleruneManager", (object)runes), ("rumbleManager", (object)rumble));
         var runner = Engine.AddTo<CameraRunner>(camera.gameObject, ("teamManager", (object)player), ("dpsMeter", (object)dpsDwarves), ("dpsMeterEnemy", (object)dpsOrcs));
         player.cameraRunner = runner; enemy.cameraRunner = runner;
 

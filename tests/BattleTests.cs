@@ -202,4 +202,54 @@ public class BattleTests : GameTest
         Assert.NotEqual(overlay, BattleManager.Instance.overlayUI.activeSelf);
         NoExceptions();
     }
+
+    /// <summary>A clan past its fiftieth battle at the given raid, in the RaidScene.</summary>
+    void AtTheRaids(int raidLevel)
+    {
+        NewClan();
+        MainManager.Instance.level = 60;
+        MainManager.Instance.raidLevel = raidLevel;
+        SceneControlManager.Instance.NavigateScene(NavigationOption.Raid);
+        Until(() => SceneLoaded("RaidScene"));
+    }
+
+    static BossInfo ShownBoss() => Object.FindObjectsOfType<BossInfo>().Single();
+
+    [Fact]
+    public void OnlyTheCurrentRaidBossCanBeChallengedAndItDropsItsArtifact()
+    {
+        AtTheRaids(0);
+        var clan = MainManager.Instance.playerDwarfs;
+        for (int i = 2; i < 8; i++) clan.Add(new Dwarf(clan[i % 2]) { id = 10 + i, Position = i });
+        Train(1500);
+        var panel = Find<BossPanel>();
+        panel.NextBoss();
+        Assert.Equal(RaidTitle.TrollMountain, ShownBoss().raidTitle);
+        Click(panel);
+        Assert.Equal("INFO_MESSAGE_CANNOT_CHALLENGE_RAID", InfoMessageManager.Instance.LastMessageKey);
+        panel.PrevBoss();
+        Assert.Equal(RaidTitle.TrollCave, ShownBoss().raidTitle);
+        Click(panel);
+        Until(() => SceneLoaded("Battlefield"));
+        Assert.Equal(MainManager.BattleType.RaidTroll, MainManager.Instance.battleType);
+        Until(() => SceneLoaded("ResultScene"), 600f);
+        Assert.Contains(MainManager.Instance.loot, item => item.type == "Artifact");
+        NoExceptions();
+    }
+
+    [Fact]
+    public void ThePreviousRaidCanBeReplayedInTheFreeBlackMarketMode()
+    {
+        AtTheRaids(3);
+        Assert.False(Find<IconResetRaid>().gameObject.activeSelf);
+        MainManager.Instance.blackMarketMode = MainManager.BlackMarketMode.Free;
+        SceneControlManager.Instance.NavigateScene(NavigationOption.Inventory);
+        SceneControlManager.Instance.NavigateScene(NavigationOption.Raid);
+        Until(() => SceneLoaded("RaidScene") && Find<IconResetRaid>().gameObject.activeSelf);
+        Assert.Equal(RaidTitle.SpiderBlack, ShownBoss().raidTitle);
+        Click(Find<IconResetRaid>());
+        Assert.Equal(2, (int)MainManager.Instance.raidLevel);
+        Assert.Equal(RaidTitle.TrollForest, ShownBoss().raidTitle);
+        NoExceptions();
+    }
 }
