@@ -252,4 +252,66 @@ public class BattleTests : GameTest
         Assert.Equal(RaidTitle.TrollForest, ShownBoss().raidTitle);
         NoExceptions();
     }
+
+    void InTheTavern()
+    {
+        NewClan();
+        SceneControlManager.Instance.NavigateScene(NavigationOption.Tavern);
+        Until(() => SceneLoaded("TavernScene"));
+    }
+
+    [Fact]
+    public void BrawlSettingsStayInTheirBoundsAndAreSavedOnClose()
+    {
+        InTheTavern();
+        var panel = Find<BrawlSettings>();
+        Click(Find<ButtonBrawlSettingsTavern>());
+        Assert.True(panel.gameObject.activeSelf);
+        panel.DecreaseTargets();
+        panel.IncreaseDwarves();
+        for (int i = 0; i < 3; i++) panel.IncreaseTargets();
+        panel.DecreaseDwarves();
+        panel.IncreaseWeight10();
+        Click(Find<ButtonBrawlSettingsTavern>());
+        Assert.False(panel.gameObject.activeSelf);
+        Boot();
+        var settings = SaveDataManager.Instance.playerSettings;
+        Assert.Equal((3, 9), (settings.brawlTargets, settings.brawlDwarves));
+        Assert.True(settings.brawlWeight > 100);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void ABrawlAgainstTrainingDummiesCostsNothing()
+    {
+        InTheTavern();
+        SaveDataManager.Instance.playerSettings.brawlTargets = 3;
+        double gold = MainManager.Instance.GetCurrentGold();
+        Click(Find<ButtonBrawlTavern>());
+        Until(() => SceneLoaded("Battlefield"));
+        Assert.Equal(MainManager.BattleType.Brawl, MainManager.Instance.battleType);
+        Until(() => Object.FindObjectsOfType<TrainingDummyStats>().Length == 3 && Side(true).GetNumMembersAlive() == 2);
+        Click(Find<ButtonRetreat>());
+        Until(() => SceneLoaded("ResultScene"));
+        Assert.Equal(gold, MainManager.Instance.GetCurrentGold());
+        Assert.Equal(2, MainManager.Instance.playerDwarfs.Count);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void ABrawlAgainstTheTavernDwarvesNeedsThemAndEndsByItself()
+    {
+        InTheTavern();
+        Click(Find<ButtonBrawlTavern>());
+        Frames(10);
+        Assert.False(SceneLoaded("Battlefield"));
+        var tavern = MainManager.Instance.tavernDwarfs;
+        tavern.Add(new Dwarf(MainManager.Instance.playerDwarfs[0]) { id = 50, Position = 0 });
+        Train(200);
+        Click(Find<ButtonBrawlTavern>());
+        Until(() => SceneLoaded("Battlefield"));
+        Until(() => SceneLoaded("ResultScene"), 600f);
+        Assert.Equal(1.0, MainManager.Instance.totalBattleStats["kills"]);
+        NoExceptions();
+    }
 }
