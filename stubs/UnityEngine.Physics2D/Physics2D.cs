@@ -21,11 +21,13 @@ namespace UnityEngine
 
         // The project's layer collision matrix (its Physics 2D settings, not in the scripts), read from
         // how the battle code uses the layers: a unit is not touched by its own side's bodies or shots
-        // (melee and projectile hits check no team) nor by the other side's heals; "IgnoreCollision"
-        // touches nothing; every other pair of layers collides.
+        // (melee and projectile hits check no team) nor by the other side's heals; shots pass through
+        // shots (they only hit units); "IgnoreCollision" touches nothing; every other pair of layers
+        // collides.
         static readonly bool[,] s_NoContact = BuildMatrix(
             ("Player", "Player"), ("Enemy", "Enemy"), ("ArrowPlayer", "Player"), ("ArrowEnemy", "Enemy"),
-            ("HealPlayer", "Enemy"), ("HealEnemy", "Player"));
+            ("HealPlayer", "Enemy"), ("HealEnemy", "Player"),
+            ("ArrowPlayer", "ArrowPlayer"), ("ArrowEnemy", "ArrowEnemy"), ("ArrowPlayer", "ArrowEnemy"));
 
         static bool[,] BuildMatrix(params (string, string)[] pairs)
         {
