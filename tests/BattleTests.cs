@@ -314,4 +314,41 @@ public class BattleTests : GameTest
         Assert.Equal(1.0, MainManager.Instance.totalBattleStats["kills"]);
         NoExceptions();
     }
+
+    [Fact]
+    public void EternalWavesAdvanceTheLevelByHandOrByThemselvesAndPayOnRetreat()
+    {
+        Boot();
+        SaveDataManager.Instance.globalData.unlockedFunctionalities.Add("ETERNAL_MODE");
+        Click(Find<ButtonStartTitle>());
+        Until(() => SceneLoaded("ClanScene"));
+        Frames(2);
+        Click(System.Array.Find(Object.FindObjectsOfType<BannerSlot>(), b => b.slotID == 1).GetComponentInChildren<ButtonSelectClan>());
+        Find<DifficultyPopout>().EternalButton();
+        Find<DifficultyPopout>().NormalButton();
+        Find<TutorialPopout>().DeclineTutorial();
+        Until(() => SceneLoaded("EventScene"));
+        Assert.Equal(MainManager.BattleMode.Eternal, MainManager.Instance.battleMode);
+        Train(300);
+        int level = (int)MainManager.Instance.level;
+        double gold = MainManager.Instance.GetCurrentGold();
+        MainManager.Instance.battleChosen = true;
+        MainManager.Instance.battleType = MainManager.BattleType.Endless;
+        SceneControlManager.Instance.StartBattle();
+        Until(() => SceneLoaded("Battlefield"));
+        var eternal = BattleManager.Instance.deployEternal;
+        var increase = Find<ButtonIncreaseBattle>();
+        Until(() => increase.gameObject.activeSelf, 300f);
+        Click(increase);
+        Assert.Equal(level + 1, eternal.GetCurrentLevel());
+        Click(Find<ButtonAutoprogress>());
+        Assert.True(BattleManager.Instance.IsAutoprogressionOn());
+        Until(() => eternal.GetCurrentLevel() >= level + 3, 600f);
+        Click(Find<ButtonRetreat>());
+        Until(() => SceneLoaded("ResultScene"), 30f);
+        Assert.True(MainManager.Instance.levelIncreaseFromEndless >= 3);
+        Assert.True(MainManager.Instance.GetCurrentGold() > gold);
+        Assert.Equal("on", SaveDataManager.Instance.playerSettings.autoprogressBattle);
+        NoExceptions();
+    }
 }
