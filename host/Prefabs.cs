@@ -21,4 +21,43 @@ public static class Prefabs
         Engine.AddTo<T>(prefab, ("animatorPairs", (object)pairs));
         return prefab;
     }
+
+    /// <summary>An item slot as the loot and shop lists instantiate it: a UILootItem (its border image and sprite) with the icon that flies up when it is taken.</summary>
+    public static GameObject LootItem()
+    {
+        var prefab = Engine.CreatePrefab("LootItem");
+        var slot = Engine.AddChild(prefab, "Item");
+        slot.AddComponent<UnityEngine.UI.Image>();
+        Engine.AddTo<UILootItem>(slot, ("spriteImage", (object)Part<UnityEngine.UI.Image>(slot, "Sprite")), ("imageItemPrefab", (object)FlyingItem()));
+        return prefab;
+    }
+
+    /// <summary>The item icon that fades up where an item was bought or taken.</summary>
+    public static ImageItem FlyingItem()
+    {
+        var prefab = Engine.CreatePrefab("ImageItem");
+        return Engine.AddTo<ImageItem>(prefab, ("spriteImage", (object)Part<UnityEngine.UI.Image>(prefab, "Sprite")), ("canvasGroup", (object)prefab.AddComponent<CanvasGroup>()));
+    }
+
+    /// <summary>An enemy squad on a battle card: the UIEnemy with its counter text and light.</summary>
+    public static GameObject CardEnemy()
+    {
+        var prefab = Engine.CreatePrefab("CardEnemy");
+        var enemy = Engine.AddChild(prefab, "Enemy");
+        Part<TMPro.TextMeshPro>(enemy, "Count");
+        Part<UnityEngine.Rendering.Universal.Light2D>(enemy, "Light");
+        Engine.AddTo<UIEnemy>(enemy);
+        return prefab;
+    }
+
+    /// <summary>A mythril gem of a treasure card (or a mythril panel): the MythrilItem with its image and amount.</summary>
+    public static GameObject CardMythril()
+    {
+        var prefab = Engine.CreatePrefab("MythrilItem");
+        Engine.AddTo<MythrilItem>(prefab, ("mythrilImage", (object)Part<UnityEngine.UI.Image>(prefab, "Image")), ("mythrilAmountText", (object)Part<TMPro.TextMeshPro>(prefab, "Amount")));
+        return prefab;
+    }
+
+    /// <summary>A part of a prefab that its scripts reference (a reference within a prefab points into it).</summary>
+    static T Part<T>(GameObject prefab, string name) where T : Component => Engine.AddChild(prefab, name).AddComponent<T>();
 }
