@@ -26,7 +26,7 @@ public class RecruitUpgradeButton : IconButton
         {
             gameObject.SetActive(false);
         }
-        _rerollCostText = GetComponentInChildren<TMP_Text>();
+        _rerollCostText = GetComponentInChildren<TMP_Text>(true);
         _rerollCost = rerollButton.GetRerollCost();
         string rerollCostDisplayString = UIHelpers.NumberToDisplayString(_rerollCost * 10);
         _rerollCostText.text = "<color=yellow>" + rerollCostDisplayString + "</color>";

@@ -45,4 +45,74 @@ public class HubTests : GameTest
         Assert.NotSame(item, card.uIBuy.item);
         NoExceptions();
     }
+
+    /// <summary>A click on the navigation panel's symbol for the option, as the player chooses a deck or a hall.</summary>
+    static void Navigate(UIManagerEventScene ui, NavigationOption option) => Click(ui.navigationPanel.GetNavigationSymbol(option));
+
+    [Fact]
+    public void RecruitingADwarfPaysItsCostAndAddsItToTheClan()
+    {
+        var ui = NewClan();
+        Navigate(ui, NavigationOption.RecruitCards);
+        Dealt(ui);
+        Assert.True(ui.cardDeckRecruits.IsActiveDeck());
+        var card = Creator(ui.cardDeckRecruits, 1);
+        var dwarf = card.uIRecruit.dwarf;
+        int cost = card.uIRecruit.GetRecruitCost();
+        double gold = Main.GetCurrentGold();
+        Click(card);
+        Dealt(ui);
+        Assert.Equal(3, Main.playerDwarfs.Count);
+        Assert.Same(dwarf, Main.playerDwarfs[2]);
+        Assert.True(cost > 0);
+        Assert.Equal(gold - cost, Main.GetCurrentGold());
+        Assert.NotSame(dwarf, card.uIRecruit.dwarf);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void TheNavigationPanelOpensTheHallsAndTheDecksAndRefusesALockedHall()
+    {
+        var ui = NewClan(() => SaveDataManager.Instance.globalData.unlockedHalls.Add("forge"));
+        Navigate(ui, NavigationOption.Inventory);
+        Until(() => SceneLoaded("Inventory"));
+        Navigate(ui, NavigationOption.BattleCards);
+        Until(() => !SceneLoaded("Inventory"));
+        Dealt(ui);
+        Assert.True(ui.cardDeckBattles.IsActiveDeck());
+        Assert.False(ui.cardDeckItems.gameObject.activeSelf);
+
+        Assert.Null(ui.navigationPanel.GetNavigationSymbol(NavigationOption.Tavern));
+        Input.Press(KeyCode.Alpha5);
+        Frames(10);
+        Input.Release(KeyCode.Alpha5);
+        Assert.False(SceneLoaded("TavernScene"));
+        Input.Press(KeyCode.F);
+        Until(() => SceneLoaded("ForgeScene"));
+        Input.Release(KeyCode.F);
+        Assert.Equal(NavigationOption.Forge, SceneControlManager.Instance.GetCurrentNavigation());
+        NoExceptions();
+    }
+
+    [Fact]
+    public void RerollingTheItemDeckPaysAndDealsNewCardsButALockedCardKeepsItsItem()
+    {
+        var ui = NewClan();
+        var cards = Enumerable.Range(1, 3).Select(n => Creator(ui.cardDeckItems, n)).ToArray();
+        Click(cards[0], UnityEngine.EventSystems.PointerEventData.InputButton.Right);
+        var kept = cards[0].uIBuy.item;
+        Assert.Same(kept, Main.lockedItems[1]);
+        var before = cards.Select(c => c.uIBuy.item).ToArray();
+        int cost = ui.rerollButton.GetRerollCost();
+        double gold = Main.GetCurrentGold();
+        Click(ui.rerollButton);
+        Assert.False(ui.navigationPanel.CanNavigate(NavigationOption.Inventory));
+        Dealt(ui);
+        Assert.Equal(2 * Main.GetCurrentRerollCosts(), cost);
+        Assert.Equal(gold - cost, Main.GetCurrentGold());
+        Assert.Same(kept, cards[0].uIBuy.item);
+        Assert.NotSame(before[1], cards[1].uIBuy.item);
+        Assert.NotSame(before[2], cards[2].uIBuy.item);
+        NoExceptions();
+    }
 }
