@@ -115,4 +115,54 @@ public class HubTests : GameTest
         Assert.NotSame(before[2], cards[2].uIBuy.item);
         NoExceptions();
     }
+
+    [Fact]
+    public void AnArtifactMilestoneGivesAFreeArtifactAndTheOtherPicksAreSold()
+    {
+        // 40 battles won and no artifact picked yet: four picks are owed.
+        var ui = NewClan(() => Main.level = 41);
+        var card = Creator(ui.cardDeckItems, 1);
+        Assert.True(card.IsSelectionEvent());
+        var artifact = card.uIBuy.item;
+        double gold = Main.GetCurrentGold();
+        Click(card);
+        Dealt(ui);
+        Assert.Contains(Main.playerItems, i => i.title == artifact.title);
+        Assert.Equal(gold, Main.GetCurrentGold());
+        Assert.Equal(10, SaveDataManager.Instance.GetLastArtifactPicked());
+
+        var sell = Find<IconSellArtifacts>();
+        Assert.True(sell.gameObject.activeInHierarchy);
+        Click(sell);
+        Dealt(ui);
+        Assert.True(Main.GetCurrentGold() > gold);
+        Assert.Equal(0, Main.GetRemainingArtifactPicks());
+        Assert.Equal(40, SaveDataManager.Instance.GetLastArtifactPicked());
+        Assert.False(card.IsSelectionEvent());
+        NoExceptions();
+    }
+
+    [Fact]
+    public void ATreasureCardGivesItsMythril()
+    {
+        // The forge is unlocked (20 battles won) and the gold for the rerolls was earned.
+        var ui = NewClan(() => { SaveDataManager.Instance.globalData.unlockedHalls.Add("forge"); Main.SetGold(100000); });
+        Navigate(ui, NavigationOption.BattleCards);
+        Dealt(ui);
+        ButtonCreator Treasure() => Enumerable.Range(1, 3).Select(n => Creator(ui.cardDeckBattles, n)).FirstOrDefault(c => c.specialCard == ButtonCreator.SpecialCard.Treasure);
+        for (int i = 0; i < 300 && Treasure() == null; i++)
+        {
+            Click(ui.rerollButton);
+            Dealt(ui);
+        }
+        var card = Treasure();
+        Assert.NotNull(card);
+        var gems = card.mythrilPanel.GetComponentsInChildren<MythrilItem>().ToDictionary(m => m.rarity, m => m.amount);
+        var before = gems.Keys.ToDictionary(r => r, r => Main.mythrilAmount[r]);
+        Click(card);
+        Dealt(ui);
+        Assert.NotEmpty(gems);
+        Assert.All(gems, g => Assert.Equal(before[g.Key] + g.Value, Main.mythrilAmount[g.Key]));
+        NoExceptions();
+    }
 }
