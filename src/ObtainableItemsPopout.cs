@@ -38,6 +38,8 @@ public class ObtainableItemsPopout : MonoBehaviour
         _currentBiome = biome;
         _currentShopTier = shopTier;
         _currentPage = 2;
+        // Shown first: the item icons are looked up in the panel after they are placed in it, which finds them only while it is active.
+        GetComponent<ObjectFadeInOutAnimations>().PanelFadeIn();
         // Basic means "use the current run's biome": the title is set by the page switch instead
         // of here.
         if (biome == MainManager.Biome.Basic)
@@ -64,7 +66,6 @@ public class ObtainableItemsPopout : MonoBehaviour
             // Stepping back from page 2 lands on page 1, the everywhere list, or wraps to 2 in
             // Eternal mode.
             SwitchItemSet();
-            GetComponent<ObjectFadeInOutAnimations>().PanelFadeIn();
             return;
         }
         showBaseItemsButton.SetActive(true);
@@ -101,7 +102,6 @@ public class ObtainableItemsPopout : MonoBehaviour
             SwitchItemSet();
         }
         SelectFirstEntry();
-        GetComponent<ObjectFadeInOutAnimations>().PanelFadeIn();
     }
 
     /// <summary>

@@ -165,4 +165,84 @@ public class HubTests : GameTest
         Assert.All(gems, g => Assert.Equal(before[g.Key] + g.Value, Main.mythrilAmount[g.Key]));
         NoExceptions();
     }
+
+    [Fact]
+    public void UpgradingTheShopTierPaysAndRerollsTheItemDeckForFree()
+    {
+        var ui = NewClan(() => Main.SetGold(1000));
+        var card = Creator(ui.cardDeckItems, 1);
+        var item = card.uIBuy.item;
+        Click(Find<ItemUpgradeButton>());
+        Dealt(ui);
+        Assert.Equal(2, (int)Main.shopTier);
+        Assert.Equal(200, Main.GetCurrentGold());
+        Assert.NotSame(item, card.uIBuy.item);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void BuyingRetreatChargesRefillsThemToFive()
+    {
+        var ui = NewClan();
+        Assert.Equal(0, Main.GetRetreatCharges());
+        double gold = Main.GetCurrentGold();
+        ui.shopPopout.SetActive(true);
+        Frames();
+        ui.shopPopout.GetComponent<NormalShop>().BuyRetreat();
+        Assert.Equal(5, Main.GetRetreatCharges());
+        Assert.Equal(gold - 5 * Main.GetCurrentRerollCosts(), Main.GetCurrentGold());
+        NoExceptions();
+    }
+
+    [Fact]
+    public void TheAdvancedShopSellsTheWeaponOfAnUnlockedClassOnly()
+    {
+        // The paladin class was bought in the rune circle and the gold earned.
+        var ui = NewClan(() => { RuneCircleManager.Instance.professionsUnlocked[Profession.Paladin] = true; Main.SetGold(6000); });
+        Click(ui.shopButton);
+        Frames(30);
+        var items = ui.shopButton.shopInfoPopout.GetComponentsInChildren<UIAdvancedItem>();
+        Assert.Equal(8, items.Length);
+        Click(items.First(i => i.skillNameString == "Warlock"));
+        Assert.Equal("INFO_MESSAGE_CANNOT_DO_THAT", InfoMessageManager.Instance.LastMessageKey);
+        Click(items.First(i => i.skillNameString == "Paladin Mainhand"));
+        Assert.Contains(Main.playerItems, i => i.title == "Sentry of Heaven");
+        Assert.Equal(1000, Main.GetCurrentGold());
+        Frames(60);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void TheBlackMarketSellsAnyItemForAHundredTimesItsCost()
+    {
+        // A mythic Arkenstone was forged.
+        var ui = NewClan(() => { Main.blackMarketMode = MainManager.BlackMarketMode.Arkenstone; Main.SetGold(1000000); });
+        Click(ui.shopButton);
+        Frames(30);
+        var market = Find<CheatConsole>();
+        Assert.True(market.gameObject.activeInHierarchy);
+        var slot = market.itemPanel.GetComponentsInChildren<UILootItem>().First(s => s.item.title == "Sentry of Heaven");
+        Click(slot);
+        Assert.Contains(Main.playerItems, i => i.title == slot.item.title);
+        Assert.Equal(1000000 - slot.item.cost * 100, Main.GetCurrentGold());
+        Frames(60);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void TheBiomeGemAndACardGemShowTheObtainableItems()
+    {
+        var ui = NewClan();
+        double gold = Main.GetCurrentGold();
+        Click(Find<IconGemHeadline>());
+        var popout = Find<ObtainableItemsPopout>();
+        Until(() => popout.gameObject.activeSelf);
+        Assert.NotEmpty(popout.itemPanel.GetComponentsInChildren<UILootItem>());
+        Click(Cards(ui.cardDeckItems)[0].GetComponentInChildren<IconGemEvent>());
+        Frames(30);
+        Assert.True(popout.gameObject.activeSelf);
+        Assert.Equal(gold, Main.GetCurrentGold());
+        Assert.Empty(Main.playerItems);
+        NoExceptions();
+    }
 }
