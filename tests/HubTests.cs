@@ -1,13 +1,15 @@
+// The EventScene hub (issue 13): its card decks, navigation, shop and popouts, driven as a player does.
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 public class HubTests : GameTest
 {
     /// <summary>
-    /// A new clan started from the title as a player does (clan slot 1, normal, tutorial declined); beforeHub
-    /// sets what a player reaches only by playing long, before the EventScene is built. Then the first cards are dealt.
+    /// A new clan started from the title as a player does (clan slot 1, normal, tutorial declined); beforeHub sets
+    /// what a player reaches only by playing long, before the EventScene is built. Then the first cards are dealt.
     /// </summary>
     UIManagerEventScene NewClan(Action beforeHub = null)
     {
@@ -26,53 +28,89 @@ public class HubTests : GameTest
     }
 
     static MainManager Main => MainManager.Instance;
-    static EventButton[] Cards(CardDeck deck) => new[] { deck.card1, deck.card2, deck.card3 }.Select(c => c.GetComponent<EventButton>()).ToArray();
-    static ButtonCreator Creator(CardDeck deck, int n) => Cards(deck)[n - 1].GetComponent<ButtonCreator>();
+    static ButtonCreator Card(CardDeck deck, int n) => new[] { deck.card1, deck.card2, deck.card3 }[n - 1].GetComponent<ButtonCreator>();
     static void Dealt(UIManagerEventScene ui) => Until(() => ui.rerollButton.CanPickCard(), what: "the cards were not dealt");
-
-    [Fact]
-    public void BuyingAnItemCardPaysItsCostAndPutsTheItemInTheInventory()
-    {
-        var ui = NewClan();
-        var card = Creator(ui.cardDeckItems, 2);
-        var item = card.uIBuy.item;
-        int cost = ItemHelpers.Instance.GetItemTotalCost(item);
-        double gold = Main.GetCurrentGold();
-        Click(card);
-        Dealt(ui);
-        Assert.Contains(Main.playerItems, i => i.title == item.title && i.rarity == item.rarity);
-        Assert.Equal(gold - cost, Main.GetCurrentGold());
-        Assert.NotSame(item, card.uIBuy.item);
-        NoExceptions();
-    }
 
     /// <summary>A click on the navigation panel's symbol for the option, as the player chooses a deck or a hall.</summary>
     static void Navigate(UIManagerEventScene ui, NavigationOption option) => Click(ui.navigationPanel.GetNavigationSymbol(option));
 
+    /// <summary>The player has one gold less than the price and tries to buy: the code refuses, says so and takes nothing.</summary>
+    static void TooLittleGold(int price, Action buy, bool says = true)
+    {
+        Main.SetGold(price - 1);
+        buy();
+        Assert.Equal(price - 1, Main.GetCurrentGold());
+        if (says) Assert.Equal("INFO_MESSAGE_NOT_ENOUGH_GOLD", InfoMessageManager.Instance.LastMessageKey);
+    }
+
     [Fact]
-    public void RecruitingADwarfPaysItsCostAndAddsItToTheClan()
+    public void RecruitingADwarfPaysItsCost()
     {
         var ui = NewClan();
         Navigate(ui, NavigationOption.RecruitCards);
         Dealt(ui);
         Assert.True(ui.cardDeckRecruits.IsActiveDeck());
-        var card = Creator(ui.cardDeckRecruits, 1);
+        var card = Card(ui.cardDeckRecruits, 1);
         var dwarf = card.uIRecruit.dwarf;
         int cost = card.uIRecruit.GetRecruitCost();
-        double gold = Main.GetCurrentGold();
+        Assert.True(cost > 0);
         Click(card);
         Dealt(ui);
-        Assert.Equal(3, Main.playerDwarfs.Count);
         Assert.Same(dwarf, Main.playerDwarfs[2]);
-        Assert.True(cost > 0);
-        Assert.Equal(gold - cost, Main.GetCurrentGold());
+        Assert.Equal(500 - cost, Main.GetCurrentGold());
         Assert.NotSame(dwarf, card.uIRecruit.dwarf);
+
+        TooLittleGold(card.uIRecruit.GetRecruitCost(), () => Click(card));
+        Dealt(ui);
+        Assert.Equal(3, Main.playerDwarfs.Count);
         NoExceptions();
     }
 
     [Fact]
-    public void TheNavigationPanelOpensTheHallsAndTheDecksAndRefusesALockedHall()
+    public void AtLevel101AChampionIsChosenFreeThenAFullClanRecruitsIntoTheTavernOnlyOnceItIsUnlocked()
     {
+        // 100 battles won and the gold earned on the way.
+        var ui = NewClan(() => { Main.level = 101; Main.SetGold(1000000); });
+        Navigate(ui, NavigationOption.RecruitCards);
+        Dealt(ui);
+        var card = Card(ui.cardDeckRecruits, 2);
+        Assert.Equal(ButtonCreator.SpecialEvent.ChampionSelection, card.specialEvent);
+        var champion = card.uIRecruit.dwarf;
+        Click(card);
+        Dealt(ui);
+        Assert.True(Main.championChosen);
+        Assert.Same(champion, Main.playerDwarfs[2]);
+        Assert.Equal(1000000, Main.GetCurrentGold());
+        Assert.True(MainManager.PlatformHandler.Load<SaveDataManager.GameData>("gameData_1.save", null).championChosen);
+        Assert.All(Enumerable.Range(1, 3), n => Assert.Equal(ButtonCreator.SpecialEvent.None, Card(ui.cardDeckRecruits, n).specialEvent));
+
+        while (Main.playerDwarfs.Count < 10)
+        {
+            Click(card);
+            Dealt(ui);
+        }
+        double gold = Main.GetCurrentGold();
+        Click(card);
+        Dealt(ui);
+        Assert.Equal("INFO_MESSAGE_NO_DWARF_SPACE", InfoMessageManager.Instance.LastMessageKey);
+        Assert.Equal(gold, Main.GetCurrentGold());
+        Assert.Empty(Main.tavernDwarfs);
+
+        // The tavern is unlocked at 40 battles won.
+        SaveDataManager.Instance.globalData.unlockedHalls.Add("tavern");
+        var dwarf = card.uIRecruit.dwarf;
+        Click(card);
+        Dealt(ui);
+        Assert.Same(dwarf, Assert.Single(Main.tavernDwarfs));
+        Assert.Equal(10, Main.playerDwarfs.Count);
+        Assert.True(Main.GetCurrentGold() < gold);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void TheNavigationPanelOpensTheHallsAndTheDecksButNotALockedHall()
+    {
+        // The forge is unlocked at 20 battles won; the tavern is still locked.
         var ui = NewClan(() => SaveDataManager.Instance.globalData.unlockedHalls.Add("forge"));
         Navigate(ui, NavigationOption.Inventory);
         Until(() => SceneLoaded("Inventory"));
@@ -95,24 +133,49 @@ public class HubTests : GameTest
     }
 
     [Fact]
+    public void BuyingAnItemCardPaysItsCost()
+    {
+        var ui = NewClan();
+        var card = Card(ui.cardDeckItems, 2);
+        var item = card.uIBuy.item;
+        int cost = ItemHelpers.Instance.GetItemTotalCost(item);
+        Click(card);
+        Dealt(ui);
+        Assert.Contains(Main.playerItems, i => i.title == item.title && i.rarity == item.rarity);
+        Assert.Equal(500 - cost, Main.GetCurrentGold());
+        Assert.NotSame(item, card.uIBuy.item);
+
+        item = card.uIBuy.item;
+        TooLittleGold(ItemHelpers.Instance.GetItemTotalCost(item), () => Click(card));
+        Dealt(ui);
+        Assert.Single(Main.playerItems);
+        Assert.Same(item, card.uIBuy.item);
+        NoExceptions();
+    }
+
+    [Fact]
     public void RerollingTheItemDeckPaysAndDealsNewCardsButALockedCardKeepsItsItem()
     {
         var ui = NewClan();
-        var cards = Enumerable.Range(1, 3).Select(n => Creator(ui.cardDeckItems, n)).ToArray();
-        Click(cards[0], UnityEngine.EventSystems.PointerEventData.InputButton.Right);
+        var cards = Enumerable.Range(1, 3).Select(n => Card(ui.cardDeckItems, n)).ToArray();
+        Click(cards[0], PointerEventData.InputButton.Right);
         var kept = cards[0].uIBuy.item;
         Assert.Same(kept, Main.lockedItems[1]);
         var before = cards.Select(c => c.uIBuy.item).ToArray();
         int cost = ui.rerollButton.GetRerollCost();
-        double gold = Main.GetCurrentGold();
+        Assert.Equal(2 * Main.GetCurrentRerollCosts(), cost);
         Click(ui.rerollButton);
         Assert.False(ui.navigationPanel.CanNavigate(NavigationOption.Inventory));
         Dealt(ui);
-        Assert.Equal(2 * Main.GetCurrentRerollCosts(), cost);
-        Assert.Equal(gold - cost, Main.GetCurrentGold());
+        Assert.Equal(500 - cost, Main.GetCurrentGold());
         Assert.Same(kept, cards[0].uIBuy.item);
         Assert.NotSame(before[1], cards[1].uIBuy.item);
         Assert.NotSame(before[2], cards[2].uIBuy.item);
+
+        before = cards.Select(c => c.uIBuy.item).ToArray();
+        TooLittleGold(cost, () => Click(ui.rerollButton));
+        Dealt(ui);
+        Assert.Equal(before, cards.Select(c => c.uIBuy.item));
         NoExceptions();
     }
 
@@ -121,7 +184,7 @@ public class HubTests : GameTest
     {
         // 40 battles won and no artifact picked yet: four picks are owed.
         var ui = NewClan(() => Main.level = 41);
-        var card = Creator(ui.cardDeckItems, 1);
+        var card = Card(ui.cardDeckItems, 1);
         Assert.True(card.IsSelectionEvent());
         var artifact = card.uIBuy.item;
         double gold = Main.GetCurrentGold();
@@ -145,11 +208,11 @@ public class HubTests : GameTest
     [Fact]
     public void ATreasureCardGivesItsMythril()
     {
-        // The forge is unlocked (20 battles won) and the gold for the rerolls was earned.
+        // The forge is unlocked (20 battles won) and the gold for the battle rerolls was earned.
         var ui = NewClan(() => { SaveDataManager.Instance.globalData.unlockedHalls.Add("forge"); Main.SetGold(100000); });
         Navigate(ui, NavigationOption.BattleCards);
         Dealt(ui);
-        ButtonCreator Treasure() => Enumerable.Range(1, 3).Select(n => Creator(ui.cardDeckBattles, n)).FirstOrDefault(c => c.specialCard == ButtonCreator.SpecialCard.Treasure);
+        ButtonCreator Treasure() => Enumerable.Range(1, 3).Select(n => Card(ui.cardDeckBattles, n)).FirstOrDefault(c => c.specialCard == ButtonCreator.SpecialCard.Treasure);
         for (int i = 0; i < 300 && Treasure() == null; i++)
         {
             Click(ui.rerollButton);
@@ -170,13 +233,17 @@ public class HubTests : GameTest
     public void UpgradingTheShopTierPaysAndRerollsTheItemDeckForFree()
     {
         var ui = NewClan(() => Main.SetGold(1000));
-        var card = Creator(ui.cardDeckItems, 1);
+        var card = Card(ui.cardDeckItems, 1);
         var item = card.uIBuy.item;
-        Click(Find<ItemUpgradeButton>());
+        var upgrade = Find<ItemUpgradeButton>();
+        Click(upgrade);
         Dealt(ui);
         Assert.Equal(2, (int)Main.shopTier);
         Assert.Equal(200, Main.GetCurrentGold());
         Assert.NotSame(item, card.uIBuy.item);
+
+        TooLittleGold(1200, () => Click(upgrade));
+        Assert.Equal(2, (int)Main.shopTier);
         NoExceptions();
     }
 
@@ -184,13 +251,16 @@ public class HubTests : GameTest
     public void BuyingRetreatChargesRefillsThemToFive()
     {
         var ui = NewClan();
-        Assert.Equal(0, Main.GetRetreatCharges());
-        double gold = Main.GetCurrentGold();
         ui.shopPopout.SetActive(true);
         Frames();
-        ui.shopPopout.GetComponent<NormalShop>().BuyRetreat();
+        var shop = ui.shopPopout.GetComponent<NormalShop>();
+        int price = 5 * Main.GetCurrentRerollCosts();
+        TooLittleGold(price, shop.BuyRetreat, says: false);
+        Assert.Equal(0, Main.GetRetreatCharges());
+        Main.SetGold(price);
+        shop.BuyRetreat();
         Assert.Equal(5, Main.GetRetreatCharges());
-        Assert.Equal(gold - 5 * Main.GetCurrentRerollCosts(), Main.GetCurrentGold());
+        Assert.Equal(0, Main.GetCurrentGold());
         NoExceptions();
     }
 
@@ -198,16 +268,20 @@ public class HubTests : GameTest
     public void TheAdvancedShopSellsTheWeaponOfAnUnlockedClassOnly()
     {
         // The paladin class was bought in the rune circle and the gold earned.
-        var ui = NewClan(() => { RuneCircleManager.Instance.professionsUnlocked[Profession.Paladin] = true; Main.SetGold(6000); });
+        var ui = NewClan(() => { RuneCircleManager.Instance.professionsUnlocked[Profession.Paladin] = true; Main.SetGold(5000); });
         Click(ui.shopButton);
         Frames(30);
         var items = ui.shopButton.shopInfoPopout.GetComponentsInChildren<UIAdvancedItem>();
         Assert.Equal(8, items.Length);
         Click(items.First(i => i.skillNameString == "Warlock"));
         Assert.Equal("INFO_MESSAGE_CANNOT_DO_THAT", InfoMessageManager.Instance.LastMessageKey);
-        Click(items.First(i => i.skillNameString == "Paladin Mainhand"));
-        Assert.Contains(Main.playerItems, i => i.title == "Sentry of Heaven");
-        Assert.Equal(1000, Main.GetCurrentGold());
+        var paladin = items.First(i => i.skillNameString == "Paladin Mainhand");
+        Click(paladin);
+        Assert.Equal("Sentry of Heaven", Assert.Single(Main.playerItems).title);
+        Assert.Equal(0, Main.GetCurrentGold());
+
+        TooLittleGold(5000, () => Click(paladin));
+        Assert.Single(Main.playerItems);
         Frames(60);
         NoExceptions();
     }
@@ -216,15 +290,20 @@ public class HubTests : GameTest
     public void TheBlackMarketSellsAnyItemForAHundredTimesItsCost()
     {
         // A mythic Arkenstone was forged.
-        var ui = NewClan(() => { Main.blackMarketMode = MainManager.BlackMarketMode.Arkenstone; Main.SetGold(1000000); });
+        var ui = NewClan(() => Main.blackMarketMode = MainManager.BlackMarketMode.Arkenstone);
         Click(ui.shopButton);
         Frames(30);
         var market = Find<CheatConsole>();
         Assert.True(market.gameObject.activeInHierarchy);
         var slot = market.itemPanel.GetComponentsInChildren<UILootItem>().First(s => s.item.title == "Sentry of Heaven");
+        Assert.Equal(slot.item.cost * 100, slot.price);
+        Main.SetGold(slot.price);
         Click(slot);
-        Assert.Contains(Main.playerItems, i => i.title == slot.item.title);
-        Assert.Equal(1000000 - slot.item.cost * 100, Main.GetCurrentGold());
+        Assert.Equal("Sentry of Heaven", Assert.Single(Main.playerItems).title);
+        Assert.Equal(0, Main.GetCurrentGold());
+
+        TooLittleGold(slot.price, () => Click(slot));
+        Assert.Single(Main.playerItems);
         Frames(60);
         NoExceptions();
     }
@@ -233,15 +312,14 @@ public class HubTests : GameTest
     public void TheBiomeGemAndACardGemShowTheObtainableItems()
     {
         var ui = NewClan();
-        double gold = Main.GetCurrentGold();
         Click(Find<IconGemHeadline>());
         var popout = Find<ObtainableItemsPopout>();
         Until(() => popout.gameObject.activeSelf);
         Assert.NotEmpty(popout.itemPanel.GetComponentsInChildren<UILootItem>());
-        Click(Cards(ui.cardDeckItems)[0].GetComponentInChildren<IconGemEvent>());
+        Click(Card(ui.cardDeckItems, 1).GetComponentInChildren<IconGemEvent>());
         Frames(30);
         Assert.True(popout.gameObject.activeSelf);
-        Assert.Equal(gold, Main.GetCurrentGold());
+        Assert.Equal(500, Main.GetCurrentGold());
         Assert.Empty(Main.playerItems);
         NoExceptions();
     }
