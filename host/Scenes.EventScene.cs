@@ -91,7 +91,8 @@ public static partial class Scenes
         foreach (var (i, option) in new[] { (0, NavigationOption.BattleCards), (1, NavigationOption.ItemCards), (2, NavigationOption.RecruitCards) })
             cardIcons[i] = Make<IconCardDeck>("IconCardDeck" + option, canvas, ("navigationOption", (object)option), ("uiManagerEventScene", (object)ui));
         Make<TutorialManagerEventScene>("TutorialManager", canvas, ("itemUpgradeButton", (object)upgrade), ("rerollButton", (object)reroll), ("navigationPanel", (object)ui.navigationPanel),
-            ("iconBattleCards", (object)cardIcons[0]), ("iconItemCards", (object)cardIcons[1]), ("iconRecruitCards", (object)cardIcons[2]));
+            ("iconBattleCards", (object)cardIcons[0]), ("iconItemCards", (object)cardIcons[1]), ("iconRecruitCards", (object)cardIcons[2]),
+            ("tutorialPanel", (object)Make<TutorialPanel>("TutorialPanel", canvas)));
         var map = Make<MapFunctions>("Map", canvas);
         Engine.AddTo<ObjectFadeInOutAnimations>(map.gameObject);
         map.gameObject.SetActive(false);

@@ -121,10 +121,16 @@ public class HubTests : GameTest
         Assert.False(ui.cardDeckItems.gameObject.activeSelf);
 
         Assert.Null(ui.navigationPanel.GetNavigationSymbol(NavigationOption.Tavern));
-        Input.Press(KeyCode.Alpha5);
+        Input.Press(KeyCode.M);
+        Frames();
+        Input.Release(KeyCode.M);
+        var map = Find<MapFunctions>();
+        Assert.True(map.gameObject.activeSelf);
+        Frames(30);
+        map.ButtonTavern();
         Frames(10);
-        Input.Release(KeyCode.Alpha5);
         Assert.False(SceneLoaded("TavernScene"));
+        Assert.True(map.gameObject.activeSelf);
         Input.Press(KeyCode.F);
         Until(() => SceneLoaded("ForgeScene"));
         Input.Release(KeyCode.F);
