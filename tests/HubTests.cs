@@ -186,6 +186,29 @@ public class HubTests : GameTest
     }
 
     [Fact]
+    public void EnteringTheHubAgainDealsTheSameCards()
+    {
+        var ui = NewClan(() => Main.SetGold(1000));
+        string Battles()
+        {
+            Navigate(ui, NavigationOption.BattleCards);
+            Dealt(ui);
+            return string.Join(";", Enumerable.Range(1, 3).Select(n => Card(ui.cardDeckBattles, n))
+                .Select(c => c.biome + ":" + string.Join(",", c.uIEnemys.Select(e => e.dwarf.name + "x" + e.enemyAmount))));
+        }
+        Battles();
+        Click(ui.rerollButton);
+        Dealt(ui);
+        var dealt = Battles();
+        SceneControlManager.Instance.StartGame(); // as the clan banner's Continue does
+        Until(() => ui == null);
+        ui = Find<UIManagerEventScene>();
+        Dealt(ui);
+        Assert.Equal(dealt, Battles());
+        NoExceptions();
+    }
+
+    [Fact]
     public void AnArtifactMilestoneGivesAFreeArtifactAndTheOtherPicksAreSold()
     {
         // 40 battles won and no artifact picked yet: four picks are owed.
