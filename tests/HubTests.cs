@@ -188,7 +188,7 @@ public class HubTests : GameTest
     [Fact]
     public void EnteringTheHubAgainDealsTheSameCards()
     {
-        var ui = NewClan(() => Main.SetGold(1000));
+        var ui = NewClan(() => Main.SetGold(1000)); // the gold of a few battles
         string Battles()
         {
             Navigate(ui, NavigationOption.BattleCards);
@@ -261,7 +261,7 @@ public class HubTests : GameTest
     [Fact]
     public void UpgradingTheShopTierPaysAndRerollsTheItemDeckForFree()
     {
-        var ui = NewClan(() => Main.SetGold(1000));
+        var ui = NewClan(() => Main.SetGold(1000)); // the gold of a few battles
         var card = Card(ui.cardDeckItems, 1);
         var item = card.uIBuy.item;
         var upgrade = Find<ItemUpgradeButton>();
@@ -286,7 +286,7 @@ public class HubTests : GameTest
         int price = 5 * Main.GetCurrentRerollCosts();
         TooLittleGold(price, shop.BuyRetreat, says: false);
         Assert.Equal(0, Main.GetRetreatCharges());
-        Main.SetGold(price);
+        Main.SetGold(price); // the gold of the next battle
         shop.BuyRetreat();
         Assert.Equal(5, Main.GetRetreatCharges());
         Assert.Equal(0, Main.GetCurrentGold());
@@ -326,7 +326,7 @@ public class HubTests : GameTest
         Assert.True(market.gameObject.activeInHierarchy);
         var slot = market.itemPanel.GetComponentsInChildren<UILootItem>().First(s => s.item.title == "Sentry of Heaven");
         Assert.Equal(slot.item.cost * 100, slot.price);
-        Main.SetGold(slot.price);
+        Main.SetGold(slot.price); // the gold of many battles
         Click(slot);
         Assert.Equal("Sentry of Heaven", Assert.Single(Main.playerItems).title);
         Assert.Equal(0, Main.GetCurrentGold());
