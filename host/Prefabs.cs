@@ -3,19 +3,10 @@
 // everything else on them is a blank placeholder, as the engine stand-in answers it.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 public static partial class Prefabs
 {
-    /// <summary>
-    /// Engine.PrefabHook: shapes a prefab that Resources.Load makes for a path through the method of
-    /// this class named after the path ('/' as '_', e.g. Prefabs_QuitPopout), one per prefab, in the
-    /// file of the area that needs it.
-    /// </summary>
-    public static void Shape(string path, GameObject prefab)
-        => typeof(Prefabs).GetMethod(path.Replace('/', '_'), BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)?.Invoke(null, new object[] { prefab });
-
     /// <summary>A character prefab carrying outfitter T with an animator/renderer pair for every role.</summary>
     public static GameObject Character<T>(string name) where T : DwarfOutfitter => Outfit<T>(Engine.CreatePrefab(name));
 
@@ -85,6 +76,8 @@ public static partial class Prefabs
         }
         else if (path == "Combat/Prefabs/Boar") Unit<BoarCombat, DwarfStats, BoarOutfitter, BodyAnimationBoar>(prefab, true, new Vector2(0.3f, 0.3f));
         else if (path == "Prefabs/NumberPopupLeft" || path == "Prefabs/TextPopup") { prefab.AddComponent<TMPro.TextMeshPro>(); Engine.AddTo<NumberPopup>(prefab); }
+        else if (path == "Prefabs/IdleGemChest") GemChest(prefab);
+        else if (path == "Prefabs/QuitPopout") Engine.AddTo<QuitPopout>(prefab);
     }
 
     /// <summary>The effects among them that neither fly nor hit: no body, no collider.</summary>

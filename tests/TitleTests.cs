@@ -38,9 +38,13 @@ public class TitleTests : GameTest
         Until(() => SceneLoaded("EventScene"));
     }
 
+    /// <summary>In a run: the menu hotkey (Escape) of the hub's navigation.</summary>
     static void OpenPause()
     {
-        SceneControlManager.Instance.LoadOrUnloadPauseMenu();
+        Frames(2);
+        Input.Press(KeyCode.Escape);
+        Frames();
+        Input.Release(KeyCode.Escape);
         Until(() => SceneLoaded("PauseMenu"));
     }
 
