@@ -98,18 +98,29 @@ namespace UnityEngine
         public Vector3 localScale { get => m_LocalScale; set { m_LocalScale = value; hasChanged = true; } }
         public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
+        /// <summary>Position, rotation and scale in the world, composed once from the root down (the
+        /// same products as asking each parent in turn, in time linear in the depth).</summary>
+        void WorldPose(out Vector3 pos, out Quaternion rot, out Vector3 scale)
+        {
+            if (m_Parent == null) { pos = m_LocalPosition; rot = m_LocalRotation; scale = m_LocalScale; return; }
+            m_Parent.WorldPose(out var pp, out var pr, out var ps);
+            pos = pp + pr * Vector3.Scale(ps, m_LocalPosition);
+            rot = pr * m_LocalRotation;
+            scale = Vector3.Scale(ps, m_LocalScale);
+        }
+
         public Vector3 position
         {
-            get => m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition);
+            get { WorldPose(out var p, out _, out _); return p; }
             set => localPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value);
         }
         public Quaternion rotation
         {
-            get => m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation;
+            get { WorldPose(out _, out var r, out _); return r; }
             set => localRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value;
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 lossyScale => m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
+        public Vector3 lossyScale { get { WorldPose(out _, out _, out var s); return s; } }
         public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
         public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
@@ -126,12 +137,12 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
+        public Vector3 TransformPoint(Vector3 p) { WorldPose(out var pos, out var rot, out var s); return pos + rot * Vector3.Scale(s, p); }
         public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
         public Vector3 InverseTransformPoint(Vector3 p)
         {
-            Vector3 s = lossyScale;
-            Vector3 v = Quaternion.Inverse(rotation) * (p - position);
+            WorldPose(out var pos, out var rot, out var s);
+            Vector3 v = Quaternion.Inverse(rot) * (p - pos);
             return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
         }
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
