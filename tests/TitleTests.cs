@@ -62,7 +62,7 @@ public class TitleTests : GameTest
             var dwarf = Object.FindObjectsOfType<DwarfControllerTitle>().FirstOrDefault(d => d.gemAmount > 0 && Mathf.Abs(d.transform.position.x) < 4f);
             if (chest == null && dwarf != null) ClickAt(dwarf.transform.position);
             return chest != null;
-        }, 1200f, 0.05f), "no gem chest dropped");
+        }, 900f, 0.05f), "no gem chest dropped");
         int gems = chest.gemAmount;
         var counter = Find<TitleScreenManager>().gemCounterText.gameObject;
         Until(() =>
