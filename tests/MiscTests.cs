@@ -56,4 +56,38 @@ public class MiscTests : GameTest
         Assert.False(rows[3].medalImage.gameObject.activeSelf);
         NoExceptions();
     }
+
+    [Fact]
+    public void TheGuideIsReadInThePauseMenuTabByTabAndPageByPage()
+    {
+        Boot();
+        Click(Find<ButtonSettingsTitle>());
+        Until(() => SceneLoaded("PauseMenu"));
+        Frames(3);
+        var stats = Find<GuideStatsPanel>();
+        var hints = Find<GuideHintsPanel>();
+        var effects = Find<GuideBattleEffectsPanel>();
+        Assert.True(stats.gameObject.activeSelf);
+        Assert.False(hints.gameObject.activeSelf);
+        Assert.Contains(LocalizationManager.Instance.GetLocalizedString("Classes and Stats", "Strength description"), stats.statsText.text);
+
+        Click(Object.FindObjectsOfType<GenericNavigationButton>().Single(b => b.navigationButtonID == 2));
+        Assert.True(effects.gameObject.activeSelf);
+        Assert.False(stats.gameObject.activeSelf);
+        Assert.Contains(LocalizationManager.Instance.GetLocalizedString("Classes and Stats", "Burning"), effects.battleEffectsText.text);
+        Click(Object.FindObjectsOfType<GenericNavigationButton>().Single(b => b.navigationButtonID == 1));
+        Assert.True(hints.gameObject.activeSelf);
+        Assert.Contains(LocalizationManager.Instance.GetLocalizedString("Battle Results", "beginner hint 0"), hints.statsText.text);
+
+        var window = Find<GuideWindow>();
+        int pages = MainMenuTextDatabase.InfoTitle.Count;
+        Assert.EndsWith($"(1/{pages})", window.infoTitle.text);
+        window.InfoPrev();
+        Assert.EndsWith($"({pages}/{pages})", window.infoTitle.text);
+        window.InfoNext();
+        window.InfoNext();
+        Assert.StartsWith(LocalizationManager.Instance.GetLocalizedString("Main Menu", MainMenuTextDatabase.InfoTitle[1]), window.infoTitle.text);
+        Assert.Equal(LocalizationManager.Instance.GetLocalizedString("Main Menu", MainMenuTextDatabase.InfoText[1]), window.infoText.text);
+        NoExceptions();
+    }
 }
