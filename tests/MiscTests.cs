@@ -7,6 +7,30 @@ public class MiscTests : GameTest
 {
     static bool Logged(string text) => Engine.Log.Any(l => l.text.Contains(text));
 
+    /// <summary>Boots as the host does, on a device of the given platform (set before MainManager picks its handler).</summary>
+    void BootOn(RuntimePlatform platform)
+    {
+        Engine.Reset(DataFolder, Startup.BuildScenes);
+        Application.platform = platform;
+        Engine.SceneHook = Scenes.Build;
+        Engine.LoadFirstScene();
+        Until(() => Bootstrapped, 20f, "the bootstrap did not reach the title");
+    }
+
+    /// <summary>From the title through the clan selection: a new clan in slot 1, Normal, with or without the tutorial.</summary>
+    static void NewClan(bool tutorial)
+    {
+        Click(Find<ButtonStartTitle>());
+        Until(() => SceneLoaded("ClanScene"));
+        Frames(2);
+        Click(System.Array.Find(Object.FindObjectsOfType<BannerSlot>(), b => b.slotID == 1).GetComponentInChildren<ButtonSelectClan>());
+        Find<DifficultyPopout>().NormalButton();
+        if (tutorial) Find<TutorialPopout>().ConfirmTutorial();
+        else Find<TutorialPopout>().DeclineTutorial();
+        Until(() => SceneLoaded("EventScene"));
+        Frames(2);
+    }
+
     [Fact]
     public void AnAchievementEarnedWithSteamOffIsDroppedWithoutReward()
     {
@@ -88,6 +112,119 @@ public class MiscTests : GameTest
         window.InfoNext();
         Assert.StartsWith(LocalizationManager.Instance.GetLocalizedString("Main Menu", MainMenuTextDatabase.InfoTitle[1]), window.infoTitle.text);
         Assert.Equal(LocalizationManager.Instance.GetLocalizedString("Main Menu", MainMenuTextDatabase.InfoText[1]), window.infoText.text);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void TheAppGoingToTheBackgroundInARunSavesItsProgress()
+    {
+        BootOn(RuntimePlatform.Android);
+        Assert.IsType<Platforms.Handler.AndroidHandler>(MainManager.PlatformHandler);
+        NewClan(false);
+        MainManager.Instance.AddGold(123);
+        double gold = MainManager.Instance.GetCurrentGold();
+
+        Engine.SetApplicationPaused(true);
+        var saved = MainManager.PlatformHandler.Load<SaveDataManager.GameData>("gameData_1.save", null);
+        Assert.Equal(gold, saved.gold);
+        Assert.True(Logged("App moved to Background: Saved Progress"));
+        NoExceptions();
+    }
+
+    [Fact]
+    public void TheDeveloperHooksStayInertAndTheServicesPanelReachesTheMobileHandler()
+    {
+        Boot();
+        var cursor = Cursor.currentTexture;
+        foreach (var key in new[] { KeyCode.S, KeyCode.F, KeyCode.G }) { Input.Press(key); Frames(); Input.Release(key); }
+        Assert.False(Find<UtilityManager>().gameObject.activeSelf);
+        Assert.False(System.IO.Directory.Exists(System.IO.Path.Combine(DataFolder, "Screenshots")));
+        Assert.Same(cursor, Cursor.currentTexture);
+
+        BootOn(RuntimePlatform.IPhonePlayer);
+        var panel = Engine.Create<Platforms.Mobile.ServicesTests>("ServicesTests");
+        Frames();
+        panel.ShowAchievements();
+        panel.ShowLeaderboard();
+        panel.UnlockRandomAchievement();
+        panel.KillDwarf();
+        Assert.True(Logged("does not support: SignInOrShowAchievements"));
+        Assert.True(Logged("Mobile Handler: Feature not yet implemented"));
+        Assert.True(Logged("Unlock Achievement, no achievement Handler found"));
+        Assert.True(Logged("UpdateOnlineStats, no achievement Handler found"));
+        NoExceptions();
+    }
+
+    [Fact]
+    public void SignInOnTheTitleOfAMobileBuildGoesToTheMobileHandler()
+    {
+        BootOn(RuntimePlatform.IPhonePlayer);
+        var button = Find<ButtonMobileSignIn>();
+        Assert.Equal(LocalizationManager.Instance.GetLocalizedString("Mobile", "SIGN_IN"), button.GetComponentInChildren<TMPro.TMP_Text>().text);
+        Click(button);
+        Click(Find<Platforms.Ui.RewiredButton>());
+        Assert.Equal(2, Engine.Log.Count(l => l.text.Contains("does not support: SignInOrShowAchievements")));
+        Assert.False(((Platforms.Handler.MobileHandler)MainManager.PlatformHandler).IsAuthenticated());
+        NoExceptions();
+    }
+
+    [Fact]
+    public void SavesSyncWithTheCloudByMergingNewestFirstWithTheCloudServiceUnavailable()
+    {
+        BootOn(RuntimePlatform.IPhonePlayer);
+        NewClan(false);
+        var handler = (Platforms.Handler.MobileHandler)MainManager.PlatformHandler;
+        handler.InvokeLoginSuccess(); // a sign-in reported by the platform syncs the saves
+        Assert.True(Logged("does not support: ReadPushRemoteData"));
+        var cloud = Engine.Create<CloudSaveManager>("CloudSaveManager");
+        Frames();
+        cloud.OnSaveButtonClicked();
+        cloud.OnLoadButtonClicked();
+        Assert.Equal(2, Engine.Log.Count(l => l.type == LogType.Error && l.text.Contains("CloudKit is not available")));
+
+        // This device's saves (the run saved as the app went to the background) against an older
+        // copy from another device, whose run in slot 1 went further.
+        Engine.SetApplicationPaused(true);
+        var local = Platforms.Mobile.MobileSaveGame.CreateMobileSaveGame();
+        var remote = Platforms.Mobile.MobileSaveGame.FromByteArray(local.ToByteArray());
+        remote.SaveTime = local.SaveTime.AddHours(-1);
+        remote.GameData[0].GameData.level = 7;
+        remote.GlobalData.unlockedHalls.Add("Forge");
+        remote.GlobalData.ComputeDataIntegritySum();
+        remote.GameData[0].GameData.ComputeDataIntegritySum();
+        var merged = Platforms.Mobile.MobileSaveGame.Merge(remote, local);
+        Assert.Same(local, merged);
+        Assert.Equal(7, merged.GameData[0].GameData.level);
+        Assert.Contains("Forge", merged.GlobalData.unlockedHalls);
+        Assert.Equal(merged.GlobalData.dataIntegritySum, merged.GlobalData.ComputeDataIntegritySum());
+        NoExceptions();
+    }
+
+    [Fact]
+    public void ThePlaytestMarketOpensWithCtrlTOnlyInPlaytestBuildsAndGivesEveryItemFree()
+    {
+        Boot();
+        NewClan(false);
+        var console = Find<CheatConsole>();
+        void CtrlT() { Input.Press(KeyCode.LeftControl); Input.Press(KeyCode.T); Frames(); Input.Release(KeyCode.T); Input.Release(KeyCode.LeftControl); Frames(); }
+        CtrlT();
+        Assert.False(console.gameObject.activeSelf);
+
+        MainManager.IS_PLAYTEST = true;
+        try { CtrlT(); }
+        finally { MainManager.IS_PLAYTEST = false; }
+        Assert.True(console.gameObject.activeSelf);
+        Assert.Equal(0, (int)MainManager.Instance.season);
+        var entries = console.itemPanel.GetComponentsInChildren<UILootItem>();
+        Assert.True(entries.Length > 100);
+        Assert.All(entries, e => Assert.Equal(0, e.price));
+        double gold = MainManager.Instance.GetCurrentGold();
+        int items = MainManager.Instance.playerItems.Count;
+        var arkenstone = entries.Single(e => e.item.title == "Arkenstone");
+        Click(arkenstone);
+        Click(entries.First(e => ItemHelpers.Instance.IsWeapon(e.item)));
+        Assert.Equal(items + 2, MainManager.Instance.playerItems.Count);
+        Assert.Equal(gold, MainManager.Instance.GetCurrentGold());
         NoExceptions();
     }
 }
