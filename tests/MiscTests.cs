@@ -32,7 +32,7 @@ public class MiscTests : GameTest
     }
 
     [Fact]
-    public void AnAchievementEarnedWithSteamOffIsDroppedWithoutReward()
+    public void AchievementsStatsAndScoresAreDroppedWithSteamOffWithoutReward()
     {
         Boot();
         int gems = SaveDataManager.Instance.globalData.gems;
@@ -40,6 +40,15 @@ public class MiscTests : GameTest
         Assert.True(Logged("Unlock Achievement, no achievement Handler found"));
         Assert.Null(MainManager.PlatformHandler.AchievementHandler);
         Assert.Equal(gems, SaveDataManager.Instance.globalData.gems);
+
+        // A battle won, then the clan wiped out: the stats and the clan's score are dropped as well.
+        NewClan(false);
+        BattleEndTest.EndBattle(6);
+        Click(Find<ButtonExitResults>());
+        Until(() => SceneLoaded("EventScene"));
+        BattleEndTest.EndBattle(0, 2);
+        Assert.True(Logged("UpdateOnlineStats, no achievement Handler found"));
+        Assert.True(Logged("Can't upload to the leaderboard because it isn't loaded yet"));
         NoExceptions();
     }
 
