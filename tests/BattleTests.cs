@@ -68,15 +68,23 @@ public class BattleTests : GameTest
     }
 
     [Fact]
-    public void AChosenBattleStartsFromTheInventoryAfterItsPreparation()
+    public void ABattleCardIsChosenAndTheBattleStartsFromTheInventoryAfterItsPreparation()
     {
         NewClan();
-        ChooseBattle(4, 1);
-        SceneControlManager.Instance.NavigateScene(NavigationOption.Inventory);
+        var ui = Find<UIManagerEventScene>();
+        Until(() => ui.rerollButton.CanPickCard());
+        Click(ui.navigationPanel.GetNavigationSymbol(NavigationOption.BattleCards));
+        Until(() => ui.rerollButton.CanPickCard());
+        var card = new[] { ui.cardDeckBattles.card1, ui.cardDeckBattles.card2, ui.cardDeckBattles.card3 }
+            .Select(c => c.GetComponent<ButtonCreator>()).First(c => c.specialCard != ButtonCreator.SpecialCard.Treasure);
+        Click(card);
         Until(() => SceneLoaded("Inventory"));
+        Assert.True(MainManager.Instance.battleChosen);
+        int orcs = MainManager.Instance.enemyOrcs.Count;
+        Assert.True(orcs > 0);
         Click(Find<ButtonToWarInventory>());
         Until(() => SceneLoaded("Battlefield"));
-        Until(() => Side(false).GetNumMembersAlive() == 4 && Side(true).GetNumMembersAlive() == 2);
+        Until(() => Side(false).GetNumMembersAlive() == orcs && Side(true).GetNumMembersAlive() == 2);
         Assert.False(MainManager.Instance.battleChosen);
         NoExceptions();
     }

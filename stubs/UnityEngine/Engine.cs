@@ -34,6 +34,7 @@ namespace UnityEngine
             SceneManager.Reset(buildScenes);
             Time.Reset(); Input.Reset(); Screen.Reset(); Cursor.Reset(); QualitySettings.Reset(); PlayerPrefs.Reset(); Application.Reset();
             Resources.Reset();
+            Random.InitState(0);
             foreach (var h in s_ResetHooks) h();
             Application.s_PersistentDataPath = persistentDataPath ?? "";
             if (!string.IsNullOrEmpty(persistentDataPath)) Directory.CreateDirectory(persistentDataPath);
