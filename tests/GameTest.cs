@@ -21,6 +21,8 @@ public abstract class GameTest : IDisposable
     /// <summary>Starts the game from its bootstrap scene and runs until the title scene is active.</summary>
     protected void Boot()
     {
+        // A fresh process starts with no input device detected; tests share one process.
+        typeof(MainManager).GetField("_controlScheme", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, Common.EControlScheme.Undefined);
         Startup.Boot(DataFolder);
         Assert.True(Engine.RunUntil(() => Bootstrapped, 20f), "the bootstrap did not reach the title");
     }
