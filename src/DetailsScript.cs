@@ -58,6 +58,10 @@ public class DetailsScript : FindableMonoBehaviour
 
     private void OnDisable()
     {
+        if (MainManager.Instance.IsTutorial())
+        {
+            TutorialManagerInventory.Instance.ButtonClicked("closed");
+        }
         SignalInventory()?.SignalDetailsClosed();
     }
 
