@@ -63,7 +63,8 @@ public static partial class Scenes
         details.panelStatusEffects = Make<PanelStatusEffects>("PanelStatusEffects", details.statusEffectsPanel.transform);
         foreach (var tab in new[] { "Overview", "Abilities", "Passives", "StatusEffects" })
             Make<DetailsNavigationButton>("Button" + tab, details, ("navigationButtonName", (object)tab));
-        Make<IconNavigateDwarves>("IconNavigateDwarves", details);
+        Make<IconNavigateDwarves>("IconNextDwarf", details, ("symbolName", (object)"NextDwarfKey"));
+        Make<IconNavigateDwarves>("IconPrevDwarf", details, ("symbolName", (object)"PrevDwarfKey"));
         var rename = Make<RenamePopout>("RenamePopout", details, ("detailsScript", (object)details));
         rename.gameObject.SetActive(false);
         return details;

@@ -59,5 +59,6 @@ public class ConfirmPopout : MonoBehaviour
 		// Handlers are dropped on disable, so subscribers must resubscribe each time the popup
 		// opens.
 		OnConfirmClicked = null;
+		OnDeclined = null;
 	}
 }

@@ -73,4 +73,170 @@ public class InventoryTests : GameTest
         Assert.Contains(log, Main.playerItems);
         NoExceptions();
     }
+
+    static UIItem Held => GameObject.Find("SelectedItem").GetComponent<UIItem>();
+
+    [Fact]
+    public void APotionIsGivenToADwarfOnConfirmation()
+    {
+        Item potion = null;
+        Open(NavigationOption.Inventory, "Inventory", () => Give(potion = ArtifactDatabase.Instance.GetConsumable("Potion of Growth")));
+        var dwarf = Main.playerDwarfs[1];
+
+        Click(InventorySlot(potion));
+        Click(DwarfSlot(dwarf));
+        var confirm = Find<ConfirmPopout>();
+        Assert.True(confirm.gameObject.activeSelf);
+        confirm.Confirm();
+
+        Assert.DoesNotContain(potion, Main.playerItems);
+        Assert.Equal(1, dwarf.potionStats["Potion of Growth"]);
+        Assert.Null(Held.item);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void DraggingADwarfOntoAnotherSwapsTheirBattlePositions()
+    {
+        Open(NavigationOption.Inventory, "Inventory");
+        Dwarf first = Main.playerDwarfs[0], second = Main.playerDwarfs[1];
+        Assert.Equal((0, 1), (first.Position, second.Position));
+
+        Drag(DwarfSlot(first), DwarfSlot(second));
+
+        Assert.Equal((1, 0), (first.Position, second.Position));
+        Assert.Equal(2, Main.playerDwarfs.Count);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void ItemsAreSoldWithTheSellCursorButALockedItemIsRefused()
+    {
+        Item sword = null, locked = null;
+        Open(NavigationOption.Inventory, "Inventory", () => { Give(sword = Gear("Knight Helmet"), locked = Gear("Copper Helmet")); locked.locked = true; });
+        double gold = Main.GetCurrentGold();
+
+        Click(Find<SellButton>());
+        Click(InventorySlot(sword));
+        Click(InventorySlot(locked));
+
+        Assert.Equal(gold + ItemHelpers.Instance.GetItemSellValue(sword), Main.GetCurrentGold());
+        Assert.DoesNotContain(sword, Main.playerItems);
+        Assert.Contains(locked, Main.playerItems);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void AHeldItemIsDisassembledIntoMythril()
+    {
+        Item helmet = null;
+        Open(NavigationOption.Inventory, "Inventory", () =>
+        {
+            Give(helmet = Gear("Knight Helmet"));
+            SaveDataManager.Instance.globalData.unlockedHalls.Add("forge"); // the button shows once the forge hall is open
+        });
+        int mythril = Main.mythrilAmount.Values.Sum();
+
+        Click(InventorySlot(helmet));
+        Click(Find<DisassembleButtonInventory>());
+
+        Assert.DoesNotContain(helmet, Main.playerItems);
+        Assert.Null(Held.item);
+        Assert.Equal(mythril + ItemHelpers.Instance.GetMythrilDropList(Gear("Knight Helmet")).Count, Main.mythrilAmount.Values.Sum());
+        NoExceptions();
+    }
+
+    [Fact]
+    public void TheLockKeyWithAClickLocksAndUnlocksAnItem()
+    {
+        Item helmet = null;
+        Open(NavigationOption.Inventory, "Inventory", () => Give(helmet = Gear("Knight Helmet")));
+        var key = SaveDataManager.Instance.playerSettings.keybindings["LockKey"];
+
+        Input.Press(key);
+        Click(InventorySlot(helmet));
+        Assert.True(helmet.locked);
+        Click(InventorySlot(helmet));
+        Assert.False(helmet.locked);
+        Input.Release(key);
+        Assert.Null(Held.item);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void TheDetailsShowADwarfThatIsRenamedWithEnter()
+    {
+        Open(NavigationOption.Inventory, "Inventory");
+        var dwarf = Main.playerDwarfs[0];
+        var details = Find<DetailsScript>();
+        Assert.False(details.gameObject.activeSelf);
+
+        DwarfSlot(dwarf).ShowDetails();
+        Frames();
+        Assert.True(details.gameObject.activeSelf);
+        Assert.Equal(dwarf.name, details.dwarfNameTMP.text);
+        Input.Press(SaveDataManager.Instance.playerSettings.keybindings["NextDwarfKey"]);
+        Frames();
+        Assert.Equal(Main.playerDwarfs[1].name, details.dwarfNameTMP.text);
+
+        var rename = details.GetComponentInChildren<RenamePopout>(true);
+        rename.gameObject.SetActive(true);
+        Frames();
+        rename.inputFieldRef.text = "Thorin";
+        Input.Press(KeyCode.Return);
+        Frames();
+        Assert.Equal("Thorin", Main.playerDwarfs[1].name);
+        Assert.False(rename.gameObject.activeSelf);
+        NoExceptions();
+    }
+
+    /// <summary>The popout's OK button: confirm, then close (no script closes it).</summary>
+    static void Accept() { var popout = Find<ConfirmPopout>(); popout.Confirm(); popout.gameObject.SetActive(false); }
+
+    [Fact]
+    public void ARetiredDwarfReturnsItsGearAndSharesItsExperienceButTheLastOneStays()
+    {
+        Open(NavigationOption.Inventory, "Inventory", () => Main.playerDwarfs[1].GainExp(60)); // precondition: a seasoned dwarf
+        Dwarf stays = Main.playerDwarfs[0], leaves = Main.playerDwarfs[1];
+        var gear = leaves.items.Values.Where(i => i != null).ToList();
+        int level = stays.level;
+
+        Click(Find<SellButton>());
+        Click(DwarfSlot(leaves));
+        Accept();
+        Assert.Equal(new[] { stays }, Main.playerDwarfs);
+        Assert.All(gear, i => Assert.Contains(i, Main.playerItems));
+        Assert.True(stays.level > level);
+
+        Click(DwarfSlot(stays));
+        Accept();
+        Assert.Equal("INFO_MESSAGE_CANNOT_MOVE_LAST_DWARF", LastMessage);
+        Assert.Equal(new[] { stays }, Main.playerDwarfs);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void ADeclinedPotionReturnsToTheHandAndAGivenOneNeverComesBack()
+    {
+        Item first = null, second = null;
+        Open(NavigationOption.Inventory, "Inventory", () => Give(first = ArtifactDatabase.Instance.GetConsumable("Potion of Growth"), second = ArtifactDatabase.Instance.GetConsumable("Potion of Growth")));
+        var popout = Find<ConfirmPopout>();
+        var dwarf = DwarfSlot(Main.playerDwarfs[0]);
+
+        Click(InventorySlot(first));
+        Click(dwarf);
+        popout.Decline();
+        popout.gameObject.SetActive(false);
+        Assert.Same(first, Held.item);
+
+        Click(dwarf);
+        Accept();
+        Assert.Null(Held.item);
+        Click(Find<SellButton>());
+        Click(dwarf);
+        popout.Decline();
+        Assert.Null(Held.item);
+        Assert.Contains(second, Main.playerItems);
+        NoExceptions();
+    }
 }
