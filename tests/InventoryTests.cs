@@ -239,4 +239,35 @@ public class InventoryTests : GameTest
         Assert.Contains(second, Main.playerItems);
         NoExceptions();
     }
+
+    static void Hover(Component target, bool enter = true)
+    {
+        var data = new PointerEventData(EventSystem.current);
+        if (enter) ExecuteEvents.Execute(target.gameObject, data, ExecuteEvents.pointerEnterHandler);
+        else ExecuteEvents.Execute(target.gameObject, data, ExecuteEvents.pointerExitHandler);
+    }
+    static string Text(Component tooltip, string part) => tooltip.GetComponentsInChildren<TMPro.TMP_Text>(true).First(t => t.name == part).text;
+
+    [Fact]
+    public void HoveringAnItemOrADwarfShowsItsTooltip()
+    {
+        Item helmet = null;
+        Open(NavigationOption.Inventory, "Inventory", () => Give(helmet = Gear("Knight Helmet")));
+        var dwarf = Main.playerDwarfs[0];
+        TooltipItem itemTip = Find<TooltipItem>();
+        TooltipDwarf dwarfTip = Find<TooltipDwarf>();
+
+        Hover(InventorySlot(helmet));
+        Assert.True(itemTip.gameObject.activeSelf);
+        Assert.Contains("Knight Helmet", Text(itemTip, "TooltipTitle"));
+        Assert.Contains(": " + UIHelpers.NumberToDisplayString(ItemHelpers.Instance.GetItemSellValue(helmet)), Text(itemTip, "TooltipText"));
+        Hover(InventorySlot(helmet), false);
+        Assert.False(itemTip.gameObject.activeSelf);
+
+        Hover(DwarfSlot(dwarf));
+        Assert.True(dwarfTip.gameObject.activeSelf);
+        Assert.Contains(dwarf.name, Text(dwarfTip, "TooltipTitle"));
+        Assert.Contains("Stamina:<indent=140>" + DwarfHelpers.Instance.GetTotalStats(dwarf, false, true)[MainStat.Stamina], Text(dwarfTip, "TooltipText"));
+        NoExceptions();
+    }
 }
