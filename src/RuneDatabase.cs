@@ -788,7 +788,7 @@ public class RuneDatabase : MonoBehaviour
         supportRunes[supportRunes.Count - 1].isUnique = true;
 
         supportRunes.Add(new Rune("Inheritance", "rune_21s", RuneType.Support));
-        supportRunes[supportRunes.Count - 1].outOfCombatStats.Add(OutOfCombatStat.ForgeDirectiveSuccessRate, new List<float> { 0, 0, 4 });
+        supportRunes[supportRunes.Count - 1].outOfCombatStats.Add(OutOfCombatStat.inheritanceTier, new List<float> { 0, 0, 4 });
         supportRunes[supportRunes.Count - 1].runeSubType = RuneSubType.Specific;
         supportRunes[supportRunes.Count - 1].isUnique = true;
 

@@ -270,4 +270,77 @@ public class InventoryTests : GameTest
         Assert.Contains("Stamina:<indent=140>" + DwarfHelpers.Instance.GetTotalStats(dwarf, false, true)[MainStat.Stamina], Text(dwarfTip, "TooltipText"));
         NoExceptions();
     }
+
+    static UIStorage Storage => GameObject.Find("StoragePanel").GetComponent<UIStorage>();
+    static TargetAreaUIStorageSlot StorageSlot(int index) => Storage.InstantiatedSelectables[index];
+
+    [Fact]
+    public void ItemsMoveBetweenInventoryAndStorageWhichPagesAndSorts()
+    {
+        Item plain = null, epic = null;
+        Open(NavigationOption.Storage, "StorageScene", () => Give(plain = ItemHelpers.Instance.GetItem("Knight Helmet", "normal"), epic = ItemHelpers.Instance.GetItem("Copper Helmet", "epic")));
+        var storage = Storage;
+        var shift = SaveDataManager.Instance.playerSettings.keybindings["PlaceStorageKey"];
+
+        Click(Slot<TargetAreaUIItemStorage>(plain));
+        Click(StorageSlot(5));
+        Input.Press(shift);
+        Click(Slot<TargetAreaUIItemStorage>(epic), PointerEventData.InputButton.Right);
+        Input.Release(shift);
+        Assert.Equal(new[] { plain, epic }, Main.storageItems);
+        Assert.Empty(Main.playerItems);
+        Assert.Equal((5, 0), (plain.InventoryPosition, epic.InventoryPosition));
+
+        Click(Find<SortButtonRarityStorage>());
+        Assert.Equal((0, 1), (epic.InventoryPosition, plain.InventoryPosition));
+
+        storage.NextStoragePage();
+        Assert.Equal(20, storage.uIStorageSlots[0].id);
+        Assert.All(storage.uIStorageSlots, s => Assert.Null(s.item));
+        storage.PrevStoragePage();
+        Input.Press(shift);
+        Click(StorageSlot(1), PointerEventData.InputButton.Right);
+        Input.Release(shift);
+        Assert.Equal(new[] { plain }, Main.playerItems);
+        Assert.Equal(new[] { epic }, Main.storageItems);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void ThreeIdenticalStoredItemsCombineIntoOneOfTheNextRarity()
+    {
+        Open(NavigationOption.Storage, "StorageScene", () => Main.storageItems.AddRange(Enumerable.Range(0, 4).Select(_ => ItemHelpers.Instance.GetItem("Knight Helmet", "normal")))); // precondition: stored items
+
+        Click(Find<IconCombineStorage>());
+
+        Assert.Equal(new[] { "good", "normal" }, Main.storageItems.Select(i => i.rarity).OrderBy(r => r));
+        Assert.All(Main.storageItems, i => Assert.Equal("Knight Helmet", i.title));
+        Assert.Equal(2, Storage.uIStorageSlots.Count(s => s.item != null));
+        NoExceptions();
+    }
+
+    [Fact]
+    public void AnItemPutIntoTheInheritanceSlotIsSavedWithTheRuneCircleUpToItsTier()
+    {
+        Item good = null, rare = null;
+        Open(NavigationOption.Storage, "StorageScene", () =>
+        {
+            Give(good = ItemHelpers.Instance.GetItem("Knight Helmet", "good"), rare = ItemHelpers.Instance.GetItem("Copper Helmet", "rare"));
+            var circle = RuneCircleManager.Instance; // precondition: the Inheritance rune in the circle with one point
+            circle.activeRunes[0] = RuneDatabase.Instance.GetRune("Inheritance", RuneType.Support, 3);
+            circle.investedRuneSlotPoints[0] = 1;
+            circle.UpdateClanStats();
+        });
+
+        Click(Slot<TargetAreaUIItemStorage>(rare));
+        Click(StorageSlot(0));
+        Assert.Equal("INFO_MESSAGE_CANNOT_INHERIT_ITEM", LastMessage);
+        Click(Slot<TargetAreaUIItemStorage>(good));
+        Click(StorageSlot(0));
+
+        Assert.Contains(good, Main.storageItems);
+        SaveDataManager.Instance.LoadRuneCircleFromID(1);
+        Assert.Equal(("Knight Helmet", "good"), (RuneCircleManager.Instance.inheritanceItem.title, RuneCircleManager.Instance.inheritanceItem.rarity));
+        NoExceptions();
+    }
 }
