@@ -29,9 +29,8 @@ public static partial class Scenes
         Make<UIItem>("SelectedItem", canvas);
         var held = Make<UIDwarf>("UIDwarf", Group("SelectedDwarf", canvas));
         // The held dwarf is a bare figure: no artifact row, equipment slots or level bar.
-        held.artifact1 = held.artifact2 = null;
-        held.dwarfExpText = null;
-        held.BarExpBorder = null;
+        Drop(held.artifact1, held.artifact2, held.dwarfExpText, held.BarExpBorder);
+        (held.artifact1, held.artifact2, held.dwarfExpText, held.BarExpBorder) = (null, null, null, null);
         Engine.AddTo<DwarfItemBodyAnimation>(Engine.AddChild(held.gameObject, "Body"));
         DetailsPopout(canvas);
         var confirm = Make<ConfirmPopout>("ConfirmPopout", canvas);
@@ -40,34 +39,27 @@ public static partial class Scenes
     }
 
     /// <summary>The details popout (it hides itself in Start): portrait, equipment, the four tab panels with their buttons, and the rename box.</summary>
-    static DetailsScript DetailsPopout(Canvas canvas)
+    static void DetailsPopout(Canvas canvas)
     {
-        var details = Make<DetailsScript>("DetailsPopout", canvas);
-        var overview = Group("Overview", details);
+        Transform overview = Group("Overview", canvas), abilities = Group("Abilities", canvas), passives = Group("Passives", canvas), effects = Group("StatusEffects", canvas);
         var portrait = Make<DetailsDwarfBase>("DetailsDwarf", overview);
         Engine.AddTo<DwarfItemBodyAnimation>(Engine.AddChild(portrait.gameObject, "Body"));
-        details.detailsDwarf = portrait;
-        details.itemMainhand = Make<DetailsSingleItem>("ItemMainhand", overview);
-        details.itemOffhand = Make<DetailsSingleItem>("ItemOffhand", overview);
-        details.itemHelmet = Make<DetailsSingleItem>("ItemHelmet", overview);
-        details.itemShoulders = Make<DetailsSingleItem>("ItemShoulders", overview);
-        details.itemArtifact1 = Make<DetailsSingleItem>("ItemArtifact1", overview, ("isArtifact", (object)true));
-        details.itemArtifact2 = Make<DetailsSingleItem>("ItemArtifact2", overview, ("isArtifact", (object)true));
-        details.overviewPanel = overview.gameObject;
-        details.abilitiesPanel = Group("Abilities", details).gameObject;
-        details.panelAutoAttack = Make<PanelAutoAttack>("PanelAutoAttack", details.abilitiesPanel.transform);
-        details.panelUltimate = Make<PanelUltimate>("PanelUltimate", details.abilitiesPanel.transform);
-        details.passivesPanel = Group("Passives", details).gameObject;
-        details.panelPassives = Make<PanelPassives>("PanelPassives", details.passivesPanel.transform);
-        details.statusEffectsPanel = Group("StatusEffects", details).gameObject;
-        details.panelStatusEffects = Make<PanelStatusEffects>("PanelStatusEffects", details.statusEffectsPanel.transform);
-        foreach (var tab in new[] { "Overview", "Abilities", "Passives", "StatusEffects" })
-            Make<DetailsNavigationButton>("Button" + tab, details, ("navigationButtonName", (object)tab));
+        object Item(string name, bool artifact = false) => Make<DetailsSingleItem>(name, overview, ("isArtifact", (object)artifact));
+        var details = Make<DetailsScript>("DetailsPopout", canvas, ("detailsDwarf", (object)portrait),
+            ("itemMainhand", Item("ItemMainhand")), ("itemOffhand", Item("ItemOffhand")), ("itemHelmet", Item("ItemHelmet")),
+            ("itemShoulders", Item("ItemShoulders")), ("itemArtifact1", Item("ItemArtifact1", true)), ("itemArtifact2", Item("ItemArtifact2", true)),
+            ("panelAutoAttack", (object)Make<PanelAutoAttack>("PanelAutoAttack", abilities)), ("panelUltimate", (object)Make<PanelUltimate>("PanelUltimate", abilities)),
+            ("panelPassives", (object)Make<PanelPassives>("PanelPassives", passives)), ("panelStatusEffects", (object)Make<PanelStatusEffects>("PanelStatusEffects", effects)),
+            ("overviewPanel", (object)overview.gameObject), ("abilitiesPanel", (object)abilities.gameObject), ("passivesPanel", (object)passives.gameObject),
+            ("statusEffectsPanel", (object)effects.gameObject));
+        foreach (var tab in new[] { overview, abilities, passives, effects })
+        {
+            tab.SetParent(details.transform, false);
+            Make<DetailsNavigationButton>("Button" + tab.name, details, ("navigationButtonName", (object)tab.name));
+        }
         Make<IconNavigateDwarves>("IconNextDwarf", details, ("symbolName", (object)"NextDwarfKey"));
         Make<IconNavigateDwarves>("IconPrevDwarf", details, ("symbolName", (object)"PrevDwarfKey"));
-        var rename = Make<RenamePopout>("RenamePopout", details, ("detailsScript", (object)details));
-        rename.gameObject.SetActive(false);
-        return details;
+        Make<RenamePopout>("RenamePopout", details, ("detailsScript", (object)details)).gameObject.SetActive(false);
     }
 
     /// <summary>A dwarf slot as UIInventoryDwarf instantiates it: the slot with its figure, its four equipment slots and two artifact slots.</summary>
@@ -78,6 +70,7 @@ public static partial class Scenes
         Engine.AddTo<DwarfItemBodyAnimation>(Engine.AddChild(prefab, "Body"));
         ItemSlotDisplay Equipment(int n) => Engine.AddTo<ItemSlotDisplay>(Engine.AddChild(prefab, "ItemSlot" + n), ("_uiDwarf", (object)slot));
         UIArtifact Artifact(int n) => Engine.AddTo<UIArtifact>(Engine.AddChild(prefab, "Artifact" + n), ("dwarfSlot", (object)slot), ("slotID", (object)n));
+        Drop(slot.itemSlot1, slot.itemSlot2, slot.itemSlot3, slot.itemSlot4, slot.artifact1, slot.artifact2);
         (slot.itemSlot1, slot.itemSlot2, slot.itemSlot3, slot.itemSlot4) = (Equipment(1), Equipment(2), Equipment(3), Equipment(4));
         (slot.artifact1, slot.artifact2) = (Artifact(1), Artifact(2));
         return prefab;
@@ -90,5 +83,11 @@ public static partial class Scenes
         Engine.AddTo<T>(prefab);
         Engine.AddTo<I>(Engine.AddChild(prefab, "Item"));
         return prefab;
+    }
+
+    /// <summary>Removes blank placeholders the host replaces with real parts (or with nothing).</summary>
+    static void Drop(params Object[] placeholders)
+    {
+        foreach (var p in placeholders) Object.DestroyImmediate(p is Component c ? c.gameObject : p);
     }
 }

@@ -343,4 +343,63 @@ public class InventoryTests : GameTest
         Assert.Equal(("Knight Helmet", "good"), (RuneCircleManager.Instance.inheritanceItem.title, RuneCircleManager.Instance.inheritanceItem.rarity));
         NoExceptions();
     }
+
+    static UIDwarf TavernSlot(int index, string panel = "TavernPanel") => GameObject.Find(panel).GetComponent<UIInventoryDwarf>().uIDwarfs[index];
+
+    [Fact]
+    public void DwarvesMoveBetweenClanAndTavernButTheLastClanDwarfStays()
+    {
+        Open(NavigationOption.Tavern, "TavernScene");
+        Dwarf first = Main.playerDwarfs[0], last = Main.playerDwarfs[1];
+
+        Drag(DwarfSlot(first), TavernSlot(0));
+        Assert.Equal(new[] { first }, Main.tavernDwarfs);
+        Assert.Equal(new[] { last }, Main.playerDwarfs);
+
+        var slot = DwarfSlot(last);
+        Drag(slot, TavernSlot(1));
+        Assert.Equal("INFO_MESSAGE_CANNOT_MOVE_LAST_DWARF", LastMessage);
+        Assert.Same(last, slot.dwarf);
+        Assert.Equal(new[] { last }, Main.playerDwarfs);
+
+        Drag(TavernSlot(0), TavernSlot(2, "CharacterPanel"));
+        Assert.Equal(new[] { last, first }, Main.playerDwarfs);
+        Assert.Empty(Main.tavernDwarfs);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void BeerLevelsADwarfUpOneLevelPerClickWhileItLasts()
+    {
+        Open(NavigationOption.Tavern, "TavernScene", () => Main.beerExp = 7); // precondition: beer earned in battles
+        var dwarf = Main.playerDwarfs[0];
+
+        Click(GameObject.Find("ButtonExpBeer1").GetComponent<ButtonExpBeerTavern>());
+        Click(DwarfSlot(dwarf));
+        Assert.Equal(2, (int)dwarf.level);
+        Assert.Equal(2, (int)Main.beerExp);
+
+        Click(DwarfSlot(dwarf), PointerEventData.InputButton.Right);
+        Assert.Equal("INFO_MESSAGE_NOT_ENOUGH_BEER", LastMessage);
+        Assert.Equal(2, (int)dwarf.level);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void ADwarfRetiredInTheTavernTurnsItsExperienceIntoBeer()
+    {
+        Open(NavigationOption.Tavern, "TavernScene", () => Main.playerDwarfs[1].GainExp(60)); // precondition: a seasoned dwarf
+        var leaves = Main.playerDwarfs[1];
+        int beer = Main.beerExp + DwarfHelpers.Instance.GetTotalExpOfDwarf(leaves, MainManager.RETIREMENT_EXP_PERC);
+        var gear = leaves.items.Values.Where(i => i != null).ToList();
+
+        Click(Find<ButtonRetireTavern>());
+        Click(DwarfSlot(leaves));
+        Accept();
+
+        Assert.DoesNotContain(leaves, Main.playerDwarfs);
+        Assert.Equal(beer, (int)Main.beerExp);
+        Assert.All(gear, i => Assert.Contains(i, Main.playerItems));
+        NoExceptions();
+    }
 }
