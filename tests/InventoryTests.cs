@@ -21,9 +21,15 @@ public class InventoryTests : GameTest
         Until(() => SceneLoaded("EventScene"));
         precondition?.Invoke();
         SceneControlManager.Instance.NavigateScene(option);
+        Overlay = scene;
         Until(() => SceneLoaded(scene));
         Frames(2);
     }
+
+    static string Overlay;
+    /// <summary>The component of the overlay scene (EventScene below it has its own tooltips and popouts).</summary>
+    static T Get<T>() where T : Component => UnityEngine.Object.FindObjectsOfType<T>(true).First(c => c.gameObject.scene.name == Overlay);
+    static T[] All<T>() where T : Component => UnityEngine.Object.FindObjectsOfType<T>().Where(c => c.gameObject.scene.name == Overlay).ToArray();
 
     static Item Gear(string title) => ItemHelpers.Instance.GetItem(title, "rare");
 
@@ -31,9 +37,9 @@ public class InventoryTests : GameTest
     static void Give(params Item[] items) => Main.playerItems.AddRange(items);
 
     static T Slot<T>(Item item) where T : Component
-        => UnityEngine.Object.FindObjectsOfType<T>().First(s => ((Common.ITargetAreaPointerReceiver)s.GetComponentInChildren(typeof(Common.ITargetAreaPointerReceiver))).TargetItem() == item);
+        => All<T>().First(s => ((Common.ITargetAreaPointerReceiver)s.GetComponentInChildren(typeof(Common.ITargetAreaPointerReceiver))).TargetItem() == item);
     static TargetAreaUIItem InventorySlot(Item item) => Slot<TargetAreaUIItem>(item);
-    static UIDwarf DwarfSlot(Dwarf dwarf) => UnityEngine.Object.FindObjectsOfType<UIDwarf>().First(u => u.dwarf == dwarf && u.id >= 0);
+    static UIDwarf DwarfSlot(Dwarf dwarf) => All<UIDwarf>().First(u => u.dwarf == dwarf && u.id >= 0);
 
     static void Drag(Component from, Component to)
     {
@@ -85,7 +91,7 @@ public class InventoryTests : GameTest
 
         Click(InventorySlot(potion));
         Click(DwarfSlot(dwarf));
-        var confirm = Find<ConfirmPopout>();
+        var confirm = Get<ConfirmPopout>();
         Assert.True(confirm.gameObject.activeSelf);
         confirm.Confirm();
 
@@ -116,7 +122,7 @@ public class InventoryTests : GameTest
         Open(NavigationOption.Inventory, "Inventory", () => { Give(sword = Gear("Knight Helmet"), locked = Gear("Copper Helmet")); locked.locked = true; });
         double gold = Main.GetCurrentGold();
 
-        Click(Find<SellButton>());
+        Click(Get<SellButton>());
         Click(InventorySlot(sword));
         Click(InventorySlot(locked));
 
@@ -138,7 +144,7 @@ public class InventoryTests : GameTest
         int mythril = Main.mythrilAmount.Values.Sum();
 
         Click(InventorySlot(helmet));
-        Click(Find<DisassembleButtonInventory>());
+        Click(Get<DisassembleButtonInventory>());
 
         Assert.DoesNotContain(helmet, Main.playerItems);
         Assert.Null(Held.item);
@@ -168,7 +174,7 @@ public class InventoryTests : GameTest
     {
         Open(NavigationOption.Inventory, "Inventory");
         var dwarf = Main.playerDwarfs[0];
-        var details = Find<DetailsScript>();
+        var details = Get<DetailsScript>();
         Assert.False(details.gameObject.activeSelf);
 
         DwarfSlot(dwarf).ShowDetails();
@@ -191,7 +197,7 @@ public class InventoryTests : GameTest
     }
 
     /// <summary>The popout's OK button: confirm, then close (no script closes it).</summary>
-    static void Accept() { var popout = Find<ConfirmPopout>(); popout.Confirm(); popout.gameObject.SetActive(false); }
+    static void Accept() { var popout = Get<ConfirmPopout>(); popout.Confirm(); popout.gameObject.SetActive(false); }
 
     [Fact]
     public void ARetiredDwarfReturnsItsGearAndSharesItsExperienceButTheLastOneStays()
@@ -201,7 +207,7 @@ public class InventoryTests : GameTest
         var gear = leaves.items.Values.Where(i => i != null).ToList();
         int level = stays.level;
 
-        Click(Find<SellButton>());
+        Click(Get<SellButton>());
         Click(DwarfSlot(leaves));
         Accept();
         Assert.Equal(new[] { stays }, Main.playerDwarfs);
@@ -220,7 +226,7 @@ public class InventoryTests : GameTest
     {
         Item first = null, second = null;
         Open(NavigationOption.Inventory, "Inventory", () => Give(first = ArtifactDatabase.Instance.GetConsumable("Potion of Growth"), second = ArtifactDatabase.Instance.GetConsumable("Potion of Growth")));
-        var popout = Find<ConfirmPopout>();
+        var popout = Get<ConfirmPopout>();
         var dwarf = DwarfSlot(Main.playerDwarfs[0]);
 
         Click(InventorySlot(first));
@@ -232,7 +238,7 @@ public class InventoryTests : GameTest
         Click(dwarf);
         Accept();
         Assert.Null(Held.item);
-        Click(Find<SellButton>());
+        Click(Get<SellButton>());
         Click(dwarf);
         popout.Decline();
         Assert.Null(Held.item);
@@ -254,8 +260,8 @@ public class InventoryTests : GameTest
         Item helmet = null;
         Open(NavigationOption.Inventory, "Inventory", () => Give(helmet = Gear("Knight Helmet")));
         var dwarf = Main.playerDwarfs[0];
-        TooltipItem itemTip = Find<TooltipItem>();
-        TooltipDwarf dwarfTip = Find<TooltipDwarf>();
+        TooltipItem itemTip = FindableManager.Singleton.GetFindable<TooltipItem>();
+        TooltipDwarf dwarfTip = FindableManager.Singleton.GetFindable<TooltipDwarf>();
 
         Hover(InventorySlot(helmet));
         Assert.True(itemTip.gameObject.activeSelf);
@@ -291,7 +297,7 @@ public class InventoryTests : GameTest
         Assert.Empty(Main.playerItems);
         Assert.Equal((5, 0), (plain.InventoryPosition, epic.InventoryPosition));
 
-        Click(Find<SortButtonRarityStorage>());
+        Click(Get<SortButtonRarityStorage>());
         Assert.Equal((0, 1), (epic.InventoryPosition, plain.InventoryPosition));
 
         storage.NextStoragePage();
@@ -311,7 +317,7 @@ public class InventoryTests : GameTest
     {
         Open(NavigationOption.Storage, "StorageScene", () => Main.storageItems.AddRange(Enumerable.Range(0, 4).Select(_ => ItemHelpers.Instance.GetItem("Knight Helmet", "normal")))); // precondition: stored items
 
-        Click(Find<IconCombineStorage>());
+        Click(Get<IconCombineStorage>());
 
         Assert.Equal(new[] { "good", "normal" }, Main.storageItems.Select(i => i.rarity).OrderBy(r => r));
         Assert.All(Main.storageItems, i => Assert.Equal("Knight Helmet", i.title));
@@ -393,7 +399,7 @@ public class InventoryTests : GameTest
         int beer = Main.beerExp + DwarfHelpers.Instance.GetTotalExpOfDwarf(leaves, MainManager.RETIREMENT_EXP_PERC);
         var gear = leaves.items.Values.Where(i => i != null).ToList();
 
-        Click(Find<ButtonRetireTavern>());
+        Click(Get<ButtonRetireTavern>());
         Click(DwarfSlot(leaves));
         Accept();
 
