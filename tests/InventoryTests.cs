@@ -255,7 +255,7 @@ public class InventoryTests : GameTest
     static string Text(Component tooltip, string part) => tooltip.GetComponentsInChildren<TMPro.TMP_Text>(true).First(t => t.name == part).text;
 
     [Fact]
-    public void HoveringAnItemOrADwarfShowsItsTooltip()
+    public void HoveringAnItemADwarfOrARuneShowsItsTooltip()
     {
         Item helmet = null;
         Open(NavigationOption.Inventory, "Inventory", () => Give(helmet = Gear("Knight Helmet")));
@@ -274,6 +274,17 @@ public class InventoryTests : GameTest
         Assert.True(dwarfTip.gameObject.activeSelf);
         Assert.Contains(dwarf.name, Text(dwarfTip, "TooltipTitle"));
         Assert.Contains("Stamina:<indent=140>" + DwarfHelpers.Instance.GetTotalStats(dwarf, false, true)[MainStat.Stamina], Text(dwarfTip, "TooltipText"));
+
+        SceneControlManager.Instance.NavigateScene(NavigationOption.Runes);
+        Until(() => SceneLoaded("RuneCircleScene"));
+        Frames(2);
+        Overlay = "RuneCircleScene";
+        var slot = All<RuneSlot>().First(r => r.id == 0);
+        Hover(slot);
+        var runeTip = FindableManager.Singleton.GetFindable<TooltipInfoRunes>();
+        Assert.True(runeTip.gameObject.activeSelf);
+        Assert.Contains(slot.rune.title, Text(runeTip, "TooltipTitle"));
+        Assert.Contains("Tier " + slot.rune.tier + " - " + slot.rune.runeType, Text(runeTip, "TooltipText"));
         NoExceptions();
     }
 
