@@ -56,7 +56,7 @@ public static partial class Scenes
                     ("mythrilPrefab", (object)mythril), ("uIManager", (object)ui), ("rerollButton", (object)reroll), ("tooltipEnemy", (object)tooltipEnemy.gameObject),
                     ("tooltipDwarf", (object)tooltipDwarf.gameObject), ("tooltipItem", (object)tooltipItem.gameObject));
                 Engine.AddTo<EventButton>(card.gameObject, ("obtainableItemsPopout", (object)obtainable));
-                card.characterPanel = Group("CharacterPanel", card);
+                card.characterPanel = Group("CharacterAnchor", card);
                 card.mythrilPanel = Group("MythrilPanel", card);
                 card.uIBuy = Make<UIBuy>("UIBuy", card, ("tooltip", (object)tooltipItem));
                 card.uIRecruit = RecruitFigure(card);
