@@ -11,6 +11,13 @@ public class InventoryTests : GameTest
     /// <summary>A new clan started from the title by clicks (as in StartTests); then the job's precondition; then the overlay opened as the hub's navigation does.</summary>
     void Open(NavigationOption option, string scene, Action precondition = null)
     {
+        NewClan();
+        precondition?.Invoke();
+        Navigate(option, scene);
+    }
+
+    void NewClan()
+    {
         Boot();
         Click(Find<ButtonStartTitle>());
         Until(() => SceneLoaded("ClanScene"));
@@ -19,7 +26,11 @@ public class InventoryTests : GameTest
         Find<DifficultyPopout>().NormalButton();
         Find<TutorialPopout>().DeclineTutorial();
         Until(() => SceneLoaded("EventScene"));
-        precondition?.Invoke();
+        Overlay = "EventScene";
+    }
+
+    static void Navigate(NavigationOption option, string scene)
+    {
         SceneControlManager.Instance.NavigateScene(option);
         Overlay = scene;
         Until(() => SceneLoaded(scene));
@@ -255,10 +266,22 @@ public class InventoryTests : GameTest
     static string Text(Component tooltip, string part) => tooltip.GetComponentsInChildren<TMPro.TMP_Text>(true).First(t => t.name == part).text;
 
     [Fact]
-    public void HoveringAnItemADwarfOrARuneShowsItsTooltip()
+    public void HoveringAnEnemyAnItemADwarfOrARuneShowsItsTooltip()
     {
-        Item helmet = null;
-        Open(NavigationOption.Inventory, "Inventory", () => Give(helmet = Gear("Knight Helmet")));
+        NewClan();
+        var ui = Get<UIManagerEventScene>();
+        Until(() => ui.rerollButton.CanPickCard());
+        Click(ui.navigationPanel.GetNavigationSymbol(NavigationOption.BattleCards));
+        Until(() => ui.rerollButton.CanPickCard() && All<UIEnemy>().Any(e => e.dwarf != null), what: "no battle card was dealt");
+        var enemy = All<UIEnemy>().First(e => e.dwarf != null);
+        Hover(enemy);
+        var enemyTip = FindableManager.Singleton.GetFindable<TooltipEnemy>();
+        Assert.True(enemyTip.gameObject.activeSelf);
+        Assert.Contains("Stamina:<indent=140>" + DwarfHelpers.Instance.GetTotalStats(enemy.dwarf, false, true)[MainStat.Stamina], Text(enemyTip, "TooltipText"));
+
+        Item helmet = Gear("Knight Helmet");
+        Give(helmet);
+        Navigate(NavigationOption.Inventory, "Inventory");
         var dwarf = Main.playerDwarfs[0];
         TooltipItem itemTip = FindableManager.Singleton.GetFindable<TooltipItem>();
         TooltipDwarf dwarfTip = FindableManager.Singleton.GetFindable<TooltipDwarf>();
@@ -275,10 +298,7 @@ public class InventoryTests : GameTest
         Assert.Contains(dwarf.name, Text(dwarfTip, "TooltipTitle"));
         Assert.Contains("Stamina:<indent=140>" + DwarfHelpers.Instance.GetTotalStats(dwarf, false, true)[MainStat.Stamina], Text(dwarfTip, "TooltipText"));
 
-        SceneControlManager.Instance.NavigateScene(NavigationOption.Runes);
-        Until(() => SceneLoaded("RuneCircleScene"));
-        Frames(2);
-        Overlay = "RuneCircleScene";
+        Navigate(NavigationOption.Runes, "RuneCircleScene");
         var slot = All<RuneSlot>().First(r => r.id == 0);
         Hover(slot);
         var runeTip = FindableManager.Singleton.GetFindable<TooltipInfoRunes>();
