@@ -9,9 +9,9 @@ public static partial class Scenes
     {
         var canvas = View();
         var parts = DwarfPanelParts(canvas);
-        var inventory = Make<UIInventory>("InventoryPanel", canvas, ("slotPrefab", (object)ItemSlotPrefab<TargetAreaUIItem, UIItem>("ItemSlot")),
+        Make<UIInventory>("InventoryPanel", canvas, ("slotPrefab", (object)ItemSlotPrefab<TargetAreaUIItem, UIItem>("ItemSlot")),
             ("slotPanel", (object)Group("Slots", canvas)));
-        var characters = Make<UIInventoryDwarf>("CharacterPanel", canvas, ("slotPrefab", (object)DwarfSlotPrefab()), ("slotPanel", (object)Group("DwarfSlots", canvas)));
+        Make<UIInventoryDwarf>("CharacterPanel", canvas, ("slotPrefab", (object)DwarfSlotPrefab()), ("slotPanel", (object)Group("DwarfSlots", canvas)));
         var sell = Make<SellButton>("SellButton", canvas, ("tooltipInfo", (object)parts.info));
         Make<DisassembleButtonInventory>("DisassembleButton", canvas);
         Make<RewiredConsts.Inventory.LockButton>("LockButton", canvas);

@@ -61,6 +61,7 @@ public class InventoryTests : GameTest
     }
 
     static string LastMessage => InfoMessageManager.Instance.LastMessageKey;
+    static UIItem Held => GameObject.Find("SelectedItem").GetComponent<UIItem>();
 
     [Fact]
     public void GearAndArtifactsAreEquippedAndUnequippedAndAWrongProfessionIsRefused()
@@ -72,7 +73,7 @@ public class InventoryTests : GameTest
         Click(InventorySlot(quiver));
         Click(DwarfSlot(knight));
         Assert.Equal("INFO_MESSAGE_WRONG_PROFESSION", LastMessage);
-        Assert.Same(quiver, GameObject.Find("SelectedItem").GetComponent<UIItem>().item);
+        Assert.Same(quiver, Held.item);
 
         Click(InventorySlot(helmet));
         Click(DwarfSlot(knight));
@@ -91,8 +92,6 @@ public class InventoryTests : GameTest
         NoExceptions();
     }
 
-    static UIItem Held => GameObject.Find("SelectedItem").GetComponent<UIItem>();
-
     [Fact]
     public void APotionIsGivenToADwarfOnConfirmation()
     {
@@ -102,9 +101,8 @@ public class InventoryTests : GameTest
 
         Click(InventorySlot(potion));
         Click(DwarfSlot(dwarf));
-        var confirm = Get<ConfirmPopout>();
-        Assert.True(confirm.gameObject.activeSelf);
-        confirm.Confirm();
+        Assert.True(Get<ConfirmPopout>().gameObject.activeSelf);
+        Accept();
 
         Assert.DoesNotContain(potion, Main.playerItems);
         Assert.Equal(1, dwarf.potionStats["Potion of Growth"]);
@@ -129,16 +127,16 @@ public class InventoryTests : GameTest
     [Fact]
     public void ItemsAreSoldWithTheSellCursorButALockedItemIsRefused()
     {
-        Item sword = null, locked = null;
-        Open(NavigationOption.Inventory, "Inventory", () => { Give(sword = Gear("Knight Helmet"), locked = Gear("Copper Helmet")); locked.locked = true; });
+        Item helmet = null, locked = null;
+        Open(NavigationOption.Inventory, "Inventory", () => { Give(helmet = Gear("Knight Helmet"), locked = Gear("Copper Helmet")); locked.locked = true; });
         double gold = Main.GetCurrentGold();
 
         Click(Get<SellButton>());
-        Click(InventorySlot(sword));
+        Click(InventorySlot(helmet));
         Click(InventorySlot(locked));
 
-        Assert.Equal(gold + ItemHelpers.Instance.GetItemSellValue(sword), Main.GetCurrentGold());
-        Assert.DoesNotContain(sword, Main.playerItems);
+        Assert.Equal(gold + ItemHelpers.Instance.GetItemSellValue(helmet), Main.GetCurrentGold());
+        Assert.DoesNotContain(helmet, Main.playerItems);
         Assert.Contains(locked, Main.playerItems);
         NoExceptions();
     }
