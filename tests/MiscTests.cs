@@ -236,4 +236,92 @@ public class MiscTests : GameTest
         Assert.Equal(gold, MainManager.Instance.GetCurrentGold());
         NoExceptions();
     }
+
+    [Fact]
+    public void TheTutorialRunsFromTheClanSelectionThroughItsStepsToItsFinish()
+    {
+        Boot();
+        NewClan(true);
+        var main = MainManager.Instance;
+        var ui = Find<UIManagerEventScene>();
+        void Dealt() => Until(() => ui.rerollButton.CanPickCard(), what: "the cards were not dealt");
+        EventButton Card(CardDeck deck, int n) => new[] { deck.card1, deck.card2, deck.card3 }[n - 1].GetComponent<EventButton>();
+        void Step(int n) => Assert.True(main.tutorialNumber == n, $"at step {main.tutorialNumber}, expected {n}");
+        Dealt();
+        Step(1);
+        Click(ui.navigationPanel.GetNavigationSymbol(NavigationOption.Inventory)); // not yet: the halls open step by step
+        Frames(2);
+        Assert.False(SceneLoaded("Inventory"));
+        Step(1);
+        // An item the first dwarf can wear in place of what it wears, so that one comes to the hand.
+        Click(Enumerable.Range(1, 3).Select(n => Card(ui.cardDeckItems, n)).First(c => c.GetComponent<ButtonCreator>().uIBuy.item is var i
+            && i.type != "Consumable" && !i.type.Contains("Artifact") && main.playerDwarfs[0].GetSwappedItem(i) != null));
+        Dealt();
+        Step(2);
+        Click(ui.rerollButton);
+        Dealt();
+        Step(3);
+        Click(Card(ui.cardDeckItems, 2), UnityEngine.EventSystems.PointerEventData.InputButton.Right);
+        Step(4);
+        Click(ui.navigationPanel.GetNavigationSymbol(NavigationOption.RecruitCards));
+        Dealt();
+        Step(5);
+        Click(Card(ui.cardDeckRecruits, 1));
+        Dealt();
+        Step(6);
+        Click(ui.navigationPanel.GetNavigationSymbol(NavigationOption.Inventory));
+        Until(() => SceneLoaded("Inventory"));
+        Frames(2);
+        Step(7);
+        T[] All<T>() where T : Component => Object.FindObjectsOfType<T>().Where(c => c.gameObject.scene.name == "Inventory").ToArray();
+        TargetAreaUIItem Slot(System.Func<Item, bool> holding) => All<TargetAreaUIItem>().First(s => holding(s.GetComponentInChildren<UIItem>().item));
+        UIDwarf DwarfSlot(int n) => All<UIDwarf>().Where(u => u.id >= 0).OrderBy(u => u.id).ElementAt(n);
+        var bought = main.playerItems.Single();
+        Click(Slot(i => i == bought));
+        Step(8);
+        Click(DwarfSlot(0));
+        Assert.Contains(DwarfSlot(0).dwarf.items.Values, i => i?.title == bought.title);
+        Step(9);
+        Click(Slot(i => i == null));
+        Step(10);
+        Click(DwarfSlot(0));
+        Step(11);
+        Click(DwarfSlot(1));
+        Step(12);
+        Click(DwarfSlot(3));
+        Step(13);
+        DwarfSlot(1).ShowDetails();
+        Step(14);
+        Click(All<IconCloseObject>().Single());
+        Frames(30);
+        Step(15);
+        Click(All<SellButton>().Single());
+        Step(16);
+        double gold = main.GetCurrentGold();
+        Click(Slot(i => i != null));
+        Step(17);
+        Assert.True(main.GetCurrentGold() > gold);
+        Click(ui.navigationPanel.GetNavigationSymbol(NavigationOption.BattleCards));
+        Until(() => !SceneLoaded("Inventory"));
+        Dealt();
+        Step(18);
+        Click(Card(ui.cardDeckBattles, 1));
+        Until(() => SceneLoaded("Battlefield"));
+        Step(19);
+        Until(() => Time.timeScale == 0f, 2f, "the tutorial did not stop the battle");
+        var info = Find<TutorialManagerBattlefield>().infoPanelPause;
+        Assert.True(info.activeSelf);
+        Click(Find<ButtonTime>());
+        Step(20);
+        Assert.False(info.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+        Until(() => SceneLoaded("ResultScene"), 300f, "the battle did not end");
+        Frames(2);
+        Click(Find<ButtonExitResults>());
+        Until(() => SceneLoaded("EventScene"));
+        Step(0);
+        Assert.Equal("off", SaveDataManager.Instance.playerSettings.showTutorial);
+        Assert.Equal("off", MainManager.PlatformHandler.Load<SaveDataManager.PlayerSettings>("playerSettings.save", null).showTutorial);
+        NoExceptions();
+    }
 }
