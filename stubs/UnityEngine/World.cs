@@ -24,6 +24,10 @@ namespace UnityEngine
 
         internal static void Reset()
         {
+            // The old world ends as the player does on exit: every object is destroyed with its
+            // OnDisable and OnDestroy, so scripts let go of static events before the new world starts.
+            foreach (var go in s_Objects.Where(g => !g.m_Destroyed && !g.m_IsAsset && g.transform.parent == null).ToArray())
+                DestroyNow(go);
             foreach (var go in s_Objects) { go.m_Destroyed = true; foreach (var c in go.m_Components) c.m_Destroyed = true; }
             foreach (var a in s_Assets) a.m_Destroyed = true;
             s_Objects.Clear(); s_Behaviours.Clear(); s_Assets.Clear();
