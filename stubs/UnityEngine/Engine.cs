@@ -37,6 +37,7 @@ namespace UnityEngine
             foreach (var h in s_ResetHooks) h();
             Application.s_PersistentDataPath = persistentDataPath ?? "";
             if (!string.IsNullOrEmpty(persistentDataPath)) Directory.CreateDirectory(persistentDataPath);
+            Screen.LoadRemembered();
             s_Log.Clear(); s_Exceptions.Clear(); OpenedUrls.Clear();
             QuitRequested = false;
             s_FixedAccumulator = 0f;

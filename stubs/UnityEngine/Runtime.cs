@@ -174,10 +174,23 @@ namespace UnityEngine
         public static Resolution[] resolutions => new[] { (1280, 720), (1600, 900), (1920, 1080), (2560, 1440), (3840, 2160) }
             .Select(r => new Resolution { width = r.Item1, height = r.Item2, refreshRate = 60, refreshRateRatio = new RefreshRate { numerator = 60, denominator = 1 } }).ToArray();
         public static int sleepTimeout { get; set; }
-        public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; fullScreen = fullscreen; }
-        public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; fullScreenMode = mode; fullScreen = mode != FullScreenMode.Windowed; }
+        public static void SetResolution(int w, int h, bool fullscreen) => SetResolution(w, h, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed);
+        public static void SetResolution(int w, int h, FullScreenMode mode)
+        {
+            width = w; height = h; fullScreenMode = mode; fullScreen = mode != FullScreenMode.Windowed;
+            // Like the desktop player, the window is remembered for the next start (in PlayerPrefs).
+            PlayerPrefs.SetInt(WidthKey, w); PlayerPrefs.SetInt(HeightKey, h); PlayerPrefs.SetInt(ModeKey, (int)mode);
+        }
         public static void SetResolution(int w, int h, FullScreenMode mode, RefreshRate rate) => SetResolution(w, h, mode);
+        const string WidthKey = "Screenmanager Resolution Width", HeightKey = "Screenmanager Resolution Height", ModeKey = "Screenmanager Fullscreen mode";
         internal static void Reset() { width = 1920; height = 1080; fullScreen = true; fullScreenMode = FullScreenMode.FullScreenWindow; orientation = ScreenOrientation.LandscapeLeft; }
+        /// <summary>At start the window the player left last time, if any.</summary>
+        internal static void LoadRemembered()
+        {
+            if (!PlayerPrefs.HasKey(WidthKey)) return;
+            width = PlayerPrefs.GetInt(WidthKey); height = PlayerPrefs.GetInt(HeightKey);
+            fullScreenMode = (FullScreenMode)PlayerPrefs.GetInt(ModeKey); fullScreen = fullScreenMode != FullScreenMode.Windowed;
+        }
     }
 
     public enum CursorLockMode { None, Locked, Confined }
