@@ -8,9 +8,9 @@ using Xunit;
 public class SettingsTests : GameTest
 {
     /// <summary>Boots to the title, opens the settings from its settings button and shows the given tab.</summary>
-    SettingsWindow OpenSettings(string tab = "Game")
+    SettingsWindow OpenSettings(string tab = "Game", bool boot = true)
     {
-        Boot();
+        if (boot) Boot();
         Click(Find<ButtonSettingsTitle>());
         Until(() => SceneLoaded("PauseMenu"));
         Frames(2);
@@ -23,6 +23,20 @@ public class SettingsTests : GameTest
     {
         foreach (var name in names) Click(Object.FindObjectsOfType<SettingsButton>().First(b => b.buttonName == name));
     }
+
+    /// <summary>Starts a new clan in slot 1 from the title (as StartTests does) and runs into the EventScene.</summary>
+    void StartClan()
+    {
+        Click(Find<ButtonStartTitle>());
+        Until(() => SceneLoaded("ClanScene"));
+        Frames(2);
+        Click(Object.FindObjectsOfType<BannerSlot>().First(b => b.slotID == 1).GetComponentInChildren<ButtonSelectClan>());
+        Find<DifficultyPopout>().NormalButton();
+        Find<TutorialPopout>().DeclineTutorial();
+        Until(() => SceneLoaded("EventScene"));
+    }
+
+    bool Saved(string file) => System.IO.File.Exists(System.IO.Path.Combine(DataFolder, file));
 
     static SaveDataManager.PlayerSettings Settings => SaveDataManager.Instance.playerSettings;
 
@@ -120,6 +134,108 @@ public class SettingsTests : GameTest
 
         Boot();
         Assert.Equal("off", Settings.autosell);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void TheLanguageIsSwitchedFromTheDropdownAndKeptAfterARestart()
+    {
+        // Only English ships: the test ships a second language's table into the build output.
+        var folder = System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources", "Localization", "de");
+        System.IO.Directory.CreateDirectory(folder);
+        System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "Main Menu.txt"), "on\tan\noff\taus\n");
+        try
+        {
+            var window = OpenSettings();
+            Assert.Equal("off", window.autosellText.text);
+            Find<DropdownLanguage>().GetComponent<TMPro.TMP_Dropdown>().value = 0;
+            Frames(2);
+            Assert.Equal("aus", window.autosellText.text);
+            NoExceptions();
+
+            Boot();
+            Frames();
+            Assert.Equal("de", LocalizationManager.Instance.currentLanguageSetting);
+            Assert.Equal("aus", LocalizationManager.Instance.GetLocalizedString("Main Menu", "off"));
+            NoExceptions();
+        }
+        finally { System.IO.Directory.Delete(folder, true); }
+    }
+
+    [Fact]
+    public void GlobalDataIsRestoredFromTheChosenBackupAndTheGameQuits()
+    {
+        Boot();
+        MainManager.PlatformHandler.Save("backup/globalData_20240127_101010.save", new SaveDataManager.GlobalData { gems = 500, skillPointsBought = 12 });
+        MainManager.PlatformHandler.Save("backup/globalData_20240301_101010.save", new SaveDataManager.GlobalData { gems = 900, skillPointsBought = 20 });
+        OpenSettings("Data", boot: false);
+        var entries = Object.FindObjectsOfType<GameDataEntry>();
+        Assert.Equal(new[] { "[2024-03-01] rune points: 20", "[2024-01-27] rune points: 12" },
+            entries.Select(e => e.GetComponentInChildren<TMPro.TMP_Text>().text));
+        Click(entries[1]);
+        var popout = Find<RestoreGameDataPopout>();
+        Assert.True(popout.gameObject.activeSelf);
+        popout.ConfirmRestoreGameData();
+        Assert.True(Engine.QuitRequested);
+        NoExceptions();
+
+        Boot();
+        Assert.Equal((500, 12), (SaveDataManager.Instance.globalData.gems, SaveDataManager.Instance.globalData.skillPointsBought));
+        NoExceptions();
+    }
+
+    [Fact]
+    public void ResettingAllGameDataRemovesTheRunsAndGlobalDataAndTheGameQuits()
+    {
+        Boot();
+        StartClan();
+        Assert.True(Saved("gameData_1.save") && Saved("globalData.save"));
+        OpenSettings("Data");
+        ClickRows("RESET_GAME_DATA");
+        var popout = Find<ResetGameDataPopout>();
+        Assert.True(popout.gameObject.activeSelf);
+        popout.ResetAllGameData();
+        Assert.True(Engine.QuitRequested);
+        Assert.False(Saved("gameData_1.save") || Saved("checksumData_1.save") || Saved("slotData_1.save") || Saved("globalData.save"));
+        Assert.True(Saved("playerSettings.save"));
+        NoExceptions();
+
+        Boot();
+        Assert.Equal("", SaveDataManager.Instance.GetGameData(1).runId);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void AKeyCaptureTakesNoMouseButtonAndOnlyOneRunsAtATime()
+    {
+        OpenSettings("Hotkeys");
+        var keys = Object.FindObjectsOfType<KeybindSettings>();
+        var (forge, halls) = (keys.First(k => k.keyToSet == "ForgeKey"), keys.First(k => k.keyToSet == "HallsKey"));
+        Click(forge);
+        Click(halls);
+        Input.Press(KeyCode.Mouse3);
+        Frames();
+        Assert.Equal((KeyCode.F, KeyCode.M), (Settings.keybindings["ForgeKey"], Settings.keybindings["HallsKey"]));
+        Input.Press(KeyCode.K);
+        Frames();
+        Assert.Equal((KeyCode.K, KeyCode.M), (Settings.keybindings["ForgeKey"], Settings.keybindings["HallsKey"]));
+        Assert.Equal("M", halls.buttonLabel.text);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void NoBackupOrABackupWithoutRunePointsCannotBeRestored()
+    {
+        OpenSettings("Data");
+        var none = Find<GameDataEntry>();
+        Assert.Equal("NO_DATA_FOUND", none.GetComponentInChildren<TMPro.TMP_Text>().text);
+        Click(none);
+        Assert.False(Find<RestoreGameDataPopout>().gameObject.activeSelf);
+
+        MainManager.PlatformHandler.Save("backup/globalData_20240127_101010.save", new SaveDataManager.GlobalData { gems = 500 });
+        OpenSettings("Data");
+        Click(Find<GameDataEntry>());
+        Assert.False(Find<RestoreGameDataPopout>().gameObject.activeSelf);
         NoExceptions();
     }
 }
