@@ -238,4 +238,21 @@ public class SettingsTests : GameTest
         Assert.False(Find<RestoreGameDataPopout>().gameObject.activeSelf);
         NoExceptions();
     }
+
+    [Fact]
+    public void ARunFileThatDoesNotMatchItsChecksumRecordIsSetAsideForTheBackup()
+    {
+        Boot();
+        StartClan();
+        // Someone else's advanced run copied over slot 1: its checksum matches neither record.
+        MainManager.PlatformHandler.Save("gameData_1.save", new SaveDataManager.GameData { level = 20, checksum = 42 });
+        Boot();
+        Click(Find<ButtonStartTitle>());
+        Until(() => SceneLoaded("ClanScene"));
+        Frames(2);
+        var banner = Object.FindObjectsOfType<BannerSlot>().First(b => b.slotID == 1);
+        Assert.EndsWith("NEW_CLAN_MESSAGE", banner.infoText.text);
+        Assert.False(banner.resetClanButton.activeSelf);
+        NoExceptions();
+    }
 }
