@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class SettingsTests : GameTest
+public class SettingsTests : BattleEndTest
 {
     /// <summary>Boots to the title, opens the settings from its settings button and shows the given tab.</summary>
     SettingsWindow OpenSettings(string tab = "Game", bool boot = true)
@@ -22,18 +22,6 @@ public class SettingsTests : GameTest
     static void ClickRows(params string[] names)
     {
         foreach (var name in names) Click(Object.FindObjectsOfType<SettingsButton>().First(b => b.buttonName == name));
-    }
-
-    /// <summary>Starts a new clan in slot 1 from the title (as StartTests does) and runs into the EventScene.</summary>
-    void StartClan()
-    {
-        Click(Find<ButtonStartTitle>());
-        Until(() => SceneLoaded("ClanScene"));
-        Frames(2);
-        Click(Object.FindObjectsOfType<BannerSlot>().First(b => b.slotID == 1).GetComponentInChildren<ButtonSelectClan>());
-        Find<DifficultyPopout>().NormalButton();
-        Find<TutorialPopout>().DeclineTutorial();
-        Until(() => SceneLoaded("EventScene"));
     }
 
     bool Saved(string file) => System.IO.File.Exists(System.IO.Path.Combine(DataFolder, file));
@@ -187,8 +175,7 @@ public class SettingsTests : GameTest
     [Fact]
     public void ResettingAllGameDataRemovesTheRunsAndGlobalDataAndTheGameQuits()
     {
-        Boot();
-        StartClan();
+        NewClan();
         Assert.True(Saved("gameData_1.save") && Saved("globalData.save"));
         OpenSettings("Data");
         ClickRows("RESET_GAME_DATA");
@@ -242,8 +229,7 @@ public class SettingsTests : GameTest
     [Fact]
     public void ARunFileThatDoesNotMatchItsChecksumRecordIsSetAsideForTheBackup()
     {
-        Boot();
-        StartClan();
+        NewClan();
         // Someone else's advanced run copied over slot 1: its checksum matches neither record.
         MainManager.PlatformHandler.Save("gameData_1.save", new SaveDataManager.GameData { level = 20, checksum = 42 });
         Boot();
@@ -254,5 +240,56 @@ public class SettingsTests : GameTest
         Assert.EndsWith("NEW_CLAN_MESSAGE", banner.infoText.text);
         Assert.False(banner.resetClanButton.activeSelf);
         NoExceptions();
+    }
+
+    [Fact]
+    public void EveryBattleIsSavedWithADatedBackupOfTheGlobalDataAndIsThereAfterARestart()
+    {
+        NewClan();
+        EndBattle(6);
+        double gold = MainManager.Instance.GetCurrentGold();
+        Assert.Single(System.IO.Directory.GetFiles(System.IO.Path.Combine(DataFolder, "backup"), "globalData_*.save"));
+        NoExceptions();
+
+        Boot();
+        Click(Find<ButtonStartTitle>());
+        Until(() => SceneLoaded("ClanScene"));
+        Frames(2);
+        var banner = Object.FindObjectsOfType<BannerSlot>().First(b => b.slotID == 1);
+        Assert.Contains("battle 2", banner.infoText.text);
+        Click(banner.GetComponentInChildren<ButtonSelectClan>());
+        Until(() => SceneLoaded("EventScene"));
+        Assert.Equal((2, gold), ((int)MainManager.Instance.level, MainManager.Instance.GetCurrentGold()));
+        NoExceptions();
+    }
+
+    [Fact]
+    public void ARunEditedOutsideTheGameIsCaughtAndItsBannerWarnsInAPlaytestBuild()
+    {
+        NewClan();
+        var edited = MainManager.PlatformHandler.Load<SaveDataManager.GameData>("gameData_1.save", null);
+        edited.level = 9;
+        MainManager.PlatformHandler.Save("gameData_1.save", edited);
+        MainManager.IS_PLAYTEST = true;
+        try
+        {
+            Boot();
+            Click(Find<ButtonStartTitle>());
+            Until(() => SceneLoaded("ClanScene"));
+            Frames(2);
+            Click(Object.FindObjectsOfType<BannerSlot>().First(b => b.slotID == 1).GetComponentInChildren<ButtonSelectClan>());
+            Until(() => SceneLoaded("EventScene"));
+            EndBattle(6);
+            Assert.False(SaveDataManager.Instance.IsHighscoreValid(9));
+            NoExceptions();
+
+            Boot();
+            Click(Find<ButtonStartTitle>());
+            Until(() => SceneLoaded("ClanScene"));
+            Frames(2);
+            Assert.Contains("INFO_MESSAGE_CHEATING", Object.FindObjectsOfType<BannerSlot>().First(b => b.slotID == 1).infoText.text);
+            NoExceptions();
+        }
+        finally { MainManager.IS_PLAYTEST = false; }
     }
 }
