@@ -107,6 +107,44 @@ public class SettingsTests : BattleEndTest
         NoExceptions();
     }
 
+    /// <summary>A click on an empty spot (which closes the hotkey window).</summary>
+    static void ClickAside()
+    {
+        Input.SetMousePosition(new Vector3(-9999f, -9999f, 0f));
+        Input.Press(KeyCode.Mouse0);
+        Frames();
+        Input.Release(KeyCode.Mouse0);
+        Frames(2);
+    }
+
+    [Fact]
+    public void AHotkeyIsReboundAndResetFromARightClickOnItsSymbol()
+    {
+        NewClan();
+        var menu = Object.FindObjectsOfType<UISymbolNavigation>().First(s => s.navigationOption == NavigationOption.Menu);
+        Click(menu, UnityEngine.EventSystems.PointerEventData.InputButton.Right);
+        Frames();
+        Input.Press(KeyCode.P);
+        Frames();
+        Input.Release(KeyCode.P);
+        Assert.False(SceneLoaded("PauseMenu"));
+        ClickAside();
+        Assert.Null(Find<HotkeySelectWindow>());
+        Input.Press(KeyCode.P);
+        Until(() => SceneLoaded("PauseMenu"));
+        Input.Release(KeyCode.P);
+
+        Click(menu, UnityEngine.EventSystems.PointerEventData.InputButton.Right);
+        Frames();
+        Click(Find<HotkeyIconReset>());
+        ClickAside();
+        NoExceptions();
+
+        Boot();
+        Assert.Equal(KeyCode.None, Settings.keybindings["MenuKey"]);
+        NoExceptions();
+    }
+
     [Fact]
     public void DefaultSettingsAreRestoredAndTheGameQuits()
     {
