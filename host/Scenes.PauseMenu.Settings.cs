@@ -1,9 +1,7 @@
 // PauseMenu, settings part: the settings window with its navigation column and its sections (game,
 // audio, video, hotkeys, interface, data, DLC), one SettingsButton with its label per option, the
-// volume sliders, the language choice, the key bindings, the backup list and the data popouts; and
-// the hotkey window that a right click on a symbol opens (a prefab of the bootstrap's managers).
+// volume sliders, the language choice, the key bindings, the backup list and the data popouts.
 using System.Collections.Generic;
-using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -92,16 +90,5 @@ public static partial class Scenes
         buttons.Find(b => b.buttonName == "DEFAULT_SETTINGS").popoutWindow = defaults.gameObject;
         buttons.Find(b => b.buttonName == "RESET_GAME_DATA").popoutWindow = reset.gameObject;
         foreach (var popout in new Component[] { restorePopout, defaults, reset }) popout.gameObject.SetActive(false);
-    }
-
-    /// <summary>The hotkey window prefab InfoMessageManager opens: its text and its reset icon.</summary>
-    static void BuildBootstrap_Hotkeys()
-    {
-        var prefab = Engine.CreatePrefab("HotkeySelectWindow");
-        Engine.AddChild(prefab, "Text").AddComponent<TextMeshPro>();
-        Engine.AddTo<HotkeyIconReset>(Engine.AddChild(prefab, "HotkeyIconReset"));
-        var window = Engine.AddTo<HotkeySelectWindow>(prefab);
-        typeof(InfoMessageManager).GetField("_hotkeySelectWindowPrefab", BindingFlags.Instance | BindingFlags.NonPublic)
-            .SetValue(Object.FindObjectOfType<InfoMessageManager>(), window);
     }
 }

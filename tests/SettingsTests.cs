@@ -89,6 +89,28 @@ public class SettingsTests : BattleEndTest
     }
 
     [Fact]
+    public void TheAnimationSwitchesAndTheDeckBookmarkAreSetFromTheirIconsAndKeptAfterARestart()
+    {
+        NewClan();
+        var ui = Find<UIManagerEventScene>();
+        Until(() => ui.rerollButton.CanPickCard());
+        Click(ui.navigationPanel.GetNavigationSymbol(NavigationOption.BattleCards));
+        Frames();
+        Click(Object.FindObjectOfType<IconBookmark>());
+        Click(Find<IconAnimations>());
+        // The forge's hall is still locked in a new clan: opened as its navigation symbol does.
+        SceneControlManager.Instance.NavigateScene(NavigationOption.Forge);
+        Until(() => SceneLoaded("ForgeScene"));
+        Frames(2);
+        Click(Find<IconForgeAnimations>());
+        NoExceptions();
+
+        Boot();
+        Assert.Equal((NavigationOption.BattleCards, "off", "off"), (Settings.navigationBookmark, Settings.cardFlipAnimation, Settings.forgeAnimation));
+        NoExceptions();
+    }
+
+    [Fact]
     public void AReboundKeyIsSavedAndKeptAfterARestart()
     {
         var window = OpenSettings("Hotkeys");
