@@ -8,5 +8,5 @@ public static partial class Scenes
 
     /// <summary>The card-flip animation switch beside the card decks.</summary>
     static void BuildEventScene_Settings()
-        => Make<IconAnimations>("IconAnimations", SceneCanvas, ("_rerollButton", (object)Object.FindObjectOfType<RerollButton>(true))).transform.localPosition = SwitchCorner;
+        => Make<IconAnimations>("IconAnimations", SceneCanvas, ("_rerollButton", (object)Object.FindObjectOfType<UIManagerEventScene>().rerollButton)).transform.localPosition = SwitchCorner;
 }
