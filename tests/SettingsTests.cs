@@ -24,6 +24,16 @@ public class SettingsTests : BattleEndTest
         foreach (var name in names) Click(Object.FindObjectsOfType<SettingsButton>().First(b => b.buttonName == name));
     }
 
+    /// <summary>Starts the game again and opens the clan selection from the title: the banner of slot 1.</summary>
+    BannerSlot Slot1AfterRestart()
+    {
+        Boot();
+        Click(Find<ButtonStartTitle>());
+        Until(() => SceneLoaded("ClanScene"));
+        Frames(2);
+        return Object.FindObjectsOfType<BannerSlot>().First(b => b.slotID == 1);
+    }
+
     bool Saved(string file) => System.IO.File.Exists(System.IO.Path.Combine(DataFolder, file));
 
     static SaveDataManager.PlayerSettings Settings => SaveDataManager.Instance.playerSettings;
@@ -292,11 +302,7 @@ public class SettingsTests : BattleEndTest
         NewClan();
         // Someone else's advanced run copied over slot 1: its checksum matches neither record.
         MainManager.PlatformHandler.Save("gameData_1.save", new SaveDataManager.GameData { level = 20, checksum = 42 });
-        Boot();
-        Click(Find<ButtonStartTitle>());
-        Until(() => SceneLoaded("ClanScene"));
-        Frames(2);
-        var banner = Object.FindObjectsOfType<BannerSlot>().First(b => b.slotID == 1);
+        var banner = Slot1AfterRestart();
         Assert.EndsWith("NEW_CLAN_MESSAGE", banner.infoText.text);
         Assert.False(banner.resetClanButton.activeSelf);
         NoExceptions();
@@ -311,11 +317,7 @@ public class SettingsTests : BattleEndTest
         Assert.Single(System.IO.Directory.GetFiles(System.IO.Path.Combine(DataFolder, "backup"), "globalData_*.save"));
         NoExceptions();
 
-        Boot();
-        Click(Find<ButtonStartTitle>());
-        Until(() => SceneLoaded("ClanScene"));
-        Frames(2);
-        var banner = Object.FindObjectsOfType<BannerSlot>().First(b => b.slotID == 1);
+        var banner = Slot1AfterRestart();
         Assert.Contains("battle 2", banner.infoText.text);
         Click(banner.GetComponentInChildren<ButtonSelectClan>());
         Until(() => SceneLoaded("EventScene"));
@@ -333,21 +335,13 @@ public class SettingsTests : BattleEndTest
         MainManager.IS_PLAYTEST = true;
         try
         {
-            Boot();
-            Click(Find<ButtonStartTitle>());
-            Until(() => SceneLoaded("ClanScene"));
-            Frames(2);
-            Click(Object.FindObjectsOfType<BannerSlot>().First(b => b.slotID == 1).GetComponentInChildren<ButtonSelectClan>());
+            Click(Slot1AfterRestart().GetComponentInChildren<ButtonSelectClan>());
             Until(() => SceneLoaded("EventScene"));
             EndBattle(6);
             Assert.False(SaveDataManager.Instance.IsHighscoreValid(9));
             NoExceptions();
 
-            Boot();
-            Click(Find<ButtonStartTitle>());
-            Until(() => SceneLoaded("ClanScene"));
-            Frames(2);
-            Assert.Contains("INFO_MESSAGE_CHEATING", Object.FindObjectsOfType<BannerSlot>().First(b => b.slotID == 1).infoText.text);
+            Assert.Contains("INFO_MESSAGE_CHEATING", Slot1AfterRestart().infoText.text);
             NoExceptions();
         }
         finally { MainManager.IS_PLAYTEST = false; }
