@@ -36,6 +36,9 @@ public class SettingsTests : BattleEndTest
 
     bool Saved(string file) => System.IO.File.Exists(System.IO.Path.Combine(DataFolder, file));
 
+    /// <summary>The shown text of a table entry (the key while the table lacks it).</summary>
+    static string Text(string table, string key) => LocalizationManager.Instance.GetLocalizedString(table, key);
+
     static SaveDataManager.PlayerSettings Settings => SaveDataManager.Instance.playerSettings;
 
     [Fact]
@@ -45,7 +48,7 @@ public class SettingsTests : BattleEndTest
         window.volumeMusicSlider.value = 0.8f;
         window.volumeSoundSlider.value = 0.001f;
         ClickRows("MUTE_IN_BACKGROUND", "PLAYLIST_MODE", "MENU_SOUNDS", "BURP_SOUNDS");
-        Assert.Equal(("80", "off"), (window.musicValue.text, window.soundValue.text));
+        Assert.Equal(("80", Text("Main Menu", "off")), (window.musicValue.text, window.soundValue.text));
         Assert.Equal(0.8f, SoundManager.Instance.musicVolume);
         window.SavePlayerSettings();
         NoExceptions();
@@ -65,7 +68,7 @@ public class SettingsTests : BattleEndTest
     {
         var window = OpenSettings("Video");
         ClickRows("DISPLAY", "RESOLUTION", "FPS", "VSYNC", "EFFECT_DETAILS", "SCREEN_SHAKE");
-        Assert.Equal(("windowed", "2560 x 1440", "120"), (window.displayText.text, window.resolutionText.text, window.fpsText.text));
+        Assert.Equal((Text("Main Menu", "windowed"), "2560 x 1440", "120"), (window.displayText.text, window.resolutionText.text, window.fpsText.text));
         Assert.Equal((120, 1), (Application.targetFrameRate, QualitySettings.vSyncCount));
         window.SavePlayerSettings();
         Assert.Equal((2560, 1440, false), (Screen.width, Screen.height, Screen.fullScreen));
@@ -86,7 +89,7 @@ public class SettingsTests : BattleEndTest
         Click(Object.FindObjectsOfType<SettingsNavigationButton>().First(b => b.navigationButtonName == "Interface"));
         var cursor = Cursor.currentTexture;
         ClickRows("HEALTHBAR", "SHOW_DMG", "SHOW_ITEM_DETAILS", "VISUAL_CUES", "CURSOR_SIZE", "CURSOR_COLOR", "CONTROLLER_RUMBLE", "CONTROLLER_DETECT");
-        Assert.Equal("off", window.showHPText.text);
+        Assert.Equal(Text("Main Menu", "off"), window.showHPText.text);
         Assert.NotSame(cursor, Cursor.currentTexture);
         Assert.False(Object.FindObjectsOfType<SettingsNavigationButton>(true).First(b => b.navigationButtonName == "DLC").gameObject.activeSelf);
         NoExceptions();
@@ -205,7 +208,7 @@ public class SettingsTests : BattleEndTest
         try
         {
             var window = OpenSettings();
-            Assert.Equal("off", window.autosellText.text);
+            Assert.Equal(Text("Main Menu", "off"), window.autosellText.text);
             Find<DropdownLanguage>().GetComponent<TMPro.TMP_Dropdown>().value = 0;
             Frames(2);
             Assert.Equal("aus", window.autosellText.text);
@@ -228,7 +231,7 @@ public class SettingsTests : BattleEndTest
         MainManager.PlatformHandler.Save("backup/globalData_20240301_101010.save", new SaveDataManager.GlobalData { gems = 900, skillPointsBought = 20 });
         OpenSettings("Data", boot: false);
         var entries = Object.FindObjectsOfType<GameDataEntry>();
-        Assert.Equal(new[] { "[2024-03-01] rune points: 20", "[2024-01-27] rune points: 12" },
+        Assert.Equal(new[] { $"[2024-03-01] {Text("Runes", "rune points")}: 20", $"[2024-01-27] {Text("Runes", "rune points")}: 12" },
             entries.Select(e => e.GetComponentInChildren<TMPro.TMP_Text>().text));
         Click(entries[1]);
         var popout = Find<RestoreGameDataPopout>();
@@ -285,7 +288,7 @@ public class SettingsTests : BattleEndTest
     {
         OpenSettings("Data");
         var none = Find<GameDataEntry>();
-        Assert.Equal("NO_DATA_FOUND", none.GetComponentInChildren<TMPro.TMP_Text>().text);
+        Assert.Equal(Text("Main Menu", "NO_DATA_FOUND"), none.GetComponentInChildren<TMPro.TMP_Text>().text);
         Click(none);
         Assert.False(Find<RestoreGameDataPopout>().gameObject.activeSelf);
 
@@ -303,7 +306,7 @@ public class SettingsTests : BattleEndTest
         // Someone else's advanced run copied over slot 1: its checksum matches neither record.
         MainManager.PlatformHandler.Save("gameData_1.save", new SaveDataManager.GameData { level = 20, checksum = 42 });
         var banner = Slot1AfterRestart();
-        Assert.EndsWith("NEW_CLAN_MESSAGE", banner.infoText.text);
+        Assert.EndsWith(Text("Main Menu", "NEW_CLAN_MESSAGE"), banner.infoText.text);
         Assert.False(banner.resetClanButton.activeSelf);
         NoExceptions();
     }
@@ -318,7 +321,7 @@ public class SettingsTests : BattleEndTest
         NoExceptions();
 
         var banner = Slot1AfterRestart();
-        Assert.Contains("battle 2", banner.infoText.text);
+        Assert.Contains(Text("Main Menu", "battle") + " 2", banner.infoText.text);
         Click(banner.GetComponentInChildren<ButtonSelectClan>());
         Until(() => SceneLoaded("EventScene"));
         Assert.Equal((2, gold), ((int)MainManager.Instance.level, MainManager.Instance.GetCurrentGold()));
@@ -341,7 +344,8 @@ public class SettingsTests : BattleEndTest
             Assert.False(SaveDataManager.Instance.IsHighscoreValid(9));
             NoExceptions();
 
-            Assert.Contains("INFO_MESSAGE_CHEATING", Slot1AfterRestart().infoText.text);
+            var banner = Slot1AfterRestart();
+            Assert.Contains(Text("Battle Preparation", "INFO_MESSAGE_CHEATING"), banner.infoText.text);
             NoExceptions();
         }
         finally { MainManager.IS_PLAYTEST = false; }
