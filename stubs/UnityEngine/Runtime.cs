@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's Time, Debug, Application, Screen, Cursor, QualitySettings and
-// PlayerPrefs: plain values advanced or kept by Engine; PlayerPrefs is a file in the data folder.
+// PlayerPrefs: plain values advanced or kept by Engine; PlayerPrefs is a file in the data folder, where
+// Screen also remembers the window set last for the next start.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
