@@ -88,13 +88,6 @@ namespace Rewired
         }
 
         // ---- set by the host or a test ----
-        /// <summary>The motor's current level: 0 once its duration is over or after StopVibration.</summary>
-        public float GetVibration(int motorIndex) =>
-            motorIndex >= 0 && motorIndex < m_Levels.Length && Time.unscaledTime < m_Until[motorIndex] ? m_Levels[motorIndex] : 0f;
-        /// <summary>The button goes down on the next frame (GetAnyButtonDown); the joystick becomes the last active controller.</summary>
-        public void PressButton(int elementIdentifierId) => SetButton(elementIdentifierId, 1f);
-        /// <summary>The button goes up on the next frame (GetAnyButtonUp); the joystick becomes the last active controller.</summary>
-        public void ReleaseButton(int elementIdentifierId) => SetButton(elementIdentifierId, 0f);
 
         void SetButton(int elementIdentifierId, float value)
         {

@@ -64,13 +64,6 @@ namespace Rewired
                 }
 
                 // ---- set by the host or a test ----
-                /// <summary>Binds the action to an element of the controller (for the keyboard the element id is the KeyCode's value).</summary>
-                public ActionElementMap AddElementMap(Controller controller, int actionId, int elementIdentifierId, AxisRange axisRange = AxisRange.Full, bool enabled = true)
-                {
-                    var map = new ActionElementMap(actionId, elementIdentifierId, axisRange);
-                    m_Maps.Add((controller, map, enabled));
-                    return map;
-                }
             }
         }
     }

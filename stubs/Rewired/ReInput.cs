@@ -34,8 +34,6 @@ namespace Rewired
         }
 
         // ---- set by the host or a test ----
-        /// <summary>Gives an action id a name, for the calls that name actions by string.</summary>
-        public static void DefineAction(int actionId, string name) => s_ActionIds[name] = actionId;
 
         public sealed class PlayerHelper
         {
@@ -51,7 +49,7 @@ namespace Rewired
         {
             internal readonly List<Joystick> m_Joysticks = new List<Joystick>();
             readonly Mouse m_Mouse = new Mouse();
-            int m_NextJoystickId, m_SampledFrame = -1;
+            int m_SampledFrame = -1;
             long m_Seq;
             Vector3 m_MousePosition;
 
@@ -82,16 +80,6 @@ namespace Rewired
             }
 
             // ---- set by the host or a test ----
-            /// <summary>Plugs in a joystick (ids count up from 0); it is given to player 0.</summary>
-            public Joystick ConnectJoystick(Guid hardwareTypeGuid = default, int vibrationMotorCount = 2)
-            {
-                var j = new Joystick(m_NextJoystickId++, hardwareTypeGuid, vibrationMotorCount);
-                m_Joysticks.Add(j);
-                return j;
-            }
-            public void DisconnectJoystick(Joystick joystick) => m_Joysticks.Remove(joystick);
-            /// <summary>Makes the controller the last active one from now on, until another one is used.</summary>
-            public void SetLastActiveController(Controller controller) => MarkActive(controller, Time.frameCount);
 
             internal void MarkActive(Controller c, int frame)
             {

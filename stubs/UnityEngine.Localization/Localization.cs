@@ -51,7 +51,6 @@ namespace UnityEngine.Localization.Tables
 
         internal StringTable(string name, LocaleIdentifier locale, string text)
         {
-            TableCollectionName = name;
             LocaleIdentifier = locale;
             foreach (var raw in text.Split('\n'))
             {
@@ -62,8 +61,6 @@ namespace UnityEngine.Localization.Tables
                 m_Entries[key] = new StringTableEntry(key, Unescape(line.Substring(tab + 1)));
             }
         }
-
-        public string TableCollectionName { get; }
         public LocaleIdentifier LocaleIdentifier { get; }
         /// <summary>The entry for the key, or null when the table has none.</summary>
         public StringTableEntry GetEntry(string key) => key != null && m_Entries.TryGetValue(key, out var e) ? e : null;

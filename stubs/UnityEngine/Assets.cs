@@ -10,25 +10,14 @@ using System.Text;
 namespace UnityEngine
 {
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeReference : Attribute { }
     [AttributeUsage(AttributeTargets.All)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
     [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class MinAttribute : Attribute { public MinAttribute(float min) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class ColorUsageAttribute : Attribute { public ColorUsageAttribute(bool showAlpha) { } public ColorUsageAttribute(bool showAlpha, bool hdr) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class InspectorNameAttribute : Attribute { public InspectorNameAttribute(string displayName) { } }
     [AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } public int order { get; set; } }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteAlwaysAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditModeAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponentAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenuAttribute : Attribute { public AddComponentMenuAttribute(string menuName) { } public AddComponentMenuAttribute(string menuName, int order) { } }
-    [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenuAttribute : Attribute { public ContextMenuAttribute(string itemName) { } public ContextMenuAttribute(string itemName, bool isValidateFunction) { } }
-    [AttributeUsage(AttributeTargets.Method)] public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute { public RuntimeInitializeOnLoadMethodAttribute() { } public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType loadType) { } }
-    public enum RuntimeInitializeLoadType { AfterSceneLoad, BeforeSceneLoad, AfterAssembliesLoaded, BeforeSplashScreen, SubsystemRegistration }
 
     public class ScriptableObject : Object
     {
@@ -61,20 +50,14 @@ namespace UnityEngine
         internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
         public string text => Encoding.UTF8.GetString(m_Bytes);
         public byte[] bytes => m_Bytes;
-        public long dataSize => m_Bytes.Length;
         public override string ToString() => text;
     }
-
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
     public class Texture : Object
     {
         public virtual int width { get; set; } = 1;
         public virtual int height { get; set; } = 1;
-        public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     public class Texture2D : Texture
@@ -83,9 +66,7 @@ namespace UnityEngine
         public Texture2D() : this(1, 1) { }
         public Texture2D(int width, int height) { this.width = width; this.height = height; m_Pixels = new Color[width * height]; }
         public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
-        public static Texture2D whiteTexture => new Texture2D(4, 4);
         public Color GetPixel(int x, int y) => m_Pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
-        public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) m_Pixels[y * width + x] = c; }
         public Color[] GetPixels() => (Color[])m_Pixels.Clone();
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
         {
@@ -100,8 +81,6 @@ namespace UnityEngine
         public void SetPixels(Color[] colors) { Array.Copy(colors, m_Pixels, Math.Min(colors.Length, m_Pixels.Length)); }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
-        public bool LoadImage(byte[] data) => data != null && data.Length > 0;
-        public byte[] EncodeToPNG() => new byte[0];
     }
 
     public class RenderTexture : Texture
@@ -110,8 +89,6 @@ namespace UnityEngine
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
         public void Release() { }
     }
-
-    public enum SpriteMeshType { FullRect, Tight }
 
     public class Sprite : Object
     {
@@ -127,7 +104,6 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
             => new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "" };
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) => Create(texture, rect, pivot, pixelsPerUnit);
     }
 
     public class Shader : Object
@@ -152,7 +128,6 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-        public int renderQueue { get; set; }
         T Get<T>(int id, T def) => m_Props.TryGetValue(id, out var v) && v is T t ? t : def;
         public void SetFloat(string n, float v) => m_Props[Shader.PropertyToID(n)] = v;
         public void SetFloat(int id, float v) => m_Props[id] = v;
@@ -168,17 +143,10 @@ namespace UnityEngine
         public Color GetColor(int id) => Get(id, Color.white);
         public void SetVector(string n, Vector4 v) => m_Props[Shader.PropertyToID(n)] = v;
         public void SetVector(int id, Vector4 v) => m_Props[id] = v;
-        public Vector4 GetVector(string n) => Get(Shader.PropertyToID(n), Vector4.zero);
-        public Vector4 GetVector(int id) => Get(id, Vector4.zero);
         public void SetTexture(string n, Texture v) => m_Props[Shader.PropertyToID(n)] = v;
         public void SetTexture(int id, Texture v) => m_Props[id] = v;
         public Texture GetTexture(string n) => Get<Texture>(Shader.PropertyToID(n), null);
         public Texture GetTexture(int id) => Get<Texture>(id, null);
-        public bool HasProperty(string n) => true;
-        public bool HasProperty(int id) => true;
-        public void EnableKeyword(string k) => m_Keywords.Add(k);
-        public void DisableKeyword(string k) => m_Keywords.Remove(k);
-        public bool IsKeywordEnabled(string k) => m_Keywords.Contains(k);
     }
 
     public class MaterialPropertyBlock
@@ -200,7 +168,6 @@ namespace UnityEngine
     }
 
     public enum AudioType { UNKNOWN = 0, ACC = 1, AIFF = 2, MOD = 12, MPEG = 13, OGGVORBIS = 14, S3M = 17, WAV = 20, XM = 21 }
-    public enum AudioDataLoadState { Unloaded, Loading, Loaded, Failed }
 
     public class AudioClip : Object
     {
@@ -208,9 +175,6 @@ namespace UnityEngine
         public int samples => (int)(length * frequency);
         public int frequency { get; internal set; } = 44100;
         public int channels { get; internal set; } = 2;
-        public AudioDataLoadState loadState { get; internal set; } = AudioDataLoadState.Loaded;
-        public bool LoadAudioData() { loadState = AudioDataLoadState.Loaded; return true; }
-        public bool UnloadAudioData() { loadState = AudioDataLoadState.Unloaded; return true; }
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
             => new AudioClip { name = name, length = (float)lengthSamples / frequency, channels = channels, frequency = frequency };
     }
@@ -273,8 +237,7 @@ namespace UnityEngine
             return result;
         }
 
-        /// <summary>Art folders hold a fixed number of blank sprites (name_0 …); data folders their files.</summary>
-        public const int PlaceholderCount = 64;
+        const int PlaceholderCount = 64;
         public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
         public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
         public static Object[] LoadAll(string path, Type systemTypeInstance)
@@ -297,7 +260,6 @@ namespace UnityEngine
             return r;
         }
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
-        public static void UnloadAsset(Object assetToUnload) { }
     }
 }
 

@@ -66,9 +66,6 @@ namespace UnityEngine
         internal int m_Order;
         internal long m_Sequence;
         internal readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
-        public bool useGUILayout { get; set; } = true;
-
-        public static void print(object message) => Debug.Log(message);
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -106,9 +103,6 @@ namespace UnityEngine
         }
 
         public void Invoke(string methodName, float time) => Invokes.Add(this, methodName, time, -1f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Invokes.Add(this, methodName, time, repeatRate);
-        public void CancelInvoke() => Invokes.Cancel(this, null);
-        public void CancelInvoke(string methodName) => Invokes.Cancel(this, methodName);
         public bool IsInvoking() => Invokes.IsInvoking(this, null);
         public bool IsInvoking(string methodName) => Invokes.IsInvoking(this, methodName);
     }

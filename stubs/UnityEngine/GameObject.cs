@@ -45,7 +45,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public bool activeSelf => m_ActiveSelf;
         public bool activeInHierarchy => !m_Destroyed && !m_IsAsset && m_ActiveSelf && (m_Transform.parent == null || m_Transform.parent.gameObject.activeInHierarchy);
-        public bool isStatic { get; set; }
         public string tag { get => m_Tag; set => m_Tag = value; }
         public int layer { get => m_Layer; set => m_Layer = value; }
         public Scene scene { get { var root = m_Transform.root.gameObject; return root.m_Scene != null ? new Scene(root.m_Scene) : default; } }
@@ -222,12 +221,5 @@ namespace UnityEngine
             }
             return World.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => World.SceneObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => World.SceneObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
-
-        public static GameObject CreatePrimitive(PrimitiveType type) => new GameObject(type.ToString());
     }
-
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 }

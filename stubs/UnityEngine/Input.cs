@@ -35,12 +35,9 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
         public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
-        public float pressure { get; set; }
     }
 
     public static class Input
@@ -55,14 +52,10 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; private set; }
         public static Vector2 mouseScrollDelta { get; private set; }
         public static bool touchSupported => false;
-        public static bool mousePresent => true;
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool simulateMouseWithTouches { get; set; }
         public static int touchCount => s_Touches.Length;
         public static Touch[] touches => (Touch[])s_Touches.Clone();
         public static Touch GetTouch(int index) => s_Touches[index];
         public static string inputString => s_InputString;
-        public static bool anyKey => s_Held.Count > 0;
         public static bool anyKeyDown => s_Down.Count > 0;
 
         public static bool GetKey(KeyCode key) => s_Held.Contains(key);
@@ -75,11 +68,9 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         public static float GetAxis(string axisName) => s_Axes.TryGetValue(axisName, out var v) ? v : 0f;
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
         public static bool GetButton(string buttonName) => GetAxis(buttonName) != 0f;
         public static bool GetButtonDown(string buttonName) => false;
         public static bool GetButtonUp(string buttonName) => false;
-        public static void ResetInputAxes() { s_Axes.Clear(); s_Held.Clear(); }
 
         static KeyCode Parse(string name)
         {
@@ -97,7 +88,6 @@ namespace UnityEngine
         public static void SetScrollDelta(Vector2 delta) => mouseScrollDelta = delta;
         public static void SetAxis(string axisName, float value) => s_Axes[axisName] = value;
         public static void SetTouches(params Touch[] touches) => s_Touches = touches ?? new Touch[0];
-        public static void SetInputString(string s) => s_InputString = s ?? "";
 
         internal static void EndFrame()
         {

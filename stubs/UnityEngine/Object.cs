@@ -6,7 +6,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
     public enum FindObjectsSortMode { None, InstanceID }
     public enum FindObjectsInactive { Exclude, Include }
 
@@ -16,7 +15,6 @@ namespace UnityEngine
         readonly int m_InstanceID = ++s_NextId;
         internal bool m_Destroyed;
         internal string m_Name = "";
-        public HideFlags hideFlags { get; set; }
 
         public virtual string name { get => m_Name; set => m_Name = value ?? ""; }
         public int GetInstanceID() => m_InstanceID;

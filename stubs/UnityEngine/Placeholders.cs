@@ -61,7 +61,7 @@ namespace UnityEngine
             if (f.IsStatic || f.IsInitOnly || f.IsLiteral) return false;
             if (f.IsDefined(typeof(NonSerializedAttribute))) return false;
             if (f.IsPublic) return true;
-            return f.IsDefined(typeof(SerializeField)) || f.IsDefined(typeof(SerializeReference));
+            return f.IsDefined(typeof(SerializeField));
         }
 
         internal static FieldInfo[] SerializedFields(Type type)

@@ -18,18 +18,12 @@ namespace UnityEngine
         public static float unscaledTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
         public static float fixedTime { get; internal set; }
         public static float timeScale { get; set; } = 1f;
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
-        public static float smoothDeltaTime => deltaTime;
         public static float realtimeSinceStartup { get; internal set; }
-        public static double realtimeSinceStartupAsDouble => realtimeSinceStartup;
-        public static double timeAsDouble => time;
-        public static float timeSinceLevelLoad => time - levelLoadTime;
         internal static float levelLoadTime;
         public static int frameCount { get; internal set; }
-        public static bool inFixedTimeStep => s_InFixed;
 
         internal static void Reset()
         {
@@ -42,8 +36,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild => false;
-        public static bool developerConsoleVisible { get; set; }
 
         static void Write(LogType type, object message, Object context)
         {
@@ -56,27 +48,19 @@ namespace UnityEngine
 
         public static void Log(object message) => Write(LogType.Log, message, null);
         public static void Log(object message, Object context) => Write(LogType.Log, message, context);
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args), null);
         public static void LogWarning(object message) => Write(LogType.Warning, message, null);
         public static void LogWarning(object message, Object context) => Write(LogType.Warning, message, context);
-        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args), null);
         public static void LogError(object message) => Write(LogType.Error, message, null);
         public static void LogError(object message, Object context) => Write(LogType.Error, message, context);
-        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args), null);
         public static void LogException(Exception exception) => LogException(exception, null);
         public static void LogException(Exception exception, Object context)
         {
             Engine.s_Exceptions.Add(exception);
             Write(LogType.Exception, exception.ToString(), context);
         }
-        public static void LogAssertion(object message) => Write(LogType.Assert, message, null);
         public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed", null); }
         public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message, null); }
         public static void Assert(bool condition, string message) { if (!condition) Write(LogType.Assert, message, null); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true) { }
         public static void Break() { }
     }
 
@@ -85,37 +69,23 @@ namespace UnityEngine
         OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
         LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17, PS4 = 25, XboxOne = 27, Switch = 32, GameCoreXboxSeries = 36, PS5 = 38,
     }
-    public enum SystemLanguage { English = 10, German = 15, French = 14, Spanish = 34, Italian = 21, Japanese = 22, Korean = 23, Portuguese = 28, Russian = 30, Polish = 27, Turkish = 37, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 43 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
         internal static string s_PersistentDataPath = "";
         public static bool isPlaying => true;
-        public static bool isEditor => false;
         public static bool isFocused => true;
-        public static bool isBatchMode => false;
         public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
-        public static bool isConsolePlatform => platform == RuntimePlatform.Switch || platform == RuntimePlatform.PS4 || platform == RuntimePlatform.PS5 || platform == RuntimePlatform.XboxOne;
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
         public static string persistentDataPath => s_PersistentDataPath;
-        public static string dataPath => AppContext.BaseDirectory;
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-        public static string temporaryCachePath => Path.Combine(Path.GetTempPath(), "game-cache");
         public static string version => "1.0.0";
-        public static string productName => "Game";
-        public static string companyName => "Studio";
         public static string identifier => "com.studio.game";
-        public static string unityVersion => "stand-in";
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
-        public static NetworkReachability internetReachability => NetworkReachability.NotReachable;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
 
         public static event Func<bool> wantsToQuit;
         public static event Action quitting;
         public static event Action<bool> focusChanged;
-        public static event Action unloading;
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
         public static event LogCallback logMessageReceivedThreaded;
@@ -144,7 +114,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            wantsToQuit = null; quitting = null; focusChanged = null; unloading = null; logMessageReceived = null; logMessageReceivedThreaded = null;
+            wantsToQuit = null; quitting = null; focusChanged = null; logMessageReceived = null; logMessageReceivedThreaded = null;
             targetFrameRate = -1; platform = RuntimePlatform.LinuxPlayer;
         }
     }
@@ -157,24 +127,18 @@ namespace UnityEngine
         public int width { get; set; }
         public int height { get; set; }
         public int refreshRate { get; set; }
-        public RefreshRate refreshRateRatio { get; set; }
         public override string ToString() => $"{width} x {height} @ {refreshRate}Hz";
     }
-    public struct RefreshRate { public uint numerator; public uint denominator; public double value => denominator == 0 ? 0 : (double)numerator / denominator; }
 
     public static class Screen
     {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
-        public static float dpi => 96f;
         public static bool fullScreen { get; set; } = true;
         public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static Rect safeArea => new Rect(0, 0, width, height);
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60, refreshRateRatio = new RefreshRate { numerator = 60, denominator = 1 } };
-        public static Resolution[] resolutions => new[] { (1280, 720), (1600, 900), (1920, 1080), (2560, 1440), (3840, 2160) }
-            .Select(r => new Resolution { width = r.Item1, height = r.Item2, refreshRate = 60, refreshRateRatio = new RefreshRate { numerator = 60, denominator = 1 } }).ToArray();
-        public static int sleepTimeout { get; set; }
+        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
         public static void SetResolution(int w, int h, bool fullscreen) => SetResolution(w, h, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed);
         public static void SetResolution(int w, int h, FullScreenMode mode)
         {
@@ -182,7 +146,6 @@ namespace UnityEngine
             // Like the desktop player, the window is remembered for the next start (in PlayerPrefs).
             PlayerPrefs.SetInt(WidthKey, w); PlayerPrefs.SetInt(HeightKey, h); PlayerPrefs.SetInt(ModeKey, (int)mode);
         }
-        public static void SetResolution(int w, int h, FullScreenMode mode, RefreshRate rate) => SetResolution(w, h, mode);
         const string WidthKey = "Screenmanager Resolution Width", HeightKey = "Screenmanager Resolution Height", ModeKey = "Screenmanager Fullscreen mode";
         internal static void Reset() { width = 1920; height = 1080; fullScreen = true; fullScreenMode = FullScreenMode.FullScreenWindow; orientation = ScreenOrientation.LandscapeLeft; }
         /// <summary>At start the window the player left last time, if any.</summary>
@@ -202,18 +165,13 @@ namespace UnityEngine
         public static bool visible { get; set; } = true;
         public static CursorLockMode lockState { get; set; }
         public static Texture2D currentTexture { get; private set; }
-        public static Vector2 currentHotspot { get; private set; }
-        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { currentTexture = texture; currentHotspot = hotspot; }
+        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) => currentTexture = texture;
         internal static void Reset() { visible = true; lockState = CursorLockMode.None; currentTexture = null; }
     }
 
     public static class QualitySettings
     {
         public static int vSyncCount { get; set; } = 1;
-        public static int antiAliasing { get; set; }
-        public static int GetQualityLevel() => 0;
-        public static void SetQualityLevel(int index) { }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { }
         internal static void Reset() { vSyncCount = 1; }
     }
 
@@ -247,7 +205,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) ? v : defaultValue;
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void Save()
         {
             if (string.IsNullOrEmpty(Application.persistentDataPath)) return;
@@ -260,8 +217,6 @@ namespace UnityEngine
     public static class GUIUtility
     {
         public static string systemCopyBuffer { get; set; } = "";
-        public static int hotControl { get; set; }
-        public static int keyboardControl { get; set; }
     }
 
     public static class ScreenCapture
@@ -275,15 +230,6 @@ namespace UnityEngine
             File.WriteAllBytes(path, new byte[0]);
             Debug.Log($"[Engine] Screenshot {path}");
         }
-    }
-
-    public static class SystemInfo
-    {
-        public static string deviceUniqueIdentifier => "stand-in-device";
-        public static string deviceModel => "PC";
-        public static string operatingSystem => Environment.OSVersion.ToString();
-        public static int systemMemorySize => 16384;
-        public static string deviceName => Environment.MachineName;
     }
 }
 

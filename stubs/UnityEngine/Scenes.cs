@@ -36,7 +36,6 @@ namespace UnityEngine.SceneManagement
         public int buildIndex => m_Data?.buildIndex ?? -1;
         public bool isLoaded => m_Data != null && m_Data.loaded;
         public bool IsValid() => m_Data != null;
-        public int rootCount => GetRootGameObjects().Length;
         public GameObject[] GetRootGameObjects()
         {
             var d = m_Data;
@@ -54,11 +53,6 @@ namespace UnityEngine.SceneManagement
     {
         public static string GetScenePathByBuildIndex(int buildIndex)
             => buildIndex >= 0 && buildIndex < SceneManager.s_BuildScenes.Length ? $"Assets/Scenes/{SceneManager.s_BuildScenes[buildIndex]}.unity" : "";
-        public static int GetBuildIndexByScenePath(string scenePath)
-        {
-            string n = System.IO.Path.GetFileNameWithoutExtension(scenePath ?? "");
-            return Array.IndexOf(SceneManager.s_BuildScenes, n);
-        }
     }
 
     public static class SceneManager
@@ -103,7 +97,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static int sceneCount => s_Loaded.Count;
-        public static int loadedSceneCount => s_Loaded.Count;
         public static int sceneCountInBuildSettings => s_BuildScenes.Length;
         public static Scene GetActiveScene() => new Scene(ActiveSceneData);
         public static bool SetActiveScene(Scene scene)
@@ -117,17 +110,6 @@ namespace UnityEngine.SceneManagement
         public static Scene GetSceneAt(int index) => index >= 0 && index < s_Loaded.Count ? new Scene(s_Loaded[index]) : throw new ArgumentException("Invalid index");
         public static Scene GetSceneByName(string name) => new Scene(s_Loaded.FirstOrDefault(s => s.name == name || $"Assets/Scenes/{s.name}.unity" == name));
         public static Scene GetSceneByBuildIndex(int buildIndex) => new Scene(s_Loaded.FirstOrDefault(s => s.buildIndex == buildIndex));
-        public static Scene GetSceneByPath(string path) => GetSceneByName(System.IO.Path.GetFileNameWithoutExtension(path));
-        public static Scene CreateScene(string name)
-        {
-            var d = new SceneData { name = name, buildIndex = -1, loaded = true };
-            s_Loaded.Add(d);
-            return new Scene(d);
-        }
-        public static void MoveGameObjectToScene(GameObject go, Scene scene)
-        {
-            if (go.transform.parent == null && scene.m_Data != null) go.m_Scene = scene.m_Data;
-        }
 
         static int IndexOf(string sceneName)
         {

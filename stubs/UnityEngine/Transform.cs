@@ -76,9 +76,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string n) => Find(n);
-
-        public int GetSiblingIndex() => m_Parent != null ? m_Parent.m_Children.IndexOf(this) : World.RootIndex(this);
         public void SetSiblingIndex(int index)
         {
             if (m_Parent == null) return;
@@ -89,14 +86,12 @@ namespace UnityEngine
         public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
         public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.m_Parent) if (t == p) return true; return false; }
-        public void DetachChildren() { foreach (var c in m_Children.ToArray()) c.SetParent(null, true); }
         public IEnumerator GetEnumerator() => m_Children.ToArray().GetEnumerator();
 
         // ---- space ----
         public Vector3 localPosition { get => m_LocalPosition; set { m_LocalPosition = value; hasChanged = true; } }
         public Quaternion localRotation { get => m_LocalRotation; set { m_LocalRotation = value.normalized; hasChanged = true; } }
         public Vector3 localScale { get => m_LocalScale; set { m_LocalScale = value; hasChanged = true; } }
-        public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
         public Vector3 position
         {
@@ -113,7 +108,6 @@ namespace UnityEngine
         public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
         public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-        public Matrix4x4 localToWorldMatrix => Matrix4x4.TRS(position, rotation, lossyScale);
         public Matrix4x4 worldToLocalMatrix
         {
             get
@@ -138,9 +132,6 @@ namespace UnityEngine
         public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
         public Vector3 TransformVector(Vector3 v) => rotation * Vector3.Scale(lossyScale, v);
         public Vector3 InverseTransformVector(Vector3 v) { Vector3 s = lossyScale; Vector3 r = Quaternion.Inverse(rotation) * v; return new Vector3(Div(r.x, s.x), Div(r.y, s.y), Div(r.z, s.z)); }
-
-        public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
-        public void SetLocalPositionAndRotation(Vector3 p, Quaternion r) { localPosition = p; localRotation = r; }
         public void Translate(Vector3 translation) => Translate(translation, Space.Self);
         public void Translate(Vector3 translation, Space relativeTo) => position += relativeTo == Space.World ? translation : TransformDirection(translation);
         public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
@@ -174,7 +165,6 @@ namespace UnityEngine
     public sealed partial class RectTransform : Transform
     {
         public enum Axis { Horizontal, Vertical }
-        public enum Edge { Left, Right, Top, Bottom }
 
         Vector2 m_SizeDelta = new Vector2(100, 100);
         public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
@@ -182,7 +172,6 @@ namespace UnityEngine
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta { get => m_SizeDelta; set => m_SizeDelta = value; }
         public Vector2 anchoredPosition { get => new Vector2(localPosition.x, localPosition.y); set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
         public Vector2 offsetMin
         {
             get => anchoredPosition - Vector2.Scale(sizeDelta, pivot);
@@ -214,22 +203,13 @@ namespace UnityEngine
             sd[i] = size - parentSize[i] * (anchorMax[i] - anchorMin[i]);
             m_SizeDelta = sd;
         }
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            SetSizeWithCurrentAnchors(edge == Edge.Left || edge == Edge.Right ? Axis.Horizontal : Axis.Vertical, size);
-        }
-        public void GetLocalCorners(Vector3[] corners)
+        public void GetWorldCorners(Vector3[] corners)
         {
             Rect r = rect;
             corners[0] = new Vector3(r.xMin, r.yMin); corners[1] = new Vector3(r.xMin, r.yMax);
             corners[2] = new Vector3(r.xMax, r.yMax); corners[3] = new Vector3(r.xMax, r.yMin);
-        }
-        public void GetWorldCorners(Vector3[] corners)
-        {
-            GetLocalCorners(corners);
             for (int i = 0; i < 4; i++) corners[i] = TransformPoint(corners[i]);
         }
-        public void ForceUpdateRectTransforms() { }
     }
 
     public class UnityException : Exception
