@@ -350,4 +350,19 @@ public class SettingsTests : BattleEndTest
         }
         finally { MainManager.IS_PLAYTEST = false; }
     }
+
+    [Fact]
+    public void AProtectedValueTamperedInMemoryFlagsTheRunWhoseHighscoreIsThenRefused()
+    {
+        NewClan();
+        EndBattle(6);
+        Assert.True(SaveDataManager.Instance.IsHighscoreValid(MainManager.Instance.level - 1));
+        OPS.AntiCheat.Detector.FieldCheatDetector.RaiseFieldCheatDetected();
+        Assert.False(SaveDataManager.Instance.IsHighscoreValid(MainManager.Instance.level - 1));
+
+        Click(Slot1AfterRestart().GetComponentInChildren<ButtonSelectClan>());
+        Until(() => SceneLoaded("EventScene"));
+        Assert.False(SaveDataManager.Instance.IsHighscoreValid(MainManager.Instance.level - 1));
+        NoExceptions();
+    }
 }
