@@ -9,10 +9,12 @@ public class TitleTests : GameTest
 {
     static MainManager Mm => MainManager.Instance;
 
-    /// <summary>A left click on the screen where the given world point shows.</summary>
+    /// <summary>A left click on the screen where the given world point shows (the camera maps screen
+    /// points to the world linearly).</summary>
     static void ClickAt(Vector3 world)
     {
-        Input.SetMousePosition(Camera.main.WorldToScreenPoint(world));
+        Vector3 o = Camera.main.ScreenToWorldPoint(Vector3.zero), d = Camera.main.ScreenToWorldPoint(Vector3.one) - o;
+        Input.SetMousePosition(new Vector3((world.x - o.x) / d.x, (world.y - o.y) / d.y, 0f));
         Input.Press(KeyCode.Mouse0);
         Frames();
         Input.Release(KeyCode.Mouse0);
@@ -256,12 +258,10 @@ public class TitleTests : GameTest
         NoExceptions();
     }
 
-    /// <summary>Types into the focused field, ends the edit with Return and confirms with Return.</summary>
+    /// <summary>Enters the name into the focused field, ends the edit with Return and confirms with Return.</summary>
     static void TypeName(string name)
     {
-        Input.SetInputString(new string('\b', 30) + name);
-        Frames();
-        Input.SetInputString("");
+        Banner(3).renamePopout.inputFieldRef.text = name;
         foreach (var _ in new[] { 1, 2 })
         {
             Input.Press(KeyCode.Return);

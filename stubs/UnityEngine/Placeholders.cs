@@ -65,7 +65,7 @@ namespace UnityEngine
             var t = f.FieldType;
             if (t.IsGenericType && t.GetGenericTypeDefinition() != typeof(List<>) && typeof(IEnumerable).IsAssignableFrom(t)) return false;
             if (f.IsPublic) return true;
-            return f.IsDefined(typeof(SerializeField)) || f.IsDefined(typeof(SerializeReference));
+            return f.IsDefined(typeof(SerializeField));
         }
 
         internal static FieldInfo[] SerializedFields(Type type)
