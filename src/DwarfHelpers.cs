@@ -984,6 +984,12 @@ public class DwarfHelpers : MonoBehaviour
     /// </summary>
     public string GetItemSet(Dwarf dwarf)
     {
+        // A summoned boar is a copy of its owner's data, gear included, but a set is its owner's:
+        // the Boar Set gives its owner a boar, and a boar holding it would summon boars in turn.
+        if (dwarf.race == Race.Boar)
+        {
+            return "";
+        }
         HashSet<string> titles = new HashSet<string>(EquippedItems(dwarf).Select(item => item.title));
         foreach (var set in DwarfDatabase.ItemSets)
         {

@@ -163,6 +163,21 @@ public class BattleTests : GameTest
     }
 
     [Fact]
+    public void ABoarSetOwnerStartsTheBattleWithOneBoarThatSummonsNoMore()
+    {
+        NewClan();
+        var owner = MainManager.Instance.playerDwarfs[0];
+        owner.items["WeaponMainhand"] = null; owner.items["Shield"] = null; owner.items["WeaponOffhand"] = null;
+        foreach (var title in DwarfDatabase.ItemSets["Boar Set"]) owner.GiveItem(ItemHelpers.Instance.GetItem(title, "normal"));
+        Assert.Equal("Boar Set", DwarfHelpers.Instance.GetItemSet(owner));
+        GoToWar(1, 1, Unbeatable);
+        Until(() => Object.FindObjectsOfType<BoarCombat>().Length > 0);
+        Frames(120);
+        Assert.Single(Object.FindObjectsOfType<BoarCombat>());
+        NoExceptions();
+    }
+
+    [Fact]
     public void TheInfernoRuneShowsForItsThreeUltimatesAndTogglesItsAutoCast()
     {
         NewClan();
