@@ -5,20 +5,6 @@ using Xunit;
 
 public class BattleTests : GameTest
 {
-    /// <summary>A new clan in slot 1 from the title, as StartTests does, up to the EventScene.</summary>
-    void NewClan()
-    {
-        Boot();
-        Click(Find<ButtonStartTitle>());
-        Until(() => SceneLoaded("ClanScene"));
-        Frames(2);
-        var banner = System.Array.Find(Object.FindObjectsOfType<BannerSlot>(), b => b.slotID == 1);
-        Click(banner.GetComponentInChildren<ButtonSelectClan>());
-        Find<DifficultyPopout>().NormalButton();
-        Find<TutorialPopout>().DeclineTutorial();
-        Until(() => SceneLoaded("EventScene"));
-    }
-
     /// <summary>Every clan dwarf's main stats raised by the given amount.</summary>
     static void Train(int by)
     {
@@ -343,14 +329,7 @@ public class BattleTests : GameTest
     {
         Boot();
         SaveDataManager.Instance.globalData.unlockedFunctionalities.Add("ETERNAL_MODE");
-        Click(Find<ButtonStartTitle>());
-        Until(() => SceneLoaded("ClanScene"));
-        Frames(2);
-        Click(System.Array.Find(Object.FindObjectsOfType<BannerSlot>(), b => b.slotID == 1).GetComponentInChildren<ButtonSelectClan>());
-        Find<DifficultyPopout>().EternalButton();
-        Find<DifficultyPopout>().NormalButton();
-        Find<TutorialPopout>().DeclineTutorial();
-        Until(() => SceneLoaded("EventScene"));
+        StartClan(d => { d.EternalButton(); d.NormalButton(); });
         Assert.Equal(MainManager.BattleMode.Eternal, MainManager.Instance.battleMode);
         Train(300);
         int level = (int)MainManager.Instance.level;

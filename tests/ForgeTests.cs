@@ -9,14 +9,7 @@ public class ForgeTests : GameTest
 
     Item[] OpenForge(string rarity, int mythril, params string[] titles)
     {
-        Boot();
-        Click(Find<ButtonStartTitle>());
-        Until(() => SceneLoaded("ClanScene"));
-        Frames(2);
-        Click(System.Array.Find(Object.FindObjectsOfType<BannerSlot>(), b => b.slotID == 1).GetComponentInChildren<ButtonSelectClan>());
-        Find<DifficultyPopout>().NormalButton();
-        Find<TutorialPopout>().DeclineTutorial();
-        Until(() => SceneLoaded("EventScene"));
+        NewClan();
         var items = titles.Select(t => ItemHelpers.Instance.GetItem(t, rarity) ?? ArtifactDatabase.Instance.GetArtifact(t, rarity)).ToArray();
         MainManager.Instance.playerItems.AddRange(items);
         MainManager.Instance.mythrilAmount[rarity] = mythril;

@@ -8,14 +8,7 @@ public class FormationTests : GameTest
     [Fact]
     public void TheActiveFormationIsChosenInTheFormationScene()
     {
-        Boot();
-        Click(Find<ButtonStartTitle>());
-        Until(() => SceneLoaded("ClanScene"));
-        Frames(2);
-        Click(System.Array.Find(Object.FindObjectsOfType<BannerSlot>(), b => b.slotID == 1).GetComponentInChildren<ButtonSelectClan>());
-        Find<DifficultyPopout>().NormalButton();
-        Find<TutorialPopout>().DeclineTutorial();
-        Until(() => SceneLoaded("EventScene"));
+        NewClan();
         SceneControlManager.Instance.NavigateScene(NavigationOption.Formation);
         Until(() => SceneLoaded("FormationScene"));
         Frames(2);

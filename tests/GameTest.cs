@@ -30,6 +30,37 @@ public abstract class GameTest : IDisposable
         Assert.True(Engine.RunUntil(() => Bootstrapped, 20f), "the bootstrap did not reach the title");
     }
 
+    /// <summary>Opens the clan selection from the title's start button.</summary>
+    protected static void OpenClans()
+    {
+        Click(Find<ButtonStartTitle>());
+        Until(() => SceneLoaded("ClanScene"));
+        Frames(2);
+    }
+
+    /// <summary>
+    /// From the title through the clan selection, as a player starts a new clan (Normal unless told, the
+    /// tutorial declined unless asked); beforeHub sets what a player reaches only by playing long, before
+    /// the EventScene is built.
+    /// </summary>
+    protected static void StartClan(Action<DifficultyPopout> difficulty = null, int slot = 1, bool tutorial = false, Action beforeHub = null)
+    {
+        OpenClans();
+        Click(Array.Find(UnityEngine.Object.FindObjectsOfType<BannerSlot>(), b => b.slotID == slot).GetComponentInChildren<ButtonSelectClan>());
+        (difficulty ?? (d => d.NormalButton()))(Find<DifficultyPopout>());
+        if (tutorial) Find<TutorialPopout>().ConfirmTutorial();
+        else Find<TutorialPopout>().DeclineTutorial();
+        beforeHub?.Invoke();
+        Until(() => SceneLoaded("EventScene"));
+    }
+
+    /// <summary>A fresh game with a new clan in its EventScene (see StartClan).</summary>
+    protected void NewClan(Action<DifficultyPopout> difficulty = null, int slot = 1, bool tutorial = false, Action beforeHub = null)
+    {
+        Boot();
+        StartClan(difficulty, slot, tutorial, beforeHub);
+    }
+
     protected static bool Bootstrapped => !Common.Bootstrapper.Loading && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "TitleScene";
 
     protected static void Frames(int n = 1) { for (int i = 0; i < n; i++) Engine.Frame(); }

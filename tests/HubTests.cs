@@ -13,15 +13,7 @@ public class HubTests : GameTest
     /// </summary>
     UIManagerEventScene NewClan(Action beforeHub = null)
     {
-        Boot();
-        Click(Find<ButtonStartTitle>());
-        Until(() => SceneLoaded("ClanScene"));
-        Frames(2);
-        Click(Array.Find(UnityEngine.Object.FindObjectsOfType<BannerSlot>(), b => b.slotID == 1).GetComponentInChildren<ButtonSelectClan>());
-        Find<DifficultyPopout>().NormalButton();
-        Find<TutorialPopout>().DeclineTutorial();
-        beforeHub?.Invoke();
-        Until(() => SceneLoaded("EventScene"));
+        base.NewClan(beforeHub: beforeHub);
         var ui = Find<UIManagerEventScene>();
         Dealt(ui);
         return ui;

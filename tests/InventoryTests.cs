@@ -18,14 +18,7 @@ public class InventoryTests : GameTest
 
     void NewClan()
     {
-        Boot();
-        Click(Find<ButtonStartTitle>());
-        Until(() => SceneLoaded("ClanScene"));
-        Frames(2);
-        Click(Array.Find(UnityEngine.Object.FindObjectsOfType<BannerSlot>(), b => b.slotID == 1).GetComponentInChildren<ButtonSelectClan>());
-        Find<DifficultyPopout>().NormalButton();
-        Find<TutorialPopout>().DeclineTutorial();
-        Until(() => SceneLoaded("EventScene"));
+        base.NewClan();
         Overlay = "EventScene";
     }
 

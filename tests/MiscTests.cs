@@ -20,14 +20,7 @@ public class MiscTests : GameTest
     /// <summary>From the title through the clan selection: a new clan in slot 1, Normal, with or without the tutorial.</summary>
     static void NewClan(bool tutorial)
     {
-        Click(Find<ButtonStartTitle>());
-        Until(() => SceneLoaded("ClanScene"));
-        Frames(2);
-        Click(System.Array.Find(Object.FindObjectsOfType<BannerSlot>(), b => b.slotID == 1).GetComponentInChildren<ButtonSelectClan>());
-        Find<DifficultyPopout>().NormalButton();
-        if (tutorial) Find<TutorialPopout>().ConfirmTutorial();
-        else Find<TutorialPopout>().DeclineTutorial();
-        Until(() => SceneLoaded("EventScene"));
+        StartClan(tutorial: tutorial);
         Frames(2);
     }
 
@@ -69,8 +62,7 @@ public class MiscTests : GameTest
     public void TheLeaderboardsOpenFromTheClanSelectionEmptyWithSteamOffAndFillFromRows()
     {
         Boot();
-        Click(Find<ButtonStartTitle>());
-        Until(() => SceneLoaded("ClanScene"));
+        OpenClans();
         Find<Platforms.Ui.LeaderboardHandler>().OpenLeaderboard();
         var table = Find<HighscoreTable>();
         Assert.True(table.isActiveAndEnabled);

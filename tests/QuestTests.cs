@@ -7,9 +7,7 @@ public class QuestTests : BattleEndTest
     /// <summary>The clan scene opened from the title, and its quest banner for a slot.</summary>
     BannerQuest OpenBanner(int slot)
     {
-        Click(Find<ButtonStartTitle>());
-        Until(() => SceneLoaded("ClanScene"));
-        Frames(2);
+        OpenClans();
         return System.Array.Find(Object.FindObjectsOfType<BannerQuest>(), b => b.slotID == slot);
     }
 

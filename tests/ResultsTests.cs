@@ -6,20 +6,6 @@ using Xunit;
 /// <summary>What the results and quest tests share: a new clan and the end of a battle.</summary>
 public abstract class BattleEndTest : GameTest
 {
-    /// <summary>A new clan in a save slot (Normal unless told), started from the title as a player does, in its EventScene.</summary>
-    internal void NewClan(System.Action<DifficultyPopout> difficulty = null, int slot = 1, bool tutorial = false)
-    {
-        Boot();
-        Click(Find<ButtonStartTitle>());
-        Until(() => SceneLoaded("ClanScene"));
-        Frames(2);
-        Click(System.Array.Find(Object.FindObjectsOfType<BannerSlot>(), b => b.slotID == slot).GetComponentInChildren<ButtonSelectClan>());
-        (difficulty ?? (d => d.NormalButton()))(Find<DifficultyPopout>());
-        if (tutorial) Find<TutorialPopout>().ConfirmTutorial();
-        else Find<TutorialPopout>().DeclineTutorial();
-        Until(() => SceneLoaded("EventScene"));
-    }
-
     /// <summary>
     /// Ends an orc battle as BattleManager.BattleOver leaves MainManager: a win over that many orcs
     /// pays their bounty and exp and keeps the loot and two rare mythril dropped; a loss or retreat

@@ -28,9 +28,7 @@ public class SettingsTests : BattleEndTest
     BannerSlot Slot1AfterRestart()
     {
         Boot();
-        Click(Find<ButtonStartTitle>());
-        Until(() => SceneLoaded("ClanScene"));
-        Frames(2);
+        OpenClans();
         return Object.FindObjectsOfType<BannerSlot>().First(b => b.slotID == 1);
     }
 

@@ -21,13 +21,6 @@ public class TitleTests : GameTest
         Frames();
     }
 
-    static void OpenClans()
-    {
-        Click(Find<ButtonStartTitle>());
-        Until(() => SceneLoaded("ClanScene"));
-        Frames(2);
-    }
-
     static BannerSlot Banner(int slot) => System.Array.Find(Object.FindObjectsOfType<BannerSlot>(true), b => b.slotID == slot);
 
     /// <summary>From the title: a new Glory clan in slot 1, tutorial declined, into the run.</summary>
