@@ -30,8 +30,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             var o = (ScriptableObject)Activator.CreateInstance(type, true);
-            foreach (var f in Placeholders.SerializedFields(type))
-                if (!typeof(Object).IsAssignableFrom(f.FieldType) && f.GetValue(o) == null) f.SetValue(o, Placeholders.EmptyValue(f.FieldType, 0));
+            Placeholders.FillEmpty(o, 0);
             World.RegisterAsset(o);
             var awake = type.GetMethod("Awake", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null);
             awake?.Invoke(o, null);
@@ -228,7 +227,7 @@ namespace UnityEngine
             }
             else if (systemTypeInstance == typeof(GameObject) || typeof(Component).IsAssignableFrom(systemTypeInstance))
             {
-                var go = Placeholders.NewPlaceholderObject(Path.GetFileName(path), null, true, 0);
+                var go = Placeholders.NewPlaceholderObject(Path.GetFileName(path), null, true);
                 Engine.PrefabHook?.Invoke(path, go);
                 result = systemTypeInstance == typeof(GameObject) ? go : (Object)go.GetComponent(systemTypeInstance);
             }

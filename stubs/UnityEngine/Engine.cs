@@ -62,32 +62,27 @@ namespace UnityEngine
             {
                 // The scene's own content is missing too, so the object is a placeholder: what its
                 // scripts ask of it that the host did not make is answered blank.
-                var go = new GameObject(name ?? type.Name, World.CurrentTargetScene(), false) { m_IsPlaceholder = true };
-                return go.AddFilledComponent(type, 0, refs);
+                var go = Placeholders.NewPlaceholderObject(name ?? type.Name, null, false);
+                return Placeholders.AddFilled(go, type, 0, refs);
             }
             finally { World.EndDefer(); }
         }
 
         /// <summary>A prefab: an object outside every scene that gets no messages until it is instantiated; a placeholder like other missing content.</summary>
-        public static GameObject CreatePrefab(string name) => Placeholders.NewPlaceholderObject(name, null, true, 0);
+        public static GameObject CreatePrefab(string name) => Placeholders.NewPlaceholderObject(name, null, true);
 
         /// <summary>Says that the host built all the game scripts of this scene object or prefab (and its clones): it still answers missing engine parts (art, sound) blank, but no game script it lacks.</summary>
         public static void MarkScriptsComplete(GameObject go) => go.m_ScriptsComplete = true;
 
         /// <summary>A child object of a scene object or a prefab (a prefab's children are part of the prefab).</summary>
-        public static GameObject AddChild(GameObject parent, string name)
-        {
-            var go = new GameObject(name, parent.m_Scene, parent.m_IsAsset) { m_IsPlaceholder = true };
-            go.transform.SetParent(parent.transform, false);
-            return go;
-        }
+        public static GameObject AddChild(GameObject parent, string name) => Placeholders.NewChild(parent.transform, name).gameObject;
 
         /// <summary>Adds a component T to an existing scene object the way a scene would (filled).</summary>
         public static T AddTo<T>(GameObject go, params object[] refs) where T : Component => (T)AddTo(go, typeof(T), refs);
         public static Component AddTo(GameObject go, Type type, params object[] refs)
         {
             World.BeginDefer();
-            try { return go.AddFilledComponent(type, 0, refs); }
+            try { return Placeholders.AddFilled(go, type, 0, refs); }
             finally { World.EndDefer(); }
         }
 

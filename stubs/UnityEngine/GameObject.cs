@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's GameObject: components, hierarchy activity, tags, layers, scenes,
-// and the placeholder behaviour for missing scene and prefab content (see Placeholders.cs).
+// Stand-in for the Unity engine's GameObject: components, hierarchy activity, tags, layers, scenes;
+// a placeholder for missing content answers what it lacks by the rules in Placeholders.cs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,9 +15,8 @@ namespace UnityEngine
         internal bool m_ActiveSelf = true;
         internal SceneData m_Scene;         // scene of a root object; children read their root's
         internal bool m_IsAsset;            // a prefab: not in any scene, gets no messages
-        internal bool m_IsPlaceholder;      // missing content: answers lacking components and children
-        internal int m_PlaceholderDepth;
-        internal bool m_ScriptsComplete;    // built by the host with all its game scripts: answers only engine parts blank
+        internal bool m_IsPlaceholder;      // missing content: answers lacking components and children (Placeholders)
+        internal bool m_ScriptsComplete;    // built by the host with all its game scripts (Placeholders)
         private Transform m_Transform;
         private string m_Tag = "Untagged";
         private int m_Layer;
@@ -67,29 +66,18 @@ namespace UnityEngine
 
         // ---- components ----
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-        public Component AddComponent(Type componentType)
+        public Component AddComponent(Type componentType) => AddComponent(componentType, null);
+
+        /// <summary>Adds a component; prepare (the placeholder fill, see Placeholders) runs before it is attached and gets its messages.</summary>
+        internal Component AddComponent(Type componentType, Action<Component> prepare)
         {
             if (m_Destroyed) return null;
             if (componentType.IsAbstract || componentType.IsInterface) componentType = Placeholders.ConcreteTypeFor(componentType);
             if (componentType == null) return null;
             if (typeof(Transform).IsAssignableFrom(componentType)) return m_Transform;
             var c = (Component)Activator.CreateInstance(componentType, true);
-            AttachComponent(c, true);
-            return c;
-        }
-
-        /// <summary>Adds a component created by the engine for scene or placeholder content: its serialized fields are filled.</summary>
-        internal Component AddFilledComponent(Type componentType, int depth, object[] refs, bool dormant = false)
-        {
-            if (componentType.IsAbstract || componentType.IsInterface) componentType = Placeholders.ConcreteTypeFor(componentType);
-            if (componentType == null) return null;
-            if (typeof(Transform).IsAssignableFrom(componentType)) return m_Transform;
-            var c = (Component)Activator.CreateInstance(componentType, true);
             c.m_GameObject = this;
-            Placeholders.AssignRefs(c, refs);
-            Placeholders.Fill(c, depth);
-            // A game script answered blank stays dormant (disabled, not awoken) until the game enables it.
-            if (dormant && c is MonoBehaviour mb && !Placeholders.IsStandIn(componentType)) { mb.m_Enabled = false; mb.m_Dormant = true; }
+            prepare?.Invoke(c);
             AttachComponent(c, true);
             return c;
         }
@@ -109,20 +97,8 @@ namespace UnityEngine
             return null;
         }
 
-        internal Component GetOrAnswer(Type type)
-        {
-            var c = GetComponentDirect(type);
-            if (c == null && m_IsPlaceholder && !m_Destroyed && (typeof(Component).IsAssignableFrom(type) || type.IsInterface))
-            {
-                var concrete = type.IsInterface ? Placeholders.ConcreteTypeFor(type) : type;
-                // Asked for on demand, it is filled as a fresh piece of content (its depth starts over).
-                if (concrete != null && !(m_ScriptsComplete && !Placeholders.IsStandIn(concrete))) c = AddFilledComponent(concrete, 0, null, true);
-            }
-            return c;
-        }
-
-        public T GetComponent<T>() => (T)(object)GetOrAnswer(typeof(T));
-        public Component GetComponent(Type type) => GetOrAnswer(type);
+        public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
+        public Component GetComponent(Type type) => GetComponentDirect(type) ?? Placeholders.AnswerComponent(this, type);
         public Component GetComponent(string type) => m_Components.FirstOrDefault(c => !IsNull(c) && c.GetType().Name == type);
         public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public bool TryGetComponent(Type type, out Component component) { component = GetComponent(type); return component != null; }
@@ -142,8 +118,7 @@ namespace UnityEngine
                 var c = go.GetComponentDirect(type);
                 if (c != null) return c;
             }
-            if (m_IsPlaceholder && (includeInactive || activeInHierarchy)) return GetOrAnswer(type);
-            return null;
+            return includeInactive || activeInHierarchy ? Placeholders.AnswerComponent(this, type) : null;
         }
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => Hierarchy(this, includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();

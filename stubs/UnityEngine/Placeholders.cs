@@ -1,4 +1,5 @@
 // Stand-in only: blank placeholders for missing scene and prefab content, and Instantiate's cloning.
+// Every placeholder rule is here:
 // - Fill: when the stand-in creates a component for a scene or a placeholder, each serialized
 //   reference field (public or [SerializeField]) of a UnityEngine.Object type that is still null gets
 //   a blank placeholder of that type (a child GameObject named after the field carrying that
@@ -7,10 +8,13 @@
 //   deserializer gives them.
 // - A placeholder GameObject, and a clone of one, answers a component or child that it lacks
 //   (GetComponent, GetComponentInChildren, GetChild, Find) by adding a blank one.
+// Where this differs from the engine-stand-in design on purpose:
 // - Blank content stays inert until the game uses it: a placeholder object made for a field starts
 //   inactive (a prefab is a template and is instantiated active), and a game script added as an
-//   answer starts disabled and unawoken, so neither runs its own logic on blank data unless the
-//   game activates or enables it.
+//   answer starts disabled and unawoken (dormant), so neither runs its own logic on blank data unless
+//   the game activates or enables it.
+// - An object the host marks as built with all its game scripts (Engine.MarkScriptsComplete), and its
+//   clones, answers only missing engine parts (art, sound, UI) blank, never a game script.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -79,6 +83,37 @@ namespace UnityEngine
             return s_SerializedFields[type] = list.ToArray();
         }
 
+        /// <summary>Adds a component the way a scene or a placeholder holds it: refs wired first, then the other serialized fields filled (see the header); a dormant one is a game script answered blank.</summary>
+        internal static Component AddFilled(GameObject go, Type type, int depth, object[] refs, bool dormant = false)
+            => go.AddComponent(type, c =>
+            {
+                AssignRefs(c, refs);
+                Fill(c, depth);
+                if (dormant && c is MonoBehaviour mb && !IsStandIn(c.GetType())) { mb.m_Enabled = false; mb.m_Dormant = true; }
+            });
+
+        /// <summary>A dormant script wakes only when the game enables it.</summary>
+        internal static bool IsDormant(MonoBehaviour mb) => mb.m_Dormant && !mb.m_Enabled;
+
+        /// <summary>The blank component a placeholder answers when asked for one it lacks (asked for on demand, it is filled as a fresh piece of content); null for other objects.</summary>
+        internal static Component AnswerComponent(GameObject go, Type type)
+        {
+            if (!go.m_IsPlaceholder || go.m_Destroyed || !(typeof(Component).IsAssignableFrom(type) || type.IsInterface)) return null;
+            var concrete = type.IsInterface ? ConcreteTypeFor(type) : type;
+            if (concrete == null || go.m_ScriptsComplete && !IsStandIn(concrete)) return null;
+            return AddFilled(go, concrete, 0, null, true);
+        }
+
+        /// <summary>The blank child a placeholder answers when asked for one by name that it lacks; null for other objects.</summary>
+        internal static Transform AnswerChild(Transform parent, string name) => parent.gameObject.m_IsPlaceholder ? NewChild(parent, name) : null;
+
+        /// <summary>A placeholder asked for a child by index answers blank children up to that count.</summary>
+        internal static void AnswerChildren(Transform parent, int count)
+        {
+            if (!parent.gameObject.m_IsPlaceholder) return;
+            while (parent.m_Children.Count < count) NewChild(parent, $"Child{parent.m_Children.Count}");
+        }
+
         internal static void AssignRefs(object target, object[] refs)
         {
             if (refs == null) return;
@@ -107,17 +142,21 @@ namespace UnityEngine
         /// <summary>Gives a freshly created component the values a scene's deserializer would.</summary>
         internal static void Fill(Component c, int depth)
         {
+            FillEmpty(c, 0);
+            if (depth >= MaxDepth) return;
             foreach (var f in SerializedFields(c.GetType()))
             {
-                object v = f.GetValue(c);
-                if (typeof(Object).IsAssignableFrom(f.FieldType))
-                {
-                    if (!Object.IsNull(v as Object) || depth >= MaxDepth) continue;
-                    var ph = MakePlaceholder(f.FieldType, f.Name, c, depth + 1);
-                    if (ph != null) f.SetValue(c, ph);
-                }
-                else if (v == null) f.SetValue(c, EmptyValue(f.FieldType, 0));
+                if (!typeof(Object).IsAssignableFrom(f.FieldType) || !Object.IsNull(f.GetValue(c) as Object)) continue;
+                var ph = MakePlaceholder(f.FieldType, f.Name, c, depth + 1);
+                if (ph != null) f.SetValue(c, ph);
             }
+        }
+
+        /// <summary>Gives the null serialized fields of an object that are not engine objects the empty values the engine's deserializer gives them.</summary>
+        internal static void FillEmpty(object o, int depth)
+        {
+            foreach (var f in SerializedFields(o.GetType()))
+                if (!typeof(Object).IsAssignableFrom(f.FieldType) && f.GetValue(o) == null) f.SetValue(o, EmptyValue(f.FieldType, depth));
         }
 
         /// <summary>The value the engine's deserializer gives a serialized non-object field with no data.</summary>
@@ -131,8 +170,7 @@ namespace UnityEngine
             var ctor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
             if (ctor == null) return null;
             var o = ctor.Invoke(null);
-            foreach (var f in SerializedFields(type))
-                if (!typeof(Object).IsAssignableFrom(f.FieldType) && f.GetValue(o) == null) f.SetValue(o, EmptyValue(f.FieldType, depth + 1));
+            FillEmpty(o, depth + 1);
             return o;
         }
 
@@ -151,30 +189,27 @@ namespace UnityEngine
             {
                 // A field naming a prefab refers to a prefab of its own; any other reference is part of
                 // its owner (in a prefab, a part of the prefab that each instance gets its own copy of).
-                var go = LooksLikePrefab(fieldName) ? NewPlaceholderObject(n, null, true, depth) : NewPlaceholderObject(n, owner.gameObject, owner.gameObject.m_IsAsset, depth);
+                var go = LooksLikePrefab(fieldName) ? NewPlaceholderObject(n, null, true) : NewPlaceholderObject(n, owner.gameObject, owner.gameObject.m_IsAsset);
                 if (type == typeof(GameObject)) return go;
                 if (type == typeof(Transform) || type == typeof(RectTransform)) return go.transform;
-                var concrete = ConcreteTypeFor(type);
-                return concrete == null ? null : go.AddFilledComponent(concrete, depth, null);
+                return AddFilled(go, type, depth, null);
             }
             return MakeAsset(type, n);
         }
 
-        internal static GameObject NewPlaceholderObject(string name, GameObject owner, bool asAsset, int depth)
+        /// <summary>A placeholder object: a root (a scene object, or a prefab asAsset), or one made for a field of owner, which starts inactive.</summary>
+        internal static GameObject NewPlaceholderObject(string name, GameObject owner, bool asAsset)
         {
-            var go = new GameObject(name, owner?.m_Scene ?? World.CurrentTargetScene(), asAsset);
-            go.m_IsPlaceholder = true;
-            go.m_PlaceholderDepth = depth;
+            var go = new GameObject(name, owner?.m_Scene ?? World.CurrentTargetScene(), asAsset) { m_IsPlaceholder = true };
             go.m_ActiveSelf = owner == null;
             if (owner != null) go.transform.SetParent(owner.transform, false);
             return go;
         }
 
-        internal static Transform AddBlankChild(Transform parent, string name)
+        /// <summary>An active placeholder child (part of a prefab when the parent is one).</summary>
+        internal static Transform NewChild(Transform parent, string name)
         {
-            var go = new GameObject(name, parent.gameObject.m_Scene, parent.gameObject.m_IsAsset);
-            go.m_IsPlaceholder = true;
-            go.m_PlaceholderDepth = parent.gameObject.m_PlaceholderDepth + 1;
+            var go = new GameObject(name, parent.gameObject.m_Scene, parent.gameObject.m_IsAsset) { m_IsPlaceholder = true };
             go.transform.SetParent(parent, false);
             return go.transform;
         }
@@ -234,7 +269,6 @@ namespace UnityEngine
             go.m_ActiveSelf = src.m_ActiveSelf;
             go.tag = src.tag; go.layer = src.layer;
             go.m_IsPlaceholder = src.m_IsPlaceholder;
-            go.m_PlaceholderDepth = src.m_PlaceholderDepth;
             go.m_ScriptsComplete = src.m_ScriptsComplete;
             map[src] = go;
             var st = src.transform; var dt = go.transform;

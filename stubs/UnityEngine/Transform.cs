@@ -51,8 +51,7 @@ namespace UnityEngine
 
         public Transform GetChild(int index)
         {
-            if (gameObject.m_IsPlaceholder)
-                while (m_Children.Count <= index) Placeholders.AddBlankChild(this, $"Child{m_Children.Count}");
+            Placeholders.AnswerChildren(this, index + 1);
             if (index < 0 || index >= m_Children.Count) throw new UnityException("Transform child out of bounds");
             return m_Children[index];
         }
@@ -69,8 +68,7 @@ namespace UnityEngine
             foreach (var part in n.Split('/'))
             {
                 if (part.Length == 0) continue;
-                var next = part == ".." ? t.m_Parent : t.FindDirect(part);
-                if (next == null && t.gameObject.m_IsPlaceholder) next = Placeholders.AddBlankChild(t, part);
+                var next = part == ".." ? t.m_Parent : t.FindDirect(part) ?? Placeholders.AnswerChild(t, part);
                 if (next == null) return null;
                 t = next;
             }

@@ -103,7 +103,7 @@ namespace UnityEngine
 
         static void AwakeAndEnable(MonoBehaviour mb)
         {
-            if (mb.m_Dormant && !mb.m_Enabled) return;
+            if (Placeholders.IsDormant(mb)) return;
             if (!mb.m_Awoken)
             {
                 mb.m_Awoken = true;
