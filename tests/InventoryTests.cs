@@ -41,7 +41,7 @@ public class InventoryTests : GameTest
     static void Give(params Item[] items) => Main.playerItems.AddRange(items);
 
     static T Slot<T>(Item item) where T : Component
-        => All<T>().First(s => ((Common.ITargetAreaPointerReceiver)s.GetComponentInChildren(typeof(Common.ITargetAreaPointerReceiver))).TargetItem() == item);
+        => All<T>().First(s => s.GetComponentInChildren<Common.ITargetAreaPointerReceiver>().TargetItem() == item);
     static TargetAreaUIItem InventorySlot(Item item) => Slot<TargetAreaUIItem>(item);
     static UIDwarf DwarfSlot(Dwarf dwarf) => All<UIDwarf>().First(u => u.dwarf == dwarf && u.id >= 0);
 
@@ -254,7 +254,7 @@ public class InventoryTests : GameTest
         if (enter) ExecuteEvents.Execute(target.gameObject, data, ExecuteEvents.pointerEnterHandler);
         else ExecuteEvents.Execute(target.gameObject, data, ExecuteEvents.pointerExitHandler);
     }
-    static string Text(Component tooltip, string part) => tooltip.GetComponentsInChildren<TMPro.TMP_Text>(true).First(t => t.name == part).text;
+    static string Text(Component tooltip, string part) => tooltip.gameObject.GetComponentsInChildren<TMPro.TMP_Text>(true).First(t => t.name == part).text;
 
     [Fact]
     public void HoveringAnEnemyAnItemADwarfOrARuneShowsItsTooltip()

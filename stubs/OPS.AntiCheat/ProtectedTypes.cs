@@ -12,7 +12,6 @@ namespace OPS.AntiCheat.Field
         public static implicit operator ProtectedInt32(int value) => new ProtectedInt32(value);
         public static implicit operator int(ProtectedInt32 p) => p.m_Value;
         public static ProtectedInt32 operator ++(ProtectedInt32 p) => new ProtectedInt32(p.m_Value + 1);
-        public static ProtectedInt32 operator --(ProtectedInt32 p) => new ProtectedInt32(p.m_Value - 1);
         public bool Equals(ProtectedInt32 other) => m_Value == other.m_Value;
         public override bool Equals(object obj) => obj is ProtectedInt32 p ? Equals(p) : obj is int i && i == m_Value;
         public override int GetHashCode() => m_Value.GetHashCode();

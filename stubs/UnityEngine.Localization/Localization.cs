@@ -40,8 +40,7 @@ namespace UnityEngine.Localization.Tables
 {
     public class StringTableEntry
     {
-        internal StringTableEntry(string key, string value) { Key = key; Value = value; }
-        public string Key { get; }
+        internal StringTableEntry(string value) { Value = value; }
         public string Value { get; }
     }
 
@@ -49,19 +48,16 @@ namespace UnityEngine.Localization.Tables
     {
         readonly Dictionary<string, StringTableEntry> m_Entries = new Dictionary<string, StringTableEntry>();
 
-        internal StringTable(string name, LocaleIdentifier locale, string text)
+        internal StringTable(string text)
         {
-            LocaleIdentifier = locale;
             foreach (var raw in text.Split('\n'))
             {
                 string line = raw.TrimEnd('\r');
                 int tab = line.IndexOf('\t');
                 if (tab <= 0) continue;
-                string key = line.Substring(0, tab);
-                m_Entries[key] = new StringTableEntry(key, Unescape(line.Substring(tab + 1)));
+                m_Entries[line.Substring(0, tab)] = new StringTableEntry(Unescape(line.Substring(tab + 1)));
             }
         }
-        public LocaleIdentifier LocaleIdentifier { get; }
         /// <summary>The entry for the key, or null when the table has none.</summary>
         public StringTableEntry GetEntry(string key) => key != null && m_Entries.TryGetValue(key, out var e) ? e : null;
 
@@ -86,11 +82,10 @@ namespace UnityEngine.Localization.Tables
 
 namespace UnityEngine.ResourceManagement.AsyncOperations
 {
-    /// <summary>A yieldable operation with its result; the stand-in's operations are done when made.</summary>
+    /// <summary>A yieldable operation; the stand-in's operations are done when made.</summary>
     public class AsyncOperationHandle<TObject> : AsyncOperation
     {
-        internal AsyncOperationHandle(TObject result) { Result = result; Complete(); }
-        public TObject Result { get; }
+        internal AsyncOperationHandle() { Complete(); }
         public bool IsDone => isDone;
     }
 }
@@ -117,7 +112,7 @@ namespace UnityEngine.Localization.Settings
             string code = locale.Identifier.Code;
             if (m_Tables.TryGetValue((code, tableReference), out var table)) return table;
             var asset = Resources.Load<TextAsset>($"Localization/{code}/{tableReference}");
-            table = asset != null ? new StringTable(tableReference, locale.Identifier, asset.text) : null;
+            table = asset != null ? new StringTable(asset.text) : null;
             m_Tables[(code, tableReference)] = table;
             return table;
         }
@@ -129,7 +124,6 @@ namespace UnityEngine.Localization.Settings
 
     public sealed class LocalizationSettings
     {
-        static readonly LocalizationSettings s_Instance = new LocalizationSettings();
         static LocalesProvider s_Locales;
         static LocalizedStringDatabase s_StringDatabase;
         static Locale s_Selected;
@@ -139,9 +133,7 @@ namespace UnityEngine.Localization.Settings
 #pragma warning disable CA2255 // forgets the loaded locales, tables and choice when the engine stand-in starts a new world
         [System.Runtime.CompilerServices.ModuleInitializer]
 #pragma warning restore CA2255
-        internal static void Register() => Engine.OnReset(() => { s_Locales = null; s_StringDatabase = null; s_Selected = null; SelectedLocaleChanged = null; });
-
-        public static event Action<Locale> SelectedLocaleChanged;
+        internal static void Register() => Engine.OnReset(() => { s_Locales = null; s_StringDatabase = null; s_Selected = null; });
 
         public static LocalesProvider AvailableLocales
         {
@@ -157,23 +149,22 @@ namespace UnityEngine.Localization.Settings
 
         public static LocalizedStringDatabase StringDatabase => s_StringDatabase ??= new LocalizedStringDatabase();
 
-        /// <summary>The locale the text is shown in: "en" (or the first available) until one is chosen; setting another raises SelectedLocaleChanged.</summary>
+        /// <summary>The locale the text is shown in: "en" (or the first available) until one is chosen.</summary>
         public static Locale SelectedLocale
         {
             get => s_Selected ??= AvailableLocales.GetLocale("en") ?? AvailableLocales.Locales.FirstOrDefault();
-            set
-            {
-                if (value == SelectedLocale) return;
-                s_Selected = value;
-                SelectedLocaleChanged?.Invoke(value);
-            }
+            set => s_Selected = value;
         }
 
+        /// <summary>Loads the locales and selects the first one; done at once.</summary>
         public static AsyncOperationHandle<LocalizationSettings> InitializationOperation
         {
-            get { _ = AvailableLocales; _ = SelectedLocale; return new AsyncOperationHandle<LocalizationSettings>(s_Instance); }
+            get { _ = SelectedLocale; return new AsyncOperationHandle<LocalizationSettings>(); }
         }
 
-        public static AsyncOperationHandle<Locale> SelectedLocaleAsync => new AsyncOperationHandle<Locale>(SelectedLocale);
+        public static AsyncOperationHandle<Locale> SelectedLocaleAsync
+        {
+            get { _ = SelectedLocale; return new AsyncOperationHandle<Locale>(); }
+        }
     }
 }

@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine's 2D colliders (Collider2D, BoxCollider2D, CircleCollider2D,
-// CapsuleCollider2D): real shapes in world space (offset, position, rotation and lossy scale), each a
-// convex core (point, segment or quad) grown by a radius, which the queries and contacts test.
+// Stand-in for the Unity engine's 2D colliders (Collider2D, BoxCollider2D, CircleCollider2D): real
+// shapes in world space (offset, position, rotation and lossy scale), each a convex core (point or
+// quad) grown by a radius, which the queries and contacts test.
 using System;
 using System.Collections.Generic;
 
@@ -80,26 +80,7 @@ namespace UnityEngine
         }
     }
 
-    public enum CapsuleDirection2D { Vertical, Horizontal }
-
-    public class CapsuleCollider2D : Collider2D
-    {
-        public Vector2 size { get; set; } = new Vector2(0.5f, 1f);
-        public CapsuleDirection2D direction { get; set; }
-
-        internal override float LocalCore(List<Vector2> points, Vector3 lossyScale)
-        {
-            bool vertical = direction == CapsuleDirection2D.Vertical;
-            float width = vertical ? size.x : size.y, length = vertical ? size.y : size.x;
-            float half = Math.Max(0f, (length - width) * 0.5f);
-            Vector2 axis = vertical ? new Vector2(0, half) : new Vector2(half, 0);
-            points.Add(offset - axis);
-            if (half > 0f) points.Add(offset + axis);
-            return width * 0.5f * Math.Abs(vertical ? lossyScale.x : lossyScale.y);
-        }
-    }
-
-    /// <summary>A convex core (1 point, a segment, or a polygon's corners in order) grown by a radius.</summary>
+    /// <summary>A convex core (1 point, or a polygon's corners in order) grown by a radius.</summary>
     internal readonly struct Shape2D
     {
         public readonly Vector2[] v;
@@ -115,7 +96,7 @@ namespace UnityEngine
         }
 
         public Vector2 Center { get { Vector2 c = Vector2.zero; foreach (var p in v) c += p; return c / v.Length; } }
-        int Edges => v.Length == 1 ? 1 : v.Length == 2 ? 1 : v.Length;
+        int Edges => v.Length;
         Vector2 A(int i) => v[i];
         Vector2 B(int i) => v[(i + 1) % v.Length];
 
@@ -205,7 +186,6 @@ namespace UnityEngine
                 Vector2 e = B(i) - A(i);
                 if (e.sqrMagnitude < 1e-12f) continue;
                 axes.Add(new Vector2(-e.y, e.x).normalized);
-                if (v.Length == 2) axes.Add(e.normalized);
             }
         }
 
@@ -217,7 +197,7 @@ namespace UnityEngine
         }
 
         /// <summary>The first distance along the ray (dir normalized) at which it meets the shape, or -1.</summary>
-        public float Raycast(Vector2 origin, Vector2 dir, float maxDistance)
+        public float Raycast(Vector2 origin, Vector2 dir)
         {
             if (Contains(origin)) return 0f;
             float best = float.MaxValue;
@@ -230,7 +210,7 @@ namespace UnityEngine
                 best = Math.Min(best, RaySegment(origin, dir, A(i) + n, B(i) + n));
                 best = Math.Min(best, RaySegment(origin, dir, A(i) - n, B(i) - n));
             }
-            return best <= maxDistance ? best : -1f;
+            return best < float.MaxValue ? best : -1f;
         }
 
         static float Cross(Vector2 a, Vector2 b) => a.x * b.y - a.y * b.x;

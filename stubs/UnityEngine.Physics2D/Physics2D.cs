@@ -103,7 +103,7 @@ namespace UnityEngine
             float bestDistance = float.MaxValue;
             foreach (var c in Query(_ => true, DefaultRaycastLayers, true))
             {
-                float d = c.m_Shape.Raycast(origin, dir, float.MaxValue);
+                float d = c.m_Shape.Raycast(origin, dir);
                 if (d >= 0f && d < bestDistance) { best = c; bestDistance = d; }
             }
             return new RaycastHit2D(best);

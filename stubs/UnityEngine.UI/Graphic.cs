@@ -34,19 +34,8 @@ namespace UnityEngine.UI
         /// <summary>Asks for the mesh to be rebuilt; nothing is drawn, so there is nothing to rebuild.</summary>
         public void SetVerticesDirty() { }
 
-        /// <summary>Fills the mesh: by default one quad over the rect in the graphic's colour.</summary>
-        protected virtual void OnPopulateMesh(VertexHelper vh)
-        {
-            Rect r = GetPixelAdjustedRect();
-            Color32 c = color;
-            vh.Clear();
-            vh.AddVert(new UIVertex { position = new Vector3(r.xMin, r.yMin), color = c, uv0 = new Vector2(0, 0) });
-            vh.AddVert(new UIVertex { position = new Vector3(r.xMin, r.yMax), color = c, uv0 = new Vector2(0, 1) });
-            vh.AddVert(new UIVertex { position = new Vector3(r.xMax, r.yMax), color = c, uv0 = new Vector2(1, 1) });
-            vh.AddVert(new UIVertex { position = new Vector3(r.xMax, r.yMin), color = c, uv0 = new Vector2(1, 0) });
-            vh.AddTriangle(0, 1, 2);
-            vh.AddTriangle(2, 3, 0);
-        }
+        /// <summary>Where a graphic fills its mesh (the game's own graphics override it); nothing is drawn, so nothing asks for a mesh.</summary>
+        protected virtual void OnPopulateMesh(VertexHelper vh) { }
     }
 
     public class Image : Graphic

@@ -38,17 +38,14 @@ namespace UnityEngine
             enable?.Invoke(o, null);
             return o;
         }
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
     }
 
     public class TextAsset : Object
     {
         readonly byte[] m_Bytes;
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
+        public TextAsset() : this(new byte[0]) { }
         internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
         public string text => Encoding.UTF8.GetString(m_Bytes);
-        public byte[] bytes => m_Bytes;
         public override string ToString() => text;
     }
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
@@ -79,14 +76,6 @@ namespace UnityEngine
         public TextureFormat format { get; } = TextureFormat.RGBA32;
         public void SetPixels(Color[] colors) { Array.Copy(colors, m_Pixels, Math.Min(colors.Length, m_Pixels.Length)); }
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-    }
-
-    public class RenderTexture : Texture
-    {
-        public RenderTexture() { }
-        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
-        public void Release() { }
     }
 
     public class Sprite : Object
@@ -98,9 +87,7 @@ namespace UnityEngine
         public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
         public Vector2 pivot { get; internal set; } = new Vector2(50, 50);
         public float pixelsPerUnit { get; internal set; } = 100f;
-        public Vector4 border { get; internal set; }
         public Vector2 textureRectOffset { get; internal set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
             => new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "" };
     }
@@ -113,57 +100,26 @@ namespace UnityEngine
             if (!s_Ids.TryGetValue(name, out int id)) s_Ids[name] = id = s_Ids.Count + 1;
             return id;
         }
-        public static Shader Find(string name) => new Shader { name = name };
     }
 
     /// <summary>Holds the properties set on it, so what a script sets it reads back; nothing is drawn.</summary>
     public class Material : Object
     {
         internal readonly Dictionary<int, object> m_Props = new Dictionary<int, object>();
-        readonly HashSet<string> m_Keywords = new HashSet<string>();
-        public Material() { }
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { if (source != null) { shader = source.shader; foreach (var kv in source.m_Props) m_Props[kv.Key] = kv.Value; name = source.name; } }
-        public Shader shader { get; set; }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-        T Get<T>(int id, T def) => m_Props.TryGetValue(id, out var v) && v is T t ? t : def;
-        public void SetFloat(string n, float v) => m_Props[Shader.PropertyToID(n)] = v;
         public void SetFloat(int id, float v) => m_Props[id] = v;
-        public float GetFloat(string n) => Get(Shader.PropertyToID(n), 0f);
-        public float GetFloat(int id) => Get(id, 0f);
-        public void SetInt(string n, int v) => m_Props[Shader.PropertyToID(n)] = (float)v;
-        public void SetInt(int id, int v) => m_Props[id] = (float)v;
-        public int GetInt(string n) => (int)GetFloat(n);
-        public int GetInt(int id) => (int)GetFloat(id);
         public void SetColor(string n, Color v) => m_Props[Shader.PropertyToID(n)] = v;
         public void SetColor(int id, Color v) => m_Props[id] = v;
-        public Color GetColor(string n) => Get(Shader.PropertyToID(n), Color.white);
-        public Color GetColor(int id) => Get(id, Color.white);
+        public Color GetColor(string n) => m_Props.TryGetValue(Shader.PropertyToID(n), out var v) && v is Color c ? c : Color.white;
         public void SetVector(string n, Vector4 v) => m_Props[Shader.PropertyToID(n)] = v;
         public void SetVector(int id, Vector4 v) => m_Props[id] = v;
-        public void SetTexture(string n, Texture v) => m_Props[Shader.PropertyToID(n)] = v;
-        public void SetTexture(int id, Texture v) => m_Props[id] = v;
-        public Texture GetTexture(string n) => Get<Texture>(Shader.PropertyToID(n), null);
-        public Texture GetTexture(int id) => Get<Texture>(id, null);
     }
 
     public class MaterialPropertyBlock
     {
-        readonly Material m_Values = new Material();
-        public void SetFloat(string n, float v) => m_Values.SetFloat(n, v);
-        public void SetFloat(int id, float v) => m_Values.SetFloat(id, v);
-        public float GetFloat(string n) => m_Values.GetFloat(n);
-        public float GetFloat(int id) => m_Values.GetFloat(id);
+        internal readonly Material m_Values = new Material();
         public void SetColor(string n, Color v) => m_Values.SetColor(n, v);
-        public void SetColor(int id, Color v) => m_Values.SetColor(id, v);
-        public Color GetColor(int id) => m_Values.GetColor(id);
-        public void SetVector(int id, Vector4 v) => m_Values.SetVector(id, v);
-        public void SetVector(string n, Vector4 v) => m_Values.SetVector(n, v);
-        public void SetTexture(int id, Texture v) => m_Values.SetTexture(id, v);
-        public void SetTexture(string n, Texture v) => m_Values.SetTexture(n, v);
         public void Clear() => m_Values.m_Props.Clear();
-        public bool isEmpty => m_Values.m_Props.Count == 0;
     }
 
     public enum AudioType { UNKNOWN = 0, ACC = 1, AIFF = 2, MOD = 12, MPEG = 13, OGGVORBIS = 14, S3M = 17, WAV = 20, XM = 21 }
@@ -174,15 +130,10 @@ namespace UnityEngine
         public int samples => (int)(length * frequency);
         public int frequency { get; internal set; } = 44100;
         public int channels { get; internal set; } = 2;
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-            => new AudioClip { name = name, length = (float)lengthSamples / frequency, channels = channels, frequency = frequency };
     }
 
-    public class Mesh : Object { }
-    public class Font : Object { }
-    public class AnimationClip : Object { public float length { get; set; } = 1f; public bool legacy { get; set; } }
+    public class AnimationClip : Object { public float length { get; set; } = 1f; }
     public class RuntimeAnimatorController : Object { public AnimationClip[] animationClips { get; internal set; } = new AnimationClip[0]; }
-    public class PhysicsMaterial2D : Object { public float friction { get; set; } = 0.4f; public float bounciness { get; set; } }
 
     public static class Resources
     {
@@ -237,24 +188,17 @@ namespace UnityEngine
         }
 
         const int PlaceholderCount = 64;
-        public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
+        /// <summary>The art in a folder (the scripts load sprite sheets): PlaceholderCount blank assets, named as the engine names a sheet's sprites.</summary>
+        public static T[] LoadAll<T>(string path) where T : Object
         {
             path = Normalize(path);
-            string dir = Path.Combine(Root, path);
-            if (systemTypeInstance == typeof(TextAsset))
-                return Directory.Exists(dir) ? Directory.GetFiles(dir).OrderBy(f => f, StringComparer.Ordinal).Select(f => Load(path + "/" + Path.GetFileNameWithoutExtension(f), typeof(TextAsset))).ToArray() : new Object[0];
-            var t = systemTypeInstance == typeof(Object) ? typeof(Sprite) : systemTypeInstance;
             string leaf = Path.GetFileName(path);
-            return Enumerable.Range(0, PlaceholderCount).Select(i => Load($"{path}/{leaf}_{i}", t)).ToArray();
+            return Enumerable.Range(0, PlaceholderCount).Select(i => Load<T>($"{path}/{leaf}_{i}")).ToArray();
         }
 
-        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, GuessType(path));
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
-        public static ResourceRequest LoadAsync(string path, Type type)
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object
         {
-            var r = new ResourceRequest { m_Asset = Load(path, type) };
+            var r = new ResourceRequest { m_Asset = Load(path, typeof(T)) };
             r.Complete();
             return r;
         }
@@ -267,7 +211,6 @@ namespace UnityEngine.Serialization
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public sealed class FormerlySerializedAs : Attribute
     {
-        public FormerlySerializedAs(string oldName) { this.oldName = oldName; }
-        public string oldName { get; }
+        public FormerlySerializedAs(string oldName) { }
     }
 }

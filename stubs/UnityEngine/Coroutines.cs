@@ -15,39 +15,12 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
         public object Current => null;
         public bool MoveNext() => keepWaiting;
         public virtual void Reset() { }
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float m_WaitUntil = -1f;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (m_WaitUntil < 0f) m_WaitUntil = Time.realtimeSinceStartup + waitTime;
-                bool wait = Time.realtimeSinceStartup < m_WaitUntil;
-                if (!wait) m_WaitUntil = -1f;
-                return wait;
-            }
-        }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => !m_Predicate();
     }
 
     public sealed class WaitWhile : CustomYieldInstruction
@@ -61,7 +34,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour m_Owner;
         internal IEnumerator m_Routine;
-        internal string m_MethodName;
         internal object m_Wait;
         internal int m_WaitFrame;
         internal float m_ResumeTime;
@@ -71,30 +43,8 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        internal bool m_IsDone;
-        internal float m_Progress;
-        bool m_AllowSceneActivation = true;
-        public bool isDone => m_IsDone;
-        public float progress => m_IsDone ? 1f : m_Progress;
-        public int priority { get; set; }
-        public bool allowSceneActivation
-        {
-            get => m_AllowSceneActivation;
-            set { m_AllowSceneActivation = value; }
-        }
-        public event Action<AsyncOperation> completed
-        {
-            add { if (m_IsDone) value(this); else m_Completed += value; }
-            remove { m_Completed -= value; }
-        }
-        Action<AsyncOperation> m_Completed;
-        internal void Complete()
-        {
-            if (m_IsDone) return;
-            m_IsDone = true;
-            m_Progress = 1f;
-            m_Completed?.Invoke(this);
-        }
+        public bool isDone { get; private set; }
+        internal void Complete() => isDone = true;
     }
 
     public class ResourceRequest : AsyncOperation
@@ -165,61 +115,50 @@ namespace UnityEngine
             }
         }
 
-        static bool Ready(Coroutine co, string phase)
+        static bool Ready(Coroutine co)
         {
-            object w = co.m_Wait;
-            switch (w)
+            switch (co.m_Wait)
             {
-                case WaitForEndOfFrame _: return phase == "end";
-                case WaitForFixedUpdate _: return phase == "fixed";
-                default:
-                    if (phase != "update") return false;
-                    switch (w)
-                    {
-                        case null: return Time.frameCount > co.m_WaitFrame;
-                        case WaitForSeconds _: return Time.time >= co.m_ResumeTime && Time.frameCount > co.m_WaitFrame;
-                        case Coroutine c: return c.m_Done;
-                        case AsyncOperation op: return op.isDone;
-                        case CustomYieldInstruction cy: return !cy.keepWaiting;
-                        default: return Time.frameCount > co.m_WaitFrame;
-                    }
+                case WaitForSeconds _: return Time.time >= co.m_ResumeTime && Time.frameCount > co.m_WaitFrame;
+                case Coroutine c: return c.m_Done;
+                case AsyncOperation op: return op.isDone;
+                case CustomYieldInstruction cy: return !cy.keepWaiting;
+                default: return Time.frameCount > co.m_WaitFrame;
             }
         }
 
-        internal static void Tick(string phase)
+        /// <summary>Resumes, after Update, every coroutine whose wait is over.</summary>
+        internal static void Tick()
         {
             foreach (var co in s_All.ToArray())
             {
                 if (co.m_Done) continue;
                 var owner = co.m_Owner;
                 if (Object.IsNull(owner) || !owner.gameObject.activeInHierarchy) { Stop(co); continue; }
-                if (Ready(co, phase)) Step(co);
+                if (Ready(co)) Step(co);
             }
         }
     }
 
     internal static class Invokes
     {
-        class Entry { public MonoBehaviour mb; public string method; public float next; public float repeat; }
+        class Entry { public MonoBehaviour mb; public string method; public float time; }
         static readonly List<Entry> s_Entries = new List<Entry>();
         internal static void Reset() => s_Entries.Clear();
 
-        internal static void Add(MonoBehaviour mb, string method, float time, float repeat)
-            => s_Entries.Add(new Entry { mb = mb, method = method, next = Time.time + time, repeat = repeat });
+        internal static void Add(MonoBehaviour mb, string method, float delay)
+            => s_Entries.Add(new Entry { mb = mb, method = method, time = Time.time + delay });
 
-        internal static void Cancel(MonoBehaviour mb, string method)
-            => s_Entries.RemoveAll(e => e.mb == (object)mb && (method == null || e.method == method));
-
-        internal static bool IsInvoking(MonoBehaviour mb, string method)
-            => s_Entries.Any(e => e.mb == (object)mb && (method == null || e.method == method));
+        /// <summary>Drops the behaviour's pending invokes (it is destroyed).</summary>
+        internal static void Cancel(MonoBehaviour mb) => s_Entries.RemoveAll(e => e.mb == (object)mb);
 
         internal static void Tick()
         {
             foreach (var e in s_Entries.ToArray())
             {
                 if (Object.IsNull(e.mb)) { s_Entries.Remove(e); continue; }
-                if (e.next > Time.time || !e.mb.gameObject.activeInHierarchy) continue;
-                if (e.repeat > 0f) e.next += e.repeat; else s_Entries.Remove(e);
+                if (e.time > Time.time || !e.mb.gameObject.activeInHierarchy) continue;
+                s_Entries.Remove(e);
                 var m = Messages.Find(e.mb.GetType(), e.method);
                 if (m != null) Messages.Call(e.mb, m, null);
             }

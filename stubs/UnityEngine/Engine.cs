@@ -129,18 +129,16 @@ namespace UnityEngine
                 {
                     World.RunPhase("FixedUpdate");
                     foreach (var h in s_FixedHooks.ToArray()) h();
-                    Coroutines.Tick("fixed");
                 }
                 finally { Time.s_InFixed = false; }
             }
 
             World.RunStarts();
             World.RunPhase("Update");
-            Coroutines.Tick("update");
+            Coroutines.Tick();
             Invokes.Tick();
             foreach (var h in s_FrameHooks.ToArray()) h();
             World.RunPhase("LateUpdate");
-            Coroutines.Tick("end");
             World.ProcessDestroyQueue();
             Input.EndFrame();
         }

@@ -7,8 +7,6 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
     public sealed partial class GameObject : Object
     {
         internal readonly List<Component> m_Components = new List<Component>();
@@ -99,16 +97,11 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => GetComponentDirect(type) ?? Placeholders.AnswerComponent(this, type);
-        public Component GetComponent(string type) => m_Components.FirstOrDefault(c => !IsNull(c) && c.GetType().Name == type);
         public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
-        public bool TryGetComponent(Type type, out Component component) { component = GetComponent(type); return component != null; }
         public T[] GetComponents<T>() => m_Components.Where(c => !IsNull(c) && c is T).Cast<T>().ToArray();
-        public Component[] GetComponents(Type type) => m_Components.Where(c => !IsNull(c) && type.IsInstanceOfType(c)).ToArray();
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
         /// <summary>The object itself is always searched, active or not; its children only when active, unless includeInactive.</summary>
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
@@ -122,13 +115,9 @@ namespace UnityEngine
         }
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => Hierarchy(this, includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => Hierarchy(this, includeInactive).SelectMany(g => g.GetComponents(type)).ToArray();
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
 
         public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
         public T GetComponentInParent<T>(bool includeInactive) => (T)(object)GetComponentInParent(typeof(T), includeInactive);
-        public Component GetComponentInParent(Type type) => GetComponentInParent(type, false);
         public Component GetComponentInParent(Type type, bool includeInactive)
         {
             for (Transform t = m_Transform; t != null; t = t.parent)
@@ -154,20 +143,6 @@ namespace UnityEngine
             yield return root;
             foreach (var child in root.m_Transform.m_Children.ToArray())
                 foreach (var g in Hierarchy(child.gameObject, includeInactive)) yield return g;
-        }
-
-        // ---- messages ----
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            foreach (var c in m_Components.ToArray())
-                if (c is MonoBehaviour mb) Messages.Invoke(mb, methodName, value);
-        }
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var go in Hierarchy(this, false).ToArray()) go.SendMessage(methodName, parameter, options);
         }
 
         // ---- find ----

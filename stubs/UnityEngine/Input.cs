@@ -36,7 +36,6 @@ namespace UnityEngine
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -45,7 +44,6 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_Up = new HashSet<KeyCode>();
-        static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
         static Touch[] s_Touches = new Touch[0];
         static string s_InputString = "";
 
@@ -53,7 +51,6 @@ namespace UnityEngine
         public static Vector2 mouseScrollDelta { get; private set; }
         public static bool touchSupported => false;
         public static int touchCount => s_Touches.Length;
-        public static Touch[] touches => (Touch[])s_Touches.Clone();
         public static Touch GetTouch(int index) => s_Touches[index];
         public static string inputString => s_InputString;
         public static bool anyKeyDown => s_Down.Count > 0;
@@ -61,23 +58,9 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => s_Held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_Down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => s_Up.Contains(key);
-        public static bool GetKey(string name) => GetKey(Parse(name));
-        public static bool GetKeyDown(string name) => GetKeyDown(Parse(name));
-        public static bool GetKeyUp(string name) => GetKeyUp(Parse(name));
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-        public static float GetAxis(string axisName) => s_Axes.TryGetValue(axisName, out var v) ? v : 0f;
-        public static bool GetButton(string buttonName) => GetAxis(buttonName) != 0f;
-        public static bool GetButtonDown(string buttonName) => false;
-        public static bool GetButtonUp(string buttonName) => false;
-
-        static KeyCode Parse(string name)
-        {
-            name = name.Replace(" ", "");
-            if (name.Length == 1 && char.IsDigit(name[0])) return KeyCode.Alpha0 + (name[0] - '0');
-            return Enum.TryParse(name, true, out KeyCode k) ? k : KeyCode.None;
-        }
 
         // ---- set by the host or a test ----
         /// <summary>The key (or mouse button, KeyCode.Mouse0..6) goes down: seen by GetKeyDown this frame, GetKey until released.</summary>
@@ -86,7 +69,6 @@ namespace UnityEngine
         public static void Release(KeyCode key) { if (s_Held.Remove(key)) s_Up.Add(key); }
         public static void SetMousePosition(Vector3 position) => mousePosition = position;
         public static void SetScrollDelta(Vector2 delta) => mouseScrollDelta = delta;
-        public static void SetAxis(string axisName, float value) => s_Axes[axisName] = value;
         public static void SetTouches(params Touch[] touches) => s_Touches = touches ?? new Touch[0];
 
         internal static void EndFrame()
@@ -97,7 +79,7 @@ namespace UnityEngine
         }
         internal static void Reset()
         {
-            s_Held.Clear(); s_Down.Clear(); s_Up.Clear(); s_Axes.Clear();
+            s_Held.Clear(); s_Down.Clear(); s_Up.Clear();
             s_Touches = new Touch[0]; mousePosition = Vector3.zero; mouseScrollDelta = Vector2.zero; s_InputString = "";
         }
     }

@@ -16,23 +16,13 @@ namespace UnityEngine
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Cos(float f) => (float)Math.Cos(f);
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
-        public static float Acos(float f) => (float)Math.Acos(f);
-        public static float Asin(float f) => (float)Math.Asin(f);
-        public static float Sqrt(float f) => (float)Math.Sqrt(f);
         public static float Abs(float f) => Math.Abs(f);
         public static int Abs(int v) => Math.Abs(v);
         public static float Min(float a, float b) => a < b ? a : b;
-        public static float Min(params float[] v) { float m = v[0]; foreach (var x in v) if (x < m) m = x; return m; }
         public static int Min(int a, int b) => a < b ? a : b;
-        public static int Min(params int[] v) { int m = v[0]; foreach (var x in v) if (x < m) m = x; return m; }
         public static float Max(float a, float b) => a > b ? a : b;
-        public static float Max(params float[] v) { float m = v[0]; foreach (var x in v) if (x > m) m = x; return m; }
         public static int Max(int a, int b) => a > b ? a : b;
-        public static int Max(params int[] v) { int m = v[0]; foreach (var x in v) if (x > m) m = x; return m; }
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-        public static float Exp(float p) => (float)Math.Exp(p);
-        public static float Log(float f) => (float)Math.Log(f);
-        public static float Log(float f, float p) => (float)Math.Log(f, p);
         public static float Ceil(float f) => (float)Math.Ceiling(f);
         public static float Floor(float f) => (float)Math.Floor(f);
         public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
@@ -44,13 +34,10 @@ namespace UnityEngine
         public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
         public static float Clamp01(float value) => Clamp(value, 0f, 1f);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-        public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
         public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
         public static float MoveTowards(float current, float target, float maxDelta)
             => Math.Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
         public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
-        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed = Infinity)
-            => SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
         {
             smoothTime = Max(0.0001f, smoothTime);
@@ -82,19 +69,11 @@ namespace UnityEngine
         public float magnitude => (float)Math.Sqrt(x * x + y * y);
         public float sqrMagnitude => x * x + y * y;
         public Vector2 normalized { get { float m = magnitude; return m > 1E-05f ? this / m : zero; } }
-        public void Normalize() { this = normalized; }
-        public void Set(float x, float y) { this.x = x; this.y = y; }
-        public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
         public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
-        public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t); }
         public static Vector2 LerpUnclamped(Vector2 a, Vector2 b, float t) => new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
-        public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)
-        { Vector2 d = target - current; float m = d.magnitude; return m <= maxDistanceDelta || m == 0f ? target : current + d / m * maxDistanceDelta; }
         public static Vector2 Scale(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
         public static Vector2 Min(Vector2 a, Vector2 b) => new Vector2(Math.Min(a.x, b.x), Math.Min(a.y, b.y));
         public static Vector2 Max(Vector2 a, Vector2 b) => new Vector2(Math.Max(a.x, b.x), Math.Max(a.y, b.y));
-        public static float Angle(Vector2 from, Vector2 to)
-        { float d = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude); return d < 1E-15f ? 0f : (float)Math.Acos(Mathf.Clamp(Dot(from, to) / d, -1f, 1f)) * Mathf.Rad2Deg; }
         public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 currentVelocity, float smoothTime, float maxSpeed = Mathf.Infinity)
             => SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
         public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
@@ -108,10 +87,7 @@ namespace UnityEngine
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
         public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator *(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
         public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
-        public static Vector2 operator /(Vector2 a, Vector2 b) => new Vector2(a.x / b.x, a.y / b.y);
         public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
         public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
@@ -120,7 +96,6 @@ namespace UnityEngine
         public override bool Equals(object o) => o is Vector2 v && Equals(v);
         public override int GetHashCode() => HashCode.Combine(x, y);
         public override string ToString() => $"({x:F2}, {y:F2})";
-        public string ToString(string format) => $"({x.ToString(format)}, {y.ToString(format)})";
     }
 
     [Serializable]
@@ -128,38 +103,12 @@ namespace UnityEngine
     {
         public int x, y;
         public Vector2Int(int x, int y) { this.x = x; this.y = y; }
-        public static Vector2Int zero => new Vector2Int(0, 0);
-        public static Vector2Int one => new Vector2Int(1, 1);
-        public static Vector2Int up => new Vector2Int(0, 1);
-        public static Vector2Int down => new Vector2Int(0, -1);
-        public static Vector2Int left => new Vector2Int(-1, 0);
-        public static Vector2Int right => new Vector2Int(1, 0);
-        public static Vector2Int operator +(Vector2Int a, Vector2Int b) => new Vector2Int(a.x + b.x, a.y + b.y);
-        public static Vector2Int operator -(Vector2Int a, Vector2Int b) => new Vector2Int(a.x - b.x, a.y - b.y);
-        public static Vector2Int operator *(Vector2Int a, int d) => new Vector2Int(a.x * d, a.y * d);
         public static bool operator ==(Vector2Int a, Vector2Int b) => a.x == b.x && a.y == b.y;
         public static bool operator !=(Vector2Int a, Vector2Int b) => !(a == b);
-        public static implicit operator Vector2(Vector2Int v) => new Vector2(v.x, v.y);
         public bool Equals(Vector2Int o) => this == o;
         public override bool Equals(object o) => o is Vector2Int v && this == v;
         public override int GetHashCode() => HashCode.Combine(x, y);
         public override string ToString() => $"({x}, {y})";
-    }
-
-    [Serializable]
-    public struct Vector3Int : IEquatable<Vector3Int>
-    {
-        public int x, y, z;
-        public Vector3Int(int x, int y, int z = 0) { this.x = x; this.y = y; this.z = z; }
-        public static Vector3Int zero => new Vector3Int(0, 0, 0);
-        public static Vector3Int operator +(Vector3Int a, Vector3Int b) => new Vector3Int(a.x + b.x, a.y + b.y, a.z + b.z);
-        public static bool operator ==(Vector3Int a, Vector3Int b) => a.x == b.x && a.y == b.y && a.z == b.z;
-        public static bool operator !=(Vector3Int a, Vector3Int b) => !(a == b);
-        public static implicit operator Vector3(Vector3Int v) => new Vector3(v.x, v.y, v.z);
-        public bool Equals(Vector3Int o) => this == o;
-        public override bool Equals(object o) => o is Vector3Int v && this == v;
-        public override int GetHashCode() => HashCode.Combine(x, y, z);
-        public override string ToString() => $"({x}, {y}, {z})";
     }
 
     [Serializable]
@@ -168,7 +117,7 @@ namespace UnityEngine
         public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
         public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
-        public float this[int i] { get => i == 0 ? x : i == 1 ? y : z; set { if (i == 0) x = value; else if (i == 1) y = value; else z = value; } }
+        public float this[int i] => i == 0 ? x : i == 1 ? y : z;
         public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
         public static Vector3 up => new Vector3(0, 1, 0);
@@ -176,21 +125,16 @@ namespace UnityEngine
         public static Vector3 left => new Vector3(-1, 0, 0);
         public static Vector3 right => new Vector3(1, 0, 0);
         public static Vector3 forward => new Vector3(0, 0, 1);
-        public static Vector3 back => new Vector3(0, 0, -1);
         public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
         public float sqrMagnitude => x * x + y * y + z * z;
         public Vector3 normalized { get { float m = magnitude; return m > 1E-05f ? this / m : zero; } }
-        public void Normalize() { this = normalized; }
-        public void Set(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
         public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
         public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) => new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
         public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
         { Vector3 d = target - current; float m = d.magnitude; return m <= maxDistanceDelta || m == 0f ? target : current + d / m * maxDistanceDelta; }
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-        public void Scale(Vector3 s) { x *= s.x; y *= s.y; z *= s.z; }
         public static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
         public static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z));
         public static Vector3 Project(Vector3 v, Vector3 n) { float s = Dot(n, n); return s < Mathf.Epsilon ? zero : n * Dot(v, n) / s; }
@@ -209,7 +153,6 @@ namespace UnityEngine
         }
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
@@ -219,7 +162,6 @@ namespace UnityEngine
         public override bool Equals(object o) => o is Vector3 v && Equals(v);
         public override int GetHashCode() => HashCode.Combine(x, y, z);
         public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
-        public string ToString(string format) => $"({x.ToString(format)}, {y.ToString(format)}, {z.ToString(format)})";
     }
 
     [Serializable]
@@ -227,18 +169,8 @@ namespace UnityEngine
     {
         public float x, y, z, w;
         public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-        public Vector4(float x, float y, float z) : this(x, y, z, 0f) { }
-        public static Vector4 zero => new Vector4(0, 0, 0, 0);
-        public static Vector4 one => new Vector4(1, 1, 1, 1);
-        public static Vector4 operator +(Vector4 a, Vector4 b) => new Vector4(a.x + b.x, a.y + b.y, a.z + b.z, a.w + b.w);
-        public static Vector4 operator -(Vector4 a, Vector4 b) => new Vector4(a.x - b.x, a.y - b.y, a.z - b.z, a.w - b.w);
-        public static Vector4 operator *(Vector4 a, float d) => new Vector4(a.x * d, a.y * d, a.z * d, a.w * d);
-        public static bool operator ==(Vector4 a, Vector4 b) => a.Equals(b);
-        public static bool operator !=(Vector4 a, Vector4 b) => !a.Equals(b);
         public static implicit operator Vector4(Vector3 v) => new Vector4(v.x, v.y, v.z, 0f);
-        public static implicit operator Vector3(Vector4 v) => new Vector3(v.x, v.y, v.z);
         public static implicit operator Vector4(Vector2 v) => new Vector4(v.x, v.y, 0f, 0f);
-        public static implicit operator Vector2(Vector4 v) => new Vector2(v.x, v.y);
         public bool Equals(Vector4 o) => x == o.x && y == o.y && z == o.z && w == o.w;
         public override bool Equals(object o) => o is Vector4 v && Equals(v);
         public override int GetHashCode() => HashCode.Combine(x, y, z, w);
@@ -269,12 +201,9 @@ namespace UnityEngine
                 (xz - wy) * v.x + (yz + wx) * v.y + (1f - (xx + yy)) * v.z);
         }
 
-        public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 0.999999f;
-        public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
         public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
         public static Quaternion Inverse(Quaternion q) { float n = Dot(q, q); return n == 0 ? identity : new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n); }
         public Quaternion normalized { get { float m = (float)Math.Sqrt(Dot(this, this)); return m < Mathf.Epsilon ? identity : new Quaternion(x / m, y / m, z / m, w / m); } }
-        public void Normalize() { this = normalized; }
 
         public static Quaternion AngleAxis(float angle, Vector3 axis)
         {
@@ -338,20 +267,6 @@ namespace UnityEngine
             if (axis.sqrMagnitude < 1e-10f) axis = Vector3.forward;
             return AngleAxis(angle, axis);
         }
-        public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
-        public static Quaternion LookRotation(Vector3 forward, Vector3 up)
-        {
-            forward = forward.normalized;
-            Vector3 right = Vector3.Cross(up, forward).normalized;
-            if (right.sqrMagnitude < 1e-10f) return FromToRotation(Vector3.forward, forward);
-            up = Vector3.Cross(forward, right);
-            float m00 = right.x, m01 = up.x, m02 = forward.x, m10 = right.y, m11 = up.y, m12 = forward.y, m20 = right.z, m21 = up.z, m22 = forward.z;
-            float tr = m00 + m11 + m22;
-            if (tr > 0) { float s = (float)Math.Sqrt(tr + 1f) * 2f; return new Quaternion((m21 - m12) / s, (m02 - m20) / s, (m10 - m01) / s, 0.25f * s); }
-            if (m00 > m11 && m00 > m22) { float s = (float)Math.Sqrt(1f + m00 - m11 - m22) * 2f; return new Quaternion(0.25f * s, (m01 + m10) / s, (m02 + m20) / s, (m21 - m12) / s); }
-            if (m11 > m22) { float s = (float)Math.Sqrt(1f + m11 - m00 - m22) * 2f; return new Quaternion((m01 + m10) / s, 0.25f * s, (m12 + m21) / s, (m02 - m20) / s); }
-            { float s = (float)Math.Sqrt(1f + m22 - m00 - m11) * 2f; return new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s); }
-        }
 
         public bool Equals(Quaternion o) => x == o.x && y == o.y && z == o.z && w == o.w;
         public override bool Equals(object o) => o is Quaternion q && Equals(q);
@@ -370,24 +285,18 @@ namespace UnityEngine
         public static Color clear => new Color(0, 0, 0, 0);
         public static Color red => new Color(1, 0, 0, 1);
         public static Color green => new Color(0, 1, 0, 1);
-        public static Color blue => new Color(0, 0, 1, 1);
         public static Color yellow => new Color(1, 0.92156863f, 0.015686275f, 1);
         public static Color cyan => new Color(0, 1, 1, 1);
         public static Color magenta => new Color(1, 0, 1, 1);
         public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1);
         public static Color gray => grey;
-        public float this[int i] { get => i switch { 0 => r, 1 => g, 2 => b, _ => a }; set { switch (i) { case 0: r = value; break; case 1: g = value; break; case 2: b = value; break; default: a = value; break; } } }
-        public static Color Lerp(Color x, Color y, float t) { t = Mathf.Clamp01(t); return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t); }
         public static Color operator +(Color x, Color y) => new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
         public static Color operator -(Color x, Color y) => new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a);
         public static Color operator *(Color x, Color y) => new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a);
         public static Color operator *(Color x, float f) => new Color(x.r * f, x.g * f, x.b * f, x.a * f);
         public static Color operator *(float f, Color x) => x * f;
-        public static Color operator /(Color x, float f) => new Color(x.r / f, x.g / f, x.b / f, x.a / f);
         public static bool operator ==(Color x, Color y) => x.Equals(y);
         public static bool operator !=(Color x, Color y) => !x.Equals(y);
-        public static implicit operator Vector4(Color c) => new Vector4(c.r, c.g, c.b, c.a);
-        public static implicit operator Color(Vector4 v) => new Color(v.x, v.y, v.z, v.w);
 
         public static void RGBToHSV(Color rgb, out float H, out float S, out float V)
         {
@@ -449,19 +358,16 @@ namespace UnityEngine
     {
         public float x, y, width, height;
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-        public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
         public static Rect zero => new Rect(0, 0, 0, 0);
         public Vector2 position { get => new Vector2(x, y); set { x = value.x; y = value.y; } }
         public Vector2 size { get => new Vector2(width, height); set { width = value.x; height = value.y; } }
         public Vector2 center { get => new Vector2(x + width / 2f, y + height / 2f); set { x = value.x - width / 2f; y = value.y - height / 2f; } }
         public Vector2 min => new Vector2(xMin, yMin);
-        public Vector2 max => new Vector2(xMax, yMax);
         public float xMin { get => Math.Min(x, x + width); set { float xm = xMax; x = value; width = xm - x; } }
         public float yMin { get => Math.Min(y, y + height); set { float ym = yMax; y = value; height = ym - y; } }
         public float xMax { get => Math.Max(x, x + width); set => width = value - x; }
         public float yMax { get => Math.Max(y, y + height); set => height = value - y; }
         public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
-        public bool Contains(Vector3 p) => Contains((Vector2)p);
         public static bool operator ==(Rect a, Rect b) => a.Equals(b);
         public static bool operator !=(Rect a, Rect b) => !a.Equals(b);
         public bool Equals(Rect o) => x == o.x && y == o.y && width == o.width && height == o.height;
@@ -478,16 +384,13 @@ namespace UnityEngine
         public Vector3 size { get => extents * 2f; set => extents = value * 0.5f; }
         public Vector3 min { get => center - extents; }
         public Vector3 max { get => center + extents; }
-        public bool Contains(Vector3 p) => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
         public void Encapsulate(Vector3 p) { Vector3 mn = Vector3.Min(min, p), mx = Vector3.Max(max, p); center = (mn + mx) * 0.5f; extents = (mx - mn) * 0.5f; }
-        public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
     }
 
     [Serializable]
     public struct Matrix4x4
     {
-        public float m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33;
-        public static Matrix4x4 identity => new Matrix4x4 { m00 = 1, m11 = 1, m22 = 1, m33 = 1 };
+        public float m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23;
         public Vector3 MultiplyPoint3x4(Vector3 p) => new Vector3(m00 * p.x + m01 * p.y + m02 * p.z + m03, m10 * p.x + m11 * p.y + m12 * p.z + m13, m20 * p.x + m21 * p.y + m22 * p.z + m23);
     }
 }

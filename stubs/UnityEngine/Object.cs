@@ -34,14 +34,8 @@ namespace UnityEngine
         public static implicit operator bool(Object o) => !IsNull(o);
 
         // ---- Instantiate ----
-        public static Object Instantiate(Object original) => Cloner.Clone(original, null, false, null, null);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent, false, null, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Cloner.Clone(original, parent, instantiateInWorldSpace, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, null, true, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Cloner.Clone(original, parent, true, position, rotation);
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false, null, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Cloner.Clone(original, parent, worldPositionStays, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Clone(original, null, true, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, true, position, rotation);
 
@@ -96,19 +90,10 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object => (T)AllOfType(typeof(T), false).FirstOrDefault();
         public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)AllOfType(typeof(T), includeInactive).FirstOrDefault();
-        public static Object FindObjectOfType(Type type) => AllOfType(type, false).FirstOrDefault();
-        public static Object FindObjectOfType(Type type, bool includeInactive) => AllOfType(type, includeInactive).FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => AllOfType(typeof(T), false).Cast<T>().ToArray();
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => AllOfType(typeof(T), includeInactive).Cast<T>().ToArray();
-        public static Object[] FindObjectsOfType(Type type) => AllOfType(type, false).ToArray();
-        public static Object[] FindObjectsOfType(Type type, bool includeInactive) => AllOfType(type, includeInactive).ToArray();
-        public static T FindFirstObjectByType<T>() where T : Object => FindObjectOfType<T>();
-        public static T FindFirstObjectByType<T>(FindObjectsInactive inactive) where T : Object => FindObjectOfType<T>(inactive == FindObjectsInactive.Include);
         public static T FindAnyObjectByType<T>() where T : Object => FindObjectOfType<T>();
         public static T FindAnyObjectByType<T>(FindObjectsInactive inactive) where T : Object => FindObjectOfType<T>(inactive == FindObjectsInactive.Include);
-        public static Object FindAnyObjectByType(Type type) => FindObjectOfType(type);
-        public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object => FindObjectsOfType<T>();
         public static T[] FindObjectsByType<T>(FindObjectsInactive inactive, FindObjectsSortMode sortMode) where T : Object => FindObjectsOfType<T>(inactive == FindObjectsInactive.Include);
-        public static Object[] FindObjectsByType(Type type, FindObjectsSortMode sortMode) => FindObjectsOfType(type);
     }
 }

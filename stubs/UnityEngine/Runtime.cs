@@ -36,32 +36,24 @@ namespace UnityEngine
 
     public static class Debug
     {
-
-        static void Write(LogType type, object message, Object context)
+        static void Write(LogType type, object message)
         {
             string text = message?.ToString() ?? "Null";
             string prefix = type switch { LogType.Error => "[Error] ", LogType.Warning => "[Warning] ", LogType.Exception => "[Exception] ", LogType.Assert => "[Assert] ", _ => "" };
             if (Engine.LogToConsole || type == LogType.Exception) Console.WriteLine(prefix + text);
             Engine.s_Log.Add((type, text));
-            Application.RaiseLog(text, type == LogType.Exception ? text : "", type);
         }
 
-        public static void Log(object message) => Write(LogType.Log, message, null);
-        public static void Log(object message, Object context) => Write(LogType.Log, message, context);
-        public static void LogWarning(object message) => Write(LogType.Warning, message, null);
-        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message, context);
-        public static void LogError(object message) => Write(LogType.Error, message, null);
-        public static void LogError(object message, Object context) => Write(LogType.Error, message, context);
+        public static void Log(object message) => Write(LogType.Log, message);
+        public static void LogWarning(object message) => Write(LogType.Warning, message);
+        public static void LogError(object message) => Write(LogType.Error, message);
         public static void LogException(Exception exception) => LogException(exception, null);
+        /// <summary>The context object only points at the culprit in the engine's console; here the exception is counted and printed.</summary>
         public static void LogException(Exception exception, Object context)
         {
             Engine.s_Exceptions.Add(exception);
-            Write(LogType.Exception, exception.ToString(), context);
+            Write(LogType.Exception, exception.ToString());
         }
-        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed", null); }
-        public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message, null); }
-        public static void Assert(bool condition, string message) { if (!condition) Write(LogType.Assert, message, null); }
-        public static void Break() { }
     }
 
     public enum RuntimePlatform
@@ -74,23 +66,16 @@ namespace UnityEngine
     {
         internal static string s_PersistentDataPath = "";
         public static bool isPlaying => true;
-        public static bool isFocused => true;
         public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
         public static string persistentDataPath => s_PersistentDataPath;
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         public static string version => "1.0.0";
-        public static string identifier => "com.studio.game";
         public static int targetFrameRate { get; set; } = -1;
 
         public static event Func<bool> wantsToQuit;
-        public static event Action quitting;
         public static event Action<bool> focusChanged;
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-        public static event LogCallback logMessageReceived;
-        public static event LogCallback logMessageReceivedThreaded;
 
-        internal static void RaiseLog(string c, string s, LogType t) { logMessageReceived?.Invoke(c, s, t); logMessageReceivedThreaded?.Invoke(c, s, t); }
         internal static void RaiseFocus(bool f) => focusChanged?.Invoke(f);
 
         public static void Quit() => Quit(0);
@@ -102,7 +87,6 @@ namespace UnityEngine
                     if (!h()) { Debug.Log("[Engine] Application.Quit cancelled by wantsToQuit"); return; }
             Debug.Log("[Engine] Application.Quit");
             World.Broadcast("OnApplicationQuit", null);
-            quitting?.Invoke();
             Engine.QuitRequested = true;
         }
 
@@ -114,7 +98,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            wantsToQuit = null; quitting = null; focusChanged = null; logMessageReceived = null; logMessageReceivedThreaded = null;
+            wantsToQuit = null; focusChanged = null;
             targetFrameRate = -1; platform = RuntimePlatform.LinuxPlayer;
         }
     }
@@ -198,10 +182,8 @@ namespace UnityEngine
 
         static void Set(string key, string value) { Values[key] = value; Save(); }
         public static void SetInt(string key, int value) => Set(key, value.ToString(CultureInfo.InvariantCulture));
-        public static void SetFloat(string key, float value) => Set(key, value.ToString("R", CultureInfo.InvariantCulture));
         public static void SetString(string key, string value) => Set(key, value ?? "");
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out int r) ? r : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out var v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float r) ? r : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) ? v : defaultValue;
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }

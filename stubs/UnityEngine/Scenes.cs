@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.SceneManagement: scenes by name and build index from the host's list,
-// single and additive loads (sync and async), unloads, the active scene and the scene events.
+// single and additive loads (sync and async), unloads, the active scene and the unload event.
 // Loading a scene creates its objects through Engine.SceneHook, which the host fills.
 using System;
 using System.Collections.Generic;
@@ -9,7 +9,6 @@ using UnityEngine;
 namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single, Additive }
-    public enum UnloadSceneOptions { None, UnloadAllEmbeddedSceneObjects }
 
     internal sealed class SceneData
     {
@@ -20,28 +19,19 @@ namespace UnityEngine.SceneManagement
         internal bool loaded;
     }
 
-    public struct LoadSceneParameters
-    {
-        public LoadSceneMode loadSceneMode;
-        public LoadSceneParameters(LoadSceneMode mode) { loadSceneMode = mode; }
-    }
-
     public struct Scene : IEquatable<Scene>
     {
         internal readonly SceneData m_Data;
         internal Scene(SceneData data) { m_Data = data; }
         public int handle => m_Data?.handle ?? 0;
         public string name => m_Data?.name;
-        public string path => m_Data == null ? null : m_Data.buildIndex >= 0 ? $"Assets/Scenes/{m_Data.name}.unity" : "";
         public int buildIndex => m_Data?.buildIndex ?? -1;
         public bool isLoaded => m_Data != null && m_Data.loaded;
-        public bool IsValid() => m_Data != null;
         public GameObject[] GetRootGameObjects()
         {
             var d = m_Data;
             return World.s_Objects.Where(g => !g.m_Destroyed && !g.m_IsAsset && g.transform.parent == null && g.m_Scene == d).ToArray();
         }
-        public void GetRootGameObjects(List<GameObject> roots) { roots.Clear(); roots.AddRange(GetRootGameObjects()); }
         public static bool operator ==(Scene a, Scene b) => a.m_Data == b.m_Data;
         public static bool operator !=(Scene a, Scene b) => a.m_Data != b.m_Data;
         public bool Equals(Scene o) => m_Data == o.m_Data;
@@ -63,9 +53,7 @@ namespace UnityEngine.SceneManagement
         internal static SceneData DontDestroyScene = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1, loaded = true };
         static readonly List<Action> s_Pending = new List<Action>();
 
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
 
         internal static void Reset(string[] buildScenes)
         {
@@ -74,7 +62,7 @@ namespace UnityEngine.SceneManagement
             s_Pending.Clear();
             DontDestroyScene = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1, loaded = true };
             s_Active = null;
-            sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null;
+            sceneUnloaded = null;
         }
 
         internal static SceneData ActiveSceneData
@@ -102,9 +90,7 @@ namespace UnityEngine.SceneManagement
         public static bool SetActiveScene(Scene scene)
         {
             if (scene.m_Data == null || !scene.m_Data.loaded) return false;
-            var old = s_Active;
             s_Active = scene.m_Data;
-            if (old != s_Active) activeSceneChanged?.Invoke(new Scene(old), scene);
             return true;
         }
         public static Scene GetSceneAt(int index) => index >= 0 && index < s_Loaded.Count ? new Scene(s_Loaded[index]) : throw new ArgumentException("Invalid index");
@@ -122,54 +108,33 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(string sceneName) => LoadScene(IndexOf(sceneName), LoadSceneMode.Single);
         public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadScene(IndexOf(sceneName), mode);
         public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
-        {
-            // As in the engine, a scene loaded this way is in place at the start of the next frame.
-            var op = new AsyncOperation();
-            Check(sceneBuildIndex);
-            s_Pending.Add(() => Load(sceneBuildIndex, mode, op));
-        }
-        public static Scene LoadScene(int sceneBuildIndex, LoadSceneParameters p) { LoadScene(sceneBuildIndex, p.loadSceneMode); return default; }
+        /// <summary>As in the engine, a scene loaded this way is in place at the start of the next frame.</summary>
+        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => LoadSceneAsync(sceneBuildIndex, mode);
 
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(IndexOf(sceneName), LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => LoadSceneAsync(IndexOf(sceneName), mode);
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
+        /// <summary>The scene loads at the start of the next frame; the operation is done then.</summary>
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
         {
-            Check(sceneBuildIndex);
-            var op = new AsyncOperation { m_Progress = 0.9f };
-            void Try()
-            {
-                if (op.allowSceneActivation) Load(sceneBuildIndex, mode, op);
-                else s_Pending.Add(Try);
-            }
-            s_Pending.Add(Try);
+            if (sceneBuildIndex < 0 || sceneBuildIndex >= s_BuildScenes.Length)
+                throw new ArgumentException($"Scene with build index {sceneBuildIndex} couldn't be loaded because it has not been added to the build settings.");
+            var op = new AsyncOperation();
+            s_Pending.Add(() => Load(sceneBuildIndex, mode, op));
             return op;
-        }
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneParameters p) => LoadSceneAsync(sceneName, p.loadSceneMode);
-
-        static void Check(int index)
-        {
-            if (index < 0 || index >= s_BuildScenes.Length)
-                throw new ArgumentException($"Scene with build index {index} couldn't be loaded because it has not been added to the build settings.");
         }
 
         public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
         public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex));
-        public static AsyncOperation UnloadSceneAsync(Scene scene) => UnloadSceneAsync(scene, UnloadSceneOptions.None);
-        public static AsyncOperation UnloadSceneAsync(Scene scene, UnloadSceneOptions options)
+        public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
             if (scene.m_Data == null || !scene.m_Data.loaded || s_Loaded.Count <= 1)
             {
                 Debug.LogWarning("Unloading the last loaded scene or an invalid scene is not supported.");
                 return null;
             }
-            var op = new AsyncOperation { m_Progress = 0.5f };
+            var op = new AsyncOperation();
             s_Pending.Add(() => { Unload(scene.m_Data); op.Complete(); });
             return op;
         }
-        [Obsolete] public static bool UnloadScene(string sceneName) { var s = GetSceneByName(sceneName); if (!s.IsValid()) return false; Unload(s.m_Data); return true; }
-        [Obsolete] public static bool UnloadScene(int index) { var s = GetSceneByBuildIndex(index); if (!s.IsValid()) return false; Unload(s.m_Data); return true; }
 
         /// <summary>Runs the scene loads and unloads asked for during the last frame.</summary>
         internal static void ProcessPending()
@@ -188,12 +153,7 @@ namespace UnityEngine.SceneManagement
             foreach (var root in new Scene(data).GetRootGameObjects()) World.DestroyNow(root);
             data.loaded = false;
             s_Loaded.Remove(data);
-            if (s_Active == data)
-            {
-                var old = data;
-                s_Active = s_Loaded.FirstOrDefault();
-                if (s_Active != null) activeSceneChanged?.Invoke(new Scene(old), new Scene(s_Active));
-            }
+            if (s_Active == data) s_Active = s_Loaded.FirstOrDefault();
             Debug.Log($"[Engine] Scene unloaded: {data.name}");
             sceneUnloaded?.Invoke(new Scene(data));
         }
@@ -212,13 +172,10 @@ namespace UnityEngine.SceneManagement
             }
             var data = new SceneData { name = s_BuildScenes[index], buildIndex = index, loaded = true };
             s_Loaded.Add(data);
-            var oldActive = s_Active;
             if (mode == LoadSceneMode.Single || s_Active == null || !s_Active.loaded) s_Active = data;
             Debug.Log($"[Engine] Scene loaded: {data.name} ({mode})");
             Engine.BuildScene(data);
             op.Complete();
-            sceneLoaded?.Invoke(new Scene(data), mode);
-            if (s_Active == data && oldActive != data) activeSceneChanged?.Invoke(new Scene(oldActive), new Scene(data));
         }
     }
 }

@@ -114,9 +114,7 @@ namespace UnityEngine
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale { get { WorldPose(out _, out _, out var s); return s; } }
-        public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
         public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
-        public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
         public Matrix4x4 worldToLocalMatrix
         {
             get
@@ -125,12 +123,11 @@ namespace UnityEngine
                 Vector3 o = InverseTransformPoint(Vector3.zero);
                 Vector3 x = InverseTransformDirection(Vector3.right), y = InverseTransformDirection(Vector3.up), z = InverseTransformDirection(Vector3.forward);
                 x = new Vector3(Div(x.x, s.x), Div(x.y, s.y), Div(x.z, s.z)); y = new Vector3(Div(y.x, s.x), Div(y.y, s.y), Div(y.z, s.z)); z = new Vector3(Div(z.x, s.x), Div(z.y, s.y), Div(z.z, s.z));
-                return new Matrix4x4 { m00 = x.x, m10 = x.y, m20 = x.z, m01 = y.x, m11 = y.y, m21 = y.z, m02 = z.x, m12 = z.y, m22 = z.z, m03 = o.x, m13 = o.y, m23 = o.z, m33 = 1 };
+                return new Matrix4x4 { m00 = x.x, m10 = x.y, m20 = x.z, m01 = y.x, m11 = y.y, m21 = y.z, m02 = z.x, m12 = z.y, m22 = z.z, m03 = o.x, m13 = o.y, m23 = o.z };
             }
         }
 
         public Vector3 TransformPoint(Vector3 p) { WorldPose(out var pos, out var rot, out var s); return pos + rot * Vector3.Scale(s, p); }
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             WorldPose(out var pos, out var rot, out var s);
@@ -143,9 +140,6 @@ namespace UnityEngine
         public Vector3 InverseTransformVector(Vector3 v) { Vector3 s = lossyScale; Vector3 r = Quaternion.Inverse(rotation) * v; return new Vector3(Div(r.x, s.x), Div(r.y, s.y), Div(r.z, s.z)); }
         public void Translate(Vector3 translation) => Translate(translation, Space.Self);
         public void Translate(Vector3 translation, Space relativeTo) => position += relativeTo == Space.World ? translation : TransformDirection(translation);
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-        public void Translate(float x, float y, float z, Space relativeTo) => Translate(new Vector3(x, y, z), relativeTo);
-        public void Translate(Vector3 translation, Transform relativeTo) => position += relativeTo != null ? relativeTo.TransformDirection(translation) : translation;
         public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
         public void Rotate(Vector3 eulers, Space relativeTo)
         {
@@ -153,22 +147,12 @@ namespace UnityEngine
             if (relativeTo == Space.Self) localRotation = m_LocalRotation * q;
             else rotation = q * rotation;
         }
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
-        public void Rotate(float x, float y, float z, Space relativeTo) => Rotate(new Vector3(x, y, z), relativeTo);
-        public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            if (relativeTo == Space.Self) localRotation = m_LocalRotation * Quaternion.AngleAxis(angle, axis);
-            else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-        }
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
             Quaternion q = Quaternion.AngleAxis(angle, axis);
             position = point + q * (position - point);
             rotation = q * rotation;
         }
-        public void LookAt(Transform target) => LookAt(target.position);
-        public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position);
     }
 
     public sealed partial class RectTransform : Transform

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's runtime: the single global world of objects, the MonoBehaviour
-// messages (found by reflection, private ones too), [DefaultExecutionOrder], end-of-frame
-// destruction, coroutines and Invoke. The host and the tests drive it through Engine.
+// messages (found by reflection, private ones too) and their phases, [DefaultExecutionOrder] and
+// end-of-frame destruction (coroutines and Invoke are in Coroutines.cs). The host and the tests drive
+// it through Engine.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -57,18 +58,6 @@ namespace UnityEngine
         }
 
         internal static IEnumerable<Object> Assets() => s_Assets.Where(a => !a.m_Destroyed);
-
-        internal static int RootIndex(Transform t)
-        {
-            var sc = t.gameObject.m_Scene;
-            int i = 0;
-            foreach (var go in s_Objects)
-            {
-                if (go == t.gameObject) return i;
-                if (!go.m_Destroyed && go.transform.parent == null && go.m_Scene == sc) i++;
-            }
-            return i;
-        }
 
         // ---- deferred Awake while a scene or a clone is being built ----
         internal static void BeginDefer() => s_DeferDepth++;
@@ -229,7 +218,7 @@ namespace UnityEngine
             if (c is MonoBehaviour mb)
             {
                 Coroutines.StopAll(mb);
-                Invokes.Cancel(mb, null);
+                Invokes.Cancel(mb);
                 s_Behaviours.Remove(mb);
             }
         }
@@ -288,8 +277,6 @@ namespace UnityEngine
             if (m == null) return null;
             return Call(mb, m, arg);
         }
-
-        internal static object Invoke(MonoBehaviour mb, string name, object arg) => Send(mb, name, arg);
 
         internal static object Call(MonoBehaviour mb, MethodInfo m, object arg)
         {
