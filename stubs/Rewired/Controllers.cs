@@ -1,7 +1,6 @@
 // Stand-in for the Rewired input library's controllers: the keyboard and the mouse read the
-// engine's Input; a joystick's buttons and vibration motors are state the host or a test sets.
+// engine's Input. No joystick is connected here (ReInput reports the keyboard and the mouse).
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
@@ -11,9 +10,6 @@ namespace Rewired
 
     public abstract class Controller
     {
-        internal int m_ActiveFrame = -1;
-        internal long m_ActiveSeq;
-
         internal Controller(ControllerType type, Guid hardwareTypeGuid)
         {
             this.type = type;
@@ -54,45 +50,13 @@ namespace Rewired
         }
     }
 
-    public sealed class Joystick : Controller
+    /// <summary>A gamepad: none is connected here, so there is never an instance; the type has the members the scripts call on one.</summary>
+    public abstract class Joystick : Controller
     {
-        internal readonly int m_Id;
-        readonly Dictionary<int, Track> m_Buttons = new Dictionary<int, Track>();
-        readonly float[] m_Levels;
-        readonly float[] m_Until;
+        Joystick() : base(ControllerType.Joystick, Guid.Empty) { }
 
-        internal Joystick(int id, Guid hardwareTypeGuid, int vibrationMotorCount) : base(ControllerType.Joystick, hardwareTypeGuid)
-        {
-            m_Id = id;
-            m_Levels = new float[Math.Max(0, vibrationMotorCount)];
-            m_Until = new float[m_Levels.Length];
-        }
-
-        public bool supportsVibration => m_Levels.Length > 0;
-        public int vibrationMotorCount => m_Levels.Length;
-
-        /// <summary>Runs the motor at the level (0..1) for duration seconds of unscaled time; 0 or less runs it until stopped.</summary>
-        public void SetVibration(int motorIndex, float motorLevel, float duration)
-        {
-            if (motorIndex < 0 || motorIndex >= m_Levels.Length) return;
-            m_Levels[motorIndex] = Mathf.Clamp01(motorLevel);
-            m_Until[motorIndex] = duration > 0f ? Time.unscaledTime + duration : float.PositiveInfinity;
-        }
-
-        internal void StopVibration() => Array.Clear(m_Levels, 0, m_Levels.Length);
-
-        internal override bool AnyButton(bool down)
-        {
-            int now = Time.frameCount;
-            return m_Buttons.Values.Any(t => down ? t.Down(now) : t.Up(now));
-        }
-
-        // ---- set by the host or a test ----
-
-        void SetButton(int elementIdentifierId, float value)
-        {
-            if (!m_Buttons.TryGetValue(elementIdentifierId, out var t)) m_Buttons[elementIdentifierId] = t = new Track();
-            ReInput.controllers.MarkActive(this, t.Set(value));
-        }
+        public abstract bool supportsVibration { get; }
+        public abstract int vibrationMotorCount { get; }
+        public abstract void SetVibration(int motorIndex, float motorLevel, float duration);
     }
 }

@@ -1,5 +1,8 @@
 // Stand-in for the Rewired input library's Player: action state by action id (buttons and axes)
-// that the host or a test sets (Press/Release/SetAxis), the joysticks it owns and its element maps.
+// that the host or a test sets (Press/Release/SetAxis). The input manager's data (the actions' names
+// and the maps binding actions to controller elements) is an asset that is not here: it is blank, so
+// no action is known by name and none is mapped to an element. No joystick is connected here.
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -11,21 +14,20 @@ namespace Rewired
     {
         readonly Dictionary<int, Track> m_Actions = new Dictionary<int, Track>();
 
-        internal Player(bool ownsJoysticks) { controllers = new ControllerHelper(ownsJoysticks); }
+        internal Player() { }
 
-        public ControllerHelper controllers { get; }
+        public ControllerHelper controllers { get; } = new ControllerHelper();
 
         public bool GetButton(int actionId) => Value(actionId) != 0f;
         public bool GetButtonDown(int actionId) => m_Actions.TryGetValue(actionId, out var t) && t.Down(Time.frameCount);
         public bool GetButtonUp(int actionId) => m_Actions.TryGetValue(actionId, out var t) && t.Up(Time.frameCount);
-        public bool GetButtonUp(string actionName) => ReInput.s_ActionIds.TryGetValue(actionName, out int id) && GetButtonUp(id);
+        /// <summary>No action is known by name (see the header), so none is released.</summary>
+        public bool GetButtonUp(string actionName) => false;
         public float GetAxis(int actionId) => Value(actionId);
         public Vector2 GetAxis2D(int xAxisActionId, int yAxisActionId) => new Vector2(GetAxis(xAxisActionId), GetAxis(yAxisActionId));
 
-        public void StopVibration()
-        {
-            foreach (var j in controllers.Joysticks) j.StopVibration();
-        }
+        /// <summary>Stops the motors of the player's joysticks; none is connected.</summary>
+        public void StopVibration() { }
 
         float Value(int actionId) => m_Actions.TryGetValue(actionId, out var t) ? t.Value(Time.frameCount) : 0f;
 
@@ -43,43 +45,28 @@ namespace Rewired
 
         public sealed class ControllerHelper
         {
-            readonly bool m_OwnsJoysticks;
-
-            internal ControllerHelper(bool ownsJoysticks) { m_OwnsJoysticks = ownsJoysticks; }
+            internal ControllerHelper() { }
 
             public MapHelper maps { get; } = new MapHelper();
-            public IList<Joystick> Joysticks => m_OwnsJoysticks ? ReInput.controllers.m_Joysticks.AsReadOnly() : new List<Joystick>().AsReadOnly();
+            /// <summary>The joysticks the player owns: none is connected.</summary>
+            public IList<Joystick> Joysticks => Array.Empty<Joystick>();
 
             public sealed class MapHelper
             {
-                readonly List<(Controller controller, ActionElementMap map, bool enabled)> m_Maps = new List<(Controller, ActionElementMap, bool)>();
-
                 internal MapHelper() { }
 
-                public ActionElementMap GetFirstElementMapWithAction(Controller controller, int actionId, bool skipDisabledMaps)
-                {
-                    foreach (var m in m_Maps)
-                        if (m.controller == controller && m.map.m_ActionId == actionId && (m.enabled || !skipDisabledMaps)) return m.map;
-                    return null;
-                }
-
-                // ---- set by the host or a test ----
+                /// <summary>No action is mapped to an element (see the header).</summary>
+                public ActionElementMap GetFirstElementMapWithAction(Controller controller, int actionId, bool skipDisabledMaps) => null;
             }
         }
     }
 
-    public sealed class ActionElementMap
+    /// <summary>A binding of an action to a controller element: the maps are blank (see the header), so there is never an instance; the type has the members the scripts read on one.</summary>
+    public abstract class ActionElementMap
     {
-        internal readonly int m_ActionId;
+        ActionElementMap() { }
 
-        internal ActionElementMap(int actionId, int elementIdentifierId, AxisRange axisRange)
-        {
-            m_ActionId = actionId;
-            this.elementIdentifierId = elementIdentifierId;
-            this.axisRange = axisRange;
-        }
-
-        public int elementIdentifierId { get; }
-        public AxisRange axisRange { get; }
+        public abstract int elementIdentifierId { get; }
+        public abstract AxisRange axisRange { get; }
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine's legacy Input: keys, mouse buttons, mouse position and touches are
 // state that the host or a test sets for a frame (Press/Release/SetMousePosition/SetTouches); a
 // press or release is seen for exactly one frame, a held key until it is released.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
