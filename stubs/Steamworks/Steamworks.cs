@@ -98,22 +98,19 @@ namespace Steamworks
         public uint m_nMaxProgress;
     }
 
-    /// <summary>The handler for one asynchronous call's result; without Steam no result comes.</summary>
+    /// <summary>The handler for one asynchronous call's result; without Steam no result comes, so the handler is never called and not kept.</summary>
     public sealed class CallResult<T>
     {
         public delegate void APIDispatchDelegate(T param, bool bIOFailure);
-        SteamAPICall_t m_Call = SteamAPICall_t.Invalid;
-        APIDispatchDelegate m_Func;
-        public void Set(SteamAPICall_t hAPICall, APIDispatchDelegate func) { m_Call = hAPICall; m_Func = func; }
+        public void Set(SteamAPICall_t hAPICall, APIDispatchDelegate func) { }
     }
 
-    /// <summary>A handler for a broadcast Steam event; without Steam none is broadcast.</summary>
+    /// <summary>A handler for a broadcast Steam event; without Steam none is broadcast, so the handler is never called and not kept.</summary>
     public sealed class Callback<T>
     {
         public delegate void DispatchDelegate(T param);
-        readonly DispatchDelegate m_Func;
-        Callback(DispatchDelegate func) { m_Func = func; }
-        public static Callback<T> Create(DispatchDelegate func) => new Callback<T>(func);
+        Callback() { }
+        public static Callback<T> Create(DispatchDelegate func) => new Callback<T>();
     }
 
     public static class SteamAPI

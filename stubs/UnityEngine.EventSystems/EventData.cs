@@ -16,8 +16,7 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData
     {
-        internal readonly EventSystem m_EventSystem;
-        public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
+        public BaseEventData(EventSystem eventSystem) { }
     }
 
     public class AxisEventData : BaseEventData

@@ -97,7 +97,6 @@ namespace UnityEngine
             {
                 World.s_LoadingScene = previous;
                 World.EndDefer();
-                Time.levelLoadTime = Time.time;
             }
         }
 

@@ -151,26 +151,23 @@ namespace UnityEngine
             if (string.IsNullOrEmpty(name)) return null;
             if (name.Contains('/'))
             {
-                bool rooted = name.StartsWith("/");
+                // A path is looked for from the root objects first, then (unless it starts with '/') from any object.
                 string[] parts = name.Trim('/').Split('/');
-                foreach (var go in World.SceneObjects())
-                {
-                    if (go.m_Transform.parent != null || go.name != parts[0] || !go.activeInHierarchy) continue;
-                    Transform t = go.m_Transform;
-                    for (int i = 1; i < parts.Length && t != null; i++) t = t.FindDirect(parts[i]);
-                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
-                if (rooted) return null;
-                foreach (var go in World.SceneObjects())
-                {
-                    if (go.name != parts[0] || !go.activeInHierarchy) continue;
-                    Transform t = go.m_Transform;
-                    for (int i = 1; i < parts.Length && t != null; i++) t = t.FindDirect(parts[i]);
-                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
-                return null;
+                return FindPath(parts, true) ?? (name.StartsWith("/") ? null : FindPath(parts, false));
             }
             return World.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+        }
+
+        static GameObject FindPath(string[] parts, bool fromRoots)
+        {
+            foreach (var go in World.SceneObjects())
+            {
+                if (fromRoots && go.m_Transform.parent != null || go.name != parts[0] || !go.activeInHierarchy) continue;
+                Transform t = go.m_Transform;
+                for (int i = 1; i < parts.Length && t != null; i++) t = t.FindDirect(parts[i]);
+                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+            }
+            return null;
         }
     }
 }

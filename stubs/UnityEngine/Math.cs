@@ -237,7 +237,6 @@ namespace UnityEngine
                 }
                 return new Vector3(Mathf.Repeat(ex, 360f), Mathf.Repeat(ey, 360f), Mathf.Repeat(ez, 360f));
             }
-            set => this = Euler(value);
         }
 
         public static float Angle(Quaternion a, Quaternion b)
@@ -359,14 +358,14 @@ namespace UnityEngine
         public float x, y, width, height;
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
         public static Rect zero => new Rect(0, 0, 0, 0);
-        public Vector2 position { get => new Vector2(x, y); set { x = value.x; y = value.y; } }
-        public Vector2 size { get => new Vector2(width, height); set { width = value.x; height = value.y; } }
-        public Vector2 center { get => new Vector2(x + width / 2f, y + height / 2f); set { x = value.x - width / 2f; y = value.y - height / 2f; } }
+        public Vector2 position => new Vector2(x, y);
+        public Vector2 size => new Vector2(width, height);
+        public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
         public Vector2 min => new Vector2(xMin, yMin);
-        public float xMin { get => Math.Min(x, x + width); set { float xm = xMax; x = value; width = xm - x; } }
-        public float yMin { get => Math.Min(y, y + height); set { float ym = yMax; y = value; height = ym - y; } }
-        public float xMax { get => Math.Max(x, x + width); set => width = value - x; }
-        public float yMax { get => Math.Max(y, y + height); set => height = value - y; }
+        public float xMin => Math.Min(x, x + width);
+        public float yMin => Math.Min(y, y + height);
+        public float xMax => Math.Max(x, x + width);
+        public float yMax => Math.Max(y, y + height);
         public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
         public static bool operator ==(Rect a, Rect b) => a.Equals(b);
         public static bool operator !=(Rect a, Rect b) => !a.Equals(b);
@@ -381,7 +380,7 @@ namespace UnityEngine
     {
         public Vector3 center, extents;
         public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
-        public Vector3 size { get => extents * 2f; set => extents = value * 0.5f; }
+        public Vector3 size => extents * 2f;
         public Vector3 min { get => center - extents; }
         public Vector3 max { get => center + extents; }
         public void Encapsulate(Vector3 p) { Vector3 mn = Vector3.Min(min, p), mx = Vector3.Max(max, p); center = (mn + mx) * 0.5f; extents = (mx - mn) * 0.5f; }

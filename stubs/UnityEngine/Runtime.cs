@@ -22,13 +22,12 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static float realtimeSinceStartup { get; internal set; }
-        internal static float levelLoadTime;
         public static int frameCount { get; internal set; }
 
         internal static void Reset()
         {
             time = 0; s_DeltaTime = 0; unscaledTime = 0; unscaledDeltaTime = 0; fixedDeltaTime = 0.02f; fixedTime = 0;
-            timeScale = 1f; realtimeSinceStartup = 0; frameCount = 0; levelLoadTime = 0; s_InFixed = false;
+            timeScale = 1f; realtimeSinceStartup = 0; frameCount = 0; s_InFixed = false;
         }
     }
 

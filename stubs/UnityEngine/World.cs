@@ -255,19 +255,19 @@ namespace UnityEngine
 
     internal static class Messages
     {
-        static readonly Dictionary<(Type, string), MethodInfo> s_Cache = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> s_Cache = new Dictionary<(Type, string, int), MethodInfo>();
         const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         internal static MethodInfo Find(Type type, string name, int preferredArgs = 0)
         {
-            if (s_Cache.TryGetValue((type, name + preferredArgs), out var m)) return m;
+            if (s_Cache.TryGetValue((type, name, preferredArgs), out var m)) return m;
             for (var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
             {
                 var found = t.GetMethods(Flags).Where(x => x.Name == name && x.GetParameters().Length <= 1 && !x.IsGenericMethodDefinition).ToArray();
                 m = found.FirstOrDefault(x => x.GetParameters().Length == preferredArgs) ?? found.FirstOrDefault();
                 if (m != null) break;
             }
-            s_Cache[(type, name + preferredArgs)] = m;
+            s_Cache[(type, name, preferredArgs)] = m;
             return m;
         }
 
