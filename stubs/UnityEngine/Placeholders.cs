@@ -252,7 +252,7 @@ namespace UnityEngine
                 clone = CloneObject(srcGo, scene, map);
                 clone.name = srcGo.name + "(Clone)";
                 foreach (var kv in map.ToArray())
-                    if (kv.Key is Component sc && !(sc is Transform)) CopyFields(sc, (Component)kv.Value, map);
+                    if (kv.Key is Component sc && !(sc is Transform)) CopyAllFields(sc, kv.Value, map, false);
                 if (parent != null) clone.transform.SetParent(parent, worldPositionStays && position == null);
                 if (position.HasValue) clone.transform.position = position.Value;
                 if (rotation.HasValue) clone.transform.rotation = rotation.Value;
@@ -305,20 +305,18 @@ namespace UnityEngine
         }
 
 
-        static void CopyFields(Component src, Component dst, Dictionary<object, object> map) => CopyAllFields(src, dst, map, false);
-
+        /// <summary>Copies what the engine copies: the serialized fields of game types, every field of the stand-in's own types (which stand for engine state), all of an asset's.</summary>
         static void CopyAllFields(object src, object dst, Dictionary<object, object> map, bool everything)
         {
             for (var t = src.GetType(); t != null && t != typeof(object) && t != typeof(Object) && t != typeof(Component); t = t.BaseType)
             {
+                // A behaviour's life in the world (enabled, awoken, coroutines) is the clone's own.
+                if (t == typeof(Behaviour) || t == typeof(MonoBehaviour)) continue;
                 bool all = everything || Placeholders.IsStandIn(t);
                 foreach (var f in t.GetFields(Fields))
                 {
-                    if (f.IsStatic || f.IsLiteral) continue;
-                    if (t == typeof(Behaviour) || t == typeof(MonoBehaviour)) continue;
-                    if (f.IsDefined(typeof(NonSerializedAttribute))) continue;
+                    if (f.IsStatic || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute))) continue;
                     if (!all && !(Placeholders.IsSerialized(f) && Serializable(f.FieldType))) continue;
-                    if (f.IsInitOnly && !all) continue;
                     f.SetValue(dst, CopyValue(f.GetValue(src), map, 0));
                 }
             }

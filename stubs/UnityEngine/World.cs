@@ -125,11 +125,7 @@ namespace UnityEngine
                     foreach (var mb in g.m_Components.OfType<MonoBehaviour>().ToArray())
                     {
                         Coroutines.StopAll(mb);
-                        if (mb.m_EnabledCalled && !mb.m_Destroyed)
-                        {
-                            mb.m_EnabledCalled = false;
-                            Messages.Send(mb, "OnDisable");
-                        }
+                        SendDisable(mb);
                     }
             }
         }
@@ -145,11 +141,15 @@ namespace UnityEngine
         {
             if (!(b is MonoBehaviour mb)) return;
             if (mb.isActiveAndEnabled && !wasActiveAndEnabled) AwakeAndEnable(mb);
-            else if (!mb.isActiveAndEnabled && mb.m_EnabledCalled)
-            {
-                mb.m_EnabledCalled = false;
-                Messages.Send(mb, "OnDisable");
-            }
+            else if (!mb.isActiveAndEnabled) SendDisable(mb);
+        }
+
+        /// <summary>OnDisable, to a live behaviour that had OnEnable.</summary>
+        static void SendDisable(MonoBehaviour mb)
+        {
+            if (!mb.m_EnabledCalled || mb.m_Destroyed) return;
+            mb.m_EnabledCalled = false;
+            Messages.Send(mb, "OnDisable");
         }
 
         // ---- destruction ----
@@ -182,12 +182,9 @@ namespace UnityEngine
 
         static void DestroyGameObject(GameObject go)
         {
-            var all = new List<GameObject>();
-            void AddAll(GameObject g) { all.Add(g); foreach (var ch in g.transform.m_Children.ToArray()) AddAll(ch.gameObject); }
-            AddAll(go);
+            var all = GameObject.Hierarchy(go, true).ToList();
             foreach (var g in all)
-                foreach (var mb in g.m_Components.OfType<MonoBehaviour>().ToArray())
-                    if (mb.m_EnabledCalled && !mb.m_Destroyed) { mb.m_EnabledCalled = false; Messages.Send(mb, "OnDisable"); }
+                foreach (var mb in g.m_Components.OfType<MonoBehaviour>().ToArray()) SendDisable(mb);
             foreach (var g in all)
                 foreach (var mb in g.m_Components.OfType<MonoBehaviour>().ToArray())
                     if (mb.m_Awoken && !mb.m_Destroyed) Messages.Send(mb, "OnDestroy");
@@ -205,7 +202,7 @@ namespace UnityEngine
         {
             if (c is MonoBehaviour mb)
             {
-                if (mb.m_EnabledCalled) { mb.m_EnabledCalled = false; Messages.Send(mb, "OnDisable"); }
+                SendDisable(mb);
                 if (mb.m_Awoken) Messages.Send(mb, "OnDestroy");
             }
             Forget(c);
