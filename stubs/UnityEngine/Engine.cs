@@ -55,18 +55,9 @@ namespace UnityEngine
 
         /// <summary>Creates a scene object with component T, as a scene file would: its null serialized references become placeholders; refs are wired first into the fields whose type they fit.</summary>
         public static T Create<T>(string name, params object[] refs) where T : Component => (T)Create(typeof(T), name, refs);
-        public static Component Create(Type type, string name, params object[] refs)
-        {
-            World.BeginDefer();
-            try
-            {
-                // The scene's own content is missing too, so the object is a placeholder: what its
-                // scripts ask of it that the host did not make is answered blank.
-                var go = Placeholders.NewPlaceholderObject(name ?? type.Name, null, false);
-                return Placeholders.AddFilled(go, type, 0, refs);
-            }
-            finally { World.EndDefer(); }
-        }
+        // The scene's own content is missing too, so the object is a placeholder: what its scripts ask
+        // of it that the host did not make is answered blank.
+        public static Component Create(Type type, string name, params object[] refs) => AddTo(Placeholders.NewPlaceholderObject(name ?? type.Name, null, false), type, refs);
 
         /// <summary>A prefab: an object outside every scene that gets no messages until it is instantiated; a placeholder like other missing content.</summary>
         public static GameObject CreatePrefab(string name) => Placeholders.NewPlaceholderObject(name, null, true);
