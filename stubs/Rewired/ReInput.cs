@@ -79,7 +79,7 @@ namespace Rewired
         }
     }
 
-    // The values one action (or button) takes over frames: a change set during frame N, or between
+    // The values one action takes over frames: a change set during frame N, or between
     // frames N and N+1, is seen from frame N+1 on; changes made before an earlier one is seen queue
     // behind it one frame each, so a press and a release set together make a one-frame press.
     internal sealed class Track
