@@ -101,8 +101,7 @@ public enum OutOfCombatStat {
     TreasureHuntSpeed,
     ChallengeSpeed,
     ExperimentalFormationSpeed,
-    ReviveEffect,
-    ForgeDirectiveSuccessRate
+    ReviveEffect
 }
 public enum GlobalRuneStat {
     martyrdomRestored,
