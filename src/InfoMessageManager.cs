@@ -19,10 +19,9 @@ public class InfoMessageManager : MonoBehaviour
 	private int _hotkeyWindowOpenedFrame;
 
 	/// <summary>
-	/// Key and localized text of the last message shown.
+	/// Key of the last message shown.
 	/// </summary>
 	public string LastMessageKey { get; private set; }
-	public string LastMessage { get; private set; }
 
 	private void Awake()
 	{
@@ -53,16 +52,8 @@ public class InfoMessageManager : MonoBehaviour
 	/// </summary>
 	public void ShowInfoMessage(string key, GameObject source)
 	{
-		string text = LocalizationManager.Instance != null
-			? LocalizationManager.Instance.GetLocalizedString(MessageTable, key)
-			: key;
-		if (string.IsNullOrEmpty(text))
-		{
-			text = key;
-		}
-
+		string text = LocalizationManager.Instance.GetLocalizedString(MessageTable, key);
 		LastMessageKey = key;
-		LastMessage = text;
 
 		InfoTextDisplay prefab = _infoTextPrefab != null ? _infoTextPrefab : Resources.Load<InfoTextDisplay>("Prefabs/InfoTextDisplay");
 		if (prefab == null)
