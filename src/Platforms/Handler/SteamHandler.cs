@@ -5,7 +5,7 @@ using UnityEngine;
 namespace Platforms.Handler
 {
     /// <summary>
-    /// Desktop handler: saves and backups are files (PcHandler); Steam adds the player's name and id,
+    /// Desktop handler: saves and backups are files (PcHandler); Steam adds the player's id,
     /// achievements and stats, leaderboards, the store overlay and DLC ownership. When Steam is not
     /// running the handler carries on offline: files still save, achievements, stats and scores are
     /// dropped, and no DLC counts as owned.
@@ -35,11 +35,6 @@ namespace Platforms.Handler
             {
                 Debug.Log("Steam is not running: saves stay local; achievements, stats and leaderboards are off.");
             }
-        }
-
-        public override string GetUserName()
-        {
-            return SteamManagerDwarves.GetSteamUserName() ?? string.Empty;
         }
 
         public override string GetUserID()
