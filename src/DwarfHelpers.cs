@@ -68,7 +68,7 @@ public class DwarfHelpers : MonoBehaviour
         "Drunk", "Inspired", "Immune", "Silenced", "Pinned", "Fractured"
     };
 
-    // No number in the data for these; see the report of this class.
+    // The data gives no number for these; the values are this class's own.
     private const int HEALTH_PER_STAMINA = 10;
     private const int BASE_CRIT_CHANCE = 5;
     private const int BASE_CRIT_DAMAGE = 150;
@@ -89,6 +89,7 @@ public class DwarfHelpers : MonoBehaviour
     private static readonly string[] EQUIPMENT_SLOTS =
         { "WeaponMainhand", "WeaponOffhand", "Helmet", "Shoulders", "Shield", "Artifact1", "Artifact2" };
     private static readonly string[] WEAPON_SLOTS = { "WeaponMainhand", "Shield", "WeaponOffhand" };
+    private static readonly string[] ARTIFACT_SLOTS = { "Artifact1", "Artifact2" };
     private static readonly string[] HEAL_ATTACKS = { "Mend", "Rally" };
 
     // Equipment passives that are a chance or share of a secondary stat, valued by the passive.
@@ -242,7 +243,7 @@ public class DwarfHelpers : MonoBehaviour
     /// </summary>
     private Dictionary<MainStat, int> TotalStats(Dwarf dwarf, Dwarf owner, bool isRecruit, bool calculateMax)
     {
-        Dictionary<MainStat, int> total = GetMainStatsWithItems(dwarf);
+        Dictionary<MainStat, int> total = GetMainStatsFromDwarfWithItems(dwarf);
         Dictionary<MainStat, int> formationChange = isRecruit ? null : GetFormationMainStatChange(dwarf, owner, total);
         if (formationChange != null)
         {
@@ -322,11 +323,6 @@ public class DwarfHelpers : MonoBehaviour
     /// Base stats, items and the special stats of the equipment; no runes and no formations.
     /// </summary>
     public Dictionary<MainStat, int> GetMainStatsFromDwarfWithItems(Dwarf dwarf)
-    {
-        return GetMainStatsWithItems(dwarf);
-    }
-
-    private Dictionary<MainStat, int> GetMainStatsWithItems(Dwarf dwarf)
     {
         Dictionary<MainStat, int> total = BaseStatsPlusItems(dwarf);
         Dictionary<MainStat, int> change = GetSpecialStatMainStatChange(dwarf, total);
@@ -522,12 +518,7 @@ public class DwarfHelpers : MonoBehaviour
         return dict;
     }
 
-    public Dictionary<SecondaryStat, float> GetSecondaryStats(Dwarf dwarf)
-    {
-        return SecondaryStatsFor(dwarf, dwarf, GetTotalStats(dwarf));
-    }
-
-    public Dictionary<SecondaryStat, float> GetSecondaryStats(Dwarf dwarf, Dictionary<MainStat, int> mainStats)
+    public Dictionary<SecondaryStat, float> GetSecondaryStats(Dwarf dwarf, Dictionary<MainStat, int> mainStats = null)
     {
         return SecondaryStatsFor(dwarf, dwarf, mainStats ?? GetTotalStats(dwarf));
     }
@@ -961,14 +952,14 @@ public class DwarfHelpers : MonoBehaviour
 
     public bool IsDwarfInTavern(Dwarf dwarf)
     {
-        return MainManager.Instance != null && MainManager.Instance.tavernDwarfs.Contains(dwarf);
+        return GetMembership(dwarf) == Membership.Tavern;
     }
 
     // ---------------------------------------------------------------- items on a dwarf
 
     public Item GetArtifact(Dwarf dwarf, string title)
     {
-        foreach (string slot in new[] { "Artifact1", "Artifact2" })
+        foreach (string slot in ARTIFACT_SLOTS)
         {
             if (dwarf.items.TryGetValue(slot, out Item item) && item != null && item.title == title)
             {
@@ -1042,7 +1033,7 @@ public class DwarfHelpers : MonoBehaviour
     public Dictionary<string, int> GetSpecialStatsFromArtifacts(Dwarf dwarf)
     {
         Dictionary<string, int> stats = new Dictionary<string, int>();
-        foreach (string slot in new[] { "Artifact1", "Artifact2" })
+        foreach (string slot in ARTIFACT_SLOTS)
         {
             if (!dwarf.items.TryGetValue(slot, out Item artifact) || artifact == null)
             {
@@ -1176,11 +1167,6 @@ public class DwarfHelpers : MonoBehaviour
 
     // ---------------------------------------------------------------- experience and growth
 
-    public Dictionary<MainStat, int> GetStatIncreaseFromLastBattle(Dwarf dwarf, Dictionary<string, double> battleStats)
-    {
-        return GetStatIncreaseFromLastBattle(dwarf, battleStats, false);
-    }
-
     /// <summary>
     /// Stat growth for the level-ups in battleStats["levelUps"]. Per level: +1 to each main
     /// attribute of the profession (a doubled attribute gets +2), as much again with the Prodigy
@@ -1188,7 +1174,7 @@ public class DwarfHelpers : MonoBehaviour
     /// With the Dice of Fate each level's points land on random main stats; the roll is stored in
     /// battleStats so later reads of the same battle show what was granted. A preview never rolls.
     /// </summary>
-    public Dictionary<MainStat, int> GetStatIncreaseFromLastBattle(Dwarf dwarf, Dictionary<string, double> battleStats, bool isPreview)
+    public Dictionary<MainStat, int> GetStatIncreaseFromLastBattle(Dwarf dwarf, Dictionary<string, double> battleStats, bool isPreview = false)
     {
         Dictionary<MainStat, int> increase = new Dictionary<MainStat, int>();
         int levelUps = 0;
