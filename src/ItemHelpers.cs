@@ -238,7 +238,7 @@ public class ItemHelpers : MonoBehaviour
         MainManager.Biome.Forest, MainManager.Biome.MountainPass, MainManager.Biome.Cave, MainManager.Biome.Ruins, MainManager.Biome.Glacier
     };
 
-    private static readonly string[] RarityNames = { "normal", "good", "rare", "epic", "legendary", "mythic" };
+    private static readonly string[] RarityNames = rarityValues.OrderBy(rarity => rarity.Value).Select(rarity => rarity.Key).ToArray();
 
     private static readonly Dictionary<string, Color32> RarityColors = new Dictionary<string, Color32>
     {
@@ -270,7 +270,7 @@ public class ItemHelpers : MonoBehaviour
 
     // Cumulative shop odds in percent of at least good, rare, epic, legendary and mythic: each
     // starts after its tier and approaches its cap, cap * (1 - 0.8^(tier - start)).
-    private static readonly string[] RolledRarities = { "good", "rare", "epic", "legendary", "mythic" };
+    private static readonly string[] RolledRarities = RarityNames.Skip(1).ToArray();
     private static readonly int[] RarityStartTier = { 1, 3, 6, 10, 14 };
     private static readonly float[] RarityChanceCap = { 100f, 90f, 70f, 45f, 20f };
 

@@ -472,12 +472,18 @@ public class SaveDataManager : MonoBehaviour
         {
             return _activeChecksumData;
         }
-        if (!_checksumDatas.TryGetValue(slot, out ChecksumData data) || data == null)
+        return OfSlot(_checksumDatas, slot);
+    }
+
+    /// <summary>The slot's record, a new one when the slot has none yet.</summary>
+    private static T OfSlot<T>(Dictionary<int, T> records, int slot) where T : class, new()
+    {
+        if (!records.TryGetValue(slot, out T record) || record == null)
         {
-            data = new ChecksumData();
-            _checksumDatas[slot] = data;
+            record = new T();
+            records[slot] = record;
         }
-        return data;
+        return record;
     }
 
     private static int CurrentSlot => MainManager.Instance != null ? MainManager.Instance.saveSlotID : 0;
@@ -492,12 +498,7 @@ public class SaveDataManager : MonoBehaviour
         {
             return Read<GameData>(GameDataId(slot, true)) ?? new GameData();
         }
-        if (!_gameDatas.TryGetValue(slot, out GameData data) || data == null)
-        {
-            data = new GameData();
-            _gameDatas[slot] = data;
-        }
-        return data;
+        return OfSlot(_gameDatas, slot);
     }
 
     public ChecksumData GetChecksumData(int slot, bool backup = false)
@@ -506,33 +507,19 @@ public class SaveDataManager : MonoBehaviour
         {
             return Read<ChecksumData>(ChecksumDataId(slot, true)) ?? new ChecksumData();
         }
-        if (!_checksumDatas.TryGetValue(slot, out ChecksumData data) || data == null)
-        {
-            data = new ChecksumData();
-            _checksumDatas[slot] = data;
-        }
-        return data;
+        return OfSlot(_checksumDatas, slot);
     }
 
     public SlotData GetSlotData(int slot)
     {
-        if (!_slotDatas.TryGetValue(slot, out SlotData data) || data == null)
-        {
-            data = new SlotData();
-            _slotDatas[slot] = data;
-        }
+        SlotData data = OfSlot(_slotDatas, slot);
         data.achievementStats ??= new Dictionary<Achievement, int>();
         return data;
     }
 
     public SlotRuneData GetSlotRuneData(int slot)
     {
-        if (!_slotRuneDatas.TryGetValue(slot, out SlotRuneData data) || data == null)
-        {
-            data = new SlotRuneData();
-            _slotRuneDatas[slot] = data;
-        }
-        return data;
+        return OfSlot(_slotRuneDatas, slot);
     }
 
     /// <summary>The checksum record the following saves of the current slot build on.</summary>
@@ -651,7 +638,7 @@ public class SaveDataManager : MonoBehaviour
         mm.beerExp = gameData.beerExp;
         mm.SetGold(gameData.gold);
         mm.mythrilAmount.Clear();
-        foreach (string rarity in new[] { "normal", "good", "rare", "epic", "legendary", "mythic" })
+        foreach (string rarity in ItemHelpers.rarityValues.Keys)
         {
             gameData.mythrilAmount.TryGetValue(rarity, out int amount);
             mm.mythrilAmount[rarity] = amount;
