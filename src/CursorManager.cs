@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -128,52 +127,27 @@ public class CursorManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The size setting is a name shown through the "Main Menu" table ("small", "medium", "large",
-	/// "huge") or a plain factor such as "1.5"; anything else keeps the texture's own size.
+	/// The size setting is one of SaveDataManager's steps ("small", "medium", "large").
 	/// </summary>
 	private static float GetCursorScale()
 	{
-		string size = SaveDataManager.Instance != null && SaveDataManager.Instance.playerSettings != null
-			? SaveDataManager.Instance.playerSettings.cursorSize
-			: null;
-
-		if (string.IsNullOrEmpty(size))
-		{
-			return 1f;
-		}
-
-		if (float.TryParse(size, NumberStyles.Float, CultureInfo.InvariantCulture, out float factor) && factor > 0f)
-		{
-			return factor;
-		}
-
-		switch (size.Trim().ToLowerInvariant())
+		switch (SaveDataManager.Instance.playerSettings.cursorSize)
 		{
 			case "medium":
-			case "normal":
 				return 1.5f;
 			case "large":
-			case "big":
 				return 2f;
-			case "huge":
-			case "very large":
-			case "extra large":
-				return 3f;
 			default:
 				return 1f;
 		}
 	}
 
 	/// <summary>
-	/// The colour setting is an HTML colour ("#RRGGBB", "#RRGGBBAA" or a colour name), the same
-	/// value the settings window shows in a mark tag.
+	/// The colour setting is an HTML colour ("#RRGGBBAA"), the same value the settings window shows
+	/// in a mark tag.
 	/// </summary>
 	private static Color GetCursorColor()
 	{
-		string color = SaveDataManager.Instance != null && SaveDataManager.Instance.playerSettings != null
-			? SaveDataManager.Instance.playerSettings.cursorColor
-			: null;
-
-		return ColorUtility.TryParseHtmlString(color, out Color parsed) ? parsed : Color.white;
+		return ColorUtility.TryParseHtmlString(SaveDataManager.Instance.playerSettings.cursorColor, out Color parsed) ? parsed : Color.white;
 	}
 }

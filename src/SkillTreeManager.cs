@@ -91,8 +91,7 @@ public class SkillTreeManager : MonoBehaviour
         gems = SaveDataManager.Instance.globalData.gems;
         // Same rule as the rune circle reset (BannerSlot.SkillButton): only a clan that has not
         // progressed past level 1 may reset.
-        SaveDataManager.GameData gameData = SaveDataManager.Instance.GetGameData(slotID);
-        canReset = gameData != null && gameData.level <= 1;
+        canReset = SaveDataManager.Instance.GetGameData(slotID).level <= 1;
     }
 
     /// <summary>
