@@ -18,7 +18,7 @@ public class ButtonDisassembleAllResults :IconButton {
         }
 
         base.Start();
-		// Hidden when there is no loot, the forge hall is locked, or the battle was not Normal.
+		// Hidden when there is no loot, the forge hall is locked, or the battle was not an orc battle.
 		if(lootLayoutCreator.isLootEmpty || !SaveDataManager.Instance.globalData.unlockedHalls.Contains("forge") || MainManager.Instance.battleType != MainManager.BattleType.Orc) {
 			this.gameObject.SetActive(false);
 		}

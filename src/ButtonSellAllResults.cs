@@ -19,7 +19,7 @@ public class ButtonSellAllResults : IconButton {
         }
 
         base.Start();
-		// Hidden when there is no loot or the battle was not Normal.
+		// Hidden when there is no loot or the battle was not an orc battle.
 		if(lootLayoutCreator.isLootEmpty || MainManager.Instance.battleType != MainManager.BattleType.Orc) {
 			this.gameObject.SetActive(false);
 		}
