@@ -304,14 +304,10 @@ public class ItemHelpers : MonoBehaviour
         return CreateNewItem(baseItem, rarity, forPlayer);
     }
 
+    // Enemy gear: GetItem finds the enemy catalogue's titles through ItemDatabase.GetItemBase.
     public Item GetOrcItem(string title)
     {
-        Item baseItem = ItemOrcDatabase.Instance.GetItemBase(title);
-        if (baseItem == null)
-        {
-            return GetItem(title);
-        }
-        return CreateNewItem(baseItem, "random", false);
+        return GetItem(title);
     }
 
     /// <summary>
@@ -358,12 +354,11 @@ public class ItemHelpers : MonoBehaviour
         }
         if (item.type == "Artifact")
         {
-            Item template = ArtifactDatabase.Instance.artifacts.Find(artifact => artifact.title == item.title);
-            if (template == null)
+            Item artifact = ArtifactDatabase.Instance.GetArtifact(item.title, item.rarity);
+            if (artifact == null)
             {
                 return item;
             }
-            Item artifact = ArtifactDatabase.Instance.CreateNewArtifact(template, item.rarity);
             if (item.stats.Count > 0)
             {
                 artifact.stats = new Dictionary<MainStat, int>(item.stats);
