@@ -28,7 +28,6 @@ public class QuestManager : MonoBehaviour
     [HideInInspector] public List<Rune> questRewardRunes = new List<Rune>();
 
     private DateTime _lastResetUtc = DateTime.MinValue;
-    private bool _loaded = false;
     private bool _progressUnsaved = false;
 
     [Serializable]
@@ -66,10 +65,8 @@ public class QuestManager : MonoBehaviour
         {
             currentQuests.Add(i, null);
         }
-        if (MainManager.PlatformHandler != null)
-        {
-            Load();
-        }
+        // MainManager (execution order -10) has set up the platform handler by now.
+        Load();
     }
 
     void Start()
@@ -78,7 +75,6 @@ public class QuestManager : MonoBehaviour
         {
             return;
         }
-        EnsureLoaded();
         CheckDailyReset();
         SceneManager.sceneUnloaded += OnSceneUnloaded;
     }
@@ -102,7 +98,7 @@ public class QuestManager : MonoBehaviour
 
     private void OnApplicationPause(bool paused)
     {
-        if (paused && _loaded)
+        if (paused)
         {
             SaveCurrentQuestsAndRewards();
         }
@@ -110,23 +106,11 @@ public class QuestManager : MonoBehaviour
 
     private void OnApplicationQuit()
     {
-        if (_loaded)
-        {
-            SaveCurrentQuestsAndRewards();
-        }
-    }
-
-    private void EnsureLoaded()
-    {
-        if (!_loaded)
-        {
-            Load();
-        }
+        SaveCurrentQuestsAndRewards();
     }
 
     private void Load()
     {
-        _loaded = true;
         QuestSaveData data = MainManager.PlatformHandler.Load(SAVE_IDENTIFIER, new QuestSaveData());
         if (data == null)
         {
@@ -156,7 +140,6 @@ public class QuestManager : MonoBehaviour
 
     public void SaveCurrentQuestsAndRewards()
     {
-        EnsureLoaded();
         QuestSaveData data = new QuestSaveData();
         data.lastResetTicks = _lastResetUtc.Ticks;
         data.dailyRerolls = dailyRerolls;
@@ -190,7 +173,6 @@ public class QuestManager : MonoBehaviour
     /// </summary>
     public void CheckDailyReset()
     {
-        EnsureLoaded();
         DateTime now = DateTime.UtcNow;
         if (now.Date <= _lastResetUtc.Date)
         {
