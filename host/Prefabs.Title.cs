@@ -21,7 +21,7 @@ public static partial class Prefabs
         prefab.layer = LayerMask.NameToLayer("IgnoreCollision");
         prefab.AddComponent<Rigidbody2D>();
         prefab.AddComponent<BoxCollider2D>();
-        Engine.AddChild(prefab, "GemText").AddComponent<TMPro.TextMeshPro>();
+        Part<TMPro.TextMeshPro>(prefab, "GemText");
         Engine.AddTo<IdleGemChest>(prefab);
         Engine.MarkScriptsComplete(prefab);
     }

@@ -7,10 +7,8 @@ using UnityEngine;
 
 public static partial class Prefabs
 {
-    /// <summary>A character prefab carrying outfitter T with an animator/renderer pair for every role.</summary>
-    public static GameObject Character<T>(string name) where T : DwarfOutfitter => Outfit<T>(Engine.CreatePrefab(name));
-
-    static GameObject Outfit<T>(GameObject prefab) where T : DwarfOutfitter
+    /// <summary>Gives a character prefab outfitter T with an animator/renderer pair for every role.</summary>
+    static void Outfit<T>(GameObject prefab) where T : DwarfOutfitter
     {
         var pairs = new List<DwarfOutfitter.AnimatorPair>();
         foreach (DwarfOutfitter.AnimatorRole role in Enum.GetValues(typeof(DwarfOutfitter.AnimatorRole)))
@@ -20,7 +18,6 @@ public static partial class Prefabs
             pairs.Add(new DwarfOutfitter.AnimatorPair { role = role, animator = part.AddComponent<Animator>(), spriteRenderer = part.AddComponent<SpriteRenderer>() });
         }
         Engine.AddTo<T>(prefab, ("animatorPairs", (object)pairs));
-        return prefab;
     }
 
     /// <summary>
@@ -47,9 +44,9 @@ public static partial class Prefabs
         var dummy = Engine.AddTo<CombatDummy>(prefab);
         dummy.dwarfCombat = combat; dummy.trollCombat = combat as TrollCombat; dummy.dragonCombat = combat as DragonCombat;
         dummy.spiderCombat = combat as SpiderCombat; dummy.demonCombat = combat as DemonCombat;
-        Engine.AddChild(prefab, "Artifacts").AddComponent<SpriteRenderer>().gameObject.AddComponent<ArtifactController>();
-        Engine.AddChild(prefab, "AttackAudio").AddComponent<AudioSource>();
-        if (typeof(TCombat) == typeof(TrollCombat)) Engine.AddChild(prefab, "ExtraAudio").AddComponent<AudioSource>();
+        Part<SpriteRenderer>(prefab, "Artifacts").gameObject.AddComponent<ArtifactController>();
+        Part<AudioSource>(prefab, "AttackAudio");
+        if (typeof(TCombat) == typeof(TrollCombat)) Part<AudioSource>(prefab, "ExtraAudio");
         var body = Engine.AddChild(prefab, "Body");
         GameObject Point(string n, GameObject parent) => Engine.AddChild(parent, n);
         var shoulderPoint = Point("ShoulderPoint", body);
@@ -106,7 +103,7 @@ public static partial class Prefabs
     }
 
     /// <summary>The item icon that fades up where an item was bought or taken.</summary>
-    public static ImageItem FlyingItem()
+    static ImageItem FlyingItem()
     {
         var prefab = Engine.CreatePrefab("ImageItem");
         return Engine.AddTo<ImageItem>(prefab, ("spriteImage", (object)Part<UnityEngine.UI.Image>(prefab, "Sprite")), ("canvasGroup", (object)prefab.AddComponent<CanvasGroup>()));
@@ -123,8 +120,9 @@ public static partial class Prefabs
         return prefab;
     }
 
-    /// <summary>A mythril gem of a treasure card (or a mythril panel): the MythrilItem with its image and amount.</summary>
-    public static GameObject CardMythril()
+    /// <summary>A mythril entry (the gems of a treasure card, a row of the forge's mythril panel and drops, of the results' mythril):
+    /// the MythrilItem with its image and amount.</summary>
+    public static GameObject Mythril()
     {
         var prefab = Engine.CreatePrefab("MythrilItem");
         Engine.AddTo<MythrilItem>(prefab, ("mythrilImage", (object)Part<UnityEngine.UI.Image>(prefab, "Image")), ("mythrilAmountText", (object)Part<TMPro.TextMeshPro>(prefab, "Amount")));
@@ -132,5 +130,5 @@ public static partial class Prefabs
     }
 
     /// <summary>A part of a prefab that its scripts reference (a reference within a prefab points into it).</summary>
-    static T Part<T>(GameObject prefab, string name) where T : Component => Engine.AddChild(prefab, name).AddComponent<T>();
+    internal static T Part<T>(GameObject prefab, string name) where T : Component => Engine.AddChild(prefab, name).AddComponent<T>();
 }

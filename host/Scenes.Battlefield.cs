@@ -1,6 +1,7 @@
 // Battlefield: the battle's manager, one team manager per side with its deployers and their unit
 // prefabs, the object pool, the battle runes, the camera, the DPS meters and portraits, and the
 // battle buttons.
+using System.Linq;
 using UnityEngine;
 
 public static partial class Scenes
@@ -11,15 +12,17 @@ public static partial class Scenes
         var camera = canvas.worldCamera;
         Make<ObjectPoolingManager>("ObjectPoolingManager", null, ("specialEffectPrefab", (object)SpecialEffectPrefab()));
         var runes = Make<BattleruneManager>("BattleruneManager", canvas);
-        foreach (var (field, name) in new[] { ("infernoRuneUI", "Inferno"), ("celestialArrowsRuneUI", "Celestial Arrows"), ("cataclysmRuneUI", "Cataclysm") })
+        BattleruneUI Rune(string name)
         {
             var ui = Make<BattleruneUI>(name, runes);
             Make<IconActivateBattlerune>("IconActivateBattlerune", ui, ("battleruneName", (object)name));
-            typeof(BattleruneManager).GetField(field).SetValue(runes, ui);
+            return ui;
         }
+        (runes.infernoRuneUI, runes.celestialArrowsRuneUI, runes.cataclysmRuneUI) = (Rune("Inferno"), Rune("Celestial Arrows"), Rune("Cataclysm"));
 
-        var dpsDwarves = Make<DPSMeter>("DPSMeterDwarves", canvas, ("isPlayer", (object)true), ("dpsBarPrefab", (object)UiPrefab<DPSBar>("DPSBar")));
-        var dpsOrcs = Make<DPSMeter>("DPSMeterOrcs", canvas, ("isPlayer", (object)false), ("dpsBarPrefab", (object)UiPrefab<DPSBar>("DPSBar")));
+        var dpsBar = UiPrefab<DPSBar>("DPSBar");
+        var dpsDwarves = Make<DPSMeter>("DPSMeterDwarves", canvas, ("isPlayer", (object)true), ("dpsBarPrefab", (object)dpsBar));
+        var dpsOrcs = Make<DPSMeter>("DPSMeterOrcs", canvas, ("isPlayer", (object)false), ("dpsBarPrefab", (object)dpsBar));
         var portraits = Make<DwarfPortraitCreator>("DwarfPortraitCreator", canvas, ("dwarfPortraitPrefab", (object)PortraitPrefab()));
         Engine.AddTo<TooltipFrameReference>(portraits.gameObject);
 
@@ -30,7 +33,7 @@ public static partial class Scenes
         player.cameraRunner = runner; enemy.cameraRunner = runner;
 
         var sides = new object[] { ("playerManager", (object)player), ("enemyManager", (object)enemy) };
-        object[] With(params object[] more) { var all = new object[sides.Length + more.Length]; sides.CopyTo(all, 0); more.CopyTo(all, sides.Length); return all; }
+        object[] With(params object[] more) => sides.Concat(more).ToArray();
         Engine.AddTo<DeployDwarfs>(player.gameObject, With(("dwarfPrefab", (object)Prefabs.Unit<DwarfCombat, DwarfStats, DwarfOutfitter, BodyAnimation>("Dwarf", true, UnitSize)),
             ("portraitCreator", (object)portraits), ("dpsMeter", (object)dpsDwarves)));
         var orcPrefab = Prefabs.Unit<DwarfCombat, DwarfStats, DwarfOutfitter, BodyAnimation>("Orc", false, UnitSize);
@@ -64,15 +67,6 @@ public static partial class Scenes
     }
 
     static readonly Vector2 UnitSize = new Vector2(0.3f, 0.5f);
-
-    /// <summary>A prefab carrying component T (and the given other components) on its root.</summary>
-    static GameObject UiPrefab<T>(string name, params System.Type[] with) where T : Component
-    {
-        var prefab = Engine.CreatePrefab(name);
-        foreach (var type in with) prefab.AddComponent(type);
-        Engine.AddTo<T>(prefab);
-        return prefab;
-    }
 
     /// <summary>The portrait prefab: DwarfPortrait on its root, its status effects on a child.</summary>
     static GameObject PortraitPrefab()

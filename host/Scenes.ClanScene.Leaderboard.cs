@@ -10,8 +10,8 @@ public static partial class Scenes
         var canvas = SceneCanvas;
         var popout = Group("HighscorePopout", canvas, false);
         var rowPrefab = Engine.CreatePrefab("LeaderboardEntry");
-        var row = Engine.AddTo<LeaderboardEntry>(rowPrefab, ("entryText", (object)Part<TextMeshPro>(rowPrefab, "Text")),
-            ("medalImage", (object)Part<UnityEngine.UI.Image>(rowPrefab, "Medal")));
+        var row = Engine.AddTo<LeaderboardEntry>(rowPrefab, ("entryText", (object)Prefabs.Part<TextMeshPro>(rowPrefab, "Text")),
+            ("medalImage", (object)Prefabs.Part<UnityEngine.UI.Image>(rowPrefab, "Medal")));
         var table = Make<HighscoreTable>("HighscoreTable", popout, ("mainCamera", (object)canvas.worldCamera), ("leaderboardEntryPrefab", (object)row));
         Engine.AddTo<ObjectFadeInOutAnimations>(table.gameObject);
         table.leaderboardEntryContainer = Group("LeaderboardEntries", table);

@@ -25,27 +25,24 @@ public static partial class Scenes
         // The popouts: the obtainable items (a biome's loot table), the shop (tier, retreat charges),
         // the advanced shop (class weapons) and the black market.
         var lootItem = Prefabs.LootItem();
-        var obtainable = Make<ObtainableItemsPopout>("ObtainableItemsPopout", canvas, ("itemPrefab", (object)lootItem), ("tooltip", (object)tooltipItem));
-        Engine.AddTo<ObjectFadeInOutAnimations>(obtainable.gameObject);
+        var obtainable = Popout<ObtainableItemsPopout>("ObtainableItemsPopout", canvas, ("itemPrefab", (object)lootItem), ("tooltip", (object)tooltipItem));
         obtainable.itemPanel = Group("ItemPanel", obtainable);
         var shop = Make<NormalShop>("ShopPopout", canvas, ("uIManager", (object)ui));
-        var advancedShop = Make<AdvancedShop>("ShopInfoPopout", canvas);
-        Engine.AddTo<ObjectFadeInOutAnimations>(advancedShop.gameObject);
+        shop.gameObject.SetActive(false);
+        var advancedShop = Popout<AdvancedShop>("ShopInfoPopout", canvas);
         foreach (var (slot, title) in new[] { ("Paladin Mainhand", "Sentry of Heaven"), ("Paladin Offhand", "Justice"), ("Warpriest", "Oathkeeper"), ("Reaper", "Crimson Scythe"),
                      ("Warlock", "Nightstaff"), ("Cannoneer", "Bronze Boomstick"), ("Beastmaster Mainhand", "Bearclaw"), ("Beastmaster Offhand", "Eagle Talon") })
         {
             var item = Make<UIAdvancedItem>(slot, advancedShop, ("skillNameString", (object)slot), ("uIManager", (object)ui), ("tooltip", (object)tooltipItem));
             item.itemImage.sprite = ItemDatabase.Instance.GetItemBase(title).icon;
         }
-        var blackMarket = Make<CheatConsole>("BlackMarketPopout", canvas, ("itemPrefab", (object)lootItem), ("tooltip", (object)tooltipItem));
+        var blackMarket = Popout<CheatConsole>("BlackMarketPopout", canvas, ("itemPrefab", (object)lootItem), ("tooltip", (object)tooltipItem));
         blackMarket.itemPanel = Group("ItemPanel", blackMarket);
-        var blackMarketFade = Engine.AddTo<ObjectFadeInOutAnimations>(blackMarket.gameObject);
-        foreach (var popout in new Component[] { obtainable, shop, advancedShop, blackMarket }) popout.gameObject.SetActive(false);
 
         // The decks start hidden: UIManagerEventScene shows the bookmarked one.
         var reroll = Make<RerollButton>("RerollButton", canvas);
         var enemy = Prefabs.CardEnemy();
-        var mythril = Prefabs.CardMythril();
+        var mythril = Prefabs.Mythril();
         CardDeck Deck(string name, ButtonCreator.CardType type)
         {
             var deck = Make<CardDeck>(name, canvas);
@@ -76,26 +73,21 @@ public static partial class Scenes
 
         // The item deck's icons (shop tier, shop) and the icons above the decks.
         var upgrade = Make<ItemUpgradeButton>("ItemUpgradeButton", canvas, ("uIManager", (object)ui), ("rerollButton", (object)reroll));
-        ui.shopButton = Make<ShopButton>("ShopButton", canvas, ("shopInfoPopout", (object)advancedShop.gameObject), ("blackMarketPopout", (object)blackMarketFade),
+        ui.shopButton = Make<ShopButton>("ShopButton", canvas, ("shopInfoPopout", (object)advancedShop.gameObject), ("blackMarketPopout", (object)blackMarket.GetComponent<ObjectFadeInOutAnimations>()),
             ("tooltipInfo", (object)tooltipInfo));
         ui.iconsItemDeck = new[] { upgrade.gameObject, ui.shopButton.gameObject };
         ui.shopPopout = shop.gameObject;
         ui.rerollButton = reroll;
         Make<IconGemHeadline>("IconGemHeadline", canvas, ("obtainableItemsPopout", (object)obtainable));
-        var navigationPrefab = Engine.CreatePrefab("NavigationSymbol");
-        Engine.AddTo<Image>(navigationPrefab);
-        Engine.AddTo<UISymbolNavigation>(navigationPrefab);
-        ui.navigationPanel = Make<NavigationPanel>("NavigationPanel", canvas, ("symbolPrefab", (object)navigationPrefab), ("rerollButton", (object)reroll));
+        ui.navigationPanel = Make<NavigationPanel>("NavigationPanel", canvas, ("symbolPrefab", (object)UiPrefab<UISymbolNavigation>("NavigationSymbol", typeof(Image))),
+            ("rerollButton", (object)reroll));
         ui.iconBookmark = Make<IconBookmark>("IconBookmark", canvas, ("navigationPanel", (object)ui.navigationPanel), ("_rerollButton", (object)reroll));
         var cardIcons = new IconCardDeck[3];
         foreach (var (i, option) in new[] { (0, NavigationOption.BattleCards), (1, NavigationOption.ItemCards), (2, NavigationOption.RecruitCards) })
             cardIcons[i] = Make<IconCardDeck>("IconCardDeck" + option, canvas, ("navigationOption", (object)option), ("uiManagerEventScene", (object)ui));
         Make<TutorialManagerEventScene>("TutorialManager", canvas, ("itemUpgradeButton", (object)upgrade), ("rerollButton", (object)reroll), ("navigationPanel", (object)ui.navigationPanel),
-            ("iconBattleCards", (object)cardIcons[0]), ("iconItemCards", (object)cardIcons[1]), ("iconRecruitCards", (object)cardIcons[2]),
-            ("tutorialPanel", (object)Make<TutorialPanel>("TutorialPanel", canvas)));
-        var map = Make<MapFunctions>("Map", canvas);
-        Engine.AddTo<ObjectFadeInOutAnimations>(map.gameObject);
-        map.gameObject.SetActive(false);
+            ("iconBattleCards", (object)cardIcons[0]), ("iconItemCards", (object)cardIcons[1]), ("iconRecruitCards", (object)cardIcons[2]));
+        var map = Popout<MapFunctions>("Map", canvas);
         Make<MapContainer>("MapContainer", canvas, ("mapObject", (object)map.gameObject));
     }
 

@@ -30,9 +30,7 @@ public static partial class Scenes
         var upgradeInfo = Make<UpgradeInfoPanel>("UpgradeInfoPanel", forgePanel);
 
         // The mythril panel lists one MythrilItem per rarity held; the same prefab shows the drops.
-        var mythrilPrefab = Engine.CreatePrefab("MythrilItem");
-        var mythril = Engine.AddChild(mythrilPrefab, "Mythril");
-        Engine.AddTo<MythrilItem>(mythril, ("mythrilImage", (object)Part<Image>(mythril, "Image")), ("mythrilAmountText", (object)Part<TMPro.TextMeshPro>(mythril, "Amount")));
+        var mythrilPrefab = Prefabs.Mythril();
         var mythrilPanel = Make<MythrilPanel>("MythrilPanel", forgePanel, ("mythrilPrefab", (object)mythrilPrefab));
         var dropPanel = Group("MythrilDropPanel", animationPanel);
 
@@ -40,7 +38,7 @@ public static partial class Scenes
         var slotPrefab = Engine.CreatePrefab("InventorySlot");
         Engine.AddTo<TargetAreaUIItemStorage>(slotPrefab);
         var slotItem = Engine.AddChild(slotPrefab, "Item");
-        Engine.AddTo<UIItemStorage>(slotItem, ("borderImage", (object)Part<Image>(slotItem, "Border")), ("lockImageObject", (object)Engine.AddChild(slotItem, "Lock")));
+        Engine.AddTo<UIItemStorage>(slotItem, ("borderImage", (object)Prefabs.Part<Image>(slotItem, "Border")), ("lockImageObject", (object)Engine.AddChild(slotItem, "Lock")));
         var inventory = Make<UIInventoryStorage>("UIInventoryStorage", layer, ("slotPrefab", (object)slotPrefab), ("_navigationLayer", (object)layer));
         inventory.slotPanel = Group("SlotPanel", inventory);
 
@@ -58,19 +56,16 @@ public static partial class Scenes
 
         // The recipe list and the help pages, opened by their icons.
         var entryPrefab = Engine.CreatePrefab("ForgeRecipeEntry");
-        var entry = Engine.AddTo<ForgeRecipeEntry>(Engine.AddChild(entryPrefab, "Entry"));
-        foreach (var field in new[] { "resultItem", "ingredientItem1", "ingredientItem2", "ingredientItem3" })
+        var entry = Engine.AddChild(entryPrefab, "Entry");
+        object LootSlot(string field)
         {
-            var slot = Engine.AddChild(entry.gameObject, field);
-            typeof(ForgeRecipeEntry).GetField(field).SetValue(entry, Engine.AddTo<UILootItem>(slot, ("spriteImage", (object)Part<Image>(slot, "Sprite"))));
+            var slot = Engine.AddChild(entry, field);
+            return (field, (object)Engine.AddTo<UILootItem>(slot, ("spriteImage", (object)Prefabs.Part<Image>(slot, "Sprite"))));
         }
-        var recipes = Make<RecipeInfoPanel>("RecipeInfoPanel", canvas, ("recipeEntryPrefab", (object)entryPrefab));
-        Engine.AddTo<ObjectFadeInOutAnimations>(recipes.gameObject);
+        Engine.AddTo<ForgeRecipeEntry>(entry, LootSlot("resultItem"), LootSlot("ingredientItem1"), LootSlot("ingredientItem2"), LootSlot("ingredientItem3"));
+        var recipes = Popout<RecipeInfoPanel>("RecipeInfoPanel", canvas, ("recipeEntryPrefab", (object)entryPrefab));
         recipes.recipeEntryPanel = Group("RecipeEntryPanel", recipes).gameObject;
-        var help = Make<InstructionInfo>("InstructionInfo", canvas);
-        Engine.AddTo<ObjectFadeInOutAnimations>(help.gameObject);
-        recipes.gameObject.SetActive(false);
-        help.gameObject.SetActive(false);
+        var help = Popout<InstructionInfo>("InstructionInfo", canvas);
         Make<IconRecipesForge>("IconRecipesForge", forgePanel, ("recipesPopout", (object)recipes.gameObject));
         Make<HelpButtonForge>("HelpButtonForge", forgePanel, ("helpPopout", (object)help.gameObject));
         Make<ButtonsForge>("ButtonsForge", canvas);
@@ -85,7 +80,4 @@ public static partial class Scenes
             ("mythrilIconForge2", (object)icons[1]), ("mythrilIconForge3", (object)icons[2]), ("upgradeInfoPanel", (object)upgradeInfo),
             ("confirmDisassemblePopout", (object)confirm.gameObject));
     }
-
-    /// <summary>A part of a prefab that its scripts reference (a reference within a prefab points into it).</summary>
-    static T Part<T>(GameObject prefab, string name) where T : Component => Engine.AddChild(prefab, name).AddComponent<T>();
 }

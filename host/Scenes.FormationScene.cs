@@ -13,12 +13,8 @@ public static partial class Scenes
         foreach (MainManager.ActiveFormation formation in System.Enum.GetValues(typeof(MainManager.ActiveFormation)))
             Make<ActiveFormationButton>(formation.ToString(), group, ("activeFormation", (object)formation));
 
-        var bonus = Engine.CreatePrefab("BonusFormation");
-        Engine.AddTo<BonusFormationScript>(bonus);
-        Make<BonusFormationGroup>("BonusFormationGroup", canvas, ("bonusFormationPrefab", (object)bonus));
-        var indicator = Engine.CreatePrefab("ClassIndicator");
-        Engine.AddTo<ClassIndicatorScript>(indicator);
-        Make<ClassIndicatorGroup>("ClassIndicatorGroup", canvas, ("classIndicatorPrefab", (object)indicator));
+        Make<BonusFormationGroup>("BonusFormationGroup", canvas, ("bonusFormationPrefab", (object)UiPrefab<BonusFormationScript>("BonusFormation")));
+        Make<ClassIndicatorGroup>("ClassIndicatorGroup", canvas, ("classIndicatorPrefab", (object)UiPrefab<ClassIndicatorScript>("ClassIndicator")));
         Make<ButtonsFormation>("ButtonsFormation", canvas);
         Make<IconGemClose>("IconGemClose", canvas);
     }

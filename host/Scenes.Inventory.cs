@@ -76,7 +76,7 @@ public static partial class Scenes
         return prefab;
     }
 
-    /// <summary>An item slot as the grids instantiate it: the target area (T) with the item (I) inside.</summary>
+    /// <summary>A slot as the item and rune grids instantiate it: the target area (T) with the item or rune (I) inside.</summary>
     internal static GameObject ItemSlotPrefab<T, I>(string name) where T : Component where I : Component
     {
         var prefab = Engine.CreatePrefab(name);

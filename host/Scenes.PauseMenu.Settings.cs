@@ -81,9 +81,8 @@ public static partial class Scenes
         // The data tab: the dated backups of the global data, and the popouts its rows open.
         var restorePopout = Make<RestoreGameDataPopout>("RestoreGameDataPopout", canvas);
         var entry = Engine.CreatePrefab("GameDataEntry");
-        var entryText = Engine.AddChild(entry, "Text").AddComponent<TextMeshPro>();
-        Engine.AddTo<GameDataEntry>(entry, ("_entryText", (object)entryText));
-        Make<RestoreGameDataPanel>("RestoreGameDataPanel", sections["Data"], ("gameDataEntryPrefab", (object)entry.GetComponent<GameDataEntry>()),
+        Make<RestoreGameDataPanel>("RestoreGameDataPanel", sections["Data"],
+            ("gameDataEntryPrefab", (object)Engine.AddTo<GameDataEntry>(entry, ("_entryText", (object)Prefabs.Part<TextMeshPro>(entry, "Text")))),
             ("restoreGameDataPopout", (object)restorePopout));
         var defaults = Make<DefaultSettingsPopout>("DefaultSettingsPopout", canvas);
         var reset = Make<ResetGameDataPopout>("ResetGameDataPopout", canvas);

@@ -20,20 +20,17 @@ public static partial class Scenes
         var figure = Engine.AddChild(dwarfPanel, "DwarfItem");
         Engine.AddTo<DwarfItemBodyAnimation>(figure);
         Engine.AddTo<DwarfItem>(figure, ("levelUpEffect", (object)Engine.AddChild(figure, "LevelUpEffect")),
-            ("mvpMedalImage", (object)ResultPart<Image>(figure, "Medal")), ("artifactImage1", (object)ResultPart<Image>(figure, "Artifact1")),
-            ("artifactImage2", (object)ResultPart<Image>(figure, "Artifact2")));
+            ("mvpMedalImage", (object)Prefabs.Part<Image>(figure, "Medal")), ("artifactImage1", (object)Prefabs.Part<Image>(figure, "Artifact1")),
+            ("artifactImage2", (object)Prefabs.Part<Image>(figure, "Artifact2")));
         Make<LayoutCreator>("DwarfLayout", layer, ("dwarfPanelPrefab", (object)dwarfPanel));
 
         // The loot grid: a loot slot (its border image and item sprite) per item, a mythril entry per rarity.
         var lootItem = Engine.CreatePrefab("LootItem");
         Engine.AddTo<Image>(lootItem);
-        Engine.AddTo<UILootItem>(lootItem, ("spriteImage", (object)ResultPart<Image>(lootItem, "Sprite")));
-        var mythrilItem = Engine.CreatePrefab("MythrilItem");
-        Engine.AddTo<MythrilItem>(mythrilItem, ("mythrilImage", (object)ResultPart<Image>(mythrilItem, "Image")),
-            ("mythrilAmountText", (object)ResultPart<TMPro.TextMeshPro>(mythrilItem, "Amount")));
+        Engine.AddTo<UILootItem>(lootItem, ("spriteImage", (object)Prefabs.Part<Image>(lootItem, "Sprite")));
         var lootLayout = Group("LootLayout", layer);
         var exit = Make<ButtonExitResults>("ButtonExitResults", layer);
-        var loot = Make<LootLayoutCreator>("LootLayoutCreator", lootLayout, ("lootItemPrefab", (object)lootItem), ("mythrilPrefab", (object)mythrilItem),
+        var loot = Make<LootLayoutCreator>("LootLayoutCreator", lootLayout, ("lootItemPrefab", (object)lootItem), ("mythrilPrefab", (object)Prefabs.Mythril()),
             ("mythrilPanel", (object)Group("MythrilPanel", lootLayout)), ("tooltipInfoForge", (object)forgeTooltip),
             ("_nextSelectableAfterAllSelected", (object)exit), ("_navigationLayer", (object)layer));
         Make<ButtonSellAllResults>("ButtonSellAllResults", lootLayout, ("lootLayoutCreator", (object)loot));
@@ -42,14 +39,11 @@ public static partial class Scenes
         Make<IconGemClose>("IconGemClose", layer);
 
         var unlockedInfo = Engine.CreatePrefab("UnlockedInfo");
-        Engine.AddTo<UnlockedInfoScript>(unlockedInfo, ("infoText", (object)ResultPart<TMPro.TextMeshPro>(unlockedInfo, "InfoText")));
+        Engine.AddTo<UnlockedInfoScript>(unlockedInfo, ("infoText", (object)Prefabs.Part<TMPro.TextMeshPro>(unlockedInfo, "InfoText")));
         var gems = Make<GemsIndicator>("GemsIndicator", canvas);
         var hint = Make<HintPanel>("HintPanel", canvas);
         Make<TutorialManagerResults>("TutorialManagerResults", canvas);
         Make<UIManager>("UIManager", null, ("lootLayout", (object)lootLayout.gameObject), ("popoutContainer", (object)Group("PopoutContainer", canvas).gameObject),
             ("unlockedInfoPrefab", (object)unlockedInfo), ("hintPanel", (object)hint), ("gemsIndicator", (object)gems));
     }
-
-    /// <summary>A part of a prefab that its scripts reference.</summary>
-    static T ResultPart<T>(GameObject prefab, string name) where T : Component => Engine.AddChild(prefab, name).AddComponent<T>();
 }

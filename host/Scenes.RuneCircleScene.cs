@@ -46,15 +46,10 @@ public static partial class Scenes
         unlockedInfo.gameObject.SetActive(false);
 
         var inventoryPanel = Popout<CanvasGroup>("RunePanel", canvas);
-        var slotPrefab = Engine.CreatePrefab("UIRuneSlot");
-        Engine.AddTo<TargetAreaUIRuneSlot>(slotPrefab);
-        Engine.AddTo<UIRuneSlot>(Engine.AddChild(slotPrefab, "Rune"));
-        var inventory = Make<UIRuneInventory>("UIRuneInventory", inventoryPanel, ("slotPrefab", (object)slotPrefab));
+        var inventory = Make<UIRuneInventory>("UIRuneInventory", inventoryPanel, ("slotPrefab", (object)ItemSlotPrefab<TargetAreaUIRuneSlot, UIRuneSlot>("UIRuneSlot")));
         inventory.slotPanel = Group("Slots", inventory);
 
-        var selectablePrefab = Engine.CreatePrefab("SelectableRune");
-        Engine.AddTo<SelectableRune>(selectablePrefab);
-        var selection = Make<RuneSelectionPanel>("RuneSelectionPanel", canvas, ("runePrefab", (object)selectablePrefab), ("buyRunePopout", (object)buyPopout));
+        var selection = Make<RuneSelectionPanel>("RuneSelectionPanel", canvas, ("runePrefab", (object)UiPrefab<SelectableRune>("SelectableRune")), ("buyRunePopout", (object)buyPopout));
         selection.runePanel = Group("Runes", selection);
         selection.gameObject.AddComponent<CloseableWindow>().iconGemClose = close;
         selection.gameObject.SetActive(false);
@@ -67,8 +62,8 @@ public static partial class Scenes
         var missing = Popout<MissingRunesPopout>("MissingRunesPopout", canvas);
         var confirm = Popout<ConfirmPopout>("ConfirmPopout", canvas);
         var entryPrefab = Engine.CreatePrefab("RuneCircleLoadoutEntry");
-        Engine.AddTo<RuneCircleLoadoutEntry>(entryPrefab, ("_entryText", (object)Engine.AddChild(entryPrefab, "Text").AddComponent<TMPro.TextMeshPro>()),
-            ("_backgroundImage", (object)entryPrefab.AddComponent<Image>()), ("_deleteButton", (object)Engine.AddChild(entryPrefab, "DeleteButton").AddComponent<Button>()));
+        Engine.AddTo<RuneCircleLoadoutEntry>(entryPrefab, ("_entryText", (object)Prefabs.Part<TMPro.TextMeshPro>(entryPrefab, "Text")),
+            ("_backgroundImage", (object)entryPrefab.AddComponent<Image>()), ("_deleteButton", (object)Prefabs.Part<Button>(entryPrefab, "DeleteButton")));
         var loadPanel = Make<LoadRuneCirclePanel>("LoadRuneCirclePanel", loadouts, ("runeCircleLoadoutEntryPrefab", (object)entryPrefab),
             ("closeableWindow", (object)loadouts), ("confirmPopoutRef", (object)confirm.gameObject), ("missingRunesPopoutRef", (object)missing));
         var saveName = Popout<SaveNamePopout>("SaveNamePopout", canvas, ("loadRuneCirclePanelRef", (object)loadPanel));
@@ -103,15 +98,6 @@ public static partial class Scenes
         Make<Button>("ConfirmReset", resetPopout).onClick.AddListener(circle.ResetAll);
         Make<RewiredConsts.RuneCircleScene.ButtonDowngrade>("ButtonDowngrade", canvas);
         Make<RuneInventoryButton>("RuneInventoryButton", canvas, ("runePanel", (object)inventoryPanel.gameObject));
-    }
-
-    /// <summary>A popout of the scene: hidden until opened, sliding in and out.</summary>
-    static T Popout<T>(string name, Component parent, params object[] refs) where T : Component
-    {
-        var popout = Make<T>(name, parent, refs);
-        popout.gameObject.AddComponent<ObjectFadeInOutAnimations>();
-        popout.gameObject.SetActive(false);
-        return popout;
     }
 
     /// <summary>The up/downgrade icon the button reads as its first child.</summary>

@@ -55,6 +55,24 @@ public static partial class Scenes
         return SceneCanvas = canvas;
     }
 
+    /// <summary>A popout of the scene: hidden until opened, sliding in and out.</summary>
+    static T Popout<T>(string name, Component parent, params object[] refs) where T : Component
+    {
+        var popout = Make<T>(name, parent, refs);
+        popout.gameObject.AddComponent<ObjectFadeInOutAnimations>();
+        popout.gameObject.SetActive(false);
+        return popout;
+    }
+
+    /// <summary>A prefab carrying component T (and the given other components) on its root.</summary>
+    static GameObject UiPrefab<T>(string name, params Type[] with) where T : Component
+    {
+        var prefab = Engine.CreatePrefab(name);
+        foreach (var type in with) prefab.AddComponent(type);
+        Engine.AddTo<T>(prefab);
+        return prefab;
+    }
+
     static void BuildBootstrap()
     {
         var sound = Engine.Create<SoundManager>("SoundManager");
@@ -67,9 +85,19 @@ public static partial class Scenes
                      typeof(ItemPassiveDatabase), typeof(RuneDatabase), typeof(RuneCircleManager), typeof(EnemyDatabase),
                      typeof(ItemOrcDatabase), typeof(ItemHelpers), typeof(DwarfHelpers), typeof(QuestDatabase),
                      typeof(QuestManager), typeof(ClanManager), typeof(SkillTreeManager), typeof(SceneControlManager),
-                     typeof(CursorManager), typeof(InfoMessageManager), typeof(TouchController), typeof(FindableManager),
+                     typeof(CursorManager), typeof(TouchController), typeof(FindableManager),
                      typeof(Common.GlyphManager), typeof(Platforms.Ui.SelectableChangeManager), typeof(UnityEngine.EventSystems.EventSystem),
                  })
             Engine.AddTo(managers, type);
+        Engine.AddTo<InfoMessageManager>(managers, ("_hotkeySelectWindowPrefab", (object)HotkeyWindowPrefab()));
+    }
+
+    /// <summary>The hotkey window InfoMessageManager opens on a right click on a symbol: its text and its reset icon.</summary>
+    static HotkeySelectWindow HotkeyWindowPrefab()
+    {
+        var prefab = Engine.CreatePrefab("HotkeySelectWindow");
+        Prefabs.Part<TMPro.TextMeshPro>(prefab, "Text");
+        Engine.AddTo<HotkeyIconReset>(Engine.AddChild(prefab, "HotkeyIconReset"));
+        return Engine.AddTo<HotkeySelectWindow>(prefab);
     }
 }
