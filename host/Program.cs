@@ -33,10 +33,11 @@ public static class Startup
         "StorageScene", "ClanScene", "ForgeScene", "FormationScene", "TavernScene", "RuneCircleScene", "MainMenu", "SkillsScene",
     };
 
-    /// <summary>A fresh world on the given data folder, started from the bootstrap scene.</summary>
-    public static void Boot(string dataFolder)
+    /// <summary>A fresh world on the given data folder, started from the bootstrap scene (on the given device, or the stand-in's own).</summary>
+    public static void Boot(string dataFolder, RuntimePlatform? platform = null)
     {
         Engine.Reset(dataFolder, BuildScenes);
+        if (platform != null) Application.platform = platform.Value;
         Engine.SceneHook = Scenes.Build;
         Engine.PrefabHook = Prefabs.Shape;
         Engine.LoadFirstScene();

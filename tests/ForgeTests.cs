@@ -13,9 +13,7 @@ public class ForgeTests : GameTest
         var items = titles.Select(t => ItemHelpers.Instance.GetItem(t, rarity) ?? ArtifactDatabase.Instance.GetArtifact(t, rarity)).ToArray();
         MainManager.Instance.playerItems.AddRange(items);
         MainManager.Instance.mythrilAmount[rarity] = mythril;
-        SceneControlManager.Instance.NavigateScene(NavigationOption.Forge);
-        Until(() => SceneLoaded("ForgeScene"));
-        Frames(2);
+        OpenHall(NavigationOption.Forge, "ForgeScene");
         return items;
     }
 

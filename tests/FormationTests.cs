@@ -9,9 +9,7 @@ public class FormationTests : GameTest
     public void TheActiveFormationIsChosenInTheFormationScene()
     {
         NewClan();
-        SceneControlManager.Instance.NavigateScene(NavigationOption.Formation);
-        Until(() => SceneLoaded("FormationScene"));
-        Frames(2);
+        OpenHall(NavigationOption.Formation, "FormationScene");
         var group = Find<ActiveFormationGroup>();
         Assert.Equal(MainManager.ActiveFormation.FreeForAll, group.selectedButton.activeFormation);
 

@@ -1,4 +1,4 @@
-// The EventScene hub (issue 13): its card decks, navigation, shop and popouts, driven as a player does.
+// The EventScene hub: its card decks, navigation, shop and popouts, driven as a player does.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -21,7 +21,6 @@ public class HubTests : GameTest
 
     static MainManager Main => MainManager.Instance;
     static ButtonCreator Card(CardDeck deck, int n) => new[] { deck.card1, deck.card2, deck.card3 }[n - 1].GetComponent<ButtonCreator>();
-    static void Dealt(UIManagerEventScene ui) => Until(() => ui.rerollButton.CanPickCard(), what: "the cards were not dealt");
 
     /// <summary>A click on the navigation panel's symbol for the option, as the player chooses a deck or a hall.</summary>
     static void Navigate(UIManagerEventScene ui, NavigationOption option) => Click(ui.navigationPanel.GetNavigationSymbol(option));

@@ -7,23 +7,6 @@ public class MiscTests : GameTest
 {
     static bool Logged(string text) => Engine.Log.Any(l => l.text.Contains(text));
 
-    /// <summary>Boots as the host does, on a device of the given platform (set before MainManager picks its handler).</summary>
-    void BootOn(RuntimePlatform platform)
-    {
-        Engine.Reset(DataFolder, Startup.BuildScenes);
-        Application.platform = platform;
-        Engine.SceneHook = Scenes.Build;
-        Engine.LoadFirstScene();
-        Until(() => Bootstrapped, 20f, "the bootstrap did not reach the title");
-    }
-
-    /// <summary>From the title through the clan selection: a new clan in slot 1, Normal, with or without the tutorial.</summary>
-    static void NewClan(bool tutorial)
-    {
-        StartClan(tutorial: tutorial);
-        Frames(2);
-    }
-
     [Fact]
     public void AchievementsStatsAndScoresAreDroppedWithSteamOffWithoutReward()
     {
@@ -31,28 +14,22 @@ public class MiscTests : GameTest
         int gems = SaveDataManager.Instance.globalData.gems;
         // A minute on the title without sending a dwarf to war (the one nearing the edge is clicked to
         // jump back): the pacifist achievement.
-        Vector3 o = Camera.main.ScreenToWorldPoint(Vector3.zero), d = Camera.main.ScreenToWorldPoint(Vector3.one) - o;
         while (Time.time < 61f)
         {
             var front = Object.FindObjectsOfType<DwarfControllerTitle>().OrderByDescending(w => w.transform.position.x).FirstOrDefault();
-            if (front != null && front.transform.position.x > 6f)
-            {
-                Input.SetMousePosition(new Vector3((front.transform.position.x - o.x) / d.x, (front.transform.position.y - o.y) / d.y, 0f));
-                Input.Press(KeyCode.Mouse0);
-            }
+            if (front != null && front.transform.position.x > 6f) ClickAt(front.transform.position);
             Engine.Frame(0.1f);
-            Input.Release(KeyCode.Mouse0);
         }
         Assert.True(Logged("Unlock Achievement, no achievement Handler found"));
         Assert.Null(MainManager.PlatformHandler.AchievementHandler);
         Assert.Equal(gems, SaveDataManager.Instance.globalData.gems);
 
         // A battle won, then the clan wiped out: the stats and the clan's score are dropped as well.
-        NewClan(false);
-        BattleEndTest.EndBattle(6);
+        StartClan();
+        EndBattle(6);
         Click(Find<ButtonExitResults>());
         Until(() => SceneLoaded("EventScene"));
-        BattleEndTest.EndBattle(0, 2);
+        EndBattle(0, 2);
         Assert.True(Logged("UpdateOnlineStats, no achievement Handler found"));
         Assert.True(Logged("Can't upload to the leaderboard because it isn't loaded yet"));
         NoExceptions();
@@ -132,9 +109,9 @@ public class MiscTests : GameTest
     [Fact]
     public void TheAppGoingToTheBackgroundInARunSavesItsProgress()
     {
-        BootOn(RuntimePlatform.Android);
+        Boot(RuntimePlatform.Android);
         Assert.IsType<Platforms.Handler.AndroidHandler>(MainManager.PlatformHandler);
-        NewClan(false);
+        StartClan();
         MainManager.Instance.AddGold(123);
         double gold = MainManager.Instance.GetCurrentGold();
 
@@ -155,7 +132,7 @@ public class MiscTests : GameTest
         Assert.False(System.IO.Directory.Exists(System.IO.Path.Combine(DataFolder, "Screenshots")));
         Assert.Same(cursor, Cursor.currentTexture);
 
-        BootOn(RuntimePlatform.IPhonePlayer);
+        Boot(RuntimePlatform.IPhonePlayer);
         var panel = Engine.Create<Platforms.Mobile.ServicesTests>("ServicesTests");
         Frames();
         panel.ShowAchievements();
@@ -172,7 +149,7 @@ public class MiscTests : GameTest
     [Fact]
     public void SignInOnTheTitleOfAMobileBuildGoesToTheMobileHandler()
     {
-        BootOn(RuntimePlatform.IPhonePlayer);
+        Boot(RuntimePlatform.IPhonePlayer);
         var button = Find<ButtonMobileSignIn>();
         Assert.Equal(LocalizationManager.Instance.GetLocalizedString("Mobile", "SIGN_IN"), button.GetComponentInChildren<TMPro.TMP_Text>().text);
         Click(button);
@@ -185,8 +162,8 @@ public class MiscTests : GameTest
     [Fact]
     public void SavesSyncWithTheCloudByMergingNewestFirstWithTheCloudServiceUnavailable()
     {
-        BootOn(RuntimePlatform.IPhonePlayer);
-        NewClan(false);
+        Boot(RuntimePlatform.IPhonePlayer);
+        StartClan();
         var handler = (Platforms.Handler.MobileHandler)MainManager.PlatformHandler;
         handler.InvokeLoginSuccess(); // a sign-in reported by the platform syncs the saves
         Assert.True(Logged("does not support: ReadPushRemoteData"));
@@ -217,8 +194,7 @@ public class MiscTests : GameTest
     [Fact]
     public void ThePlaytestMarketOpensWithCtrlTOnlyInPlaytestBuildsAndGivesEveryItemFree()
     {
-        Boot();
-        NewClan(false);
+        NewClan();
         var console = Find<CheatConsole>();
         void CtrlT() { Input.Press(KeyCode.LeftControl); Input.Press(KeyCode.T); Frames(); Input.Release(KeyCode.T); Input.Release(KeyCode.LeftControl); Frames(); }
         CtrlT();
@@ -245,14 +221,12 @@ public class MiscTests : GameTest
     [Fact]
     public void TheTutorialRunsFromTheClanSelectionThroughItsStepsToItsFinish()
     {
-        Boot();
-        NewClan(true);
+        NewClan(tutorial: true);
         var main = MainManager.Instance;
         var ui = Find<UIManagerEventScene>();
-        void Dealt() => Until(() => ui.rerollButton.CanPickCard(), what: "the cards were not dealt");
         EventButton Card(CardDeck deck, int n) => new[] { deck.card1, deck.card2, deck.card3 }[n - 1].GetComponent<EventButton>();
         void Step(int n) => Assert.True(main.tutorialNumber == n, $"at step {main.tutorialNumber}, expected {n}");
-        Dealt();
+        Dealt(ui);
         Step(1);
         Click(ui.navigationPanel.GetNavigationSymbol(NavigationOption.Inventory)); // not yet: the halls open step by step
         Frames(2);
@@ -261,18 +235,18 @@ public class MiscTests : GameTest
         // An item the first dwarf can wear in place of what it wears, so that one comes to the hand.
         Click(Enumerable.Range(1, 3).Select(n => Card(ui.cardDeckItems, n)).First(c => c.GetComponent<ButtonCreator>().uIBuy.item is var i
             && i.type != "Consumable" && !i.type.Contains("Artifact") && main.playerDwarfs[0].GetSwappedItem(i) != null));
-        Dealt();
+        Dealt(ui);
         Step(2);
         Click(ui.rerollButton);
-        Dealt();
+        Dealt(ui);
         Step(3);
         Click(Card(ui.cardDeckItems, 2), UnityEngine.EventSystems.PointerEventData.InputButton.Right);
         Step(4);
         Click(ui.navigationPanel.GetNavigationSymbol(NavigationOption.RecruitCards));
-        Dealt();
+        Dealt(ui);
         Step(5);
         Click(Card(ui.cardDeckRecruits, 1));
-        Dealt();
+        Dealt(ui);
         Step(6);
         Click(ui.navigationPanel.GetNavigationSymbol(NavigationOption.Inventory));
         Until(() => SceneLoaded("Inventory"));
@@ -308,7 +282,7 @@ public class MiscTests : GameTest
         Assert.True(main.GetCurrentGold() > gold);
         Click(ui.navigationPanel.GetNavigationSymbol(NavigationOption.BattleCards));
         Until(() => !SceneLoaded("Inventory"));
-        Dealt();
+        Dealt(ui);
         Step(18);
         Click(Card(ui.cardDeckBattles, 1));
         Until(() => SceneLoaded("Battlefield"));

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class QuestTests : BattleEndTest
+public class QuestTests : GameTest
 {
     /// <summary>The clan scene opened from the title, and its quest banner for a slot.</summary>
     BannerQuest OpenBanner(int slot)

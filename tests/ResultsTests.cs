@@ -1,49 +1,11 @@
+// Results and loot (jobs 62–64): a battle ended as BattleManager.BattleOver leaves it (EndBattle), then the
+// results settled, taken and left as a player does.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>What the results and quest tests share: a new clan and the end of a battle.</summary>
-public abstract class BattleEndTest : GameTest
-{
-    /// <summary>
-    /// Ends an orc battle as BattleManager.BattleOver leaves MainManager: a win over that many orcs
-    /// pays their bounty and exp and keeps the loot and two rare mythril dropped; a loss or retreat
-    /// (no orcs) gives no exp and drops the loot. Each dwarf's stats, the first ones fallen with
-    /// their death, the battle time; then SceneControlManager.EndBattle loads the results.
-    /// </summary>
-    internal static void EndBattle(int orcs, int fallen = 0, params Item[] loot)
-    {
-        var mm = MainManager.Instance;
-        mm.battleType = MainManager.BattleType.Orc;
-        mm.levelIncreaseFromEndless = -1;
-        mm.ResetMythrilLoot();
-        mm.IndicateBattleOver();
-        if (orcs > 0) { mm.AddGold(10 * orcs); mm.lootMythril["rare"] = 2; }
-        double health = 10.0 * orcs * EnemyDatabase.Instance.GetMinOrcBaseStaminaForLevel(mm.level);
-        var stats = new Dictionary<int, Dictionary<string, double>>();
-        var deaths = new Dictionary<int, Dictionary<string, string>>();
-        foreach (var d in mm.playerDwarfs.OrderBy(d => d.Position))
-        {
-            stats[d.id] = new Dictionary<string, double> { { "kills", orcs / mm.playerDwarfs.Count }, { "damageDealt", health / mm.playerDwarfs.Count }, { "damageReceived", 50 }, { "healDone", 0 }, { "debuffsApplied", 0 } };
-            if (deaths.Count >= fallen) continue;
-            mm.SetPlayerDwarfHasFallen(d.id);
-            deaths[d.id] = new Dictionary<string, string> { { "causeOfDeath", "Hammer Orc" }, { "causeOfDeathType", "Normal" }, { "timeOfDeath", "30" } };
-        }
-        mm.lastBattleTime = 60f;
-        mm.SetLastBattleExp(orcs);
-        mm.SetBattleStats(stats, deaths);
-        mm.totalBattleStats["totalOrcHealth"] = health;
-        mm.SetLoot(orcs > 0 ? loot.ToList() : new List<Item>());
-        SceneControlManager.Instance.EndBattle();
-        Until(() => SceneLoaded("ResultScene"));
-        Frames(2);
-    }
-
-    protected static int Gems => SaveDataManager.Instance.globalData.gems;
-}
-
-public class ResultsTests : BattleEndTest
+public class ResultsTests : GameTest
 {
     static Item Loot(string title, string rarity = "normal") => ItemHelpers.Instance.GetItem(title, rarity);
 

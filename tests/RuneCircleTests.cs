@@ -23,7 +23,7 @@ public class RuneCircleTests : GameTest
     {
         Until(() => SceneLoaded("ClanScene"));
         Frames(2);
-        Click(System.Array.Find(Object.FindObjectsOfType<BannerSlot>(), b => b.slotID == slot).GetComponentInChildren<ButtonRunesClan>());
+        Click(Banner(slot).GetComponentInChildren<ButtonRunesClan>());
         Until(() => SceneLoaded("RuneCircleScene") && !SceneLoaded("ClanScene"));
         Frames(2);
     }

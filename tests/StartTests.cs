@@ -22,12 +22,8 @@ public class StartTests : GameTest
     public void ANewClanIsStartedFromTheTitleThroughTheClanSelection()
     {
         Boot();
-        Click(Find<ButtonStartTitle>());
-        Until(() => SceneLoaded("ClanScene"));
-        Frames(2);
-
-        var banner = System.Array.Find(Object.FindObjectsOfType<BannerSlot>(), b => b.slotID == 1);
-        Click(banner.GetComponentInChildren<ButtonSelectClan>());
+        OpenClans();
+        Click(Banner(1).GetComponentInChildren<ButtonSelectClan>());
         var difficulty = Find<DifficultyPopout>();
         Assert.True(difficulty.gameObject.activeSelf);
         difficulty.NormalButton();

@@ -9,30 +9,6 @@ public class TitleTests : GameTest
 {
     static MainManager Mm => MainManager.Instance;
 
-    /// <summary>A left click on the screen where the given world point shows (the camera maps screen
-    /// points to the world linearly).</summary>
-    static void ClickAt(Vector3 world)
-    {
-        Vector3 o = Camera.main.ScreenToWorldPoint(Vector3.zero), d = Camera.main.ScreenToWorldPoint(Vector3.one) - o;
-        Input.SetMousePosition(new Vector3((world.x - o.x) / d.x, (world.y - o.y) / d.y, 0f));
-        Input.Press(KeyCode.Mouse0);
-        Frames();
-        Input.Release(KeyCode.Mouse0);
-        Frames();
-    }
-
-    static BannerSlot Banner(int slot) => System.Array.Find(Object.FindObjectsOfType<BannerSlot>(true), b => b.slotID == slot);
-
-    /// <summary>From the title: a new Glory clan in slot 1, tutorial declined, into the run.</summary>
-    static void StartRun()
-    {
-        OpenClans();
-        Click(Banner(1).GetComponentInChildren<ButtonSelectClan>());
-        Banner(1).difficultyPopout.NormalButton();
-        Banner(1).tutorialPopout.GetComponent<TutorialPopout>().DeclineTutorial();
-        Until(() => SceneLoaded("EventScene"));
-    }
-
     /// <summary>In a run: the menu hotkey (Escape) of the hub's navigation.</summary>
     static void OpenPause()
     {
@@ -147,8 +123,7 @@ public class TitleTests : GameTest
     [Fact]
     public void ReturningToTheTitleSavesTheRunAndItsBannerContinuesIt()
     {
-        Boot();
-        StartRun();
+        NewClan();
         Mm.level = 7;
         OpenPause();
         Find<PauseMenu>().ReturnToMainButton();
@@ -171,7 +146,7 @@ public class TitleTests : GameTest
         Until(() => SceneLoaded("PauseMenu"));
         Find<PauseMenu>().ResumeButton();
         Until(() => !SceneLoaded("PauseMenu"));
-        StartRun();
+        StartClan();
         OpenPause();
         Assert.True(SceneControlManager.Instance.IsInPauseMenu);
         Find<PauseMenu>().ResumeButton();
@@ -186,7 +161,7 @@ public class TitleTests : GameTest
     {
         Boot();
         int gems = SaveDataManager.Instance.globalData.gems;
-        StartRun();
+        StartClan();
         Mm.level = 11;
         OpenPause();
         Find<RetirePopoutPauseMenu>().gameObject.SetActive(true);
@@ -197,7 +172,7 @@ public class TitleTests : GameTest
         Assert.Equal(1, SaveDataManager.Instance.GetGameData(1).level);
 
         // From the banner of a saved clan: level 21 in Glory is worth (5 + 6) x 2 gems.
-        StartRun();
+        StartClan();
         Mm.level = 21;
         OpenPause();
         Find<PauseMenu>().ReturnToMainButton();
@@ -222,7 +197,7 @@ public class TitleTests : GameTest
         Frames();
         Assert.False(Engine.QuitRequested);
 
-        StartRun();
+        StartClan();
         Mm.level = 3;
         OpenPause();
         Find<PauseMenu>().QuitGame();
@@ -236,8 +211,7 @@ public class TitleTests : GameTest
     [Fact]
     public void ABannerFallsBackToTheBackupWhenTheChecksumDoesNotMatch()
     {
-        Boot();
-        StartRun();
+        NewClan();
         Mm.level = 5;
         SaveDataManager.Instance.SaveProgress();
         Mm.level = 6;
