@@ -12,8 +12,8 @@ public class BattleTests : GameTest
             foreach (var k in d.stats.Keys.ToList()) d.stats[k] += by;
     }
 
-    /// <summary>A battle chosen as ButtonCreator.ButtonClick chooses it: n orcs of the given level (shaped if asked).</summary>
-    static void ChooseBattle(int orcs, int level, System.Action<Dwarf> shape = null)
+    /// <summary>A battle chosen as ButtonCreator.ButtonClick chooses it (n orcs of the given level, shaped if asked), then started.</summary>
+    static void GoToWar(int orcs, int level, System.Action<Dwarf> shape = null)
     {
         var m = MainManager.Instance;
         m.ClearAllEnemies();
@@ -26,11 +26,6 @@ public class BattleTests : GameTest
         }
         m.battleChosen = true;
         m.battleType = MainManager.BattleType.Orc;
-    }
-
-    static void GoToWar(int orcs, int level, System.Action<Dwarf> shape = null)
-    {
-        ChooseBattle(orcs, level, shape);
         SceneControlManager.Instance.StartBattle();
     }
 
@@ -58,9 +53,9 @@ public class BattleTests : GameTest
     {
         NewClan();
         var ui = Find<UIManagerEventScene>();
-        Until(() => ui.rerollButton.CanPickCard());
+        Dealt(ui);
         Click(ui.navigationPanel.GetNavigationSymbol(NavigationOption.BattleCards));
-        Until(() => ui.rerollButton.CanPickCard());
+        Dealt(ui);
         var card = new[] { ui.cardDeckBattles.card1, ui.cardDeckBattles.card2, ui.cardDeckBattles.card3 }
             .Select(c => c.GetComponent<ButtonCreator>()).First(c => c.specialCard != ButtonCreator.SpecialCard.Treasure);
         Click(card);
@@ -113,9 +108,8 @@ public class BattleTests : GameTest
         for (int i = 0; i < 6; i++) Click(Find<ButtonSpeedDown>());
         Assert.Equal(0.5f, Time.timeScale);
         Click(Find<ButtonTime>());
-        float t = Time.time;
         Frames(30);
-        Assert.Equal(t, Time.time);
+        Assert.Equal(0f, Time.timeScale);
         Click(Find<ButtonTime>());
         Assert.Equal(0.5f, Time.timeScale);
         NoExceptions();
@@ -218,8 +212,7 @@ public class BattleTests : GameTest
         NewClan();
         MainManager.Instance.level = 60;
         MainManager.Instance.raidLevel = raidLevel;
-        SceneControlManager.Instance.NavigateScene(NavigationOption.Raid);
-        Until(() => SceneLoaded("RaidScene"));
+        OpenHall(NavigationOption.Raid, "RaidScene");
     }
 
     static BossInfo ShownBoss() => Object.FindObjectsOfType<BossInfo>().Single();
@@ -265,8 +258,7 @@ public class BattleTests : GameTest
     void InTheTavern()
     {
         NewClan();
-        SceneControlManager.Instance.NavigateScene(NavigationOption.Tavern);
-        Until(() => SceneLoaded("TavernScene"));
+        OpenHall(NavigationOption.Tavern, "TavernScene");
     }
 
     [Fact]

@@ -24,10 +24,8 @@ public class InventoryTests : GameTest
 
     static void Navigate(NavigationOption option, string scene)
     {
-        SceneControlManager.Instance.NavigateScene(option);
         Overlay = scene;
-        Until(() => SceneLoaded(scene));
-        Frames(2);
+        OpenHall(option, scene);
     }
 
     static string Overlay;
@@ -82,24 +80,6 @@ public class InventoryTests : GameTest
         Assert.Null(knight.items["Artifact1"]);
         Assert.Contains(helmet, Main.playerItems);
         Assert.Contains(log, Main.playerItems);
-        NoExceptions();
-    }
-
-    [Fact]
-    public void APotionIsGivenToADwarfOnConfirmation()
-    {
-        Item potion = null;
-        Open(NavigationOption.Inventory, "Inventory", () => Give(potion = ArtifactDatabase.Instance.GetConsumable("Potion of Growth")));
-        var dwarf = Main.playerDwarfs[1];
-
-        Click(InventorySlot(potion));
-        Click(DwarfSlot(dwarf));
-        Assert.True(Get<ConfirmPopout>().gameObject.activeSelf);
-        Accept();
-
-        Assert.DoesNotContain(potion, Main.playerItems);
-        Assert.Equal(1, dwarf.potionStats["Potion of Growth"]);
-        Assert.Null(Held.item);
         NoExceptions();
     }
 
@@ -224,7 +204,7 @@ public class InventoryTests : GameTest
     }
 
     [Fact]
-    public void ADeclinedPotionReturnsToTheHandAndAGivenOneNeverComesBack()
+    public void APotionIsGivenOnConfirmationADeclinedOneReturnsToTheHandAndAGivenOneNeverComesBack()
     {
         Item first = null, second = null;
         Open(NavigationOption.Inventory, "Inventory", () => Give(first = ArtifactDatabase.Instance.GetConsumable("Potion of Growth"), second = ArtifactDatabase.Instance.GetConsumable("Potion of Growth")));
@@ -233,6 +213,7 @@ public class InventoryTests : GameTest
 
         Click(InventorySlot(first));
         Click(dwarf);
+        Assert.True(popout.gameObject.activeSelf);
         popout.Decline();
         popout.gameObject.SetActive(false);
         Assert.Same(first, Held.item);
@@ -240,6 +221,8 @@ public class InventoryTests : GameTest
         Click(dwarf);
         Accept();
         Assert.Null(Held.item);
+        Assert.DoesNotContain(first, Main.playerItems);
+        Assert.Equal(1, Main.playerDwarfs[0].potionStats["Potion of Growth"]);
         Click(Get<SellButton>());
         Click(dwarf);
         popout.Decline();
@@ -261,7 +244,7 @@ public class InventoryTests : GameTest
     {
         NewClan();
         var ui = Get<UIManagerEventScene>();
-        Until(() => ui.rerollButton.CanPickCard());
+        Dealt(ui);
         Click(ui.navigationPanel.GetNavigationSymbol(NavigationOption.BattleCards));
         Until(() => ui.rerollButton.CanPickCard() && All<UIEnemy>().Any(e => e.dwarf != null), what: "no battle card was dealt");
         var enemy = All<UIEnemy>().First(e => e.dwarf != null);

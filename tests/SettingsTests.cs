@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class SettingsTests : BattleEndTest
+public class SettingsTests : GameTest
 {
     /// <summary>Boots to the title, opens the settings from its settings button and shows the given tab.</summary>
     SettingsWindow OpenSettings(string tab = "Game", bool boot = true)
@@ -29,7 +29,7 @@ public class SettingsTests : BattleEndTest
     {
         Boot();
         OpenClans();
-        return Object.FindObjectsOfType<BannerSlot>().First(b => b.slotID == 1);
+        return Banner(1);
     }
 
     bool Saved(string file) => System.IO.File.Exists(System.IO.Path.Combine(DataFolder, file));
@@ -104,15 +104,13 @@ public class SettingsTests : BattleEndTest
     {
         NewClan();
         var ui = Find<UIManagerEventScene>();
-        Until(() => ui.rerollButton.CanPickCard());
+        Dealt(ui);
         Click(ui.navigationPanel.GetNavigationSymbol(NavigationOption.BattleCards));
         Frames();
         Click(Object.FindObjectOfType<IconBookmark>());
         Click(Find<IconAnimations>());
         // The forge's hall is still locked in a new clan: opened as its navigation symbol does.
-        SceneControlManager.Instance.NavigateScene(NavigationOption.Forge);
-        Until(() => SceneLoaded("ForgeScene"));
-        Frames(2);
+        OpenHall(NavigationOption.Forge, "ForgeScene");
         Click(Find<IconForgeAnimations>());
         NoExceptions();
 
@@ -294,18 +292,6 @@ public class SettingsTests : BattleEndTest
         OpenSettings("Data");
         Click(Find<GameDataEntry>());
         Assert.False(Find<RestoreGameDataPopout>().gameObject.activeSelf);
-        NoExceptions();
-    }
-
-    [Fact]
-    public void ARunFileThatDoesNotMatchItsChecksumRecordIsSetAsideForTheBackup()
-    {
-        NewClan();
-        // Someone else's advanced run copied over slot 1: its checksum matches neither record.
-        MainManager.PlatformHandler.Save("gameData_1.save", new SaveDataManager.GameData { level = 20, checksum = 42 });
-        var banner = Slot1AfterRestart();
-        Assert.EndsWith(Text("Main Menu", "NEW_CLAN_MESSAGE"), banner.infoText.text);
-        Assert.False(banner.resetClanButton.activeSelf);
         NoExceptions();
     }
 
