@@ -32,7 +32,6 @@ public static partial class Scenes
     static void BuildRuneCircleScene()
     {
         var canvas = View();
-        Make<RuneCircleCanvasHelper>("RuneCircleCanvasHelper", canvas);
         Make<TooltipInfoRunes>("TooltipInfoRunes", canvas);
         var close = Make<IconGemClose>("IconGemClose", canvas);
         Make<UIRuneSlot>("SelectedRune", canvas);

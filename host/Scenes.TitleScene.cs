@@ -10,7 +10,6 @@ public static partial class Scenes
         var canvas = View();
         Make<TitleScreenManager>("TitleScreenManager", null, ("mainCamera", (object)canvas.worldCamera));
         Make<TeaserDwarfCreator>("TeaserDwarfCreator", null, ("dwarfPrefab", (object)Prefabs.TitleDwarf()));
-        Make<TitleLocalizationScript>("TitleLocalization", canvas);
         Make<ButtonStartTitle>("ButtonStart", canvas);
         Make<ButtonSettingsTitle>("ButtonSettings", canvas);
         Make<ButtonExitTitle>("ButtonExit", canvas);
