@@ -55,18 +55,12 @@ public class InfoMessageManager : MonoBehaviour
 		string text = LocalizationManager.Instance.GetLocalizedString(MessageTable, key);
 		LastMessageKey = key;
 
-		InfoTextDisplay prefab = _infoTextPrefab != null ? _infoTextPrefab : Resources.Load<InfoTextDisplay>("Prefabs/InfoTextDisplay");
-		if (prefab == null)
-		{
-			return;
-		}
-
 		if (_currentMessage != null)
 		{
 			Destroy(_currentMessage.gameObject);
 		}
 
-		_currentMessage = Instantiate(prefab, GetParent(source));
+		_currentMessage = Instantiate(_infoTextPrefab, GetParent(source));
 		// Read by the display in its Start, which also places, drifts, fades and destroys it.
 		_currentMessage.textToDisplay = text;
 		_currentMessage.gameObject.SetActive(true);
@@ -83,18 +77,12 @@ public class InfoMessageManager : MonoBehaviour
 			return;
 		}
 
-		HotkeySelectWindow prefab = _hotkeySelectWindowPrefab != null ? _hotkeySelectWindowPrefab : Resources.Load<HotkeySelectWindow>("Prefabs/HotkeySelectWindow");
-		if (prefab == null)
-		{
-			return;
-		}
-
 		if (_hotkeySelectWindow != null)
 		{
 			Destroy(_hotkeySelectWindow.gameObject);
 		}
 
-		_hotkeySelectWindow = Instantiate(prefab, GetParent(source));
+		_hotkeySelectWindow = Instantiate(_hotkeySelectWindowPrefab, GetParent(source));
 		_hotkeySelectWindow.keyToSet = symbolName;
 		if (source != null)
 		{
