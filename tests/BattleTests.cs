@@ -143,6 +143,25 @@ public class BattleTests : GameTest
     }
 
     [Fact]
+    public void AChainHealHopsAlongTheHurtAlliesHealingEach()
+    {
+        NewClan();
+        var clan = MainManager.Instance.playerDwarfs;
+        clan.Add(new Dwarf(clan[0]) { id = 99, Position = 2 });
+        var healer = clan[1];
+        healer.items["WeaponMainhand"] = null; healer.items["Shield"] = null; healer.items["WeaponOffhand"] = null;
+        healer.GiveItem(ItemHelpers.Instance.GetItem("Oakenrod", "normal"));
+        Train(50);
+        GoToWar(3, 5, orc => orc.stats[MainStat.Stamina] = 1000000);
+        Until(() => SceneLoaded("Battlefield"));
+        Until(() => Side(true).GetNumMembersAlive() == clan.Count);
+        var caster = Object.FindObjectsOfType<DwarfCombat>().First(c => c.isPlayer && c.dwarfStats.ultimate == "Chain Heal");
+        Until(() => Object.FindObjectsOfType<ChainHealBehaviour>().Length > 0, 120f, "no chain heal was cast");
+        Until(() => caster.combatStats.battleStats.supportHealUltimate > 0, 20f, "the chain heal healed nobody");
+        NoExceptions();
+    }
+
+    [Fact]
     public void ABoarSetOwnerStartsTheBattleWithOneBoarThatSummonsNoMore()
     {
         NewClan();
