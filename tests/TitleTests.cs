@@ -19,13 +19,9 @@ public class TitleTests : GameTest
         Until(() => SceneLoaded("PauseMenu"));
     }
 
-    [Fact]
-    public void GemsCollectedOnTheTitleAreGrantedWhenLeavingIt()
+    /// <summary>On the title: clicks the marching dwarves that carry gems until one drops its chest.</summary>
+    static IdleGemChest DropChest()
     {
-        Boot();
-        int before = SaveDataManager.Instance.globalData.gems;
-        // Clicks the marching dwarves that carry gems until one drops its chest, then the chest until
-        // it opens (a dwarf walking over it may take the click).
         IdleGemChest chest = null;
         Assert.True(Engine.RunUntil(() =>
         {
@@ -34,6 +30,16 @@ public class TitleTests : GameTest
             if (chest == null && dwarf != null) ClickAt(dwarf.transform.position);
             return chest != null;
         }, 900f, 0.05f), "no gem chest dropped");
+        return chest;
+    }
+
+    [Fact]
+    public void GemsCollectedOnTheTitleAreGrantedWhenLeavingIt()
+    {
+        Boot();
+        int before = SaveDataManager.Instance.globalData.gems;
+        // Then the chest is clicked until it opens (a dwarf walking over it may take the click).
+        var chest = DropChest();
         int gems = chest.gemAmount;
         var counter = Find<TitleScreenManager>().gemCounterText.gameObject;
         Until(() =>
@@ -184,6 +190,22 @@ public class TitleTests : GameTest
         Assert.Equal(1, SaveDataManager.Instance.GetGameData(1).level);
         Assert.False(Banner(1).resetClanButton.activeSelf);
         NoExceptions();
+    }
+
+    [Fact]
+    public void AfterARunTheTitleAloneIsLoadedAndAnswersClicksAndEscape()
+    {
+        NewClan();
+        OpenPause();
+        Find<PauseMenu>().ReturnToMainButton();
+        Until(() => Bootstrapped && !SceneLoaded("EventScene") && !SceneLoaded("PauseMenu"));
+        Assert.Equal(1, UnityEngine.SceneManagement.SceneManager.sceneCount);
+        Assert.NotNull(DropChest());
+        Input.Press(KeyCode.Escape);
+        Frames();
+        Input.Release(KeyCode.Escape);
+        Assert.NotNull(Find<QuitPopout>());
+        Assert.False(Engine.QuitRequested);
     }
 
     [Fact]

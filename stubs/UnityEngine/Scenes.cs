@@ -158,21 +158,20 @@ namespace UnityEngine.SceneManagement
             sceneUnloaded?.Invoke(new Scene(data));
         }
 
+        /// <summary>As in the engine, a single load makes the new scene active before it unloads the old ones.</summary>
         static void Load(int index, LoadSceneMode mode, AsyncOperation op)
         {
-            if (mode == LoadSceneMode.Single)
-            {
-                foreach (var s in s_Loaded.ToArray())
-                {
-                    foreach (var root in new Scene(s).GetRootGameObjects()) World.DestroyNow(root);
-                    s.loaded = false;
-                    s_Loaded.Remove(s);
-                    sceneUnloaded?.Invoke(new Scene(s));
-                }
-            }
+            var old = mode == LoadSceneMode.Single ? s_Loaded.ToArray() : new SceneData[0];
             var data = new SceneData { name = s_BuildScenes[index], buildIndex = index, loaded = true };
             s_Loaded.Add(data);
             if (mode == LoadSceneMode.Single || s_Active == null || !s_Active.loaded) s_Active = data;
+            foreach (var s in old)
+            {
+                foreach (var root in new Scene(s).GetRootGameObjects()) World.DestroyNow(root);
+                s.loaded = false;
+                s_Loaded.Remove(s);
+                sceneUnloaded?.Invoke(new Scene(s));
+            }
             Debug.Log($"[Engine] Scene loaded: {data.name} ({mode})");
             Engine.BuildScene(data);
             op.Complete();
