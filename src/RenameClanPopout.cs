@@ -42,6 +42,7 @@ public class RenameClanPopout : MonoBehaviour
 
     void OnEnable()
     {
+        clanNameNew = "";
         inputFieldRef.text = bannerSlot.GetClanName();
         StartCoroutine(DelayedFocus());
     }

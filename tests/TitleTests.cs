@@ -247,36 +247,37 @@ public class TitleTests : GameTest
         NoExceptions();
     }
 
-    /// <summary>Enters the name into the focused field, ends the edit with Return and confirms with Return.</summary>
-    static void TypeName(string name)
+    /// <summary>Opens a banner's rename popout, enters the name into the focused field and confirms with one Return.</summary>
+    static void Rename(int slot, string name)
     {
-        Banner(3).renamePopout.inputFieldRef.text = name;
-        foreach (var _ in new[] { 1, 2 })
-        {
-            Input.Press(KeyCode.Return);
-            Frames();
-            Input.Release(KeyCode.Return);
-        }
+        Click(Banner(slot).GetComponentInChildren<ButtonRenameClan>());
+        Frames(3);
+        Banner(slot).renamePopout.inputFieldRef.text = name;
+        Input.Press(KeyCode.Return);
+        Frames();
+        Input.Release(KeyCode.Return);
     }
 
     [Fact]
-    public void AClanIsRenamedFromItsBanner()
+    public void ClansAreRenamedFromTheirBannersEachUnderItsOwnName()
     {
         Boot();
         OpenClans();
-        string old = SaveDataManager.Instance.playerSettings.clanNames[2];
-        Click(Banner(3).GetComponentInChildren<ButtonRenameClan>());
-        Frames(3);
-        // A name under three letters is not taken: the popout stays open.
-        TypeName("Ab");
-        Assert.True(Banner(3).renamePopout.gameObject.activeSelf);
-        Assert.Equal(old, SaveDataManager.Instance.playerSettings.clanNames[2]);
-        Banner(3).renamePopout.NewNameCancel();
-        Click(Banner(3).GetComponentInChildren<ButtonRenameClan>());
-        Frames(3);
-        TypeName("Ironhold");
-        Assert.False(Banner(3).renamePopout.gameObject.activeSelf);
-        Assert.Equal("Ironhold", SaveDataManager.Instance.playerSettings.clanNames[2]);
+        var popout = Banner(2).renamePopout;
+        Rename(2, "Grimhammer Hold");
+        Assert.False(popout.gameObject.activeSelf);
+        Click(Find<ButtonNextClan>());
+        // A name under three letters is not taken, nor the last rename's: the popout stays open.
+        string old = SaveDataManager.Instance.playerSettings.clanNames[4];
+        Rename(5, "Ab");
+        Assert.True(popout.gameObject.activeSelf);
+        Assert.Equal(old, SaveDataManager.Instance.playerSettings.clanNames[4]);
+        popout.NewNameCancel();
+        Rename(5, "Stonewardens");
+        Assert.False(popout.gameObject.activeSelf);
+        Boot();
+        Assert.Equal("Grimhammer Hold", SaveDataManager.Instance.playerSettings.clanNames[1]);
+        Assert.Equal("Stonewardens", SaveDataManager.Instance.playerSettings.clanNames[4]);
         NoExceptions();
     }
 }

@@ -1,8 +1,8 @@
 // Stand-in for TextMesh Pro's TMP_InputField and TMP_Dropdown. The input field holds its text
 // (setting it fires onValueChanged); once activated (by ActivateInputField, by being selected, or by a
-// submit) it takes the frame's typed characters: Backspace deletes, Return submits (onSubmit, then
-// onEndEdit), Escape restores the text it had and ends the edit (onEndEdit). The dropdown holds its
-// value; a change fires onValueChanged.
+// submit) it takes the frame's typed characters while the event system updates it as the selected
+// object: Backspace deletes, Return submits (onSubmit, then onEndEdit), Escape restores the text it had
+// and ends the edit (onEndEdit). The dropdown holds its value; a change fires onValueChanged.
 using System;
 using UnityEngine;
 using UnityEngine.Events;
@@ -37,8 +37,6 @@ namespace TMPro
                 onValueChanged.Invoke(v);
             }
         }
-
-        bool IKeyboardFocus.HasKeyboardFocus => m_Focused;
 
         /// <summary>Starts editing at the next frame's late update.</summary>
         public void ActivateInputField()
@@ -80,18 +78,19 @@ namespace TMPro
 
         void LateUpdate()
         {
-            if (m_ActivateNextUpdate)
-            {
-                m_ActivateNextUpdate = false;
-                if (!m_Focused) { m_Focused = true; m_OriginalText = m_Text; }
-                return;
-            }
-            if (!m_Focused) return;
+            if (!m_ActivateNextUpdate) return;
+            m_ActivateNextUpdate = false;
+            if (!m_Focused) { m_Focused = true; m_OriginalText = m_Text; }
+        }
+
+        bool IKeyboardFocus.UpdateSelected()
+        {
+            if (!m_Focused) return false;
             if (Input.GetKeyDown(KeyCode.Escape))
             {
                 text = m_OriginalText;
                 DeactivateInputField();
-                return;
+                return true;
             }
             bool submit = Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter);
             foreach (char c in Input.inputString)
@@ -105,6 +104,7 @@ namespace TMPro
                 onSubmit.Invoke(m_Text);
                 DeactivateInputField();
             }
+            return true;
         }
     }
 

@@ -1,16 +1,17 @@
 // Stand-in for UnityEngine.EventSystems.EventSystem: the current event system (the most recently
 // enabled one), the selected object with its select/deselect events, raycasts against the UI, and the
-// work of the standalone input module: once a frame the current event system turns the mouse or
-// touches into enter/exit, down/up/click, drag/drop events, and, while sendNavigationEvents is on,
-// the arrow keys into navigation between Selectables and Return into a submit event.
+// work of the standalone input module: in its Update the current event system lets the selected
+// object take the frame's keys (an input field being edited), turns the mouse or touches into
+// enter/exit, down/up/click, drag/drop events, and, while sendNavigationEvents is on and the keys were
+// not taken, the arrow keys into navigation between Selectables and Return into a submit event.
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using UnityEngine.UI;
 
 namespace UnityEngine.EventSystems
 {
-    /// <summary>A component that takes the keyboard while it has focus (an input field being edited).</summary>
-    internal interface IKeyboardFocus { bool HasKeyboardFocus { get; } }
+    /// <summary>A component that takes the keyboard while it has focus (an input field being edited): true when it took the frame's keys.</summary>
+    internal interface IKeyboardFocus { bool UpdateSelected(); }
 
     public class EventSystem : UIBehaviour
     {
@@ -29,7 +30,6 @@ namespace UnityEngine.EventSystems
         [ModuleInitializer]
         internal static void Register()
         {
-            Engine.OnFrame(() => current?.Process());
             Engine.OnReset(() => s_Systems.Clear());
         }
 
@@ -74,12 +74,15 @@ namespace UnityEngine.EventSystems
         }
 
         // ---- the input module's work ----
-        void Process()
+        void Update()
         {
-            if (!isActiveAndEnabled) return;
+            if (current != this) return;
+            bool used = false;
+            if (m_CurrentSelected != null)
+                foreach (var k in m_CurrentSelected.GetComponents<IKeyboardFocus>()) used |= k.UpdateSelected();
             if (Input.touchCount > 0) ProcessTouches();
             else ProcessMouse();
-            if (sendNavigationEvents) ProcessNavigation();
+            if (sendNavigationEvents && !used) ProcessNavigation();
         }
 
         PointerEventData GetPointer(int id, out bool created)
@@ -217,7 +220,6 @@ namespace UnityEngine.EventSystems
         void ProcessNavigation()
         {
             if (m_CurrentSelected == null) return;
-            foreach (var k in m_CurrentSelected.GetComponents<IKeyboardFocus>()) if (k.HasKeyboardFocus) return;
             if (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter))
                 ExecuteEvents.Execute(m_CurrentSelected, new BaseEventData(this), ExecuteEvents.submitHandler);
             Vector3 dir = Input.GetKeyDown(KeyCode.LeftArrow) ? Vector3.left : Input.GetKeyDown(KeyCode.RightArrow) ? Vector3.right
