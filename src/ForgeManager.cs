@@ -168,9 +168,8 @@ public class ForgeManager : MonoBehaviour
     {
       forgeModeText.text = _localizedStrings["reforge"];
       forgeMode = ForgeMode.reforge;
-      // Preview only: the argument keeps unlock saving and crafting quest tracking from firing,
-      // and only "Same" or recipe results are returned, so no random item is shown in advance. The
-      // Forging quest is still tracked on each preview.
+      // Preview only: the argument keeps unlock saving and forging and crafting quest tracking from
+      // firing, and only "Same" or recipe results are returned, so no random item is shown in advance.
       Item reforgeOutput = GetReforgeItem(true);
       if (reforgeOutput != null)
       {
@@ -719,7 +718,10 @@ public class ForgeManager : MonoBehaviour
       outputRarity = lowRarity;
     }
 
-    QuestManager.Instance.TrackQuest(Quest.QuestType.Forging, outputRarity, 1);
+    if (!checkOnlyForgeRecipes)
+    {
+      QuestManager.Instance.TrackQuest(Quest.QuestType.Forging, outputRarity, 1);
+    }
     // Forge recipes win over class combinations and random output; a recipe matches when its
     // ingredient titles all appear among the three slot titles. The list is rebuilt for each
     // recipe.

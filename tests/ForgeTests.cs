@@ -97,15 +97,25 @@ public class ForgeTests : GameTest
     public void ReforgingWithoutARecipeNeedsThreeItemsAndGivesARandomOneOfTheirKind()
     {
         var items = OpenForge(0, "Steel Helmet", "Copper Helmet", "Steel Helmet");
+        // Daily quests to forge items of either rarity the forge may give.
+        var quests = QuestManager.Instance.currentQuests;
+        quests[0] = new Quest(Quest.QuestType.Forging, "QUEST_INFO_FORGING") { targetQuantity = 5, targetName = "normal" };
+        quests[1] = new Quest(Quest.QuestType.Forging, "QUEST_INFO_FORGING") { targetQuantity = 5, targetName = "good" };
         PlaceAsIngredient(items[0]);
         PlaceAsIngredient(items[1]);
         Click(Forge.hammerButton);
         Assert.Equal("FORGE_NOT_ENOUGH_INGREDIENTS", InfoMessageManager.Instance.LastMessageKey);
         Assert.Equal(3, MainManager.Instance.playerItems.Count);
 
+        // Placing the third ingredient, taking it out (a right click) and putting it back forges nothing.
         PlaceAsIngredient(items[2]);
+        Click(Forge.ingredientItem3.GetComponentInParent<TargetAreaUIItemForge>(), UnityEngine.EventSystems.PointerEventData.InputButton.Right);
+        Assert.Null(Forge.ingredientItem3.item);
+        PlaceAsIngredient(items[2]);
+        Assert.Equal(0, quests[0].currentQuantity + quests[1].currentQuantity);
         Click(Forge.hammerButton);
         Until(() => Forge.forgePanel.activeSelf, what: "the hammer animation did not end");
+        Assert.Equal(1, quests[0].currentQuantity + quests[1].currentQuantity);
 
         var made = Assert.Single(MainManager.Instance.playerItems);
         Assert.Same(made, Forge.anvilItem.item);
