@@ -350,6 +350,7 @@ public class SettingsWindow : MonoBehaviour
     public void ChangeEnablePlaylistMode()
     {
         SaveDataManager.Instance.EnablePlaylistModeOnOff();
+        SoundManager.Instance.SetPlaylistMode(SaveDataManager.Instance.playerSettings.enablePlaylistMode == "on");
         enablePlaylistModeText.text = LocalizationManager.Instance.GetLocalizedString("Main Menu", SaveDataManager.Instance.playerSettings.enablePlaylistMode);
     }
 

@@ -46,6 +46,11 @@ public class SettingsTests : GameTest
         window.volumeMusicSlider.value = 0.8f;
         window.volumeSoundSlider.value = 0.001f;
         ClickRows("MUTE_IN_BACKGROUND", "PLAYLIST_MODE", "MENU_SOUNDS", "BURP_SOUNDS");
+        // Playlist mode takes effect at once: the theme stops looping, and loops again when it is switched off.
+        Assert.False(SoundManager.Instance.musicAudio.loop);
+        ClickRows("PLAYLIST_MODE");
+        Assert.True(SoundManager.Instance.musicAudio.loop);
+        ClickRows("PLAYLIST_MODE");
         Assert.Equal(("80", Text("Main Menu", "off")), (window.musicValue.text, window.soundValue.text));
         Assert.Equal(0.8f, SoundManager.Instance.musicVolume);
         window.SavePlayerSettings();
