@@ -14,7 +14,10 @@ public static partial class Scenes
         var runes = Make<BattleruneManager>("BattleruneManager", canvas);
         BattleruneUI Rune(string name)
         {
-            var ui = Make<BattleruneUI>(name, runes);
+            // Its nine indicators (rune1…rune9) are its own active children, each an Image lit per charge.
+            var marks = Enumerable.Range(1, 9).Select(i => Engine.AddTo<BattleruneIndicator>(Make<UnityEngine.UI.Image>("rune" + i).gameObject)).ToArray();
+            var ui = Make<BattleruneUI>(name, runes, marks.Select((m, i) => (object)("rune" + (i + 1), (object)m)).ToArray());
+            foreach (var m in marks) m.transform.SetParent(ui.transform, false);
             Make<IconActivateBattlerune>("IconActivateBattlerune", ui, ("battleruneName", (object)name));
             return ui;
         }

@@ -177,7 +177,7 @@ public class BattleTests : GameTest
     }
 
     [Fact]
-    public void TheInfernoRuneShowsForItsThreeUltimatesAndTogglesItsAutoCast()
+    public void TheInfernoRuneShowsForItsThreeUltimatesTogglesItsAutoCastAndLightsAnIndicatorPerCharge()
     {
         NewClan();
         var clan = MainManager.Instance.playerDwarfs;
@@ -198,6 +198,17 @@ public class BattleTests : GameTest
         Assert.True(SaveDataManager.Instance.playerSettings.battleRuneInfernoAuto);
         Click(icon);
         Assert.False(SaveDataManager.Instance.playerSettings.battleRuneInfernoAuto);
+        // Auto-cast is off, so the charges stay; each one lights the next indicator of its ultimate.
+        var runes = (System.Collections.Generic.Dictionary<string, BattleruneManager.BattleruneContainer>)typeof(BattleruneManager)
+            .GetField("_battlerunes", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Find<BattleruneManager>());
+        var charges = runes["Inferno"].count;
+        Until(() => charges.Values.Sum() >= 3, 120f, "the Inferno rune took fewer than three charges");
+        var indicators = new[] { inferno.rune1, inferno.rune2, inferno.rune3, inferno.rune4, inferno.rune5, inferno.rune6, inferno.rune7, inferno.rune8, inferno.rune9 };
+        Assert.All(indicators, r => Assert.True(r.gameObject.activeInHierarchy && r.transform.parent == inferno.transform));
+        bool Lit(BattleruneIndicator r) => r.GetComponent<UnityEngine.UI.Image>().material != r.runeNormalMaterialBase && r.GetComponent<UnityEngine.UI.Image>().color != Color.grey;
+        // Slots 1-3 are Phoenix, 4-6 Eruption, 7-9 Pyromaniac, each lit from its first slot up to its charge count.
+        var expected = new[] { "Phoenix", "Eruption", "Pyromaniac" }.SelectMany(u => Enumerable.Range(1, 3).Select(n => n <= charges[u])).ToArray();
+        Assert.Equal(expected, indicators.Select(Lit).ToArray());
         NoExceptions();
     }
 
