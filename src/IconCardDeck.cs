@@ -49,14 +49,9 @@ public class IconCardDeck : IconButton
 
     public override void SymbolClicked()
     {
-        // During the tutorial, the click is ignored unless the tutorial allows navigating to this
-        // hall.
-        if (MainManager.Instance.IsTutorial() && !TutorialManagerEventScene.Instance.CanNavigate(navigationOption, true))
-        {
-            return;
-        }
-
-        uiManagerEventScene.CardDeckClicked(navigationOption);
+        // The tab acts as its deck's navigation symbol: the symbol asks the panel (the tutorial
+        // decides during the tutorial) and changes the navigation, and the hub then shows the deck.
+        uiManagerEventScene.navigationPanel.GetNavigationSymbol(navigationOption)?.TryChangeNavigation();
     }
 
     /// <summary>

@@ -130,6 +130,21 @@ public class HubTests : GameTest
     }
 
     [Fact]
+    public void EachCardDeckTabShowsItsDeck()
+    {
+        var ui = NewClan();
+        foreach (var (option, deck) in new[] { (NavigationOption.BattleCards, ui.cardDeckBattles), (NavigationOption.RecruitCards, ui.cardDeckRecruits), (NavigationOption.ItemCards, ui.cardDeckItems) })
+        {
+            Click(UnityEngine.Object.FindObjectsOfType<IconCardDeck>().Single(t => t.navigationOption == option));
+            Dealt(ui);
+            Assert.Equal(option, SceneControlManager.Instance.GetCurrentNavigation());
+            Assert.True(deck.IsActiveDeck());
+            Assert.Single(new[] { ui.cardDeckBattles, ui.cardDeckItems, ui.cardDeckRecruits }, d => d.IsActiveDeck());
+        }
+        NoExceptions();
+    }
+
+    [Fact]
     public void BuyingAnItemCardPaysItsCost()
     {
         var ui = NewClan();
