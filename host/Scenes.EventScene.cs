@@ -79,8 +79,7 @@ public static partial class Scenes
         ui.shopPopout = shop.gameObject;
         ui.rerollButton = reroll;
         Make<IconGemHeadline>("IconGemHeadline", canvas, ("obtainableItemsPopout", (object)obtainable));
-        ui.navigationPanel = Make<NavigationPanel>("NavigationPanel", canvas, ("symbolPrefab", (object)UiPrefab<UISymbolNavigation>("NavigationSymbol", typeof(Image))),
-            ("rerollButton", (object)reroll));
+        ui.navigationPanel = Navigation(canvas, reroll);
         ui.iconBookmark = Make<IconBookmark>("IconBookmark", canvas, ("navigationPanel", (object)ui.navigationPanel), ("_rerollButton", (object)reroll));
         var cardIcons = new IconCardDeck[3];
         foreach (var (i, option) in new[] { (0, NavigationOption.BattleCards), (1, NavigationOption.ItemCards), (2, NavigationOption.RecruitCards) })
@@ -89,6 +88,22 @@ public static partial class Scenes
             ("iconBattleCards", (object)cardIcons[0]), ("iconItemCards", (object)cardIcons[1]), ("iconRecruitCards", (object)cardIcons[2]));
         var map = Popout<MapFunctions>("Map", canvas);
         Make<MapContainer>("MapContainer", canvas, ("mapObject", (object)map.gameObject));
+    }
+
+    /// <summary>
+    /// The navigation panel of the hub or of a hall, its symbols made from the one symbol prefab, with
+    /// its tooltip (shown on a hovered symbol). Only the hub's has the reroll button; a hall's has none,
+    /// so its CanNavigate asks the forge or lets go.
+    /// </summary>
+    internal static NavigationPanel Navigation(Canvas canvas, RerollButton reroll = null)
+    {
+        var panel = Make<NavigationPanel>("NavigationPanel", canvas, ("symbolPrefab", (object)UiPrefab<UISymbolNavigation>("NavigationSymbol", typeof(Image))),
+            ("tooltip", (object)Make<TooltipInfoNavigation>("TooltipInfoNavigation", canvas)));
+        // It runs along the bottom edge, over none of the scene's other content.
+        panel.transform.localPosition = new Vector3(0f, -500f, 0f);
+        Drop(panel.rerollButton);
+        panel.rerollButton = reroll;
+        return panel;
     }
 
     /// <summary>A recruit card's figure: an image per body part and item slot (matched by name) and the cost tag.</summary>

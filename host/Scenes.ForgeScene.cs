@@ -1,7 +1,7 @@
 // ForgeScene (an overlay on the EventScene): the forge manager with its anvil and three ingredient
 // slots, the hammer, the upgrade panel with its three modifier cards, the mythril panel, the
-// inventory grid, the carried item ("SelectedItem"), the recipe and help popouts, and the popout
-// that confirms disassembling a locked item.
+// inventory grid, the carried item ("SelectedItem"), the recipe and help popouts, the popout
+// that confirms disassembling a locked item, and the navigation panel.
 using UnityEngine;
 using UnityEngine.UI;
 using Platforms.Ui;
@@ -79,5 +79,6 @@ public static partial class Scenes
             ("uIInventoryStorage", (object)inventory), ("hammerButton", (object)hammer), ("mythrilIconForge1", (object)icons[0]),
             ("mythrilIconForge2", (object)icons[1]), ("mythrilIconForge3", (object)icons[2]), ("upgradeInfoPanel", (object)upgradeInfo),
             ("confirmDisassemblePopout", (object)confirm.gameObject));
+        Navigation(canvas);
     }
 }

@@ -1,5 +1,6 @@
-// FormationScene: the four active formations to choose from, the bonus formations and the class
-// indicators of the clan.
+// FormationScene: the four active formations to choose from, the bonus formations, the class
+// indicators of the clan, the close icon and the navigation panel (empty here: the hall is left
+// through the close icon).
 using UnityEngine;
 
 public static partial class Scenes
@@ -17,5 +18,6 @@ public static partial class Scenes
         Make<ClassIndicatorGroup>("ClassIndicatorGroup", canvas, ("classIndicatorPrefab", (object)UiPrefab<ClassIndicatorScript>("ClassIndicator")));
         Make<ButtonsFormation>("ButtonsFormation", canvas);
         Make<IconGemClose>("IconGemClose", canvas);
+        Navigation(canvas);
     }
 }

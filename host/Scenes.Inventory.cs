@@ -1,6 +1,7 @@
 // Inventory (overlay on EventScene): the inventory grid, the clan's dwarf slots, the held item and
-// dwarf, the details popout with its tabs and rename box, the confirmation popout, the tooltips and
-// the sell/disassemble/lock buttons. The dwarf panel parts are shared with the TavernScene.
+// dwarf, the details popout with its tabs and rename box, the confirmation popout, the tooltips,
+// the sell/disassemble/lock buttons and the navigation panel. The dwarf panel parts are shared with
+// the TavernScene.
 using UnityEngine;
 
 public static partial class Scenes
@@ -17,6 +18,7 @@ public static partial class Scenes
         Make<RewiredConsts.Inventory.LockButton>("LockButton", canvas);
         Make<InventoryManager>("InventoryManager", null, ("sellButton", (object)sell), ("confirmPopout", (object)parts.confirm));
         Make<UIEffectManager>("UIEffectManager", canvas, ("effectCanvas", (object)canvas));
+        Navigation(canvas);
     }
 
     /// <summary>What a scene with dwarf slots holds: the tooltips, the held item and dwarf, the details popout and the confirmation popout.</summary>

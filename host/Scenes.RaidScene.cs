@@ -1,5 +1,5 @@
-// RaidScene: the boss card with one boss (its BossInfo) per raid in raid order, and the
-// button that takes the raid level back one step.
+// RaidScene: the boss card with one boss (its BossInfo) per raid in raid order, the
+// button that takes the raid level back one step, and the navigation panel.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -18,5 +18,6 @@ public static partial class Scenes
             bosses.Add(Make<BossInfo>("Boss" + (i + 1), panelObject, ("raidTitle", (object)(RaidTitle)(i + 1)), ("bossBiome", (object)biomes[i])).gameObject);
         var panel = Engine.AddTo<BossPanel>(panelObject.gameObject, ("bosses", (object)bosses));
         Make<IconResetRaid>("IconResetRaid", canvas, ("bossPanel", (object)panel), ("buttonObject", (object)panel.buttonObject), ("victoryObject", (object)panel.victoryObject));
+        Navigation(canvas);
     }
 }

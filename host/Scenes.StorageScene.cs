@@ -1,5 +1,5 @@
 // StorageScene (overlay on EventScene): the inventory grid and the paged storage grid, the held
-// item, the item tooltip, and the sell, disassemble, sort and combine buttons.
+// item, the item tooltip, the sell, disassemble, sort and combine buttons, and the navigation panel.
 using UnityEngine;
 
 public static partial class Scenes
@@ -22,5 +22,6 @@ public static partial class Scenes
         Make<IconCombineStorage>("IconCombineStorage", canvas);
         Make<StorageManager>("StorageManager", null, ("sellButton", (object)sell));
         Make<UIEffectManager>("UIEffectManager", canvas, ("effectCanvas", (object)canvas));
+        Navigation(canvas);
     }
 }

@@ -1,6 +1,6 @@
 // TavernScene (overlay on EventScene): the clan's dwarf slots and the tavern reserve's, with the
 // dwarf panel parts of the Inventory (held dwarf, details, confirmation, tooltips), the beer and
-// retire buttons and the beer counter.
+// retire buttons, the beer counter and the navigation panel.
 using UnityEngine;
 
 public static partial class Scenes
@@ -17,5 +17,6 @@ public static partial class Scenes
         Make<BeerExpDisplay>("BeerExpDisplay", canvas, ("infoTooltip", (object)parts.info));
         Make<TavernManager>("TavernManager", null, ("sellButton", (object)retire), ("beerButton1", (object)beer1), ("beerButton10", (object)beer10),
             ("confirmPopout", (object)parts.confirm));
+        Navigation(canvas);
     }
 }

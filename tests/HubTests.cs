@@ -129,6 +129,21 @@ public class HubTests : GameTest
         NoExceptions();
     }
 
+    /// <summary>A key pressed for one frame and released, as a player taps it.</summary>
+    static void Tap(KeyCode key)
+    {
+        Input.Press(key);
+        Frames();
+        Input.Release(key);
+    }
+
+    /// <summary>After a key or a click: the scene that was open is gone and the new one is loaded.</summary>
+    static void Moved(string from, string to)
+    {
+        Until(() => !SceneLoaded(from) && SceneLoaded(to), what: $"{from} did not give way to {to}");
+        Frames(2);
+    }
+
     [Fact]
     public void EachCardDeckTabShowsItsDeck()
     {
@@ -141,6 +156,38 @@ public class HubTests : GameTest
             Assert.True(deck.IsActiveDeck());
             Assert.Single(new[] { ui.cardDeckBattles, ui.cardDeckItems, ui.cardDeckRecruits }, d => d.IsActiveDeck());
         }
+        NoExceptions();
+    }
+
+    [Fact]
+    public void InsideAHallTheHotkeysKeypadAndArrowsReachTheOtherHallsAndDecksButNotALockedHall()
+    {
+        // Raid, forge and storage are unlocked by battles won; the tavern is still locked.
+        var ui = NewClan(() => SaveDataManager.Instance.globalData.unlockedHalls.AddRange(new[] { "raid", "forge", "storage" }));
+        Tap(KeyCode.Alpha7);
+        Until(() => SceneLoaded("Inventory"));
+        Frames(2);
+        Tap(KeyCode.Alpha5);
+        Tap(KeyCode.Keypad5);
+        Frames(10);
+        Assert.False(SceneLoaded("TavernScene"));
+        Assert.Equal(NavigationOption.Inventory, SceneControlManager.Instance.GetCurrentNavigation());
+
+        Tap(KeyCode.LeftArrow);
+        Moved("Inventory", "ForgeScene");
+        Tap(KeyCode.Keypad6);
+        Moved("ForgeScene", "StorageScene");
+        // The tavern is unlocked at 40 battles won; the halls opened from now on offer it.
+        SaveDataManager.Instance.globalData.unlockedHalls.Add("tavern");
+        Tap(KeyCode.Alpha4);
+        Moved("StorageScene", "RaidScene");
+        Tap(KeyCode.Alpha5);
+        Moved("RaidScene", "TavernScene");
+        Tap(KeyCode.Keypad8);
+        Moved("TavernScene", "EventScene");
+        Dealt(ui);
+        Assert.Equal(NavigationOption.ItemCards, SceneControlManager.Instance.GetCurrentNavigation());
+        Assert.True(ui.cardDeckItems.IsActiveDeck());
         NoExceptions();
     }
 
