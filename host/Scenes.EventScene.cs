@@ -1,8 +1,8 @@
 // EventScene, the hub: the three card decks (battles, items, recruits; three cards each) with their
 // reroll, lock, gem, shop-tier, shop, artifact-sale, veteran-reroll and bookmark icons; the shop
 // popout (tier and retreat charges), the advanced shop, the black market and the obtainable-items
-// popout; the navigation panel, the halls map and the tooltips. Other areas add their parts as
-// BuildEventScene_<Part>.
+// popout; the navigation panel, the halls map (the halls build theirs with the same helpers) and the
+// tooltips. Other areas add their parts as BuildEventScene_<Part>.
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -86,8 +86,7 @@ public static partial class Scenes
             cardIcons[i] = Make<IconCardDeck>("IconCardDeck" + option, canvas, ("navigationOption", (object)option), ("uiManagerEventScene", (object)ui));
         Make<TutorialManagerEventScene>("TutorialManager", canvas, ("itemUpgradeButton", (object)upgrade), ("rerollButton", (object)reroll), ("navigationPanel", (object)ui.navigationPanel),
             ("iconBattleCards", (object)cardIcons[0]), ("iconItemCards", (object)cardIcons[1]), ("iconRecruitCards", (object)cardIcons[2]));
-        var map = Popout<MapFunctions>("Map", canvas);
-        Make<MapContainer>("MapContainer", canvas, ("mapObject", (object)map.gameObject));
+        Map(canvas);
     }
 
     /// <summary>
@@ -104,6 +103,13 @@ public static partial class Scenes
         Drop(panel.rerollButton);
         panel.rerollButton = reroll;
         return panel;
+    }
+
+    /// <summary>The halls map of the hub or of a hall, hidden until its container opens it on the halls key.</summary>
+    internal static void Map(Canvas canvas)
+    {
+        var map = Popout<MapFunctions>("Map", canvas);
+        Make<MapContainer>("MapContainer", canvas, ("mapObject", (object)map.gameObject));
     }
 
     /// <summary>A recruit card's figure: an image per body part and item slot (matched by name) and the cost tag.</summary>

@@ -1,7 +1,7 @@
 // ForgeScene (an overlay on the EventScene): the forge manager with its anvil and three ingredient
 // slots, the hammer, the upgrade panel with its three modifier cards, the mythril panel, the
 // inventory grid, the carried item ("SelectedItem"), the recipe and help popouts, the popout
-// that confirms disassembling a locked item, and the navigation panel.
+// that confirms disassembling a locked item, the navigation panel and the halls map.
 using UnityEngine;
 using UnityEngine.UI;
 using Platforms.Ui;
@@ -80,5 +80,6 @@ public static partial class Scenes
             ("mythrilIconForge2", (object)icons[1]), ("mythrilIconForge3", (object)icons[2]), ("upgradeInfoPanel", (object)upgradeInfo),
             ("confirmDisassemblePopout", (object)confirm.gameObject));
         Navigation(canvas);
+        Map(canvas);
     }
 }

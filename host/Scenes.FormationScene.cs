@@ -1,6 +1,6 @@
 // FormationScene: the four active formations to choose from, the bonus formations, the class
-// indicators of the clan, the close icon and the navigation panel (empty here: the hall is left
-// through the close icon).
+// indicators of the clan, the close icon, the navigation panel (empty here: the hall is left
+// through the close icon) and the halls map.
 using UnityEngine;
 
 public static partial class Scenes
@@ -19,5 +19,6 @@ public static partial class Scenes
         Make<ButtonsFormation>("ButtonsFormation", canvas);
         Make<IconGemClose>("IconGemClose", canvas);
         Navigation(canvas);
+        Map(canvas);
     }
 }

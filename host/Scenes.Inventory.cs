@@ -1,7 +1,7 @@
 // Inventory (overlay on EventScene): the inventory grid, the clan's dwarf slots, the held item and
 // dwarf, the details popout with its tabs and rename box, the confirmation popout, the tooltips,
-// the sell/disassemble/lock buttons and the navigation panel. The dwarf panel parts are shared with
-// the TavernScene.
+// the sell/disassemble/lock buttons, the navigation panel and the halls map. The dwarf panel parts
+// are shared with the TavernScene.
 using UnityEngine;
 
 public static partial class Scenes
@@ -19,6 +19,7 @@ public static partial class Scenes
         Make<InventoryManager>("InventoryManager", null, ("sellButton", (object)sell), ("confirmPopout", (object)parts.confirm));
         Make<UIEffectManager>("UIEffectManager", canvas, ("effectCanvas", (object)canvas));
         Navigation(canvas);
+        Map(canvas);
     }
 
     /// <summary>What a scene with dwarf slots holds: the tooltips, the held item and dwarf, the details popout and the confirmation popout.</summary>

@@ -1,6 +1,7 @@
 // RuneCircleScene: the rune circle (eight arms, 24 rune slots with their upgrade buttons, six
 // advanced classes), the rune selection panel, the rune inventory, the loadout window with its
-// popouts, the summary, buy and reset popouts, and the scene's icon buttons.
+// popouts, the summary, buy and reset popouts, the scene's icon buttons, and the halls map (its key
+// is ignored while the title is loaded under the clan selection).
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -97,6 +98,7 @@ public static partial class Scenes
         Make<Button>("ConfirmReset", resetPopout).onClick.AddListener(circle.ResetAll);
         Make<RewiredConsts.RuneCircleScene.ButtonDowngrade>("ButtonDowngrade", canvas);
         Make<RuneInventoryButton>("RuneInventoryButton", canvas, ("runePanel", (object)inventoryPanel.gameObject));
+        Map(canvas);
     }
 
     /// <summary>The up/downgrade icon the button reads as its first child.</summary>

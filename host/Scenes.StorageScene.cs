@@ -1,5 +1,6 @@
 // StorageScene (overlay on EventScene): the inventory grid and the paged storage grid, the held
-// item, the item tooltip, the sell, disassemble, sort and combine buttons, and the navigation panel.
+// item, the item tooltip, the sell, disassemble, sort and combine buttons, the navigation panel and
+// the halls map.
 using UnityEngine;
 
 public static partial class Scenes
@@ -23,5 +24,6 @@ public static partial class Scenes
         Make<StorageManager>("StorageManager", null, ("sellButton", (object)sell));
         Make<UIEffectManager>("UIEffectManager", canvas, ("effectCanvas", (object)canvas));
         Navigation(canvas);
+        Map(canvas);
     }
 }

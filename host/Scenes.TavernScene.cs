@@ -1,6 +1,6 @@
 // TavernScene (overlay on EventScene): the clan's dwarf slots and the tavern reserve's, with the
 // dwarf panel parts of the Inventory (held dwarf, details, confirmation, tooltips), the beer and
-// retire buttons, the beer counter and the navigation panel.
+// retire buttons, the beer counter, the navigation panel and the halls map.
 using UnityEngine;
 
 public static partial class Scenes
@@ -18,5 +18,6 @@ public static partial class Scenes
         Make<TavernManager>("TavernManager", null, ("sellButton", (object)retire), ("beerButton1", (object)beer1), ("beerButton10", (object)beer10),
             ("confirmPopout", (object)parts.confirm));
         Navigation(canvas);
+        Map(canvas);
     }
 }

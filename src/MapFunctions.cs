@@ -93,10 +93,11 @@ public class MapFunctions : MonoBehaviour
 
     public void ButtonTavern()
     {
-        // Does nothing when already in the target hall or while it is locked; the same pattern is
-        // used by the other hall buttons.
+        // Does nothing when already in the target hall or while it is locked; otherwise the hall is
+        // opened as the navigation opens it, so its close and keys work. The same pattern is used by
+        // the other hall buttons.
         if (_currentBuildIndex == SceneControlManager.TAVERN_ID || !unlockedHalls["tavern"]) return;
-        SceneControlManager.Instance.UnloadAndLoadScene(_currentBuildIndex, SceneControlManager.TAVERN_ID);
+        SceneControlManager.Instance.NavigateScene(NavigationOption.Tavern);
         // The map hides itself once the scene switch has been asked for.
         gameObject.SetActive(false);
     }
@@ -111,14 +112,14 @@ public class MapFunctions : MonoBehaviour
     public void ButtonSkills()
     {
         if (_currentBuildIndex == SceneControlManager.RUNECIRCLE_ID || !unlockedHalls["skills"]) return;
-        SceneControlManager.Instance.UnloadAndLoadScene(_currentBuildIndex, SceneControlManager.RUNECIRCLE_ID);
+        SceneControlManager.Instance.NavigateScene(NavigationOption.Runes);
         gameObject.SetActive(false);
     }
 
     public void ButtonFormation()
     {
         if (_currentBuildIndex == SceneControlManager.FORMATION_ID || !unlockedHalls["formation"]) return;
-        SceneControlManager.Instance.UnloadAndLoadScene(_currentBuildIndex, SceneControlManager.FORMATION_ID);
+        SceneControlManager.Instance.NavigateScene(NavigationOption.Formation);
         gameObject.SetActive(false);
     }
 
@@ -126,21 +127,21 @@ public class MapFunctions : MonoBehaviour
     {
         // Inventory has no unlock check and is always reachable.
         if (_currentBuildIndex == SceneControlManager.INVENTORY_ID) return;
-        SceneControlManager.Instance.UnloadAndLoadScene(_currentBuildIndex, SceneControlManager.INVENTORY_ID);
+        SceneControlManager.Instance.NavigateScene(NavigationOption.Inventory);
         gameObject.SetActive(false);
     }
 
     public void ButtonForge()
     {
         if (_currentBuildIndex == SceneControlManager.FORGE_ID || !unlockedHalls["forge"]) return;
-        SceneControlManager.Instance.UnloadAndLoadScene(_currentBuildIndex, SceneControlManager.FORGE_ID);
+        SceneControlManager.Instance.NavigateScene(NavigationOption.Forge);
         gameObject.SetActive(false);
     }
 
     public void ButtonStorage()
     {
         if (_currentBuildIndex == SceneControlManager.STORAGE_ID || !unlockedHalls["storage"]) return;
-        SceneControlManager.Instance.UnloadAndLoadScene(_currentBuildIndex, SceneControlManager.STORAGE_ID);
+        SceneControlManager.Instance.NavigateScene(NavigationOption.Storage);
         gameObject.SetActive(false);
     }
 

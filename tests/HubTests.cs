@@ -192,6 +192,35 @@ public class HubTests : GameTest
     }
 
     [Fact]
+    public void TheMapOpensAnUnlockedHallFromTheHubAndFromAHallThatEscClosesButNotALockedOne()
+    {
+        // The formation hall is unlocked by battles won; the tavern is still locked.
+        NewClan(() => SaveDataManager.Instance.globalData.unlockedHalls.Add("formation"));
+        foreach (var from in new[] { "EventScene", "Inventory" })
+        {
+            Tap(KeyCode.M);
+            var map = UnityEngine.Object.FindObjectsOfType<MapFunctions>().Single();
+            Assert.Equal(from, map.gameObject.scene.name);
+            Frames(30);
+            map.ButtonTavern();
+            Frames(10);
+            Assert.False(SceneLoaded("TavernScene"));
+            Assert.True(map.gameObject.activeSelf);
+
+            map.ButtonFormation();
+            Until(() => SceneLoaded("FormationScene"));
+            Frames(2);
+            Assert.False(map != null && map.gameObject.activeSelf);
+            Assert.Equal(NavigationOption.Formation, SceneControlManager.Instance.GetCurrentNavigation());
+            Assert.True(SceneLoaded("EventScene") && !SceneLoaded("Inventory"));
+            Tap(KeyCode.Escape);
+            Moved("FormationScene", "Inventory");
+            Assert.Equal(NavigationOption.Inventory, SceneControlManager.Instance.GetCurrentNavigation());
+        }
+        NoExceptions();
+    }
+
+    [Fact]
     public void BuyingAnItemCardPaysItsCost()
     {
         var ui = NewClan();
