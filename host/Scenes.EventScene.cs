@@ -1,8 +1,8 @@
 // EventScene, the hub: the three card decks (battles, items, recruits; three cards each) with their
 // reroll, lock, gem, shop-tier, shop, artifact-sale, veteran-reroll and bookmark icons; the shop
 // popout (tier and retreat charges), the advanced shop, the black market and the obtainable-items
-// popout; the navigation panel, the halls map and the tooltips. Other areas add their parts as
-// BuildEventScene_<Part>.
+// popout; the navigation panel, the halls map (the halls build theirs with the same helpers) and the
+// tooltips. Other areas add their parts as BuildEventScene_<Part>.
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -79,14 +79,35 @@ public static partial class Scenes
         ui.shopPopout = shop.gameObject;
         ui.rerollButton = reroll;
         Make<IconGemHeadline>("IconGemHeadline", canvas, ("obtainableItemsPopout", (object)obtainable));
-        ui.navigationPanel = Make<NavigationPanel>("NavigationPanel", canvas, ("symbolPrefab", (object)UiPrefab<UISymbolNavigation>("NavigationSymbol", typeof(Image))),
-            ("rerollButton", (object)reroll));
+        ui.navigationPanel = Navigation(canvas, reroll);
         ui.iconBookmark = Make<IconBookmark>("IconBookmark", canvas, ("navigationPanel", (object)ui.navigationPanel), ("_rerollButton", (object)reroll));
         var cardIcons = new IconCardDeck[3];
         foreach (var (i, option) in new[] { (0, NavigationOption.BattleCards), (1, NavigationOption.ItemCards), (2, NavigationOption.RecruitCards) })
             cardIcons[i] = Make<IconCardDeck>("IconCardDeck" + option, canvas, ("navigationOption", (object)option), ("uiManagerEventScene", (object)ui));
         Make<TutorialManagerEventScene>("TutorialManager", canvas, ("itemUpgradeButton", (object)upgrade), ("rerollButton", (object)reroll), ("navigationPanel", (object)ui.navigationPanel),
             ("iconBattleCards", (object)cardIcons[0]), ("iconItemCards", (object)cardIcons[1]), ("iconRecruitCards", (object)cardIcons[2]));
+        Map(canvas);
+    }
+
+    /// <summary>
+    /// The navigation panel of the hub or of a hall, its symbols made from the one symbol prefab, with
+    /// its tooltip (shown on a hovered symbol). Only the hub's has the reroll button; a hall's has none,
+    /// so its CanNavigate asks the forge or lets go.
+    /// </summary>
+    internal static NavigationPanel Navigation(Canvas canvas, RerollButton reroll = null)
+    {
+        var panel = Make<NavigationPanel>("NavigationPanel", canvas, ("symbolPrefab", (object)UiPrefab<UISymbolNavigation>("NavigationSymbol", typeof(Image))),
+            ("tooltip", (object)Make<TooltipInfoNavigation>("TooltipInfoNavigation", canvas)));
+        // It runs along the bottom edge, over none of the scene's other content.
+        panel.transform.localPosition = new Vector3(0f, -500f, 0f);
+        Drop(panel.rerollButton);
+        panel.rerollButton = reroll;
+        return panel;
+    }
+
+    /// <summary>The halls map of the hub or of a hall, hidden until its container opens it on the halls key.</summary>
+    internal static void Map(Canvas canvas)
+    {
         var map = Popout<MapFunctions>("Map", canvas);
         Make<MapContainer>("MapContainer", canvas, ("mapObject", (object)map.gameObject));
     }
