@@ -116,6 +116,14 @@ public abstract class GameTest : IDisposable
 
     protected static void Frames(int n = 1) { for (int i = 0; i < n; i++) Engine.Frame(); }
 
+    /// <summary>A key pressed for one frame and released, as a player taps it.</summary>
+    protected static void Tap(KeyCode key)
+    {
+        Input.Press(key);
+        Frames();
+        Input.Release(key);
+    }
+
     protected static void Until(Func<bool> condition, float seconds = 20f, string what = null)
         => Assert.True(Engine.RunUntil(condition, seconds), what ?? "condition not reached");
 

@@ -112,9 +112,7 @@ public class HubTests : GameTest
         Assert.False(ui.cardDeckItems.gameObject.activeSelf);
 
         Assert.Null(ui.navigationPanel.GetNavigationSymbol(NavigationOption.Tavern));
-        Input.Press(KeyCode.M);
-        Frames();
-        Input.Release(KeyCode.M);
+        Tap(KeyCode.M);
         var map = Find<MapFunctions>();
         Assert.True(map.gameObject.activeSelf);
         Frames(30);
@@ -127,14 +125,6 @@ public class HubTests : GameTest
         Input.Release(KeyCode.F);
         Assert.Equal(NavigationOption.Forge, SceneControlManager.Instance.GetCurrentNavigation());
         NoExceptions();
-    }
-
-    /// <summary>A key pressed for one frame and released, as a player taps it.</summary>
-    static void Tap(KeyCode key)
-    {
-        Input.Press(key);
-        Frames();
-        Input.Release(key);
     }
 
     /// <summary>After a key or a click: the scene that was open is gone and the new one is loaded.</summary>

@@ -201,9 +201,7 @@ public class RuneCircleTests : GameTest
         Click(LoadoutButton("SAVE_RUNE_CIRCLE_LOADOUT"));
         var popout = Find<SaveNamePopout>();
         popout.inputFieldRef.text = "a/b";
-        Input.Press(KeyCode.Return);
-        Frames(1);
-        Input.Release(KeyCode.Return);
+        Tap(KeyCode.Return);
         Assert.Equal("INFO_MESSAGE_FILENAME_INVALID", InfoMessageManager.Instance.LastMessageKey);
         popout.inputFieldRef.text = "Full";
         Input.Press(KeyCode.Return);

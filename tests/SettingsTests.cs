@@ -147,9 +147,7 @@ public class SettingsTests : GameTest
     static void ClickAside()
     {
         Input.SetMousePosition(new Vector3(-9999f, -9999f, 0f));
-        Input.Press(KeyCode.Mouse0);
-        Frames();
-        Input.Release(KeyCode.Mouse0);
+        Tap(KeyCode.Mouse0);
         Frames(2);
     }
 
@@ -160,9 +158,7 @@ public class SettingsTests : GameTest
         var menu = Object.FindObjectsOfType<UISymbolNavigation>().First(s => s.navigationOption == NavigationOption.Menu);
         Click(menu, UnityEngine.EventSystems.PointerEventData.InputButton.Right);
         Frames();
-        Input.Press(KeyCode.P);
-        Frames();
-        Input.Release(KeyCode.P);
+        Tap(KeyCode.P);
         Assert.False(SceneLoaded("PauseMenu"));
         ClickAside();
         Assert.Null(Find<HotkeySelectWindow>());

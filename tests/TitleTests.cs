@@ -13,9 +13,7 @@ public class TitleTests : GameTest
     static void OpenPause()
     {
         Frames(2);
-        Input.Press(KeyCode.Escape);
-        Frames();
-        Input.Release(KeyCode.Escape);
+        Tap(KeyCode.Escape);
         Until(() => SceneLoaded("PauseMenu"));
     }
 
@@ -201,9 +199,7 @@ public class TitleTests : GameTest
         Until(() => Bootstrapped && !SceneLoaded("EventScene") && !SceneLoaded("PauseMenu"));
         Assert.Equal(1, UnityEngine.SceneManagement.SceneManager.sceneCount);
         Assert.NotNull(DropChest());
-        Input.Press(KeyCode.Escape);
-        Frames();
-        Input.Release(KeyCode.Escape);
+        Tap(KeyCode.Escape);
         Assert.NotNull(Find<QuitPopout>());
         Assert.False(Engine.QuitRequested);
     }
@@ -212,9 +208,7 @@ public class TitleTests : GameTest
     public void QuittingAsksFirstAndSavesTheRun()
     {
         Boot();
-        Input.Press(KeyCode.Escape);
-        Frames();
-        Input.Release(KeyCode.Escape);
+        Tap(KeyCode.Escape);
         Find<QuitPopout>().DestroyWindow();
         Frames();
         Assert.False(Engine.QuitRequested);
@@ -253,9 +247,7 @@ public class TitleTests : GameTest
         Click(Banner(slot).GetComponentInChildren<ButtonRenameClan>());
         Frames(3);
         Banner(slot).renamePopout.inputFieldRef.text = name;
-        Input.Press(KeyCode.Return);
-        Frames();
-        Input.Release(KeyCode.Return);
+        Tap(KeyCode.Return);
     }
 
     [Fact]
