@@ -41,10 +41,10 @@ public class MapFunctions : MonoBehaviour
         // order.
         switch (_currentBuildIndex)
         {
-            case 2:
+            case 3:
                 inventoryButtonText.color = highlightColor;
                 break;
-            case 5:
+            case 13:
                 skillsButtonText.color = highlightColor;
                 break;
             case 8:

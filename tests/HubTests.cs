@@ -192,6 +192,7 @@ public class HubTests : GameTest
             var map = UnityEngine.Object.FindObjectsOfType<MapFunctions>().Single();
             Assert.Equal(from, map.gameObject.scene.name);
             Frames(30);
+            Assert.Equal(from == "Inventory" ? Color.green : Color.white, map.inventoryButtonText.color);
             map.ButtonTavern();
             Frames(10);
             Assert.False(SceneLoaded("TavernScene"));
