@@ -53,8 +53,7 @@ public class BattleTests : GameTest
     {
         NewClan();
         var ui = Find<UIManagerEventScene>();
-        Dealt(ui);
-        Click(ui.navigationPanel.GetNavigationSymbol(NavigationOption.BattleCards));
+        OpenBattleDeck(ui);
         Dealt(ui);
         var card = new[] { ui.cardDeckBattles.card1, ui.cardDeckBattles.card2, ui.cardDeckBattles.card3 }
             .Select(c => c.GetComponent<ButtonCreator>()).First(c => c.specialCard != ButtonCreator.SpecialCard.Treasure);

@@ -76,6 +76,20 @@ public abstract class GameTest : IDisposable
     /// <summary>In the hub: waits until the cards are dealt and can be picked.</summary>
     protected static void Dealt(UIManagerEventScene ui) => Until(() => ui.rerollButton.CanPickCard(), what: "the cards were not dealt");
 
+    /// <summary>In the hub: once the first cards are dealt, the battle deck asked for from the navigation.</summary>
+    protected static void OpenBattleDeck(UIManagerEventScene ui)
+    {
+        Dealt(ui);
+        Click(ui.navigationPanel.GetNavigationSymbol(NavigationOption.BattleCards));
+    }
+
+    /// <summary>On the title: the pause menu opened from its settings button.</summary>
+    protected static void PauseFromTitle()
+    {
+        Click(Find<ButtonSettingsTitle>());
+        Until(() => SceneLoaded("PauseMenu"));
+    }
+
     /// <summary>
     /// Ends an orc battle as BattleManager.BattleOver leaves MainManager: a win over that many orcs
     /// pays their bounty and exp and keeps the loot and two rare mythril dropped; a loss or retreat

@@ -244,8 +244,7 @@ public class InventoryTests : GameTest
     {
         NewClan();
         var ui = Get<UIManagerEventScene>();
-        Dealt(ui);
-        Click(ui.navigationPanel.GetNavigationSymbol(NavigationOption.BattleCards));
+        OpenBattleDeck(ui);
         Until(() => ui.rerollButton.CanPickCard() && All<UIEnemy>().Any(e => e.dwarf != null), what: "no battle card was dealt");
         var enemy = All<UIEnemy>().First(e => e.dwarf != null);
         Hover(enemy);

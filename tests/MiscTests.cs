@@ -76,8 +76,7 @@ public class MiscTests : GameTest
     public void TheGuideIsReadInThePauseMenuTabByTabAndPageByPage()
     {
         Boot();
-        Click(Find<ButtonSettingsTitle>());
-        Until(() => SceneLoaded("PauseMenu"));
+        PauseFromTitle();
         Frames(3);
         var stats = Find<GuideStatsPanel>();
         var hints = Find<GuideHintsPanel>();

@@ -11,8 +11,7 @@ public class SettingsTests : GameTest
     SettingsWindow OpenSettings(string tab = "Game", bool boot = true)
     {
         if (boot) Boot();
-        Click(Find<ButtonSettingsTitle>());
-        Until(() => SceneLoaded("PauseMenu"));
+        PauseFromTitle();
         Frames(2);
         Click(Object.FindObjectsOfType<SettingsNavigationButton>(true).First(b => b.navigationButtonName == tab));
         Frames();
@@ -109,8 +108,7 @@ public class SettingsTests : GameTest
     {
         NewClan();
         var ui = Find<UIManagerEventScene>();
-        Dealt(ui);
-        Click(ui.navigationPanel.GetNavigationSymbol(NavigationOption.BattleCards));
+        OpenBattleDeck(ui);
         Frames();
         Click(Object.FindObjectOfType<IconBookmark>());
         Click(Find<IconAnimations>());

@@ -146,8 +146,7 @@ public class TitleTests : GameTest
     public void ThePauseMenuOpensAndClosesOverTheTitleAndARun()
     {
         Boot();
-        Click(Find<ButtonSettingsTitle>());
-        Until(() => SceneLoaded("PauseMenu"));
+        PauseFromTitle();
         Find<PauseMenu>().ResumeButton();
         Until(() => !SceneLoaded("PauseMenu"));
         StartClan();
