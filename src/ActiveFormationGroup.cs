@@ -115,7 +115,7 @@ public class ActiveFormationGroup : MonoBehaviour
             return;
         }
 
-        if (_navigationLayer.RememberLastSelection && _navigationLayer.LastSelectedGameObject != null)
+        if (_navigationLayer != null && _navigationLayer.RememberLastSelection && _navigationLayer.LastSelectedGameObject != null)
         {
             return;
         }
