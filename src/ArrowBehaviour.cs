@@ -79,6 +79,8 @@ public class ArrowBehaviour : Projectile {
         _ground = Random.Range(-0.75f, -1f);
         _hit_obstacle = false;
         _destroyInitiated = false;
+        _destroyTimer = 0;
+        _staggeringShotPenetrationChance = 0f;
 
         isStuckInHelmet = false;
 
@@ -203,8 +205,7 @@ public class ArrowBehaviour : Projectile {
             trackMovement();
             checkGroundHit();
 
-            // Only the flat shots get a timer; _destroyTimer is not reset for other types, so a
-            // leftover value keeps counting down.
+            // Only the flat shots get a timer; SetOrigin clears _destroyTimer for other types.
             if (_destroyTimer > 0) {
                 _destroyTimer -= Time.deltaTime;
                 if (_destroyTimer <= 0) {
