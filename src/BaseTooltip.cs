@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public abstract class BaseTooltip : MonoBehaviour
 {
-	protected BaseTooltip _activeTooltip;
+	protected static BaseTooltip _activeTooltip;
 
 	public static event Action OnActiveTooltipChanged;
 
@@ -28,7 +28,7 @@ public abstract class BaseTooltip : MonoBehaviour
 	}
 
 	/// <summary>
-	/// _activeTooltip is per instance, so every other tooltip compares its own field to itself in
+	/// _activeTooltip is shared by all tooltips, so every other tooltip sees it differ from itself in
 	/// ActiveTooltipChanged.
 	/// </summary>
 	protected void SetAsActiveTooltip()
