@@ -426,8 +426,7 @@ public class BattleManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs from LateUpdate each frame while a defeat flag is set. The flags are never cleared
-    /// here, so the call repeats until the scene ends.
+    /// Runs from LateUpdate once, on the first frame a defeat flag is set.
     /// </summary>
     public void BattleOver(bool isPlayer)
     {
@@ -610,16 +609,20 @@ public class BattleManager : MonoBehaviour
     /// </summary>
     private void LateUpdate()
     {
+        if (_battleOverHandled) { return; }
         if (_playerDefeated)
         {
+            _battleOverHandled = true;
             BattleOver(true);
         }
         else if (_enemyDefeated)
         {
+            _battleOverHandled = true;
             BattleOver(false);
         }
     }
 
+    private bool _battleOverHandled;
     private bool _playerDefeated;
     private bool _enemyDefeated;
     public void SetDefeated(bool isPlayer)
