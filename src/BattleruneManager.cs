@@ -354,7 +354,8 @@ public class BattleruneManager : MonoBehaviour
         if (!battleruneEffectBehaviour.PlayEffect("battlerune_cataclysm_effect"))
             return false;
         
-        var startPos = (Vector2)BattleManager.Instance.GetTeamManagerOpponent(dwarfCombat.isPlayer).FindFrontline().transform.position;
+        var frontLine = BattleManager.Instance.GetTeamManagerOpponent(dwarfCombat.isPlayer).FindFrontline();
+        var startPos = frontLine != null ? (Vector2)frontLine.transform.position : (Vector2)dwarfCombat.transform.position;
         startPos.y = dwarfCombat.dwarfStats.GetGround();
 
         StartCoroutine(CataclysmRoutine(dwarfCombat, _battlerunes["Cataclysm"].damage));
