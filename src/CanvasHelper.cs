@@ -156,13 +156,14 @@ public class CanvasHelper : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The aspect ratio is not recomputed here; only ResolutionChanged updates it.
+	/// The aspect ratio is recomputed here as well, since the resolution is cached here.
 	/// </summary>
 	static void OrientationChanged()
 	{
 		lastOrientation = Screen.orientation;
 		lastResolution.x = Screen.width;
 		lastResolution.y = Screen.height;
+		AspectRatio = lastResolution.x / lastResolution.y;
 
 		if (OnResolutionOrOrientationChanged != null)
 			OnResolutionOrOrientationChanged();
