@@ -26,6 +26,7 @@ public class CardDeck : MonoBehaviour
     CanvasGroup _canvasGroup;
     bool _isActiveDeck;
     bool _checkAchievements;
+    Coroutine _hideRoutine;
 
     void Awake()
     {
@@ -267,8 +268,16 @@ public class CardDeck : MonoBehaviour
 
     public void EnableDeck(UIManagerEventScene.CardAnimation cardAnimation)
     {
-        //if the object is already enabled, return
-        if (gameObject.activeSelf) return;
+        //if the object is already enabled and not being hidden, return
+        if (gameObject.activeSelf)
+        {
+            if (_hideRoutine == null) return;
+            StopCoroutine(_hideRoutine);
+            _hideRoutine = null;
+            transform.DOKill();
+            _canvasGroup.DOKill();
+            _isFullyReady = true;
+        }
 
         // enable the gameobject
         gameObject.SetActive(true);
@@ -331,7 +340,7 @@ public class CardDeck : MonoBehaviour
 
         // The wait matches the 0.5 second tween length, so the object is deactivated only after
         // the slide and fade have finished.
-        StartCoroutine(WaitForAnimations(.5f, true));
+        _hideRoutine = StartCoroutine(WaitForAnimations(.5f, true));
     }
 
     IEnumerator WaitForAnimations(float delay, bool disableObject)
@@ -343,7 +352,10 @@ public class CardDeck : MonoBehaviour
         _isFullyReady = true;
 
         if (disableObject)
+        {
+            _hideRoutine = null;
             gameObject.SetActive(false);
+        }
     }
 
     public bool IsReady()
