@@ -82,6 +82,11 @@ public class ClassIndicatorGroup : MonoBehaviour
         _isCoroutineRunning = false;
     }
 
+    private void OnDisable()
+    {
+        _isCoroutineRunning = false;
+    }
+
     private bool IsUserInputDetected()
     {
         if (Input.anyKeyDown)
