@@ -53,7 +53,6 @@ public class CloudMover : MonoBehaviour
     {
         // Movement is random each frame, in 0..0.8 units per second, so the drift speed is uneven.
         _movement -= Time.deltaTime * Random.Range(0.0f, 0.8f);
-        float parallaxMove = _movement * (1 - parallaxEffect);
         float parallaxMoveMountains = _movement * parallaxEffect;
         
         // About 0.05% of frames flip the vertical direction; 10% of frames move y by 0.25 units
@@ -83,12 +82,12 @@ public class CloudMover : MonoBehaviour
         int direction = 0; // 0 = none, 1 = move to the left, -1 = move to the right
         // When the parallax offset passes one tile width from the start position, the start moves
         // one tile and a wrap is requested.
-        if (parallaxMove > _startpos + _length)
+        if (parallaxMoveMountains > _startpos + _length)
         {
             _startpos = _startpos + _length;
             direction = 1;
         }
-        else if (parallaxMove < _startpos - _length)
+        else if (parallaxMoveMountains < _startpos - _length)
         {
             _startpos = _startpos - _length;
             direction = -1;
