@@ -193,7 +193,7 @@ public class CloudSaveManager : MonoBehaviour
         Debug.LogWarning($"==================================");
         
         // If either save fails to decode or parse, the catch below forces the local bytes to the
-        // cloud, so local data wins whenever parsing fails.
+        // cloud only when the local save itself parses; otherwise the server save is left as is.
         try
         {
             // Parse both save files
@@ -209,9 +209,28 @@ public class CloudSaveManager : MonoBehaviour
         catch (System.Exception e)
         {
             Debug.LogError($"Failed to resolve conflict: {e.Message}");
-            // Fallback: Keep local version
-            Debug.LogWarning("Fallback: Keeping local version");
-            CloudKitPlugin.Instance.ForceSaveToCloud(recordID, localData);
+            if (IsParsableSave(localData))
+            {
+                // Fallback: Keep local version
+                Debug.LogWarning("Fallback: Keeping local version");
+                CloudKitPlugin.Instance.ForceSaveToCloud(recordID, localData);
+            }
+            else
+            {
+                Debug.LogWarning("Fallback: Local save is unreadable, keeping server version");
+            }
+        }
+    }
+
+    private bool IsParsableSave(byte[] data)
+    {
+        try
+        {
+            return JsonUtility.FromJson<GameSaveData>(System.Text.Encoding.UTF8.GetString(data)) != null;
+        }
+        catch (System.Exception)
+        {
+            return false;
         }
     }
     
