@@ -304,7 +304,7 @@ public class CombatStats
         if (e.debuff == StatusHandler.Debuff.Shocked)
         {
             // The Tesla Coil stack goes to the fighter who applied the shock, not to this one.
-            if (e.effect.combatOrigin.dwarfStats.specialItems.Contains("Tesla Coil")) 
+            if (e.effect.combatOrigin != null && e.effect.combatOrigin.dwarfStats.specialItems.Contains("Tesla Coil")) 
             {
                 float currentTime = Time.time;
                 e.effect.combatOrigin.combatStats.AddTeslaCoilStack(currentTime);
@@ -847,8 +847,12 @@ public class CombatStats
             attackAmount = UnityEngine.Random.Range(_dwarfStats.ultimateAttackNumbers[0], _dwarfStats.ultimateAttackNumbers[1]);
         }
 
-        // When falling back to the base amount the situational multiplier is applied twice: once
-        // inside GetBaseAttackAmount and again here.
+        // When falling back to the base amount the situational multiplier was already applied
+        // inside GetBaseAttackAmount, so it is not applied again here.
+        if (_dwarfStats.ultimateAttackNumbers.Count != 1 && _dwarfStats.ultimateAttackNumbers.Count != 2)
+        {
+            return attackAmount;
+        }
         return attackAmount * GetCombatDamageMultiplier();
     }
 
