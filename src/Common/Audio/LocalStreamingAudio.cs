@@ -78,11 +78,13 @@ namespace Common.Audio
                 case AudioType.MPEG: ext = ".mp3";    break;
                 case AudioType.WAV:  ext = ".wav";    break;
             }
+            if (relativePath.EndsWith(ext, System.StringComparison.OrdinalIgnoreCase))
+                ext = "";
 
-            // Combine into a file:// URI
+            // Combine into a URI, adding file:// when the path has no scheme yet
             string path = Path.Combine(Application.streamingAssetsPath, relativePath + ext)
                 .Replace("\\", "/");
-            return "file://" + path;
+            return path.Contains("://") ? path : "file://" + path;
         }
     }
 }
