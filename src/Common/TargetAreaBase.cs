@@ -46,7 +46,7 @@ namespace Common {
         public override void OnPointerEnter(PointerEventData eventData) {
             // On touch, hover is only forwarded while a long press is active, so a plain tap does
             // not trigger enter behaviour.
-            if (MainManager.CurrentControlScheme == EControlScheme.Touch && !TouchController.Instance.LongPressActive) {
+            if (MainManager.CurrentControlScheme == EControlScheme.Touch && TouchController.Instance != null && !TouchController.Instance.LongPressActive) {
                 return;
             }
 
@@ -140,7 +140,9 @@ namespace Common {
 
             // Cleared on every drag start so OnEndDrag can tell whether an OnDrop happened in
             // between.
-            TouchController.Instance.Dropped = false;
+            if (TouchController.Instance != null) {
+                TouchController.Instance.Dropped = false;
+            }
             _targetObject.OnPointerClick(eventData);
         }
 
@@ -152,7 +154,7 @@ namespace Common {
 
             // No drop landed and selection mode is off: one extra click first, so the click below
             // returns the item to selection mode.
-            if (!TouchController.Instance.Dropped && !_targetObject.SelectionActive) {
+            if ((TouchController.Instance == null || !TouchController.Instance.Dropped) && !_targetObject.SelectionActive) {
                 _targetObject.OnPointerClick(eventData);
             }
 
