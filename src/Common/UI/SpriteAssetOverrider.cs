@@ -10,6 +10,7 @@ namespace Common.UI {
     /// </summary>
     public class SpriteAssetOverrider : MonoBehaviour {
         private TMP_Text _text;
+        private TMP_SpriteAsset _defaultSpriteAsset;
         
         private void Awake() {
             if (!TryGetComponent(out _text)) {
@@ -17,6 +18,7 @@ namespace Common.UI {
                 enabled = false;
                 return;
             }
+            _defaultSpriteAsset = _text.spriteAsset;
         }
 
         private void OnEnable() {
@@ -44,6 +46,7 @@ namespace Common.UI {
         
         private void OnControllerChanged(Controller controller) {
             if (MainManager.CurrentControlScheme != EControlScheme.Gamepad) {
+                _text.spriteAsset = _defaultSpriteAsset;
                 return;
             }
 
