@@ -530,6 +530,7 @@ public class DamageHandler
 
             // DamageAdjustmentsFromStatus can set isExecute on the copied container. Damage is
             // still scaled here, but the execute block below overwrites it.
+            bool wasBurning = _statusHandler.HasDebuff(StatusHandler.Debuff.Burning);
             float statusBasedMultiplier = DamageAdjustmentsFromStatus(attackEffects);
             if(attackerStats.formations.ContainsKey(ClanHelpers.Formation.BludgeonCompany))
             {
@@ -538,9 +539,9 @@ public class DamageHandler
                 // bonus is scaling * 0.7 * 20.
                 statusBasedMultiplier += scaling * (1 - _dwarfCombat.combatStats.GetHealthPerc()) * 20;
             }
-            if(attackEffects.damageType == DamageType.Fire && attackerStats.formations.ContainsKey(ClanHelpers.Formation.SquiresOfFires))
+            if(wasBurning && attackEffects.damageType == DamageType.Fire && attackerStats.formations.ContainsKey(ClanHelpers.Formation.SquiresOfFires))
             {
-                // Squires of Fires is subtracted for fire hits, which offsets the same bonus that
+                // Squires of Fires is subtracted for fire hits on Burning targets, which offsets the same bonus that
                 // DamageAdjustmentsFromStatus adds against Burning targets.
                 statusBasedMultiplier -= ClanHelpers.GetScalingNumberForFormation(ClanHelpers.Formation.SquiresOfFires, attackerStats.formations[ClanHelpers.Formation.SquiresOfFires]);
             }
