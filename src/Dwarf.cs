@@ -22,7 +22,7 @@ public class Dwarf {
         }
     }
 	public int position = -1;
-	private int _previousPosition;
+	private int _previousPosition = -1;
 	public bool hasFallen;			// whether the dwarf has fallen
 	public bool wasRevived;			// whether the dwarf was revived
 	public ProtectedInt32 bounty = 0;				// amount gained when slain
