@@ -54,7 +54,7 @@ namespace EventScene
 	private void Start()
 	{
 		// Skip for desktop
-		if (_mobileOnly)
+		if (_mobileOnly && !Application.isMobilePlatform)
 			return;
 
 		// Detect which layout group we have
@@ -126,7 +126,7 @@ namespace EventScene
 	private void ApplyDynamicScaling()
 	{
 		// Skip for desktop
-		if (_mobileOnly)
+		if (_mobileOnly && !Application.isMobilePlatform)
 			return;
 
 		if (_verticalLayoutGroup == null && _horizontalLayoutGroup == null)
