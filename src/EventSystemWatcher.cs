@@ -22,4 +22,9 @@ public class EventSystemWatcher : MonoBehaviour
     {
         rewiredEventSystem.sendNavigationEvents = enable;
     }
+
+    void OnDestroy()
+    {
+        MainManager.OnControllerDetectionChanged -= SetSendNavigationEvents;
+    }
 }
