@@ -784,6 +784,10 @@ public class ForgeManager : MonoBehaviour
     switch (outputType)
     {
       case "Artifact":
+        if (checkOnlyForgeRecipes)
+        {
+          return null;
+        }
         Item thisArtifact = ArtifactDatabase.Instance.GetRandomArtifactForLevel((int)MainManager.Instance.level);
         return ArtifactDatabase.Instance.CreateNewArtifact(thisArtifact, outputRarity);
       case "Shoulders":

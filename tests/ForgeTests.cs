@@ -126,6 +126,18 @@ public class ForgeTests : GameTest
     }
 
     [Fact]
+    public void ThreeDifferentArtifactsShowNoPreviewOnTheAnvil()
+    {
+        // Their result is a random artifact, so none is shown in advance.
+        var items = OpenForge(0, "Tesla Coil", "Ankh", "Hot Coal");
+        foreach (var item in items) PlaceAsIngredient(item);
+        Assert.Equal(ForgeManager.ForgeMode.reforge, Forge.forgeMode);
+        Assert.Null(Forge.anvilItem.item);
+        Assert.Equal(Color.clear, Forge.anvilItem.GetComponent<UnityEngine.UI.Image>().color);
+        NoExceptions();
+    }
+
+    [Fact]
     public void ClickingAMythrilRefinesFourIntoOneOfTheNextRarityAndHoldingRepeatsItFaster()
     {
         OpenForge(400);
