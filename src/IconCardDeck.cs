@@ -23,7 +23,7 @@ public class IconCardDeck : IconButton
         _rectTransform = (RectTransform)transform;
         // The resting position is captured once in Awake. Both tweens return to or offset from it,
         // so moving the tab at runtime would misplace them.
-        _posOrig = transform.localPosition;
+        _posOrig = _rectTransform.anchoredPosition3D;
         _selected = false;
     }
 

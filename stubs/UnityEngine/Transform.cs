@@ -165,6 +165,7 @@ namespace UnityEngine
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta { get => m_SizeDelta; set => m_SizeDelta = value; }
         public Vector2 anchoredPosition { get => new Vector2(localPosition.x, localPosition.y); set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
+        public Vector3 anchoredPosition3D { get => new Vector3(anchoredPosition.x, anchoredPosition.y, localPosition.z); set => localPosition = value; }
         public Vector2 offsetMin
         {
             get => anchoredPosition - Vector2.Scale(sizeDelta, pivot);
