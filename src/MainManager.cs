@@ -102,6 +102,7 @@ public class MainManager : MonoBehaviour
     private List<string> _romanNumbers = new List<string> { "II", "III", "IV", "V", "VI", "VII", "VIII", "IX", "X", "XI" };
     private int dwarfID = 0;
     private ProtectedInt32 lastBattleExp = 0;
+    private bool _applyStartRuneEffects = true;
 
     private int _tutorialNumber;
     public int tutorialNumber
@@ -852,13 +853,13 @@ public class MainManager : MonoBehaviour
         if (applyRuneEffects)
         {
             // extraStartBattles raises the start level, and InitDwarfs also uses it to grant
-            // veterans. ResetClan reads it through the rune manager even when applyRuneEffects is
-            // false.
+            // veterans. InitDwarfs only grants them when applyRuneEffects is true.
             level += (int)RuneCircleManager.Instance.GetOutOfCombatStats()[OutOfCombatStat.extraStartBattles];
             _gold += (int)RuneCircleManager.Instance.GetOutOfCombatStats()[OutOfCombatStat.extraStartGold];
         }
         ClanManager.Instance.ClearPhalanxSpeeds();
         ClanManager.Instance.ClearAllFormations();
+        _applyStartRuneEffects = applyRuneEffects;
         InitDwarfs();
         // InitDwarfs must run before InitItems, because ResetFirstRoundItems and the start items
         // are set up after the recruits exist.
@@ -929,7 +930,7 @@ public class MainManager : MonoBehaviour
 
         // One veteran is granted per 10 extra start battles, rounded down. For example, 25 gives 2
         // veterans.
-        int num = (int)(RuneCircleManager.Instance.GetOutOfCombatStats()[OutOfCombatStat.extraStartBattles] / 10f);
+        int num = _applyStartRuneEffects ? (int)(RuneCircleManager.Instance.GetOutOfCombatStats()[OutOfCombatStat.extraStartBattles] / 10f) : 0;
         for (int i = 0; i < num; i++)
         {
             dwarfID++;
