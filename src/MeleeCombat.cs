@@ -909,7 +909,7 @@ public class MeleeCombat : ScriptableObject
         attackEffects.debuffs.Add(StatusHandler.Debuff.Shocked, new List<float>() { 1, StatusHandler.DebuffStandardDuration[StatusHandler.Debuff.Shocked]});
         // This cast assumes the dragon body animator; it is only reached for dragons.
         Vector2 pos = ((BodyAnimationDragon)_bodyAnimator).GetHeadPosition();
-        _dwarfCombat.StartCoroutine(UseAoE(pos, attackEffects, radius, specialEffect, 0, delay));
+        _dwarfCombat.StartCoroutine(UseAoE(pos, new DamageAndEffectContainer(attackEffects), radius, specialEffect, 0, delay));
     }
 
     // Generic function used for area-of-effect attacks that
