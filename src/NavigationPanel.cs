@@ -415,10 +415,12 @@ public class NavigationPanel : MonoBehaviour
 
             var currentNavigation = SceneControlManager.Instance.GetCurrentNavigation();
             var maxIndex = _navigationSymbols.Count - 1;
+            if (maxIndex <= 0)
+                return;
             var index = _navigationSymbols.FindIndex(n => n.navigationOption == currentNavigation);
             // Wraps over all buttons except the last, which is normally Menu. With 6 buttons,
-            // maxIndex is 5: from index 4 with shift 1, (4 + 1 + 5) % 5 = 0. With a single button,
-            // maxIndex is 0 and the modulo throws.
+            // maxIndex is 5: from index 4 with shift 1, (4 + 1 + 5) % 5 = 0. With one button or
+            // none there is nothing to cycle.
             var wrappedIndex = (index + shift + maxIndex) % maxIndex;
             quickNavigation = _navigationSymbols[wrappedIndex].navigationOption;
         }
