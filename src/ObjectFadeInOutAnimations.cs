@@ -75,6 +75,10 @@ public class ObjectFadeInOutAnimations : MonoBehaviour
             InitComponents();
         }
 
+        _rectTransform.DOKill();
+        _canvasGroup.DOKill();
+        _isAnimatingOut = false;
+
         // DOTween tweens on scaled time do not advance while paused, so the panel opens without
         // animating.
         if (Time.timeScale == 0f)
@@ -86,7 +90,7 @@ public class ObjectFadeInOutAnimations : MonoBehaviour
         _canvasGroup.alpha = 0f;
         _rectTransform.transform.localPosition = new Vector3(_posOrig.x, _targetPosY, _posOrig.z);
         gameObject.SetActive(true);
-        _rectTransform.DOAnchorPos(_posOrig, fadeInTime).SetEase(Ease.InBounce);
+        _rectTransform.DOLocalMove(_posOrig, fadeInTime).SetEase(Ease.InBounce);
         _canvasGroup.DOFade(1f, fadeInTime);
     }
 
@@ -114,7 +118,7 @@ public class ObjectFadeInOutAnimations : MonoBehaviour
 
         _canvasGroup.alpha = 1f;
         _rectTransform.transform.localPosition = _posOrig;
-        _rectTransform.DOAnchorPos(new Vector3(_posOrig.x, _targetPosY, _posOrig.z), fadeOutTime)
+        _rectTransform.DOLocalMove(new Vector3(_posOrig.x, _targetPosY, _posOrig.z), fadeOutTime)
             .SetEase(Ease.InOutQuint);
         _canvasGroup.DOFade(0f, fadeOutTime).OnComplete(delegate
         {

@@ -26,6 +26,8 @@ namespace DG.Tweening
             => Vec3(target, () => target.position, v => target.position = v, endValue, duration);
         public static TweenerCore<float> DOMoveY(this Transform target, float endValue, float duration)
             => Float(target, () => target.position.y, y => { var p = target.position; p.y = y; target.position = p; }, endValue, duration);
+        public static TweenerCore<Vector3> DOLocalMove(this Transform target, Vector3 endValue, float duration)
+            => Vec3(target, () => target.localPosition, v => target.localPosition = v, endValue, duration);
         public static TweenerCore<float> DOLocalMoveY(this Transform target, float endValue, float duration)
             => Float(target, () => target.localPosition.y, y => { var p = target.localPosition; p.y = y; target.localPosition = p; }, endValue, duration);
         public static TweenerCore<Vector3> DOScale(this Transform target, Vector3 endValue, float duration)
