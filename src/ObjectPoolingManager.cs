@@ -124,6 +124,7 @@ public class ObjectPoolingManager : MonoBehaviour
 
     //Lookups
     private static Dictionary<string, AnimationClip> _clipLookup;
+    private readonly Dictionary<SpecialEffect, float> _effectClipLengths = new();
 
     //Methods
     private void Awake()
@@ -341,12 +342,15 @@ public class ObjectPoolingManager : MonoBehaviour
         {
             if (!pool[specialEffect][i].activeInHierarchy)
             {
-                // A positive duration overrides aliveTime on reuse. A duration of 0 or less keeps
-                // the value from the previous use, which can be a custom duration left over from
-                // an earlier call, not the clip length.
+                // A positive duration overrides aliveTime on reuse. A duration of 0 or less resets
+                // it to the clip length of the effect.
                 if (duration > 0)
                 {
                     pool[specialEffect][i].GetComponent<SpecialEffectBehavior>().aliveTime = duration;
+                }
+                else
+                {
+                    pool[specialEffect][i].GetComponent<SpecialEffectBehavior>().aliveTime = _effectClipLengths[specialEffect];
                 }
                 pool[specialEffect][i].SetActive(true);
                 return pool[specialEffect][i];
@@ -608,6 +612,8 @@ public class ObjectPoolingManager : MonoBehaviour
         // aliveTime is refreshed on reuse.
         se.fadeTime = fadeTime;
         se.movement = movement;
+
+        _effectClipLengths[specialEffect] = GetClipLength(phase);
 
         if (duration > 0)
         {
