@@ -47,7 +47,10 @@ public class OnHoverTMP : MonoBehaviour, IPointerClickHandler
         // Restores the saved colors before leaving a link so the highlight never sticks.
         if (pCurrentLink != -1 && pCurrentLink != linkIndex)
         {
-            SetLinkToColor(pCurrentLink, (int linkIdx, int vertIdx) => pOriginalVertexColors[linkIdx][vertIdx]);
+            if (pOriginalVertexColors.Count > 0)
+            {
+                SetLinkToColor(pCurrentLink, (int linkIdx, int vertIdx) => pOriginalVertexColors[linkIdx][vertIdx]);
+            }
             pOriginalVertexColors.Clear();
             pCurrentLink = -1;
         }
