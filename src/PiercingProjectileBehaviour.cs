@@ -60,7 +60,7 @@ public class PiercingProjectileBehaviour : Projectile
 
         DwarfCombat otherDwarfCombat = combatDummy.GetAvailableDwarfCombat();
 
-        if (_life <= 0)
+        if (otherDwarfCombat == null || _life <= 0)
         {
             return;
         }
