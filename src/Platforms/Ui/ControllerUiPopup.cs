@@ -156,8 +156,16 @@ namespace Platforms.UI
             if (_navigationLayer != Ui.NavigationLayer.CurrentLayer) 
                 return;
             
-            // Selects the first child under the button parent, which may be a hidden button.
-            var transform = _buttonParent.childCount > 0 ? _buttonParent.GetChild(0) : null;
+            // Selects the first child under the button parent that is not hidden.
+            Transform transform = null;
+            for (int i = 0; i < _buttonParent.childCount; i++)
+            {
+                if (_buttonParent.GetChild(i).gameObject.activeSelf)
+                {
+                    transform = _buttonParent.GetChild(i);
+                    break;
+                }
+            }
             if (transform != null)
             EventSystem.current.SetSelectedGameObject(transform.gameObject);
         }
