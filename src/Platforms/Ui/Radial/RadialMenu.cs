@@ -216,7 +216,7 @@ namespace Platforms.Ui.Radial
             if(!state) return;
             // Slot index from the stick angle. For example, with 8 options, straight right is 270
             // degrees after the offset, which gives round(6) = 6.
-            var selection = CheckMagnitude(direction, 0.5f) ? GetRadialIndex(direction.normalized, Count) : -1;
+            var selection = CheckMagnitude(direction, 0.5f) && Count > 0 ? GetRadialIndex(direction.normalized, Count) : -1;
             var option = selection >= 0 && selection < _cachedNavigationOptions.Count ? _cachedNavigationOptions[selection] : NavigationOption.Invalid;
             // With a pending request, pointing at any other slot counts as no selection.
             if (_selectionRequested && _requestedOption != option)
@@ -282,6 +282,7 @@ namespace Platforms.Ui.Radial
                 DisableVisibility();
             }
             MainManager.ShowTooltipForControllerForcedState = TooltipVisibleState.Ignore;
+            _selectionRequested = false;
             ResetValues();
         }
 
