@@ -82,9 +82,10 @@ public class RenameClanPopout : MonoBehaviour
     {
         if (LocalizationManager.Instance.IsNamingLimited())
         {
-            // Limited languages accept 1 to 9 characters and return before re-selecting, unlike
+            // Limited languages accept 1 to 9 characters and re-select before returning, like
             // the other path.
             if (newName.Length >= 1 && newName.Length <= 9) { clanNameNew = newName; }
+            SelectionAfterAccept.Select(); // Ensure no leftover selection
             return;
         }
 
