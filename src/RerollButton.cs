@@ -75,6 +75,12 @@ public class RerollButton : IconButton
 
     public override void SymbolClicked()
     {
+        _isVeteranReroll = false;
+        TryReroll();
+    }
+
+    private void TryReroll()
+    {
         if(CanPickCard() == false)
         {
             return;
@@ -97,10 +103,14 @@ public class RerollButton : IconButton
 
     public void RerollVeteran()
     {
-        // The flag must be set before SymbolClicked, because ReduceGoldAndReroll reads it and
+        // The flag must be set before TryReroll, because ReduceGoldAndReroll reads it and
         // clears it.
         _isVeteranReroll = true;
-        SymbolClicked();
+        TryReroll();
+        if (rerollPopout.activeSelf == false)
+        {
+            _isVeteranReroll = false;
+        }
     }
 
     public int GetAmbushCardNumber()

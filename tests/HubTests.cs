@@ -259,6 +259,27 @@ public class HubTests : GameTest
     }
 
     [Fact]
+    public void AVeteranRerollPressedWhileDealingIsIgnoredAndTheNextRerollIsANormalOne()
+    {
+        // 50 battles won (the veteran button shows) and the gold earned on the way.
+        var ui = NewClan(() => { Main.level = 51; Main.SetGold(100000); });
+        Navigate(ui, NavigationOption.RecruitCards);
+        Dealt(ui);
+        var veteran = Find<RecruitUpgradeButton>();
+        Click(veteran);
+        double gold = Main.GetCurrentGold();
+        Assert.False(ui.rerollButton.CanPickCard());
+        Click(veteran); // pressed again while the cards are dealt: ignored
+        Dealt(ui);
+        Assert.Equal(gold, Main.GetCurrentGold());
+        int cost = ui.rerollButton.GetRerollCost();
+        Click(ui.rerollButton);
+        Dealt(ui);
+        Assert.Equal(gold - cost, Main.GetCurrentGold());
+        NoExceptions();
+    }
+
+    [Fact]
     public void EnteringTheHubAgainDealsTheSameCards()
     {
         var ui = NewClan(() => Main.SetGold(1000)); // the gold of a few battles
