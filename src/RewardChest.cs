@@ -64,7 +64,7 @@ public class RewardChest : RewiredSelectable, IPointerClickHandler
         _canvasGroupText.DOFade(1, 1f);
         // The gem text rises 20 units over 3 seconds while the chest fades after 2.5 seconds, and
         // the object is disabled at 3.5 seconds.
-        _rectTransformText.DOMoveY(_posOrigText.y + 20, 3.0f).SetEase(Ease.InQuart);
+        _rectTransformText.DOLocalMoveY(_posOrigText.y + 20, 3.0f).SetEase(Ease.InQuart);
         SoundManager.Instance.PlaySound("unlock", false, 0.8f, 1.2f);
         StartCoroutine(DelayedEffects());
     }
@@ -81,20 +81,25 @@ public class RewardChest : RewiredSelectable, IPointerClickHandler
     protected override void OnDisable()
     {
         base.OnDisable();
-        // KillAll stops every running DOTween tween in the game, not only this chest's.
-        DOTween.KillAll();
+        // Stops only the tweens running on this chest and its gem text.
+        _canvasGroup.DOKill();
+        _canvasGroupText.DOKill();
+        _rectTransformText.DOKill();
     }
 
     public override void SymbolClicked()
     {
         OnPointerClick(null);
         // Moves selection to a neighbour since this chest is about to disable; with no neighbour
-        // on either side, newSel stays null and Select throws.
+        // on either side, newSel stays null and nothing is selected.
         Selectable newSel = this.FindSelectableOnLeft();
         if (newSel == null)
         {
             newSel = this.FindSelectableOnRight();
         }
-        newSel.Select();
+        if (newSel != null)
+        {
+            newSel.Select();
+        }
     }
 }
