@@ -114,11 +114,11 @@ namespace RewiredConsts.UI
 					secondNewPos.z = myCurrentPosFirst.z;
 				}
 
-				// The new positions are assigned crosswise. With all three swap flags false, the
-				// two elements still trade places. With all three true, each one lands back on its
-				// own start position.
-				firstToSwap.position = secondNewPos;
-				secondToSwap.position = firstNewPos;
+				// Each element receives its own new position. With all three swap flags false, the
+				// two elements stay on their start positions. With all three true, they trade
+				// places completely.
+				firstToSwap.position = firstNewPos;
+				secondToSwap.position = secondNewPos;
 
 				// Scale is always taken from the cached start scale, so it never compounds. For
 				// example, a start scale of 1 with _swappedScaleFirst 0.8 gives 0.8 on every call.
