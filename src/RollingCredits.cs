@@ -17,6 +17,7 @@ public class RollingCredits : MonoBehaviour
     
     private float _startY;
     private float _endY;
+    private Tween _creditsTween;
 
     private void Awake()
     {
@@ -39,7 +40,7 @@ public class RollingCredits : MonoBehaviour
 
         // Going to 1.01 instead of 1 moves the text slightly past the top before the close button
         // is triggered.
-        DOTween.To(() => tweenValue, x => tweenValue = x, 1.01f, _duration)
+        _creditsTween = DOTween.To(() => tweenValue, x => tweenValue = x, 1.01f, _duration)
             .SetEase(Ease.Linear)
             .OnUpdate(() => SetTransformPositionProgress(tweenValue))
             .OnComplete(() => buttonCloseCredits.SymbolClicked());
@@ -60,6 +61,7 @@ public class RollingCredits : MonoBehaviour
     private void OnDisable()
     {
         // Resets the light to 1, not to its value before the credits.
+        _creditsTween?.Kill();
         lightSource.intensity = 1;
     }
 }

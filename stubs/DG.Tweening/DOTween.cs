@@ -124,7 +124,7 @@ namespace DG.Tweening
             }
         }
 
-        static int KillWhere(Func<Tween, bool> match, bool complete)
+        internal static int KillWhere(Func<Tween, bool> match, bool complete)
         {
             int n = 0;
             foreach (var t in s_Active.ToArray())
@@ -157,6 +157,12 @@ namespace DG.Tweening
         /// <summary>Reserves room for this many running tweens and sequences.</summary>
         public static void SetTweensCapacity(int tweenersCapacity, int sequencesCapacity)
             => s_Active.Capacity = Math.Max(s_Active.Count, tweenersCapacity + sequencesCapacity);
+    }
+
+    public static class TweenExtensions
+    {
+        /// <summary>Kills this tween (with complete, it jumps to its end first).</summary>
+        public static void Kill(this Tween t, bool complete = false) => DOTween.KillWhere(x => x == t, complete);
     }
 
     public static class TweenSettingsExtensions
