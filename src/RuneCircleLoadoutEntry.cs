@@ -41,7 +41,7 @@ public class RuneCircleLoadoutEntry : RewiredSelectable, IPointerClickHandler
 		{
 			_deleteButton.gameObject.SetActive(true);
 			// Touch has no right-click, so a visible delete button does the deletion.
-			_deleteButton.onClick.AddListener(() => this._loadRuneCirclePanel.DeleteEntry(this._fileName));
+			_deleteButton.onClick.AddListener(() => { if (this._isDataValid) this._loadRuneCirclePanel.DeleteEntry(this._fileName); });
 		}
 		else
 		{
