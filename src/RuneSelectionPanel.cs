@@ -125,11 +125,14 @@ public class RuneSelectionPanel : MonoBehaviour
         titleText.text += " ( " + foundRuneVariations.ToString() + " / " + totalRuneVariations.ToString() + " )";
 
         // Matched by title only, so the shown entry may be a variation; damage type and profession
-        // are then copied from the slot's rune so the highlight matches the equipped rune. Throws
-        // if no title matches.
-        _currentRune = runesToCreate.Find(rune => rune.title == runeSlot.rune.title);
-        _currentRune.damageType = runeSlot.rune.damageType;
-        _currentRune.profession = runeSlot.rune.profession;
+        // are then copied from the slot's rune so the highlight matches the equipped rune. Left
+        // null if the slot is empty or no title matches.
+        _currentRune = runeSlot.rune == null ? null : runesToCreate.Find(rune => rune.title == runeSlot.rune.title);
+        if (_currentRune != null)
+        {
+            _currentRune.damageType = runeSlot.rune.damageType;
+            _currentRune.profession = runeSlot.rune.profession;
+        }
 
         CreateRuneIcons(runesToCreate, _currentRune);
     }
@@ -263,6 +266,7 @@ public class RuneSelectionPanel : MonoBehaviour
     private bool IsRuneSelectedRune(Rune rune, Rune selectedRune)
     {
         // A rune counts as the same when title, damage type and profession all match.
+        if (selectedRune == null) return false;
         bool same = rune.title == selectedRune.title && rune.damageType == selectedRune.damageType && rune.profession == selectedRune.profession; 
         return same;
     }
