@@ -206,10 +206,9 @@ public class SceneControlManager : MonoBehaviour
         ///Unload and Load based on ID
         _lastLoadedID = unloadID;
         _currentLoadedID = loadID;
-        // Build index 3 is never unloaded here; it is only the default before GatherIds runs, so
-        // after the lookup it may not be the Inventory scene. The IDs still record the unload as
+        // The Inventory scene is never unloaded here. The IDs still record the unload as
         // done, so LoadLastScene can later reload a scene that was never removed.
-        if (unloadID != 3)
+        if (unloadID != INVENTORY_ID)
         {
             SceneManager.UnloadSceneAsync(unloadID);
         }
