@@ -123,7 +123,7 @@ public class SkillTree : MonoBehaviour
     public int GetResetCost()
     {
         int invested = SkillTreeManager.Instance.investedSkillPoints;
-        if (invested <= 1000)
+        if (invested <= 10)
             return 0;
         if (invested <= 20)
             return 1;
