@@ -521,7 +521,7 @@ public class SoundManager : MonoBehaviour
 		int totalSamples = _currentClip.samples;
 
 		// Wait until playback reaches near the end
-		while (musicAudio.timeSamples < totalSamples)
+		while (musicAudio.isPlaying && musicAudio.timeSamples < totalSamples)
 			yield return null;
 
 		// Move to next track

@@ -60,6 +60,11 @@ public class SettingsTests : GameTest
             Settings.enablePlaylistMode, Settings.menuSounds, Settings.burpSounds));
         Assert.Equal((0.8f, 0f), (SoundManager.Instance.musicVolume, SoundManager.Instance.soundVolume));
         Assert.False(SoundManager.Instance.musicAudio.loop);
+        // The playlist goes on to another track once the first has played to its end.
+        var music = SoundManager.Instance.musicAudio;
+        Until(() => music.isPlaying, what: "the playlist did not start");
+        var first = music.clip;
+        Until(() => music.isPlaying && music.clip != first, what: "the playlist stopped after its first track");
         Engine.SetApplicationFocus(false);
         Assert.Equal(0f, AudioListener.volume);
         NoExceptions();

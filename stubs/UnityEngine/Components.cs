@@ -118,7 +118,8 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public float time => m_StartTime < 0 ? 0f : Time.unscaledTime - m_StartTime;
+        /// <summary>The position in the clip: it wraps while looping and is back at 0 once the source stops.</summary>
+        public float time => isPlaying && clip.length > 0f ? (Time.unscaledTime - m_StartTime) * Math.Abs(pitch) % clip.length : 0f;
         public int timeSamples => (int)(time * (clip?.frequency ?? 44100));
         public bool isPlaying => m_StartTime >= 0f && clip != null && (loop || Time.unscaledTime - m_StartTime < clip.length / Math.Max(0.01f, Math.Abs(pitch)));
         public void Play() => m_StartTime = Time.unscaledTime;
