@@ -529,9 +529,9 @@ public class StatusHandler : ScriptableObject
             {
                 debuffs[effect].combatOrigin = debuffOrigin;
                 debuffs[effect].nextTickTimer = 0f;
-                debuffs[effect].tickOccurance = 1f;
                 debuffs[effect].tickAmount = bleedDamage;
             }
+            debuffs[effect].tickOccurance = 1f;
 
             if (debuffs[effect].activeTimer < duration)
                 debuffs[effect].activeTimer = duration;
@@ -617,18 +617,21 @@ public class StatusHandler : ScriptableObject
             {
                 float fearDamage = debuffOrigin.combatStats.GetFearDamage();
                 // debuff stacking (retains highest damage)
-                if (debuffs[effect].tickAmount > 0 && fearDamage > debuffs[effect].tickAmount)
+                if (debuffs[effect].tickAmount > 0)
                 {
-                    debuffs[effect].combatOrigin = debuffOrigin;
-                    debuffs[effect].tickAmount = fearDamage;
+                    if (fearDamage > debuffs[effect].tickAmount)
+                    {
+                        debuffs[effect].combatOrigin = debuffOrigin;
+                        debuffs[effect].tickAmount = fearDamage;
+                    }
                 }
                 else
                 {
                     debuffs[effect].combatOrigin = debuffOrigin;
                     debuffs[effect].nextTickTimer = 0f;
-                    debuffs[effect].tickOccurance = 2f;
                     debuffs[effect].tickAmount = fearDamage;
                 }
+                debuffs[effect].tickOccurance = 2f;
                 
                 if (debuffs[effect].activeTimer < duration)
                     debuffs[effect].activeTimer = duration;

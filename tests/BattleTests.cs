@@ -142,6 +142,33 @@ public class BattleTests : GameTest
     }
 
     [Fact]
+    public void ABleedOrFearAppliedAgainKeepsTicking()
+    {
+        NewClan();
+        Train(200);
+        // The first dwarf's spear makes its bleeds and fears deal damage over time; the other's does not.
+        var spear = MainManager.Instance.playerDwarfs[0].items["WeaponOffhand"];
+        spear.specialStats["bleedDoT"] = 100; spear.specialStats["fearDoT"] = 100;
+        GoToWar(1, 1, Unbeatable);
+        Until(() => SceneLoaded("Battlefield") && Side(true).GetNumMembersAlive() == MainManager.Instance.playerDwarfs.Count);
+        var strong = Side(true).teamMembersCombat.Single(c => c.dwarfStats.id == MainManager.Instance.playerDwarfs[0].id);
+        var weak = Side(true).teamMembersCombat.First(c => c != strong);
+        var orc = Side(false).teamMembersCombat.Single();
+        var dealt = strong.combatStats.battleStats.additionalDamageSources;
+        foreach (var (debuff, name) in new[] { (StatusHandler.Debuff.Bleeding, "Bleeding"), (StatusHandler.Debuff.Feared, "Feared") })
+        {
+            // Five applications (fear hurts from its fifth stack), then the weak dwarf's re-applies it:
+            // the strong damage keeps ticking.
+            for (int i = 0; i < 5; i++) orc.statusHandler.ApplyDebuff(debuff, 30f, strong);
+            orc.statusHandler.ApplyDebuff(debuff, 30f, weak);
+            Until(() => dealt.ContainsKey(name), what: $"{name} never ticked");
+            double first = dealt[name];
+            Until(() => dealt[name] > first, what: $"{name} stopped ticking once applied again");
+        }
+        NoExceptions();
+    }
+
+    [Fact]
     public void AChainHealHopsAlongTheHurtAlliesHealingEach()
     {
         NewClan();
