@@ -145,10 +145,10 @@ public class SteamStatsAndAchievements : AchievementHandler {
         // Already-achieved entries are skipped, so repeated unlocks cause no extra store.
         if (achievement.m_bAchieved) return;
 
-        achievement.m_bAchieved = true;
+        // Mark it down; Steam refuses this until the stats have been received
+        if (!SteamUserStats.SetAchievement(achievement.m_eAchievementID.ToString())) return;
 
-        // Mark it down
-        SteamUserStats.SetAchievement(achievement.m_eAchievementID.ToString());
+        achievement.m_bAchieved = true;
 
         // Store stats end of frame
         m_bStoreStats = true;
