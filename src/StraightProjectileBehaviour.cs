@@ -78,6 +78,7 @@ public class StraightProjectileBehaviour : Projectile
         _rb.bodyType = RigidbodyType2D.Kinematic;
 
         _animator.Play("explosion", 0);
+        _animator.Update(0f);
         // Moving to the IgnoreCollision layer stops further trigger contacts from this object.
         gameObject.layer = LayerMask.NameToLayer("IgnoreCollision");
         _hit_obstacle = true;
