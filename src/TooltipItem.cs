@@ -26,6 +26,7 @@ public class TooltipItem : FindableBaseTooltip
     private bool _lastShowUnequipInfo;
     private float _lastDropChance;
     private int _lastShopTier;
+    private int _lastPrice = -1;
   
     protected override void Awake()
     {
@@ -119,6 +120,7 @@ public class TooltipItem : FindableBaseTooltip
         _lastShowUnequipInfo = showUnequipInfo;
         _lastDropChance = dropChance;
         _lastShopTier = shopTier;
+        _lastPrice = price;
         
         // Details show when the setting is the literal string "on" or while the bound key is held.
         // Update re-runs this method on press and on release, so the key state is read fresh each
@@ -663,17 +665,17 @@ public class TooltipItem : FindableBaseTooltip
             if (!_detailsKeyPressed)
             {
                 // Entered only on the first frame the key is held. The tooltip is rebuilt once per
-                // press, not every frame. Price is passed as -1, so a tooltip opened through
-                // GenerateBuyTooltip switches back to showing the sell value once it re-renders.
-                GenerateTooltip(_lastItem, _lastShowUpgrade, _lastShowClickInfo, _lastSetCount, _lastShowUnequipInfo, _lastDropChance, _lastShopTier, -1);
+                // press, not every frame. The stored price is passed, so a tooltip opened through
+                // GenerateBuyTooltip keeps showing the buy price when it re-renders.
+                GenerateTooltip(_lastItem, _lastShowUpgrade, _lastShowClickInfo, _lastSetCount, _lastShowUnequipInfo, _lastDropChance, _lastShopTier, _lastPrice);
             }
             _detailsKeyPressed = true;
         }
         else if (_detailsKeyPressed)
         {
             // Rebuilds once on release so the details disappear. Like the press branch, this
-            // re-render drops any buy price.
-            GenerateTooltip(_lastItem, _lastShowUpgrade, _lastShowClickInfo, _lastSetCount, _lastShowUnequipInfo, _lastDropChance, _lastShopTier, -1);
+            // re-render keeps any buy price.
+            GenerateTooltip(_lastItem, _lastShowUpgrade, _lastShowClickInfo, _lastSetCount, _lastShowUnequipInfo, _lastDropChance, _lastShopTier, _lastPrice);
             _detailsKeyPressed = false;
         }
     }
