@@ -65,7 +65,7 @@ public class TutorialManagerEventScene : MonoBehaviour
 
     private void Start()
     {
-        DisplayNewTask(1);
+        DisplayNewTask(MainManager.Instance.tutorialNumber);
     }
 
     /// <summary>
