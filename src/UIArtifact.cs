@@ -108,6 +108,7 @@ public class UIArtifact : Common.UI.RewiredSelectable, IPointerClickHandler, IDr
             }
             else
             {
+                spriteImage.color = Color.clear;
                 _currentColor = Color.white;
                 borderImage.color = _currentColor;
             }
@@ -288,7 +289,7 @@ public class UIArtifact : Common.UI.RewiredSelectable, IPointerClickHandler, IDr
     public override void OnPointerEnter(PointerEventData eventData)
     {
         // On touch without a long press, a tap only selects the slot and shows no tooltip.
-        if (MainManager.CurrentControlScheme == Common.EControlScheme.Touch && !TouchController.Instance.LongPressActive)
+        if (MainManager.CurrentControlScheme == Common.EControlScheme.Touch && TouchController.Instance != null && !TouchController.Instance.LongPressActive)
         {
             EventSystem.current.SetSelectedGameObject(gameObject);
             return;
@@ -414,8 +415,11 @@ public class UIArtifact : Common.UI.RewiredSelectable, IPointerClickHandler, IDr
             }
             TouchController.Instance.SetTouchType(TouchType.Drag);
         }
-        // TouchController.Instance is used here even when it was not checked for null above.
-        TouchController.Instance.Dropped = false;
+        // The drop flag is reset whenever a touch controller exists.
+        if (TouchController.Instance != null)
+        {
+            TouchController.Instance.Dropped = false;
+        }
         // Starting a drag acts as a click, which picks the artifact up.
         OnPointerClick(eventData);
     }
@@ -431,7 +435,7 @@ public class UIArtifact : Common.UI.RewiredSelectable, IPointerClickHandler, IDr
         }
         // A drag that was not dropped elsewhere and ends with an empty hand gets an extra click
         // before the final one.
-        if (!TouchController.Instance.Dropped)
+        if (TouchController.Instance == null || !TouchController.Instance.Dropped)
         {
             if (selectedItem.item == null && selectedDwarf.dwarf == null)
             {

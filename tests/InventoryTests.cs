@@ -78,6 +78,7 @@ public class InventoryTests : GameTest
         Click(DwarfSlot(knight).artifact1, PointerEventData.InputButton.Right);
         Assert.Null(knight.items["Helmet"]);
         Assert.Null(knight.items["Artifact1"]);
+        Assert.Equal(Color.clear, DwarfSlot(knight).artifact1.GetComponent<UnityEngine.UI.Image>().color); // the emptied slot shows no icon
         Assert.Contains(helmet, Main.playerItems);
         Assert.Contains(log, Main.playerItems);
         NoExceptions();
