@@ -610,7 +610,7 @@ public class UIDwarf : RewiredSelectable, IPointerClickHandler, IDragHandler, IB
             selectedItem.gameObject.GetComponent<Image>().material.SetColor("_OutlineColor", Color.red);
         }
 
-        if (MainManager.CurrentControlScheme == Common.EControlScheme.Touch)
+        if (MainManager.CurrentControlScheme == Common.EControlScheme.Touch && TouchController.Instance != null)
         {
             // While dragging on touch, hovering only shows the tooltip. A plain touch selects the
             // slot without the hover tint.
@@ -1289,7 +1289,10 @@ public class UIDwarf : RewiredSelectable, IPointerClickHandler, IDragHandler, IB
             TouchController.Instance.SetTouchType(TouchType.Drag);
         }
         // A new drag is marked as not dropped, so end-drag can tell whether it landed on a target.
-        TouchController.Instance.Dropped = false;
+        if (TouchController.Instance != null)
+        {
+            TouchController.Instance.Dropped = false;
+        }
         // Starting a drag acts as a click that picks up this slot's dwarf or item.
         OnPointerClick(eventData);
     }
@@ -1300,7 +1303,7 @@ public class UIDwarf : RewiredSelectable, IPointerClickHandler, IDragHandler, IB
         
         // A drag that was not dropped anywhere and left nothing on the cursor gets an extra click
         // before the usual one.
-        if (!TouchController.Instance.Dropped && selectedItem.item == null && selectedDwarf.dwarf == null)
+        if ((TouchController.Instance == null || !TouchController.Instance.Dropped) && selectedItem.item == null && selectedDwarf.dwarf == null)
         {
             OnPointerClick(eventData);
         }
