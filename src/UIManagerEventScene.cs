@@ -85,6 +85,7 @@ public class UIManagerEventScene : MonoBehaviour
 	private void OnDestroy()
 	{
         NavigationLayer.OnCurrentLayerChanged -= OnLayerChanged;
+        SceneManager.sceneUnloaded -= OnSceneUnloaded;
 	}
 
     /// <summary>
