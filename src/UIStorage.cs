@@ -266,11 +266,12 @@ public class UIStorage : MonoBehaviour
 
         // When sorting starts at position 0 and the carry-over slot exists, its item is left out
         // and numbering starts at 1, so sorting never moves items in or out of that slot.
-        if (_hasInheritanceSlot && startingPosition == 0)
+        if (RuneCircleManager.Instance.GetOutOfCombatStats()[OutOfCombatStat.inheritanceTier] > 0 && startingPosition == 0)
         {
-            if (uIStorageSlots[0].item != null)
+            Item inheritanceItem = uIStorageSlots[0].id == 0 ? uIStorageSlots[0].item : itemsToSort.Find(i => i.InventoryPosition == 0);
+            if (inheritanceItem != null)
             {
-                itemsToSort.Remove(uIStorageSlots[0].item);
+                itemsToSort.Remove(inheritanceItem);
             }
             startingPosition = 1;
         }
