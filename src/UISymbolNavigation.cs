@@ -243,7 +243,7 @@ public class UISymbolNavigation : MonoBehaviour, IPointerClickHandler, IPointerE
 
         if (_selected == false) {
             _selected = true;
-            _rectTransform.DOAnchorPos(new Vector3(_posOrig.x, _posOrig.y + 8, _posOrig.z), 0.25f)
+            _rectTransform.DOLocalMove(new Vector3(_posOrig.x, _posOrig.y + 8, _posOrig.z), 0.25f)
                 .SetEase(Ease.InOutQuint);
             
             return true;
@@ -258,7 +258,7 @@ public class UISymbolNavigation : MonoBehaviour, IPointerClickHandler, IPointerE
             CheckSelectionEvents();
 
             _selected = false;
-            _rectTransform.DOAnchorPos(_posOrig, 0.25f)
+            _rectTransform.DOLocalMove(_posOrig, 0.25f)
                 .SetEase(Ease.InBack);
 
             return true;
