@@ -324,13 +324,13 @@ public class BannerSlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHandl
             if (!_rectTransform.IsTweening())
             {
                 // The banner lifts 8 units when selected.
-                _rectTransform.DOAnchorPos(new Vector3(_posOrig.x, _posOrig.y + 8, _posOrig.z), .25f).SetEase(Ease.InOutQuint);
+                _rectTransform.DOLocalMove(new Vector3(_posOrig.x, _posOrig.y + 8, _posOrig.z), .25f).SetEase(Ease.InOutQuint);
             }
             _bannerImage.color = Color.white;
         }
         else
         {
-            _rectTransform.DOAnchorPos(_posOrig, .25f).SetEase(Ease.InBack);
+            _rectTransform.DOLocalMove(_posOrig, .25f).SetEase(Ease.InBack);
             _bannerImage.color = _bannerStandardColor;
         }
     }
@@ -364,7 +364,7 @@ public class BannerSlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHandl
 
         yield return new WaitForSeconds(delay);
 
-        _rectTransform.DOAnchorPos(_posOrig, 0.5f).SetEase(Ease.OutBack);
+        _rectTransform.DOLocalMove(_posOrig, 0.5f).SetEase(Ease.OutBack);
     }
 
     public void OnSelect(BaseEventData eventData)

@@ -312,7 +312,7 @@ public class EventButton : RewiredSelectable, IPointerClickHandler, IDragHandler
 
 		if (_cardLocked)
 		{
-			_rectTransform.DOAnchorPos(new Vector3(_posOrig.x, _posOrig.y - 12, _posOrig.z), 0.5f).SetEase(Ease.InOutQuint);
+			_rectTransform.DOLocalMove(new Vector3(_posOrig.x, _posOrig.y - 12, _posOrig.z), 0.5f).SetEase(Ease.InOutQuint);
 
 			this.lockImage.sprite = this._lockSpriteClosed;
 			if (this._buttonCreator.cardType == ButtonCreator.CardType.Item)
@@ -353,7 +353,7 @@ public class EventButton : RewiredSelectable, IPointerClickHandler, IDragHandler
 	private void BuyOrRecruitCardClicked()
 	{
 		SoundManager.Instance.PlaySound("buy", false, 0.8f, 1.2f);
-		_rectTransform.DOAnchorPos(new Vector3(_posOrig.x, 500, _posOrig.z), 0.5f).SetEase(Ease.InOutQuint);
+		_rectTransform.DOLocalMove(new Vector3(_posOrig.x, 500, _posOrig.z), 0.5f).SetEase(Ease.InOutQuint);
 		_canvasGroup.DOFade(0f, 0.5f);
 		StartCoroutine(GetNewCard(0.5f, true));
 	}
@@ -368,7 +368,7 @@ public class EventButton : RewiredSelectable, IPointerClickHandler, IDragHandler
 		else
 		{
 			SoundManager.Instance.PlaySound("drum", false, 0.8f, 1.2f);
-			_rectTransform.DOAnchorPos(new Vector3(_posOrig.x, _posOrig.y - 12, _posOrig.z), 0.5f).SetEase(Ease.InOutQuint);
+			_rectTransform.DOLocalMove(new Vector3(_posOrig.x, _posOrig.y - 12, _posOrig.z), 0.5f).SetEase(Ease.InOutQuint);
 
 			this.lockImage.sprite = this._lockSpriteClosed;
 			_battleSelected = true;
@@ -392,7 +392,7 @@ public class EventButton : RewiredSelectable, IPointerClickHandler, IDragHandler
 			return;
 		}
 
-		_rectTransform.DOAnchorPos(_posOrig, 0.5f).SetEase(Ease.InBack);
+		_rectTransform.DOLocalMove(_posOrig, 0.5f).SetEase(Ease.InBack);
 		if (_buttonCreator.cardType == ButtonCreator.CardType.Battle)
 		{
 			this.lockImage.sprite = this._lockSpriteOpen;
@@ -474,7 +474,7 @@ public class EventButton : RewiredSelectable, IPointerClickHandler, IDragHandler
 			_rectTransform.transform.localPosition = new Vector3(_posOrig.x, -600, _posOrig.z);
 
 			yield return new WaitForSeconds(stayHiddenDelay);
-			_rectTransform.DOAnchorPos(_posOrig, 0.5f).SetEase(Ease.OutBack);
+			_rectTransform.DOLocalMove(_posOrig, 0.5f).SetEase(Ease.OutBack);
 
 			yield return new WaitForSeconds(0.5f);
 		}
@@ -657,7 +657,7 @@ public class EventButton : RewiredSelectable, IPointerClickHandler, IDragHandler
 		if (this._isAmbushCard)
 		{
 			SoundManager.Instance.PlaySound("drum", false, 0.8f, 1.2f);
-			_rectTransform.DOAnchorPos(new Vector3(_posOrig.x, _posOrig.y - 12, _posOrig.z), 0.5f).SetEase(Ease.InOutQuint);
+			_rectTransform.DOLocalMove(new Vector3(_posOrig.x, _posOrig.y - 12, _posOrig.z), 0.5f).SetEase(Ease.InOutQuint);
 
 			// An ambush card is lowered and locked after every deal or reroll, which blocks
 			// reroll, lock and hover.
@@ -706,7 +706,7 @@ public class EventButton : RewiredSelectable, IPointerClickHandler, IDragHandler
 
 		if (!DOTween.IsTweening(_rectTransform))
 		{
-			_rectTransform.DOAnchorPos(new Vector3(_posOrig.x, _posOrig.y + 8f, _posOrig.z), 0.25f).SetEase(Ease.InOutQuint);
+			_rectTransform.DOLocalMove(new Vector3(_posOrig.x, _posOrig.y + 8f, _posOrig.z), 0.25f).SetEase(Ease.InOutQuint);
 		}
 
 		// Null event data comes from CheckSelect after a flip, so the thickness is left to
@@ -740,7 +740,7 @@ public class EventButton : RewiredSelectable, IPointerClickHandler, IDragHandler
 		}
 
 		cardBorderImage.material = _origMaterial;
-		_rectTransform.DOAnchorPos(_posOrig, 0.25f).SetEase(Ease.InBack);
+		_rectTransform.DOLocalMove(_posOrig, 0.25f).SetEase(Ease.InBack);
 	}
 
 	private UserIntention GetUserIntentionFromPointerEventData(PointerEventData eventData)

@@ -97,7 +97,7 @@ public class RewardRune : RewiredSelectable, IPointerClickHandler
         SoundManager.Instance.PlaySound("buy", false, 0.8f, 1.2f);
         // Flies the rune to y 500 and fades it over 0.5 seconds; position and alpha are restored
         // after 1 second before disabling, so re-enabling shows it in place.
-        _rectTransform.DOAnchorPos(new Vector3(_posOrig.x, 500, _posOrig.z), 0.5f).SetEase(Ease.InOutQuint);
+        _rectTransform.DOLocalMove(new Vector3(_posOrig.x, 500, _posOrig.z), 0.5f).SetEase(Ease.InOutQuint);
         _canvasGroup.DOFade(0, 0.5f);
         StartCoroutine(DisableAfterDelay(1f));
     }

@@ -35,9 +35,7 @@ public class TutorialPanel : MonoBehaviour
 		}
 		else
 		{
-			// DOAnchorPos targets the anchored position, while the instant path sets
-			// localPosition, so the two can differ if anchors are not centered.
-			_rectTransform.DOAnchorPos(new Vector3(_posOrig.x, _posOrig.y, _posOrig.z), 0.25f).SetEase(Ease.InOutQuint);
+			_rectTransform.DOLocalMove(new Vector3(_posOrig.x, _posOrig.y, _posOrig.z), 0.25f).SetEase(Ease.InOutQuint);
 		}
 	}
 
@@ -49,7 +47,7 @@ public class TutorialPanel : MonoBehaviour
 		}
 		else
 		{
-			_rectTransform.DOAnchorPos(new Vector3(_posOrig.x, yPosBottom, _posOrig.z), 0.25f).SetEase(Ease.InOutQuint);
+			_rectTransform.DOLocalMove(new Vector3(_posOrig.x, yPosBottom, _posOrig.z), 0.25f).SetEase(Ease.InOutQuint);
 		}
 	}
 	
