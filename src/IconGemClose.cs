@@ -109,7 +109,11 @@ public class IconGemClose : IconButton
     {
         SoundManager.Instance.PlayMenuTheme();
         if (MainManager.Instance.BattleClear())
+        {
+            if (MainManager.Instance.IsTutorial())
+                TutorialManagerResults.FinishTutorial();
             SceneManager.LoadScene(SceneControlManager.EVENT_ID);
+        }
         else
             SceneManager.LoadScene(SceneControlManager.TITLESCENE_ID);
     }

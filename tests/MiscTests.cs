@@ -217,8 +217,10 @@ public class MiscTests : GameTest
         NoExceptions();
     }
 
-    [Fact]
-    public void TheTutorialRunsFromTheClanSelectionThroughItsStepsToItsFinish()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void TheTutorialRunsFromTheClanSelectionThroughItsStepsToItsFinish(bool closedWithTheGem)
     {
         NewClan(tutorial: true);
         var main = MainManager.Instance;
@@ -295,11 +297,17 @@ public class MiscTests : GameTest
         Assert.Equal(1f, Time.timeScale);
         Until(() => SceneLoaded("ResultScene"), 300f, "the battle did not end");
         Frames(2);
-        Click(Find<ButtonExitResults>());
+        // The results closed by the exit button or by the gem icon: either way the tutorial is over.
+        Click(closedWithTheGem ? Find<IconGemClose>() : Find<ButtonExitResults>());
         Until(() => SceneLoaded("EventScene"));
         Step(0);
         Assert.Equal("off", SaveDataManager.Instance.playerSettings.showTutorial);
         Assert.Equal("off", MainManager.PlatformHandler.Load<SaveDataManager.PlayerSettings>("playerSettings.save", null).showTutorial);
+        // and the hub's halls open.
+        ui = Find<UIManagerEventScene>();
+        Dealt(ui);
+        Click(ui.navigationPanel.GetNavigationSymbol(NavigationOption.Inventory));
+        Until(() => SceneLoaded("Inventory"), what: "the hub refused the inventory");
         NoExceptions();
     }
 }
