@@ -181,8 +181,8 @@ public class LootLayoutCreator : MonoBehaviour
     public void SellAllButton()
     {
         var mainManager = MainManager.Instance;
-        // All loot is paid at its full value first. Champion items are then put back into the
-        // loot, so their value is paid out while the item is kept.
+        // All loot but the champion items (GetLootValue leaves them out) is paid. Champion items are
+        // then put back into the loot, and only they are kept.
         mainManager.AddGold(mainManager.GetLootValue());
         mainManager.loot.Clear();
 

@@ -75,8 +75,8 @@ public class TutorialManagerInventory : MonoBehaviour
     {
         if (MainManager.Instance.TryCompleteTutorialStep(taskNumber))
         {
-            // With a gamepad, step 16 is skipped right after step 15, so the prompt goes straight
-            // to step 17 and its arrow is cleared.
+            // With a gamepad, step 15 (the sell button) is skipped, as a gamepad sells with a press
+            // on the item, so the prompt goes straight to step 16 and its arrow is cleared.
             if (MainManager.CurrentControlScheme == Common.EControlScheme.Gamepad && MainManager.Instance.tutorialNumber == 15)
             {
                 MainManager.Instance.tutorialNumber++;
