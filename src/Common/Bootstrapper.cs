@@ -42,7 +42,7 @@ namespace Common
                 yield return null;
 
             // Captured before the load so the bootstrap scene, not the new one, is unloaded later.
-            var boostrap = SceneManager.GetActiveScene();
+            var bootstrapScene = SceneManager.GetActiveScene();
             MainManager.PlatformHandler.SetCpuBoost(true);
             
             Debug.Log($"Bootstrap: Loading Scene");
@@ -66,7 +66,7 @@ namespace Common
                 yield return null;
             SoundManager.Instance.PlayMenuTheme();
             
-            var unloadOp = SceneManager.UnloadSceneAsync(boostrap);
+            var unloadOp = SceneManager.UnloadSceneAsync(bootstrapScene);
             while (!unloadOp.isDone)
                 yield return null;
 
