@@ -5,7 +5,7 @@ using OPS.AntiCheat.Field;
 
 public class EnemyDatabase : MonoBehaviour {
 	public static EnemyDatabase Instance;
-	private float _championItemDropRateAdjusted = 0.05f;
+	private float _championItemDropRateAdjusted = CHAMPION_ITEM_DROP_RATE;
 
 	public static List<string> OrcNames = new List<string>{
 		"Urghat", "Bagamul", "Urag", "Gorlak", "Urzog", "Bazur", "Grukk", "Naguk",
