@@ -6,21 +6,21 @@ using Xunit;
 public class DwarfRulesTests : GameTest
 {
     static readonly MainStat[] Attributes = { MainStat.Stamina, MainStat.Wisdom, MainStat.Strength, MainStat.Intelligence, MainStat.Dexterity };
-    static DwarfHelpers H => DwarfHelpers.Instance;
+    static DwarfHelpers Helpers => DwarfHelpers.Instance;
 
     [Fact]
     public void AnEquippedItemAddsItsStatsToTheTotalsAndItsStaminaToTheMaxHp()
     {
         Boot();
         var dwarf = MainManager.Instance.playerDwarfs[0];
-        H.RemoveItemFromDwarf(dwarf, dwarf.items["Helmet"]);
-        var without = H.GetTotalStats(dwarf);
-        float hp = H.GetMaxHP(dwarf, null);
+        Helpers.RemoveItemFromDwarf(dwarf, dwarf.items["Helmet"]);
+        var without = Helpers.GetTotalStats(dwarf);
+        float hp = Helpers.GetMaxHP(dwarf, null);
         var helmet = ItemHelpers.Instance.GetItem("Knight Helmet", "rare");
         dwarf.GiveItem(helmet);
-        var with = H.GetTotalStats(dwarf);
+        var with = Helpers.GetTotalStats(dwarf);
         Assert.All(Attributes, s => Assert.Equal(without[s] + helmet.stats[s], with[s]));
-        Assert.Equal(hp + 10 * helmet.stats[MainStat.Stamina], H.GetMaxHP(dwarf, null));
+        Assert.Equal(hp + 10 * helmet.stats[MainStat.Stamina], Helpers.GetMaxHP(dwarf, null));
         NoExceptions();
     }
 
@@ -33,11 +33,11 @@ public class DwarfRulesTests : GameTest
         bool Give(string title)
         {
             var potion = ArtifactDatabase.Instance.GetConsumable(title);
-            if (!H.GiveConsumable(dwarf, potion)) return false;
+            if (!Helpers.GiveConsumable(dwarf, potion)) return false;
             dwarf.AddPotionStat(title, 1);
             return true;
         }
-        Assert.False(H.GiveConsumable(dwarf, ItemHelpers.Instance.GetItem("Knight Helmet", "normal")));
+        Assert.False(Helpers.GiveConsumable(dwarf, ItemHelpers.Instance.GetItem("Knight Helmet", "normal")));
         Assert.False(Give("Potion of Rebirth"));
 
         dwarf.GainExp(60);
@@ -46,9 +46,9 @@ public class DwarfRulesTests : GameTest
         Assert.Equal((level, exp), ((int)dwarf.level, (int)dwarf.exp));
         Assert.Equal(level - 1, dwarf.statsGrowth[dwarf.GetMainAttributes()[0]]);
 
-        Assert.Equal(1f, H.GetExpMultiplier(dwarf));
+        Assert.Equal(1f, Helpers.GetExpMultiplier(dwarf));
         Assert.True(Give("Potion of Experience"));
-        Assert.Equal(1.1f, H.GetExpMultiplier(dwarf), 3);
+        Assert.Equal(1.1f, Helpers.GetExpMultiplier(dwarf), 3);
         NoExceptions();
     }
 
@@ -58,15 +58,15 @@ public class DwarfRulesTests : GameTest
         Boot();
         var dwarf = MainManager.Instance.playerDwarfs[0];
         var battle = new Dictionary<string, double> { { "levelUps", 3 } };
-        var plain = H.GetStatIncreaseFromLastBattle(dwarf, battle);
+        var plain = Helpers.GetStatIncreaseFromLastBattle(dwarf, battle);
         Assert.Equal(3, plain[dwarf.GetMainAttributes()[0]]);
 
         dwarf.GiveItem(ArtifactDatabase.Instance.GetArtifact("Dice of Fate", "normal"));
         var before = new Dictionary<MainStat, int>(dwarf.statsGrowth);
-        var granted = H.GetStatIncreaseFromLastBattle(dwarf, battle);
+        var granted = Helpers.GetStatIncreaseFromLastBattle(dwarf, battle);
         Assert.Equal(plain.Values.Sum(), dwarf.GrantStatGrowth(granted));
         Assert.All(Attributes, s => Assert.Equal(before[s] + granted.GetValueOrDefault(s), dwarf.statsGrowth[s]));
-        Assert.Equal(granted, H.GetStatIncreaseFromLastBattle(dwarf, battle)); // as the results tooltip reads it
+        Assert.Equal(granted, Helpers.GetStatIncreaseFromLastBattle(dwarf, battle)); // as the results tooltip reads it
         NoExceptions();
     }
 }

@@ -7,7 +7,7 @@ using Xunit;
 
 public class TitleTests : GameTest
 {
-    static MainManager Mm => MainManager.Instance;
+    static MainManager Main => MainManager.Instance;
 
     /// <summary>In a run: the menu hotkey (Escape) of the hub's navigation.</summary>
     static void OpenPause()
@@ -111,15 +111,15 @@ public class TitleTests : GameTest
         Frames();
         // Another banner is not started while the popout is open.
         Click(Banner(3).GetComponentInChildren<ButtonSelectClan>());
-        Assert.Equal(2, Mm.saveSlotID);
+        Assert.Equal(2, Main.saveSlotID);
         Click(Find<ButtonEternalClan>());
         Click(Find<ButtonBlackMarketClan>());
         Banner(2).difficultyPopout.HardButton();
         Banner(2).tutorialPopout.GetComponent<TutorialPopout>().DeclineTutorial();
         Until(() => SceneLoaded("EventScene"));
-        Assert.Equal(MainManager.BattleMode.Card, Mm.battleMode);
-        Assert.Equal(MainManager.BlackMarketMode.Free, Mm.blackMarketMode);
-        Assert.Equal(0, (int)Mm.season);
+        Assert.Equal(MainManager.BattleMode.Card, Main.battleMode);
+        Assert.Equal(MainManager.BlackMarketMode.Free, Main.blackMarketMode);
+        Assert.Equal(0, (int)Main.season);
         Assert.Equal("Death", SaveDataManager.Instance.GetModeForClan());
         NoExceptions();
     }
@@ -128,7 +128,7 @@ public class TitleTests : GameTest
     public void ReturningToTheTitleSavesTheRunAndItsBannerContinuesIt()
     {
         NewClan();
-        Mm.level = 7;
+        Main.level = 7;
         OpenPause();
         Find<PauseMenu>().ReturnToMainButton();
         Until(() => Bootstrapped && !SceneLoaded("EventScene") && !SceneLoaded("PauseMenu"));
@@ -136,9 +136,9 @@ public class TitleTests : GameTest
         OpenClans();
         Click(Banner(1).GetComponentInChildren<ButtonSelectClan>());
         Until(() => SceneLoaded("EventScene"));
-        Assert.Equal(7, (int)Mm.level);
-        Assert.Equal(1, Mm.saveSlotID);
-        Assert.Equal(2, Mm.playerDwarfs.Count);
+        Assert.Equal(7, (int)Main.level);
+        Assert.Equal(1, Main.saveSlotID);
+        Assert.Equal(2, Main.playerDwarfs.Count);
         NoExceptions();
     }
 
@@ -165,7 +165,7 @@ public class TitleTests : GameTest
         Boot();
         int gems = SaveDataManager.Instance.globalData.gems;
         StartClan();
-        Mm.level = 11;
+        Main.level = 11;
         OpenPause();
         Find<RetirePopoutPauseMenu>().gameObject.SetActive(true);
         Frames();
@@ -176,7 +176,7 @@ public class TitleTests : GameTest
 
         // From the banner of a saved clan: level 21 in Glory is worth (5 + 6) x 2 gems.
         StartClan();
-        Mm.level = 21;
+        Main.level = 21;
         OpenPause();
         Find<PauseMenu>().ReturnToMainButton();
         Until(() => Bootstrapped && !SceneLoaded("EventScene"));
@@ -213,7 +213,7 @@ public class TitleTests : GameTest
         Assert.False(Engine.QuitRequested);
 
         StartClan();
-        Mm.level = 3;
+        Main.level = 3;
         OpenPause();
         Find<PauseMenu>().QuitGame();
         Find<QuitPopout>().QuitGame();
@@ -227,16 +227,16 @@ public class TitleTests : GameTest
     public void ABannerFallsBackToTheBackupWhenTheChecksumDoesNotMatch()
     {
         NewClan();
-        Mm.level = 5;
+        Main.level = 5;
         SaveDataManager.Instance.SaveProgress();
-        Mm.level = 6;
+        Main.level = 6;
         SaveDataManager.Instance.SaveProgress();
         File.Delete(Path.Combine(DataFolder, "checksumData_1.save"));
         Boot();
         OpenClans();
         Click(Banner(1).GetComponentInChildren<ButtonSelectClan>());
         Until(() => SceneLoaded("EventScene"));
-        Assert.Equal(5, (int)Mm.level);
+        Assert.Equal(5, (int)Main.level);
         NoExceptions();
     }
 
