@@ -36,8 +36,7 @@ public static partial class Prefabs
         Outfit<TOutfitter>(prefab);
         prefab.tag = player ? "Player" : "Enemy";
         prefab.layer = LayerMask.NameToLayer(player ? "Player" : "Enemy");
-        var rb = prefab.AddComponent<Rigidbody2D>();
-        rb.freezeRotation = true;
+        prefab.AddComponent<Rigidbody2D>().freezeRotation = true;
         prefab.AddComponent<BoxCollider2D>().size = size;
         var stats = Engine.AddTo<TStats>(prefab);
         var combat = Engine.AddTo<TCombat>(prefab, ("dwarfStats", (object)stats));

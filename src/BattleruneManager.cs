@@ -303,8 +303,7 @@ public class BattleruneManager : MonoBehaviour
             // requirement means this number must change too.
             if (battlerune.Value.requirements.Keys.ToList().Contains(ultimate) && battlerune.Value.count.Values.Sum() == 9)
             {
-                var done = ActivateBattlerune(dwarfCombat, battlerune.Value);
-                return done;
+                return ActivateBattlerune(dwarfCombat, battlerune.Value);
             }
         }
         return false;

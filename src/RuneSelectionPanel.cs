@@ -267,8 +267,7 @@ public class RuneSelectionPanel : MonoBehaviour
     {
         // A rune counts as the same when title, damage type and profession all match.
         if (selectedRune == null) return false;
-        bool same = rune.title == selectedRune.title && rune.damageType == selectedRune.damageType && rune.profession == selectedRune.profession; 
-        return same;
+        return rune.title == selectedRune.title && rune.damageType == selectedRune.damageType && rune.profession == selectedRune.profession;
     }
 
     void SetNavigation()

@@ -380,7 +380,7 @@ public class BattleTests : GameTest
         StartClan(d => { d.EternalButton(); d.NormalButton(); });
         Assert.Equal(MainManager.BattleMode.Eternal, MainManager.Instance.battleMode);
         Train(300);
-        int level = (int)MainManager.Instance.level;
+        int level = MainManager.Instance.level;
         double gold = MainManager.Instance.GetCurrentGold();
         MainManager.Instance.battleChosen = true;
         MainManager.Instance.battleType = MainManager.BattleType.Endless;

@@ -45,8 +45,7 @@ namespace UnityEngine.UI
                 float shift = wantedMin - c.min.y;
                 if (Mathf.Abs(shift) < 0.01f) return;
                 Vector3 worldShift = ViewRect.TransformVector(new Vector3(0f, shift, 0f));
-                Vector3 p = content.localPosition + (content.parent != null ? content.parent.InverseTransformVector(worldShift) : worldShift);
-                content.localPosition = p;
+                content.localPosition += content.parent != null ? content.parent.InverseTransformVector(worldShift) : worldShift;
             }
         }
     }

@@ -182,10 +182,7 @@ namespace UnityEngine
             {
                 Vector2 size = m_SizeDelta;
                 if (parent is RectTransform p)
-                {
-                    Vector2 ps = p.rect.size;
-                    size += Vector2.Scale(anchorMax - anchorMin, ps);
-                }
+                    size += Vector2.Scale(anchorMax - anchorMin, p.rect.size);
                 return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
             }
         }
