@@ -44,7 +44,7 @@ public class DamageHandler
         DamageReport damageReport = new DamageReport();
         DwarfStats attackerStats = attackEffects.attacker.dwarfStats;
         float damage = attackEffects.dmg;
-        bool ggWP = false;
+        bool isCrit = false;
         bool isDodgeable = attackEffects.isDodgeable;
         bool isBlockable = attackEffects.isBlockable;
         Vector2 impactForce = new Vector2(attackEffects.impactForce.x, attackEffects.impactForce.y);
@@ -122,7 +122,7 @@ public class DamageHandler
             // A chance of 1 or more always crits, because Random.value never exceeds 1.
             if(Random.value < critChance)
             {
-                ggWP = true;
+                isCrit = true;
             }
             float overcritChance = attackEffects.attacker.teamManager.persistentEffects.GetRuneStat(GlobalRuneStat.overcritValue);
 
@@ -243,7 +243,7 @@ public class DamageHandler
 
         // Crit bonuses apply after block and dodge, so a crit that was blocked multiplies 0 and
         // still reports isCrit.
-        if (ggWP)
+        if (isCrit)
         {
             if(Random.value < 0.1 && attackEffects.attacker.artifactController.CheckArtifacts("Razorblade Ring", attackEffects.attacker.dwarfStats))
             {
@@ -496,7 +496,7 @@ public class DamageHandler
         // target that started below 10%.
         if(healthPercAtStart < 0.1f)
         {
-            if(ggWP)
+            if(isCrit)
             {
                 if(attackerStats.specialItems.Contains("Sharp"))
                 {
@@ -793,7 +793,7 @@ public class DamageHandler
         }
 
         damageReport.gotKilled = gotKilled;
-        damageReport.isCrit = ggWP;
+        damageReport.isCrit = isCrit;
         damageReport.gotExecuted = attackEffects.isExecute;
         damageReport.damageAmount = damageTaken;
         return damageReport;
