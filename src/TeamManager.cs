@@ -139,19 +139,19 @@ public class TeamManager : MonoBehaviour
 
     void UpdateTeamCentroid()
     {
-        float pos = 0;
+        float positionSum = 0;
         int count = 0;
         for (int i = 0; i < teamMembersCombat.Count; i++)
         {
             if (!teamMembersCombat[i].dwarfStats.isDead)
             {
                 count++;
-                pos += teamMembersCombat[i].transform.position.x;
+                positionSum += teamMembersCombat[i].transform.position.x;
             }
         }
         // With no living member count is zero, so the division yields NaN for a zero sum or
         // infinity otherwise, and that value is stored as the centroid until the next refresh.
-        _teamCentroid = pos / count;
+        _teamCentroid = positionSum / count;
     }
 
     public float GetTeamCentroid()
@@ -1061,22 +1061,22 @@ hit, return NULL */
     void CheckScalingFromCounters(DwarfCombat dwarfCombat)
     {
         CombatStats cStats = dwarfCombat.combatStats;
-        int c1 = cStats.GetStuffCounter(CountStuff.WardBurning);
-        int c2 = cStats.GetStuffCounter(CountStuff.WardShocked);
-        int c3 = cStats.GetStuffCounter(CountStuff.WardFrozen);
+        int burningCount = cStats.GetStuffCounter(CountStuff.WardBurning);
+        int shockedCount = cStats.GetStuffCounter(CountStuff.WardShocked);
+        int frozenCount = cStats.GetStuffCounter(CountStuff.WardFrozen);
       
         string artifact = "Amulet of Warding Burning";
         // Only the largest counter earns a count, and ties keep the earlier artifact in the order
         // Burning, Shocked, Frozen. The counters are reset even when all are zero.
-        int max = c1;
-        if (c2 > max)
+        int max = burningCount;
+        if (shockedCount > max)
         {
-            max = c2;
+            max = shockedCount;
             artifact = "Amulet of Warding Shocked";
         }
-        if (c3 > max)
+        if (frozenCount > max)
         {
-            max = c3;
+            max = frozenCount;
             artifact = "Amulet of Warding Frozen";
         }
 
@@ -1161,19 +1161,19 @@ hit, return NULL */
     {
         // The inferno hits members up to 2.88 units right of and 0.4 units above its position.
         // There is no bound to the left or below.
-        float len = 2.88f;
-        float leng = 0.4f;
+        float reachRight = 2.88f;
+        float reachAbove = 0.4f;
         foreach (DwarfCombat dwarfCombat in teamMembersCombat)
         {
             if (!dwarfCombat.readyForCombat || dwarfCombat.dwarfStats.isDead)
             {
                 continue;
             }
-            if (dwarfCombat.transform.position.x > infernoPos.x + len)
+            if (dwarfCombat.transform.position.x > infernoPos.x + reachRight)
             {
                 continue;
             }
-            if (dwarfCombat.transform.position.y > infernoPos.y + leng)
+            if (dwarfCombat.transform.position.y > infernoPos.y + reachAbove)
             {
                 continue;
             }
