@@ -81,56 +81,56 @@ public class PanelAutoAttack : MonoBehaviour
     public void UpdatePanel(Dwarf dwarf)
     {
         _dwarf = dwarf;
-        Profession p = dwarf.GetProfession();
+        Profession profession = dwarf.GetProfession();
         bool isTwoHandedStaff = false;
 
-        string w = dwarf.GetWeaponType();
+        string weapon = dwarf.GetWeaponType();
         // The weapon key used to look up the attack is remapped: Paladins always use the holy
         // hammer attack, a shield alone counts as fists, and fists with wisdom over power use the
         // holy staff.
-        if (p == Profession.Paladin)
+        if (profession == Profession.Paladin)
         {
-            w =  "Holy Hammer (1H)";
+            weapon =  "Holy Hammer (1H)";
         }
-        else if (w == "Shield")
+        else if (weapon == "Shield")
         {
-            w = "Fists";
+            weapon = "Fists";
         }
-        else if (w == "Fists" && DwarfHelpers.Instance.HasWisdomOverPower(dwarf))
+        else if (weapon == "Fists" && DwarfHelpers.Instance.HasWisdomOverPower(dwarf))
         {
-            w = "Holy Staff (2H)";
+            weapon = "Holy Staff (2H)";
             isTwoHandedStaff = true;
         }
 
-        string t = DwarfDatabase.BasicAttackInfo[w][0];
-        symbolTarget.UpdateSymbol(_targetSprites[t], t);
+        string targetType = DwarfDatabase.BasicAttackInfo[weapon][0];
+        symbolTarget.UpdateSymbol(_targetSprites[targetType], targetType);
         
-        string ba = DwarfDatabase.BasicAttackInfo[w][1];
+        string basicAttack = DwarfDatabase.BasicAttackInfo[weapon][1];
 
         // After the lookup the displayed weapon name reverts to the real one, so the label names
         // what is equipped rather than the remapped key.
-        if (p == Profession.Paladin)
+        if (profession == Profession.Paladin)
         {
-            w = dwarf.GetWeaponType();
+            weapon = dwarf.GetWeaponType();
         }
         if (isTwoHandedStaff)
         {
-            w = "Fists";
+            weapon = "Fists";
         }
         
-        string b = "<size=50%>" + LocalizationManager.Instance.GetLocalizedString("Items", w) + ":</size>\n" + LocalizationManager.Instance.GetLocalizedString("Ultimates and Passives", ba);
+        string abilityLabel = "<size=50%>" + LocalizationManager.Instance.GetLocalizedString("Items", weapon) + ":</size>\n" + LocalizationManager.Instance.GetLocalizedString("Ultimates and Passives", basicAttack);
 
-        symbolAbility.UpdateSymbol(_basicSprites[ba], b);
+        symbolAbility.UpdateSymbol(_basicSprites[basicAttack], abilityLabel);
 
         Dictionary<MainStat, int> mainStats = DwarfHelpers.Instance.GetTotalStats(dwarf);
         Dictionary<SecondaryStat, float> secondaryStats = DwarfHelpers.Instance.GetSecondaryStats(dwarf, mainStats);
 
         // Attack speed is kept as a percentage; 125 is shown as "1.25".
-        string aSp = (secondaryStats[SecondaryStat.attackSpeed] / 100f).ToString("0.00");
+        string attackSpeedText = (secondaryStats[SecondaryStat.attackSpeed] / 100f).ToString("0.00");
         
-        symbolAttackSpeed.UpdateSymbol(_basicSprites["Attack Speed"], aSp);
+        symbolAttackSpeed.UpdateSymbol(_basicSprites["Attack Speed"], attackSpeedText);
         
-        UpdateAbilityDescriptionText(dwarf, ba, mainStats, secondaryStats);
+        UpdateAbilityDescriptionText(dwarf, basicAttack, mainStats, secondaryStats);
     }
 
     private void UpdateAbilityDescriptionText(Dwarf dwarf, string abilityString,
@@ -173,54 +173,54 @@ public class PanelAutoAttack : MonoBehaviour
         if (abilityString == "Redemption")
         {
             // Heal is Wisdom scaled by heal increase and truncated; Wisdom 40 with 25% gives 50.
-            int hlV = (int)(mainStats[MainStat.Wisdom] * (1f + secondaryStats[SecondaryStat.healIncrease] / 100f));
-            string hlF = " [" + _localizedStrings["Wisdom"] + "]";
+            int healValue = (int)(mainStats[MainStat.Wisdom] * (1f + secondaryStats[SecondaryStat.healIncrease] / 100f));
+            string healFormula = " [" + _localizedStrings["Wisdom"] + "]";
             
             if (!_showFormulas)
             {
-                hlF = "";
+                healFormula = "";
             }
 
-            string hl = "<color=#40c4ffff>" + hlV + "<color=#fadd8cff>" + hlF + "</color></color>";
+            string healText = "<color=#40c4ffff>" + healValue + "<color=#fadd8cff>" + healFormula + "</color></color>";
             
-            damageStrings.Add(hl);
+            damageStrings.Add(healText);
         }
         
         if (abilityString == "Judge")
         {
-            int hlV = (int)(mainStats[MainStat.Wisdom] * (1f + secondaryStats[SecondaryStat.healIncrease] / 100f));
-            string hlF = " [" + _localizedStrings["Wisdom"] + "]";
+            int healValue = (int)(mainStats[MainStat.Wisdom] * (1f + secondaryStats[SecondaryStat.healIncrease] / 100f));
+            string healFormula = " [" + _localizedStrings["Wisdom"] + "]";
             if (!_showFormulas)
             {
-                hlF = "";
+                healFormula = "";
             }
             // Judge damage uses Strength plus Wisdom scaled by damage increase; 30 + 40 with 10%
             // gives 77.
-            int dmV = (int)((mainStats[MainStat.Wisdom] + mainStats[MainStat.Strength]) * (1f + secondaryStats[SecondaryStat.damageIncrease] / 100f));
-            string dmF = " [" + _localizedStrings["Strength"] + " + " + _localizedStrings["Wisdom"] + "]";
+            int damageValue = (int)((mainStats[MainStat.Wisdom] + mainStats[MainStat.Strength]) * (1f + secondaryStats[SecondaryStat.damageIncrease] / 100f));
+            string damageFormula = " [" + _localizedStrings["Strength"] + " + " + _localizedStrings["Wisdom"] + "]";
             if (!_showFormulas)
             {
-                dmF = "";
+                damageFormula = "";
             }
             
-            string dm = "<color=#40c4ffff>" + dmV + "<color=#fadd8cff>" + dmF + "</color></color>";
-            string hl = "<color=#40c4ffff>" + hlV + "<color=#fadd8cff>" + hlF + "</color></color>";
+            string damageText = "<color=#40c4ffff>" + damageValue + "<color=#fadd8cff>" + damageFormula + "</color></color>";
+            string healText = "<color=#40c4ffff>" + healValue + "<color=#fadd8cff>" + healFormula + "</color></color>";
             
-            damageStrings.Add(dm);
-            damageStrings.Add(hl);
+            damageStrings.Add(damageText);
+            damageStrings.Add(healText);
         }
         else if (abilityString == "Cull")
         {
-            int dmV = (int)(mainStats[MainStat.Intelligence] * (1f + secondaryStats[SecondaryStat.damageIncrease] / 100f));
-            string dmF = " [" + _localizedStrings["Intelligence"] + "]";
+            int damageValue = (int)(mainStats[MainStat.Intelligence] * (1f + secondaryStats[SecondaryStat.damageIncrease] / 100f));
+            string damageFormula = " [" + _localizedStrings["Intelligence"] + "]";
             if (!_showFormulas)
             {
-                dmF = "";
+                damageFormula = "";
             }
             
-            string dm = "<color=#40c4ffff>" + dmV + "<color=#fadd8cff>" + dmF + "</color></color>";
+            string damageText = "<color=#40c4ffff>" + damageValue + "<color=#fadd8cff>" + damageFormula + "</color></color>";
             
-            damageStrings.Add(dm);
+            damageStrings.Add(damageText);
         }
         
         string descString = "";
@@ -332,15 +332,15 @@ public class PanelAutoAttack : MonoBehaviour
         // Filled again on every refresh so Update can find each hovered link's tooltip text by its
         // link id; tags must be unique or Add throws.
         _localizedTagInfo.Clear();
-        foreach (var str in tags)
+        foreach (var tagName in tags)
         {
-            _localizedTagInfo.Add(str, DwarfHelpers.Instance.GenerateFullLocalizedTagString(str, mainStats, secondaryStats, formations));
-            string tag = "<link=\"" + str + "\">";
-            tagString += "<u>" + tag + LocalizationManager.Instance.GetLocalizedString("Classes and Stats", str) + "</link></u>";
+            _localizedTagInfo.Add(tagName, DwarfHelpers.Instance.GenerateFullLocalizedTagString(tagName, mainStats, secondaryStats, formations));
+            string linkOpen = "<link=\"" + tagName + "\">";
+            tagString += "<u>" + linkOpen + LocalizationManager.Instance.GetLocalizedString("Classes and Stats", tagName) + "</link></u>";
             
             // Compared by value, which works because the list holds no duplicates; only the last
             // tag has no comma after it.
-            if (str != tags[tags.Count - 1])
+            if (tagName != tags[tags.Count - 1])
             {
                 tagString += ", ";
             }
