@@ -174,23 +174,23 @@ public class SummaryPopout : MonoBehaviour
                         }
                         
 
-                        string erg = LocalizationManager.Instance.GetLocalizedString("Classes and Stats", entry.Key.ToString());
+                        string statLine = LocalizationManager.Instance.GetLocalizedString("Classes and Stats", entry.Key.ToString());
                         if (entry.Value > 0f)
                         {
-                            erg = damageTypePrefix + erg + ": " + "+" + entry.Value;
+                            statLine = damageTypePrefix + statLine + ": " + "+" + entry.Value;
                         }
                         else
                         {
-                            erg = damageTypePrefix + erg + ": " + entry.Value;
+                            statLine = damageTypePrefix + statLine + ": " + entry.Value;
                         }
 
 
                         if (DwarfHelpers.SECONDARY_STATS_IN_PERCENTAGE.Contains(entry.Key))
                         {
-                            erg += "%";
+                            statLine += "%";
                         }
 
-                        AddTextToSummary(erg + "\n");
+                        AddTextToSummary(statLine + "\n");
                     }
                 }
             }
@@ -205,7 +205,7 @@ public class SummaryPopout : MonoBehaviour
         ultimateText += locOnUltimate + "\n";
         AddTextToSummary(ultimateText);
         
-        var atLeastONeValue = false;
+        var atLeastOneValue = false;
         foreach (DamageType damageType in Enum.GetValues(typeof(DamageType)))
         {
             // On-ultimate lines are indented by two spaces under their heading.
@@ -238,16 +238,16 @@ public class SummaryPopout : MonoBehaviour
                     }
 
 
-                    var str = LocalizationManager.Instance.GetLocalizedString("Classes and Stats", entry.Key.ToString());
+                    var statName = LocalizationManager.Instance.GetLocalizedString("Classes and Stats", entry.Key.ToString());
                     AddTextToSummary( damageTypePrefix +
-                                     str + ": " + "+" + entry.Value + "%\n");
+                                     statName + ": " + "+" + entry.Value + "%\n");
 
-                    atLeastONeValue = true;
+                    atLeastOneValue = true;
                 }
             }
         }
 
-        if (!atLeastONeValue)
+        if (!atLeastOneValue)
         {
             var noEffects = LocalizationManager.Instance.GetLocalizedString("Runes", "no effects");
             AddTextToSummary("  " + noEffects);
