@@ -338,9 +338,9 @@ namespace Platforms.Ui.Radial
             _selectionFrame.DOKill();
             // Takes the colour from _selectionVisual, with alpha forced to 1 or 0, so the frame
             // matches its tint and hides when nothing is selected.
-            var percolor = _selectionVisual.color;
-            percolor.a = active ? 1 : 0;
-            _selectionFrame.color = percolor;
+            var frameColor = _selectionVisual.color;
+            frameColor.a = active ? 1 : 0;
+            _selectionFrame.color = frameColor;
             _selectionVisual.transform.DORotate(new Vector3(0, 0, rotation), 0.05f);
             _selectionFrame.transform.DORotate(new Vector3(0, 0, rotation), 0.05f);
         }
