@@ -62,10 +62,10 @@ public class SkillTreeEffects
 
         // For Overcharged, index 1 holds the attack-speed value here, and index 0 holds the stun
         // chance used for ranged attacks.
-        float oCincrease = SkillTreeManager.Instance.GetSkillNumbers(SkillTree.SkillName.Overcharged)[1];
-        if (oCincrease > 0)
+        float overchargedIncrease = SkillTreeManager.Instance.GetSkillNumbers(SkillTree.SkillName.Overcharged)[1];
+        if (overchargedIncrease > 0)
         {
-            dwarfCombat.statusHandler.ApplyBuff(StatusHandler.Buff.Overcharged, 3f, dwarfCombat, oCincrease / 100f);
+            dwarfCombat.statusHandler.ApplyBuff(StatusHandler.Buff.Overcharged, 3f, dwarfCombat, overchargedIncrease / 100f);
         }
     }
 
@@ -86,11 +86,11 @@ public class SkillTreeEffects
             }
             
         }
-        float bathTimePerc = SkillTreeManager.Instance.GetSkillNumbers(SkillTree.SkillName.BloodThirst)[1];
-        if (bathTimePerc > 0)
+        float bloodThirstPerc = SkillTreeManager.Instance.GetSkillNumbers(SkillTree.SkillName.BloodThirst)[1];
+        if (bloodThirstPerc > 0)
         {
             // This overwrites any lifesteal already set on the container rather than adding to it.
-            attackEffects.lifesteal = bathTimePerc / 100f;
+            attackEffects.lifesteal = bloodThirstPerc / 100f;
         }
     }
 
