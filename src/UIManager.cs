@@ -181,14 +181,14 @@ public class UIManager : MonoBehaviour
 
             // The stamina baseline uses the level before this battle; a multi-level endless jump
             // subtracts the whole increase instead of 1.
-            int levelWo1 = (int)(MainManager.Instance.level - 1);
+            int levelBeforeBattle = (int)(MainManager.Instance.level - 1);
             if (MainManager.Instance.levelIncreaseFromEndless > 1)
             {
-                levelWo1 = (int)(MainManager.Instance.level - MainManager.Instance.levelIncreaseFromEndless);
+                levelBeforeBattle = (int)(MainManager.Instance.level - MainManager.Instance.levelIncreaseFromEndless);
             }
             
             double minStaminaPerOrc = MainManager.Instance.totalBattleStats["exp"] * 10d *
-                                      EnemyDatabase.Instance.GetMinOrcBaseStaminaForLevel(levelWo1);
+                                      EnemyDatabase.Instance.GetMinOrcBaseStaminaForLevel(levelBeforeBattle);
             if (MainManager.Instance.totalBattleStats["totalOrcHealth"] < minStaminaPerOrc)
             {
                 Debug.LogWarning("Stat consistency check failed: Estimated total orc health is less than expected based on number of orcs defeated.");
@@ -396,16 +396,16 @@ public class UIManager : MonoBehaviour
         if (CheckNewFormationUnlocked())
             availableHalls.Add("formation", 20);
         // Thresholds use battles won, so reaching level 11 unlocks runes.
-        int levelWo1 = (int)(MainManager.Instance.level - 1);
-        if (levelWo1 >= 10)
+        int battlesWon = (int)(MainManager.Instance.level - 1);
+        if (battlesWon >= 10)
             availableHalls.Add("runes", 10);
-        if (levelWo1 >= 20)
+        if (battlesWon >= 20)
             availableHalls.Add("forge", 20);
-        if (levelWo1 >= 30)
+        if (battlesWon >= 30)
             availableHalls.Add("storage", 30);
-        if (levelWo1 >= 40) 
+        if (battlesWon >= 40) 
             availableHalls.Add("tavern", 40);
-        if (levelWo1 >= 50)
+        if (battlesWon >= 50)
             availableHalls.Add("raid", 50);
 
         foreach (KeyValuePair<string, int> hallPair in availableHalls)
@@ -423,7 +423,7 @@ public class UIManager : MonoBehaviour
             return;
         
         if (!SaveDataManager.Instance.globalData.unlockedFunctionalities.Contains("BLACK_MARKET_FREE") &&
-            levelWo1 >= 150)
+            battlesWon >= 150)
         {
             SaveDataManager.Instance.globalData.unlockedFunctionalities.Add("BLACK_MARKET_FREE");
             ShowUnlockedFunctionalityInfo("BLACK_MARKET_FREE", 100);
@@ -534,22 +534,22 @@ public class UIManager : MonoBehaviour
         // A positive deserter count replaces the battles-won label with the deserted count in red.
         if(desertedBattles > 0)
         {
-            string battlewonDisplay = "<size=75%>"
+            string desertedDisplay = "<size=75%>"
                                   + _localizedStrings[LocalizedStrings.DESERTED_BATTLES] +
                                   "</size>"
                                   + "\n<color=red>{0}</color>";
         
-            battlesText.text = String.Format(battlewonDisplay, desertedBattles);
+            battlesText.text = String.Format(desertedDisplay, desertedBattles);
         }
         else
         {
             int battlesWon = (int)(MainManager.Instance.level - 1);
 
-            string killDisplay = "<size=75%>"
+            string battlesWonDisplay = "<size=75%>"
                                  + _localizedStrings[LocalizedStrings.BATTLES_WON] +
                                  "</size>"
                                  + "\n<color=green>{0}</color>";
-            battlesText.text = String.Format(killDisplay, battlesWon);
+            battlesText.text = String.Format(battlesWonDisplay, battlesWon);
         }
     }
 }
