@@ -68,7 +68,7 @@ public class TooltipStats : FindableBaseTooltip {
         Dictionary<string, double> battleStats = dwarfItem.battleStats;
 
         // set player info
-        string _tooltip = "<color=#add8e6ff><line-height=90%><size=125%><b>{0}</b></size>";
+        string headerFormat = "<color=#add8e6ff><line-height=90%><size=125%><b>{0}</b></size>";
         string profession = LocalizationManager.Instance.GetLocalizedString("Classes and Stats", dwarfItem.dwarf.GetProfession().ToString());
 
         // battleDeath is non-null only for a hero who died at some point. The fallen/revived line
@@ -77,21 +77,21 @@ public class TooltipStats : FindableBaseTooltip {
             int timeOfDeath = int.Parse(dwarfItem.battleDeath["timeOfDeath"]);
             // timeOfDeath is in seconds. For example, 125 gives "2:05", because seconds are always
             // padded to two digits.
-            int _battleMin = Mathf.FloorToInt(timeOfDeath / 60f);
-            int _battleSec = timeOfDeath % 60;
-            string _battleTime = $"{_battleMin}:{_battleSec.ToString("00")}";
+            int deathMinutes = Mathf.FloorToInt(timeOfDeath / 60f);
+            int deathSeconds = timeOfDeath % 60;
+            string deathTime = $"{deathMinutes}:{deathSeconds.ToString("00")}";
 
             if (dwarfItem.dwarf.hasFallen) {
-                _tooltip += "\n<color=red>" + _localizedStrings["fallen"] + " (" + _battleTime + ")</color>";
+                headerFormat += "\n<color=red>" + _localizedStrings["fallen"] + " (" + deathTime + ")</color>";
             } else if (dwarfItem.dwarf.wasRevived) {
-                _tooltip += "\n<color=green>" + _localizedStrings["revived"] + " (" + _battleTime + ")</color>";
+                headerFormat += "\n<color=green>" + _localizedStrings["revived"] + " (" + deathTime + ")</color>";
             }
         }
 
         // The closing color and line-height tags match the ones opened in the header. They must
         // stay after the optional death line so that line is styled the same way.
-        _tooltip += "\n</line-height><size=80%>{1} - {2}</size></color>\n";
-        string mainText = string.Format(_tooltip,
+        headerFormat += "\n</line-height><size=80%>{1} - {2}</size></color>\n";
+        string mainText = string.Format(headerFormat,
             dwarfItem.dwarf.name,
             profession,
             GetMainAttributeDisplay(dwarfItem.dwarf));
@@ -116,12 +116,12 @@ public class TooltipStats : FindableBaseTooltip {
 
         // DPS is average damage per second over the whole battle, not over the hero's lifetime.
         // For example, 3000 damage in a 60 s battle gives 50.
-        double _damageLastBattle = battleStats["damageDealt"];
-        double _displayDps = _damageLastBattle / MainManager.Instance.lastBattleTime;
-        string _dps = NumberToDisplayString(_displayDps);
+        double damageLastBattle = battleStats["damageDealt"];
+        double displayDps = damageLastBattle / MainManager.Instance.lastBattleTime;
+        string dpsText = NumberToDisplayString(displayDps);
 
         mainText += "<color=yellow><b>" + _localizedStrings["kills"] + ":<indent=150>" + NumberToDisplayString(battleStats["kills"]) + "</indent></b></color>\n";
-        mainText += _localizedStrings["dps"] + ":<indent=150>" + _dps + "</indent>\n";
+        mainText += _localizedStrings["dps"] + ":<indent=150>" + dpsText + "</indent>\n";
         mainText += _localizedStrings["damage dealt"] + ":<indent=150>" + NumberToDisplayString(battleStats["damageDealt"]) + "</indent>\n";
         mainText += _localizedStrings["damage received"] + ":<indent=150>" + NumberToDisplayString(battleStats["damageReceived"]) + "</indent>\n";
         mainText += _localizedStrings["healing done"] + ":<indent=150>" + NumberToDisplayString(battleStats["healDone"]) + "</indent>";
@@ -154,7 +154,7 @@ public class TooltipStats : FindableBaseTooltip {
                 mainText += "<size=110%><color=red>" + _localizedStrings["DEBUFFS_APPLIED"] + ": " + NumberToDisplayString(debuffsApplied) + "</color></size>\n";
                 mainText += "<align=left>";
 
-                var tempList01 = new List<(int, string)>();
+                var debuffRows = new List<(int, string)>();
                 foreach (var stat in dwarfItem.battleStats) {
                     // Per-debuff counts are stored under keys with a 10-character prefix.
                     // Substring(10) strips exactly that prefix, so the prefix length and this
@@ -163,13 +163,13 @@ public class TooltipStats : FindableBaseTooltip {
                         string solvedStatName = stat.Key.Substring(10);
                         string statName = LocalizationManager.Instance.GetLocalizedString("Classes and Stats", solvedStatName);
 
-                        tempList01.Add(((int)stat.Value, statName + ":<indent=150>" + NumberToDisplayString(stat.Value) + "</indent>\n"));
+                        debuffRows.Add(((int)stat.Value, statName + ":<indent=150>" + NumberToDisplayString(stat.Value) + "</indent>\n"));
                     }
                 }
 
                 // Entries are listed from the most applied to the least applied.
-                foreach (var temp in tempList01.OrderByDescending(x => x.Item1).ToList()) {
-                    mainText += temp.Item2;
+                foreach (var row in debuffRows.OrderByDescending(x => x.Item1).ToList()) {
+                    mainText += row.Item2;
                 }
                 break;
             case "damageDealt":
@@ -183,27 +183,27 @@ public class TooltipStats : FindableBaseTooltip {
                     break;
                 }
 
-                double tempValue;
-                string tempPercent;
+                double share;
+                string sharePercent;
 
-                var tempList02 = new List<(double, string)>();
+                var damageRows = new List<(double, string)>();
 
                 if (dwarfItem.battleStats["damageAutoAttack"] > 0) {
-                    tempValue = dwarfItem.battleStats["damageAutoAttack"] / damageDealt;
+                    share = dwarfItem.battleStats["damageAutoAttack"] / damageDealt;
                     // Percentages are truncated, not rounded. For example, 333 of 1000 shows 33%,
                     // so the listed shares can add up to less than 100.
-                    tempPercent = $" ({(int)(tempValue * 100)}%)";
-                    tempList02.Add((tempValue, _localizedStrings["basic attack"] + ":<indent=150>" + NumberToDisplayString(dwarfItem.battleStats["damageAutoAttack"]) + tempPercent + "</indent>\n"));
+                    sharePercent = $" ({(int)(share * 100)}%)";
+                    damageRows.Add((share, _localizedStrings["basic attack"] + ":<indent=150>" + NumberToDisplayString(dwarfItem.battleStats["damageAutoAttack"]) + sharePercent + "</indent>\n"));
                 }
                 if (dwarfItem.battleStats["damageUltimate"] > 0) {
-                    tempValue = dwarfItem.battleStats["damageUltimate"] / damageDealt;
-                    tempPercent = $" ({(int)(tempValue * 100)}%)";
-                    tempList02.Add((tempValue, _localizedStrings["ultimate"] + ":<indent=150>" + NumberToDisplayString(dwarfItem.battleStats["damageUltimate"]) + tempPercent + "</indent>\n"));
+                    share = dwarfItem.battleStats["damageUltimate"] / damageDealt;
+                    sharePercent = $" ({(int)(share * 100)}%)";
+                    damageRows.Add((share, _localizedStrings["ultimate"] + ":<indent=150>" + NumberToDisplayString(dwarfItem.battleStats["damageUltimate"]) + sharePercent + "</indent>\n"));
                 }
                 if (dwarfItem.battleStats["damageBattlerune"] > 0) {
-                    tempValue = dwarfItem.battleStats["damageBattlerune"] / damageDealt;
-                    tempPercent = $" ({(int)(tempValue * 100)}%)";
-                    tempList02.Add((tempValue, _localizedStrings["battlerune"] + ":<indent=150>" + NumberToDisplayString(dwarfItem.battleStats["damageBattlerune"]) + tempPercent + "</indent>\n"));
+                    share = dwarfItem.battleStats["damageBattlerune"] / damageDealt;
+                    sharePercent = $" ({(int)(share * 100)}%)";
+                    damageRows.Add((share, _localizedStrings["battlerune"] + ":<indent=150>" + NumberToDisplayString(dwarfItem.battleStats["damageBattlerune"]) + sharePercent + "</indent>\n"));
                 }
                 // Damage from other sources is stored per source under "addDS1337 " keys. The name
                 // is searched across several localisation tables.
@@ -219,21 +219,21 @@ public class TooltipStats : FindableBaseTooltip {
                         }
                         // Cuts the name at the first '(' to drop any parenthesised suffix. For
                         // example, "Fire Rune (rare)" becomes "Fire Rune".
-                        int commaIndex = statName.IndexOf('(');
-                        if (commaIndex >= 0) {
-                            statName = statName.Substring(0, commaIndex).Trim();
+                        int parenIndex = statName.IndexOf('(');
+                        if (parenIndex >= 0) {
+                            statName = statName.Substring(0, parenIndex).Trim();
                         }
 
-                        tempValue = stat.Value / damageDealt;
-                        tempPercent = $" ({(int)(tempValue * 100)}%)";
-                        tempList02.Add((tempValue, statName + ":<indent=150>" + NumberToDisplayString(stat.Value) + tempPercent + "</indent>\n"));
+                        share = stat.Value / damageDealt;
+                        sharePercent = $" ({(int)(share * 100)}%)";
+                        damageRows.Add((share, statName + ":<indent=150>" + NumberToDisplayString(stat.Value) + sharePercent + "</indent>\n"));
                     }
                 }
 
                 // All damage sources, both fixed and dynamic, are sorted together by their share
                 // of total damage, largest first.
-                foreach (var temp in tempList02.OrderByDescending(x => x.Item1).ToList()) {
-                    mainText += temp.Item2;
+                foreach (var row in damageRows.OrderByDescending(x => x.Item1).ToList()) {
+                    mainText += row.Item2;
                 }
                 break;
             case "damageReceived":
@@ -246,33 +246,33 @@ public class TooltipStats : FindableBaseTooltip {
                     break;
                 }
 
-                double totalValue2;
-                tempList02 = new List<(double, string)>();
+                double damageTaken;
+                damageRows = new List<(double, string)>();
 
-                totalValue2 = dwarfItem.battleStats["defenseTaken"];
+                damageTaken = dwarfItem.battleStats["defenseTaken"];
 
                 // Per-type taken rows appear only when defenseTaken is positive, which also keeps
                 // the division non-zero.
-                if (totalValue2 > 0) {
-                    mainText += _localizedStrings["damage taken"] + ":<indent=150>" + NumberToDisplayString(totalValue2) + "</indent>\n";
+                if (damageTaken > 0) {
+                    mainText += _localizedStrings["damage taken"] + ":<indent=150>" + NumberToDisplayString(damageTaken) + "</indent>\n";
 
                     foreach (var stat in dwarfItem.battleStats) {
                         if (stat.Key.StartsWith("defTE1337 ")) {
                             string solvedStatName = stat.Key.Substring(10);
-                            string _statName = LocalizationManager.Instance.GetLocalizedString("Classes and Stats", solvedStatName);
+                            string statName = LocalizationManager.Instance.GetLocalizedString("Classes and Stats", solvedStatName);
 
-                            tempValue = stat.Value / totalValue2;
-                            tempPercent = $" ({(int)(tempValue * 100)}%)";
-                            tempList02.Add((tempValue, _statName + ":<indent=150>" + NumberToDisplayString(stat.Value) + tempPercent + "</indent>\n"));
+                            share = stat.Value / damageTaken;
+                            sharePercent = $" ({(int)(share * 100)}%)";
+                            damageRows.Add((share, statName + ":<indent=150>" + NumberToDisplayString(stat.Value) + sharePercent + "</indent>\n"));
                         }
                     }
                 }
 
-                if (tempList02.Count > 0) {
-                    foreach (var temp in tempList02.OrderByDescending(x => x.Item1).ToList()) {
+                if (damageRows.Count > 0) {
+                    foreach (var row in damageRows.OrderByDescending(x => x.Item1).ToList()) {
                         // These rows are indented under the "damage taken" line because they break
                         // that figure down.
-                        mainText += "    " + temp.Item2;
+                        mainText += "    " + row.Item2;
                     }
                 }
                 // Reduced, dodged and blocked amounts are shown as plain totals without
@@ -298,24 +298,24 @@ public class TooltipStats : FindableBaseTooltip {
                     break;
                 }
 
-                var tempList05 = new List<(double, string)>();
+                var supportRows = new List<(double, string)>();
 
                 // Shield value is counted as a share of healDone alongside healing, so healDone is
                 // expected to include it.
                 if (dwarfItem.battleStats["supportHealAutoAttack"] > 0) {
-                    tempValue = dwarfItem.battleStats["supportHealAutoAttack"] / healDone;
-                    tempPercent = $" ({(int)(tempValue * 100)}%)";
-                    tempList05.Add((tempValue, _localizedStrings["basic heal"] + ":<indent=150>" + NumberToDisplayString(dwarfItem.battleStats["supportHealAutoAttack"]) + tempPercent + "</indent>\n"));
+                    share = dwarfItem.battleStats["supportHealAutoAttack"] / healDone;
+                    sharePercent = $" ({(int)(share * 100)}%)";
+                    supportRows.Add((share, _localizedStrings["basic heal"] + ":<indent=150>" + NumberToDisplayString(dwarfItem.battleStats["supportHealAutoAttack"]) + sharePercent + "</indent>\n"));
                 }
                 if (dwarfItem.battleStats["supportHealUltimate"] > 0) {
-                    tempValue = dwarfItem.battleStats["supportHealUltimate"] / healDone;
-                    tempPercent = $" ({(int)(tempValue * 100)}%)";
-                    tempList05.Add((tempValue, _localizedStrings["ultimate heal"] + ":<indent=150>" + NumberToDisplayString(dwarfItem.battleStats["supportHealUltimate"]) + tempPercent + "</indent>\n"));
+                    share = dwarfItem.battleStats["supportHealUltimate"] / healDone;
+                    sharePercent = $" ({(int)(share * 100)}%)";
+                    supportRows.Add((share, _localizedStrings["ultimate heal"] + ":<indent=150>" + NumberToDisplayString(dwarfItem.battleStats["supportHealUltimate"]) + sharePercent + "</indent>\n"));
                 }
                 if (dwarfItem.battleStats["supportShield"] > 0) {
-                    tempValue = dwarfItem.battleStats["supportShield"] / healDone;
-                    tempPercent = $" ({(int)(tempValue * 100)}%)";
-                    tempList05.Add((tempValue, _localizedStrings["shield"] + ":<indent=150>" + NumberToDisplayString(dwarfItem.battleStats["supportShield"]) + tempPercent + "</indent>\n"));
+                    share = dwarfItem.battleStats["supportShield"] / healDone;
+                    sharePercent = $" ({(int)(share * 100)}%)";
+                    supportRows.Add((share, _localizedStrings["shield"] + ":<indent=150>" + NumberToDisplayString(dwarfItem.battleStats["supportShield"]) + sharePercent + "</indent>\n"));
                 }
                 foreach (var stat in dwarfItem.battleStats) {
                     if (stat.Key.StartsWith("addSS1337 ")) {
@@ -328,14 +328,14 @@ public class TooltipStats : FindableBaseTooltip {
                             statName = _localizedStrings["other"];
                         }
 
-                        tempValue = stat.Value / healDone;
-                        tempPercent = $" ({(int)(tempValue * 100)}%)";
-                        tempList05.Add((tempValue, statName + ":<indent=150>" + NumberToDisplayString(stat.Value) + tempPercent + "</indent>\n"));
+                        share = stat.Value / healDone;
+                        sharePercent = $" ({(int)(share * 100)}%)";
+                        supportRows.Add((share, statName + ":<indent=150>" + NumberToDisplayString(stat.Value) + sharePercent + "</indent>\n"));
                     }
                 }
 
-                foreach (var temp in tempList05.OrderByDescending(x => x.Item1).ToList()) {
-                    mainText += temp.Item2;
+                foreach (var row in supportRows.OrderByDescending(x => x.Item1).ToList()) {
+                    mainText += row.Item2;
                 }
                 break;
             default:
