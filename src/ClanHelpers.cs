@@ -55,10 +55,10 @@ public static class ClanHelpers
 		}
 		List<Dwarf> dwarves2 = dwarves;
 		DamageType damageType = DamageType.Fire;
-		List<SecondaryStat> list = new List<SecondaryStat>();
-		list.Add(SecondaryStat.chanceToBurn);
-		list.Add(SecondaryStat.chanceToBurnMeleeAttacker);
-		List<SecondaryStat> chanceToDebuffs = list;
+		List<SecondaryStat> burnStats = new List<SecondaryStat>();
+		burnStats.Add(SecondaryStat.chanceToBurn);
+		burnStats.Add(SecondaryStat.chanceToBurnMeleeAttacker);
+		List<SecondaryStat> chanceToDebuffs = burnStats;
 		// The 0.8 threshold means at least 80% of the squad must qualify through damage type,
 		// equipment status or a debuff-chance stat.
 		if (CheckForDamageTypeAndDebuffs(dwarves2, damageType, chanceToDebuffs, "Burning", 0.8f))
@@ -67,31 +67,31 @@ public static class ClanHelpers
 		}
 		List<Dwarf> dwarves3 = dwarves;
 		damageType = DamageType.Thunder;
-		List<SecondaryStat> list2 = new List<SecondaryStat>();
-		list2.Add(SecondaryStat.chanceToShock);
-		list2.Add(SecondaryStat.chanceToShockMeleeAttacker);
-		chanceToDebuffs = list2;
+		List<SecondaryStat> shockStats = new List<SecondaryStat>();
+		shockStats.Add(SecondaryStat.chanceToShock);
+		shockStats.Add(SecondaryStat.chanceToShockMeleeAttacker);
+		chanceToDebuffs = shockStats;
 		if (CheckForDamageTypeAndDebuffs(dwarves3, damageType, chanceToDebuffs, "Shocked", 0.8f))
 		{
 			dictionary.Add(Formation.SoldiersOfHeaven, 1);
 		}
 		List<Dwarf> dwarves4 = dwarves;
 		damageType = DamageType.Ice;
-		List<SecondaryStat> list3 = new List<SecondaryStat>();
-		list3.Add(SecondaryStat.chanceToFreeze);
-		list3.Add(SecondaryStat.chanceToFreezeMeleeAttacker);
-		chanceToDebuffs = list3;
+		List<SecondaryStat> freezeStats = new List<SecondaryStat>();
+		freezeStats.Add(SecondaryStat.chanceToFreeze);
+		freezeStats.Add(SecondaryStat.chanceToFreezeMeleeAttacker);
+		chanceToDebuffs = freezeStats;
 		if (CheckForDamageTypeAndDebuffs(dwarves4, damageType, chanceToDebuffs, "Frozen", 0.8f))
 		{
 			dictionary.Add(Formation.OrderOfFrost, 1);
 		}
 		List<Dwarf> dwarves5 = dwarves;
 		damageType = DamageType.Physical;
-		List<SecondaryStat> list4 = new List<SecondaryStat>();
-		list4.Add(SecondaryStat.chanceToBleed);
+		List<SecondaryStat> bleedStats = new List<SecondaryStat>();
+		bleedStats.Add(SecondaryStat.chanceToBleed);
 		// bleedOnShock is only counted for a dwarf who also qualifies for shock.
-		list4.Add(SecondaryStat.bleedOnShock);
-		chanceToDebuffs = list4;
+		bleedStats.Add(SecondaryStat.bleedOnShock);
+		chanceToDebuffs = bleedStats;
 		if (CheckForDamageTypeAndDebuffs(dwarves5, damageType, chanceToDebuffs, "Bleeding", 0.8f))
 		{
 			dictionary.Add(Formation.BloodHunters, 1);
@@ -169,18 +169,18 @@ public static class ClanHelpers
 	/// </summary>
 	public static bool CheckUltimates(List<Dwarf> dwarves, params string[] ultimates)
 	{
-		List<string> list = new List<string>();
-		foreach (string text in ultimates)
+		List<string> foundUltimates = new List<string>();
+		foreach (string ultimate in ultimates)
 		{
 			foreach (Dwarf dwarf in dwarves)
 			{
-				if (dwarf.getUltimate().Contains(text) && !list.Contains(text))
+				if (dwarf.getUltimate().Contains(ultimate) && !foundUltimates.Contains(ultimate))
 				{
-					list.Add(text);
+					foundUltimates.Add(ultimate);
 				}
 			}
 		}
-		return list.Count == ultimates.Length;
+		return foundUltimates.Count == ultimates.Length;
 	}
 
 	/// <summary>
@@ -225,24 +225,24 @@ public static class ClanHelpers
 	/// </summary>
 	public static bool IsCrusade(List<Dwarf> dwarves)
 	{
-		int num = 0;
-		int num2 = 0;
+		int priests = 0;
+		int knights = 0;
 		foreach (Dwarf dwarf in dwarves)
 		{
 			if (dwarf.GetProfession() == Profession.Priest)
 			{
-				num++;
+				priests++;
 			}
 			else if (dwarf.GetProfession() == Profession.Knight)
 			{
-				num2++;
+				knights++;
 			}
 			else if (dwarf.GetProfession() != Profession.Paladin && dwarf.GetProfession() != Profession.Warpriest)
 			{
 				return false;
 			}
 		}
-		if (num < 3 || num2 < 3)
+		if (priests < 3 || knights < 3)
 		{
 			return false;
 		}
@@ -251,41 +251,41 @@ public static class ClanHelpers
 
 	public static int CountBerserkers(List<Dwarf> dwarves)
 	{
-		int num = 0;
+		int count = 0;
 		foreach (Dwarf dwarf in dwarves)
 		{
 			switch (dwarf.GetProfession())
 			{
 			case Profession.Warrior:
-				num++;
+				count++;
 				break;
 			case Profession.Reaper:
-				num++;
+				count++;
 				break;
 			case Profession.Warpriest:
-				num++;
+				count++;
 				break;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public static int CountRangers(List<Dwarf> dwarves)
 	{
-		int num = 0;
+		int count = 0;
 		foreach (Dwarf dwarf in dwarves)
 		{
 			switch (dwarf.GetProfession())
 			{
 			case Profession.Archer:
-				num++;
+				count++;
 				break;
 			case Profession.Cannoneer:
-				num++;
+				count++;
 				break;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	/// <summary>
@@ -295,15 +295,15 @@ public static class ClanHelpers
 	/// </summary>
 	public static bool CheckForDamageTypeAndDebuffs(List<Dwarf> dwarves, DamageType damageType, List<SecondaryStat> chanceToDebuffs, string debuffName, float dwarfPercThreshold)
 	{
-		int num = 0;
+		int qualifyingDwarves = 0;
 		foreach (Dwarf dwarf in dwarves)
 		{
 			if (CheckSingleDwarfForDamageTypeAndDebuffs(dwarf, damageType, chanceToDebuffs, debuffName))
 			{
-				num++;
+				qualifyingDwarves++;
 			}
 		}
-		return num >= Mathf.CeilToInt((float)dwarves.Count * (dwarfPercThreshold - 0.01f));
+		return qualifyingDwarves >= Mathf.CeilToInt((float)dwarves.Count * (dwarfPercThreshold - 0.01f));
 	}
 
 	/// <summary>
@@ -316,21 +316,21 @@ public static class ClanHelpers
 		{
 			return true;
 		}
-		foreach (string specialStatusEffectsFromEquipment in DwarfHelpers.Instance.GetSpecialStatusEffectsFromEquipment(dwarf))
+		foreach (string statusEffect in DwarfHelpers.Instance.GetSpecialStatusEffectsFromEquipment(dwarf))
 		{
-			if (specialStatusEffectsFromEquipment == debuffName)
+			if (statusEffect == debuffName)
 			{
 				return true;
 			}
 		}
 		Dictionary<string, int> specialStatsFromArtifacts = DwarfHelpers.Instance.GetSpecialStatsFromArtifacts(dwarf);
-		// Stats start at 0 so the Add* calls below accumulate only bonuses. Only stats in list are
+		// Stats start at 0 so the Add* calls below accumulate only bonuses. Only stats in statsToCheck are
 		// tested, and thornDamage is kept apart for the Crown of Thorns check.
 		Dictionary<SecondaryStat, float> dictionary = new Dictionary<SecondaryStat, float>();
-		List<SecondaryStat> list = new List<SecondaryStat>();
-		foreach (SecondaryStat item in chanceToDebuffs)
+		List<SecondaryStat> statsToCheck = new List<SecondaryStat>();
+		foreach (SecondaryStat debuffStat in chanceToDebuffs)
 		{
-			if (item == SecondaryStat.bleedOnShock)
+			if (debuffStat == SecondaryStat.bleedOnShock)
 			{
 				// Recursive check for shock. It cannot recurse further because the shock stat list
 				// has no bleedOnShock.
@@ -340,14 +340,14 @@ public static class ClanHelpers
 					SecondaryStat.chanceToShockMeleeAttacker
 				}, "Shocked"))
 				{
-					dictionary.Add(item, 0f);
-					list.Add(item);
+					dictionary.Add(debuffStat, 0f);
+					statsToCheck.Add(debuffStat);
 				}
 			}
 			else
 			{
-				dictionary.Add(item, 0f);
-				list.Add(item);
+				dictionary.Add(debuffStat, 0f);
+				statsToCheck.Add(debuffStat);
 			}
 		}
 		if (debuffName == "Bleeding")
@@ -357,17 +357,17 @@ public static class ClanHelpers
 			dictionary.Add(SecondaryStat.thornDamage, 0f);
 		}
 		// Fists are passed on separately to the rune circle stat calculation.
-		bool flag = dwarf.GetWeaponType() == "Fists";
-		RuneCircleManager.Instance.AddSecondaryStatChange(dictionary, dwarf.GetProfession(), DwarfHelpers.Instance.GetDamageType(dwarf), flag);
+		bool isFists = dwarf.GetWeaponType() == "Fists";
+		RuneCircleManager.Instance.AddSecondaryStatChange(dictionary, dwarf.GetProfession(), DwarfHelpers.Instance.GetDamageType(dwarf), isFists);
 		DwarfHelpers.Instance.AddSecondaryStatChangeFromPassives(dwarf, dictionary);
 		DwarfHelpers.Instance.AddSecondaryStatChangeFromMythicForge(dwarf, dictionary);
-		foreach (SecondaryStat item2 in list)
+		foreach (SecondaryStat stat in statsToCheck)
 		{
-			if (specialStatsFromArtifacts.ContainsKey(item2.ToString()))
+			if (specialStatsFromArtifacts.ContainsKey(stat.ToString()))
 			{
 				return true;
 			}
-			if (dictionary[item2] > 0f)
+			if (dictionary[stat] > 0f)
 			{
 				return true;
 			}
@@ -388,43 +388,43 @@ public static class ClanHelpers
 
 	public static int CountProfession(List<Dwarf> dwarves, Profession profession)
 	{
-		int num = 0;
+		int count = 0;
 		foreach (Dwarf dwarf in dwarves)
 		{
 			if (dwarf.GetProfession() == profession)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public static int CountWeaponType(List<Dwarf> dwarves, string weaponTypeQuery)
 	{
-		int num = 0;
+		int count = 0;
 		foreach (Dwarf dwarf in dwarves)
 		{
 			(string, string) weaponTypeAndUltimate = DwarfHelpers.Instance.GetWeaponTypeAndUltimate(dwarf);
-			string item = weaponTypeAndUltimate.Item1;
-			if (item.Contains(weaponTypeQuery))
+			string weaponType = weaponTypeAndUltimate.Item1;
+			if (weaponType.Contains(weaponTypeQuery))
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public static int CountDamageType(List<Dwarf> dwarves, DamageType damageTypeQuery)
 	{
-		int num = 0;
+		int count = 0;
 		foreach (Dwarf dwarf in dwarves)
 		{
 			if (DwarfHelpers.Instance.GetDamageType(dwarf) == damageTypeQuery)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	/// <summary>
@@ -438,21 +438,21 @@ public static class ClanHelpers
 		{
 			return ClanManager.Instance.phalanxSpeeds[queryDwarf.Position];
 		}
-		int num = DwarfHelpers.Instance.GetTotalStats(queryDwarf)[MainStat.Speed];
+		int slowestSpeed = DwarfHelpers.Instance.GetTotalStats(queryDwarf)[MainStat.Speed];
 		int position = queryDwarf.Position;
 		foreach (Dwarf dwarf in dwarves)
 		{
 			if (dwarf.Position < position)
 			{
-				int num2 = DwarfHelpers.Instance.GetTotalStats(dwarf)[MainStat.Speed];
-				if (num2 < num)
+				int speed = DwarfHelpers.Instance.GetTotalStats(dwarf)[MainStat.Speed];
+				if (speed < slowestSpeed)
 				{
-					num = num2;
+					slowestSpeed = speed;
 				}
 			}
 		}
-		ClanManager.Instance.SetPhalanxSpeed(queryDwarf.Position, num);
-		return num;
+		ClanManager.Instance.SetPhalanxSpeed(queryDwarf.Position, slowestSpeed);
+		return slowestSpeed;
 	}
 
 	/// <summary>
@@ -460,16 +460,16 @@ public static class ClanHelpers
 	/// </summary>
 	public static int GetMaxSpeed(int currentSpeed)
 	{
-		int num = currentSpeed;
+		int maxSpeed = currentSpeed;
 		foreach (Dwarf playerDwarf in MainManager.Instance.playerDwarfs)
 		{
-			int num2 = DwarfHelpers.Instance.GetMainStatsFromDwarfWithItems(playerDwarf)[MainStat.Speed];
-			if (num < num2)
+			int speed = DwarfHelpers.Instance.GetMainStatsFromDwarfWithItems(playerDwarf)[MainStat.Speed];
+			if (maxSpeed < speed)
 			{
-				num = num2;
+				maxSpeed = speed;
 			}
 		}
-		return num;
+		return maxSpeed;
 	}
 
 	/// <summary>
@@ -481,9 +481,9 @@ public static class ClanHelpers
 		foreach (Dwarf playerDwarf in MainManager.Instance.playerDwarfs)
 		{
 			IEnumerable<Item> values = playerDwarf.items.Values;
-			foreach (Item item2 in values)
+			foreach (Item dwarfItem in values)
 			{
-				if (item2 != null && item2.title == item.title)
+				if (dwarfItem != null && dwarfItem.title == item.title)
 				{
 					return true;
 				}
@@ -492,9 +492,9 @@ public static class ClanHelpers
 		foreach (Dwarf tavernDwarf in MainManager.Instance.tavernDwarfs)
 		{
 			IEnumerable<Item> values2 = tavernDwarf.items.Values;
-			foreach (Item item3 in values2)
+			foreach (Item dwarfItem in values2)
 			{
-				if (item3 != null && item3.title == item.title)
+				if (dwarfItem != null && dwarfItem.title == item.title)
 				{
 					return true;
 				}
@@ -525,23 +525,23 @@ public static class ClanHelpers
 		{
 			// Keys are copied with ToList because assigning to the dictionary during enumeration
 			// would throw. Slots are set to null rather than removed so the slot keys remain.
-			foreach (string item in playerDwarf.items.Keys.ToList())
+			foreach (string slot in playerDwarf.items.Keys.ToList())
 			{
-				Item item2 = playerDwarf.items[item];
-				if (item2 != null && item2.title == itemTitle)
+				Item slotItem = playerDwarf.items[slot];
+				if (slotItem != null && slotItem.title == itemTitle)
 				{
-					playerDwarf.items[item] = null;
+					playerDwarf.items[slot] = null;
 				}
 			}
 		}
 		foreach (Dwarf tavernDwarf in MainManager.Instance.tavernDwarfs)
 		{
-			foreach (string item3 in tavernDwarf.items.Keys.ToList())
+			foreach (string slot in tavernDwarf.items.Keys.ToList())
 			{
-				Item item4 = tavernDwarf.items[item3];
-				if (item4 != null && item4.title == itemTitle)
+				Item slotItem = tavernDwarf.items[slot];
+				if (slotItem != null && slotItem.title == itemTitle)
 				{
-					tavernDwarf.items[item3] = null;
+					tavernDwarf.items[slot] = null;
 				}
 			}
 		}
