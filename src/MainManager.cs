@@ -379,16 +379,16 @@ public class MainManager : MonoBehaviour
 
     public int GetNumParticipatingDwarves()
     {
-        int num = playerDwarfs.Count;
+        int participatingDwarves = playerDwarfs.Count;
         if (battleType == BattleType.Brawl)
         {
-            num = SaveDataManager.Instance.playerSettings.brawlDwarves;
-            if (num > playerDwarfs.Count)
+            participatingDwarves = SaveDataManager.Instance.playerSettings.brawlDwarves;
+            if (participatingDwarves > playerDwarfs.Count)
             {
-                num = playerDwarfs.Count;
+                participatingDwarves = playerDwarfs.Count;
             }
         }
-        return num;
+        return participatingDwarves;
     }
 
     public void IncreaseRaidLevel()
@@ -504,25 +504,25 @@ public class MainManager : MonoBehaviour
 
     public List<Biome> GetAvailableBiomes()
     {
-        List<Biome> list = new List<Biome>();
-        list.Add(Biome.Forest);
+        List<Biome> biomes = new List<Biome>();
+        biomes.Add(Biome.Forest);
         if (level >= 5)
         {
-            list.Add(Biome.MountainPass);
+            biomes.Add(Biome.MountainPass);
         }
         if (level >= 10)
         {
-            list.Add(Biome.Cave);
+            biomes.Add(Biome.Cave);
         }
         if (level >= 20)
         {
-            list.Add(Biome.Ruins);
+            biomes.Add(Biome.Ruins);
         }
         if (level >= 40)
         {
-            list.Add(Biome.Glacier);
+            biomes.Add(Biome.Glacier);
         }
-        return list;
+        return biomes;
     }
 
     public int GetNextBattleExp()
@@ -564,61 +564,61 @@ public class MainManager : MonoBehaviour
         _goldKillsDwarfIDs.Clear();
         _silverKillsDwarfIDs.Clear();
         _bronzeKillsDwarfIDs.Clear();
-        Dictionary<int, int> dictionary = new Dictionary<int, int>();
+        Dictionary<int, int> killsByDwarfID = new Dictionary<int, int>();
         foreach (KeyValuePair<int, Dictionary<string, double>> item in battleStats)
         {
-            Dictionary<string, double> value2 = item.Value;
-            foreach (KeyValuePair<string, double> item2 in value2)
+            Dictionary<string, double> dwarfStats = item.Value;
+            foreach (KeyValuePair<string, double> stat in dwarfStats)
             {
                 // Only the keys seeded above are summed; any other stat key in the per-dwarf
                 // dictionaries is ignored.
-                if (totalBattleStats.ContainsKey(item2.Key))
+                if (totalBattleStats.ContainsKey(stat.Key))
                 {
-                    totalBattleStats[item2.Key] += item2.Value;
+                    totalBattleStats[stat.Key] += stat.Value;
                 }
             }
             // Every per-dwarf stat dictionary must contain a "kills" key, or this indexer throws
             // KeyNotFoundException.
-            dictionary[item.Key] = (int)value2["kills"];
+            killsByDwarfID[item.Key] = (int)dwarfStats["kills"];
         }
         // Group dwarf IDs by kill count, highest count first, keeping at most three distinct
         // counts. Ties share a group, so one podium place can hold several dwarves.
-        List<IGrouping<int, KeyValuePair<int, int>>> list = (from kvp in dictionary
+        List<IGrouping<int, KeyValuePair<int, int>>> killGroups = (from kvp in killsByDwarfID
                                                              group kvp by kvp.Value into g
                                                              orderby g.Key descending
                                                              select g).Take(3).ToList();
-        int num = 0;
-        if (list.Count > 0)
+        int medalCount = 0;
+        if (killGroups.Count > 0)
         {
-            foreach (KeyValuePair<int, int> item3 in list[0])
+            foreach (KeyValuePair<int, int> dwarfKills in killGroups[0])
             {
-                _goldKillsDwarfIDs.Add(item3.Key);
-                num++;
+                _goldKillsDwarfIDs.Add(dwarfKills.Key);
+                medalCount++;
             }
         }
         // Silver goes to the second group only when gold has a single dwarf. A tie for first
         // leaves silver empty and moves the second group to bronze.
-        if (list.Count > 1 && list[0].Count() == 1)
+        if (killGroups.Count > 1 && killGroups[0].Count() == 1)
         {
-            foreach (KeyValuePair<int, int> item4 in list[1])
+            foreach (KeyValuePair<int, int> dwarfKills in killGroups[1])
             {
-                _silverKillsDwarfIDs.Add(item4.Key);
-                num++;
+                _silverKillsDwarfIDs.Add(dwarfKills.Key);
+                medalCount++;
             }
         }
         // Bronze is the third group after a sole gold winner, or the second group after a tied
         // gold. For example, kills {A:5, B:5, C:3} give gold A and B and bronze C.
-        if (num < 3 && list.Count > 0)
+        if (medalCount < 3 && killGroups.Count > 0)
         {
             // Index 1 means gold was shared and silver was skipped. Index 2 means gold had one
             // dwarf and silver took index 1.
-            int num2 = ((list[0].Count() > 1) ? 1 : 2);
-            if (list.Count > num2)
+            int bronzeGroupIndex = ((killGroups[0].Count() > 1) ? 1 : 2);
+            if (killGroups.Count > bronzeGroupIndex)
             {
-                foreach (KeyValuePair<int, int> item5 in list[num2])
+                foreach (KeyValuePair<int, int> dwarfKills in killGroups[bronzeGroupIndex])
                 {
-                    _bronzeKillsDwarfIDs.Add(item5.Key);
-                    num++;
+                    _bronzeKillsDwarfIDs.Add(dwarfKills.Key);
+                    medalCount++;
                 }
             }
         }
@@ -673,15 +673,15 @@ public class MainManager : MonoBehaviour
 
     public int GetLootValue()
     {
-        int num = 0;
+        int lootValue = 0;
         foreach (Item item in loot)
         {
             if (!ItemHelpers.Instance.IsChampionItem(item))
             {
-                num += ItemHelpers.Instance.GetItemSellValue(item);
+                lootValue += ItemHelpers.Instance.GetItemSellValue(item);
             }
         }
-        return num;
+        return lootValue;
     }
 
     public void AddItemToInventory(Item item, GameObject sender)
@@ -722,36 +722,36 @@ public class MainManager : MonoBehaviour
 
     public bool AddNewPlayerItem(Item item, bool useStorageOverflow = true, GameObject sender = null, bool useOriginalItem = false)
     {
-        string text = "";
-        bool flag = true;
-        bool flag2 = false;
+        string message = "";
+        bool canAdd = true;
+        bool sendToStorage = false;
         if (playerItems.Count >= maxInventorySpace)
         {
             if (useStorageOverflow)
             {
-                text = "INFO_MESSAGE_ITEM_SENT_TO_STORAGE";
-                flag2 = true;
+                message = "INFO_MESSAGE_ITEM_SENT_TO_STORAGE";
+                sendToStorage = true;
             }
             else
             {
-                text = "INFO_MESSAGE_INVENTORY_FULL";
-                flag = false;
+                message = "INFO_MESSAGE_INVENTORY_FULL";
+                canAdd = false;
             }
         }
         // A champion item that is already owned is refused even if there is space. Its message
         // replaces any earlier inventory message.
         if (championItems.Contains(item.title))
         {
-            text = "INFO_MESSAGE_CHAMPION_ITEM_ALREADY_OWNED";
-            flag = false;
+            message = "INFO_MESSAGE_CHAMPION_ITEM_ALREADY_OWNED";
+            canAdd = false;
         }
         // The message is shown only when there is a sender. Loot added with a null sender
         // overflows silently.
-        if (sender != null && text != "")
+        if (sender != null && message != "")
         {
-            InfoMessageManager.Instance.ShowInfoMessage(text, sender);
+            InfoMessageManager.Instance.ShowInfoMessage(message, sender);
         }
-        if (flag)
+        if (canAdd)
         {
             // Champion items are locked and their titles recorded, so a second copy is refused
             // later.
@@ -760,7 +760,7 @@ public class MainManager : MonoBehaviour
                 item.locked = true;
                 championItems.Add(item.title);
             }
-            if (flag2)
+            if (sendToStorage)
             {
                 // useOriginalItem stores the given instance itself, so later changes to it show up
                 // in the list. Otherwise a copy is stored.
@@ -782,7 +782,7 @@ public class MainManager : MonoBehaviour
                 playerItems.Add(new Item(item));
             }
         }
-        return flag;
+        return canAdd;
     }
 
     public void CheckDwarfForChampionItems(Dwarf dwarf)
@@ -816,26 +816,26 @@ public class MainManager : MonoBehaviour
             int numPotionsOfTraits = RuneCircleManager.Instance.GetNumPotionsOfTraits();
             for (int i = 0; i < numPotionsOfGrowth; i++)
             {
-                Item consumable = ArtifactDatabase.Instance.GetConsumable("Potion of Growth", "normal");
+                Item growthPotion = ArtifactDatabase.Instance.GetConsumable("Potion of Growth", "normal");
                 // Start potions cost 0. The checksum is rebuilt after changing cost, so the
                 // checksum must always come after field edits.
-                consumable.cost = 0;
-                consumable.InitChecksum();
-                playerItems.Add(consumable);
+                growthPotion.cost = 0;
+                growthPotion.InitChecksum();
+                playerItems.Add(growthPotion);
             }
             for (int j = 0; j < numPotionsOfRebirth; j++)
             {
-                Item consumable2 = ArtifactDatabase.Instance.GetConsumable("Potion of Rebirth", "normal");
-                consumable2.cost = 0;
-                consumable2.InitChecksum();
-                playerItems.Add(consumable2);
+                Item rebirthPotion = ArtifactDatabase.Instance.GetConsumable("Potion of Rebirth", "normal");
+                rebirthPotion.cost = 0;
+                rebirthPotion.InitChecksum();
+                playerItems.Add(rebirthPotion);
             }
             for (int k = 0; k < numPotionsOfTraits; k++)
             {
-                Item consumable3 = ArtifactDatabase.Instance.GetConsumable("Potion of Traits", "normal");
-                consumable3.cost = 0;
-                consumable3.InitChecksum();
-                playerItems.Add(consumable3);
+                Item traitsPotion = ArtifactDatabase.Instance.GetConsumable("Potion of Traits", "normal");
+                traitsPotion.cost = 0;
+                traitsPotion.InitChecksum();
+                playerItems.Add(traitsPotion);
             }
         }
     }
@@ -930,8 +930,8 @@ public class MainManager : MonoBehaviour
 
         // One veteran is granted per 10 extra start battles, rounded down. For example, 25 gives 2
         // veterans.
-        int num = _applyStartRuneEffects ? (int)(RuneCircleManager.Instance.GetOutOfCombatStats()[OutOfCombatStat.extraStartBattles] / 10f) : 0;
-        for (int i = 0; i < num; i++)
+        int veteranCount = _applyStartRuneEffects ? (int)(RuneCircleManager.Instance.GetOutOfCombatStats()[OutOfCombatStat.extraStartBattles] / 10f) : 0;
+        for (int i = 0; i < veteranCount; i++)
         {
             dwarfID++;
             CreateVeteranDwarf();
@@ -981,13 +981,13 @@ public class MainManager : MonoBehaviour
 
     public bool BattleClear()
     {
-        List<int> list = new List<int>();
+        List<int> fallenDwarfIDs = new List<int>();
         foreach (Dwarf playerDwarf in playerDwarfs)
         {
             playerDwarf.wasRevived = false;
             if (playerDwarf.hasFallen)
             {
-                list.Add(playerDwarf.id);
+                fallenDwarfIDs.Add(playerDwarf.id);
                 playerDwarf.hasFallen = false;
             }
         }
@@ -1004,7 +1004,7 @@ public class MainManager : MonoBehaviour
             }
             // In Loot mode a full wipe costs 10 levels, never dropping below level 2. Level 1 is
             // left untouched.
-            if (list.Count == playerDwarfs.Count)
+            if (fallenDwarfIDs.Count == playerDwarfs.Count)
             {
                 level -= 10;
             }
@@ -1016,15 +1016,15 @@ public class MainManager : MonoBehaviour
         }
         // Outside Loot mode, a full wipe returns false. In that case no dwarves are removed, even
         // in Death mode.
-        if (list.Count == playerDwarfs.Count)
+        if (fallenDwarfIDs.Count == playerDwarfs.Count)
         {
             return false;
         }
         if (SaveDataManager.Instance.GetModeForClan() == "Death")
         {
-            foreach (int item in list)
+            foreach (int fallenDwarfID in fallenDwarfIDs)
             {
-                RemovePlayerDwarf(item);
+                RemovePlayerDwarf(fallenDwarfID);
             }
         }
         return true;
@@ -1032,12 +1032,12 @@ public class MainManager : MonoBehaviour
 
     public bool isGameOver()
     {
-        List<int> list = new List<int>();
+        List<int> fallenDwarfIDs = new List<int>();
         foreach (Dwarf playerDwarf in playerDwarfs)
         {
             if (playerDwarf.hasFallen)
             {
-                list.Add(playerDwarf.id);
+                fallenDwarfIDs.Add(playerDwarf.id);
             }
         }
         // Loot mode and Brawl never end the game. Otherwise the game is over when every player
@@ -1046,7 +1046,7 @@ public class MainManager : MonoBehaviour
         {
             return false;
         }
-        if (list.Count == playerDwarfs.Count)
+        if (fallenDwarfIDs.Count == playerDwarfs.Count)
         {
             return true;
         }
@@ -1055,7 +1055,7 @@ public class MainManager : MonoBehaviour
 
     private void CreateDwarf(bool randomize = false)
     {
-        Dictionary<MainStat, int> obj = new Dictionary<MainStat, int> { 
+        Dictionary<MainStat, int> stats = new Dictionary<MainStat, int> { 
         { MainStat.Stamina, 20 },
         { MainStat.Wisdom, 5 },
         { MainStat.Intelligence, 5 },
@@ -1066,13 +1066,13 @@ public class MainManager : MonoBehaviour
     };
         // Range(0,1) is never below 0, so this is always false and start recruits always get male
         // names.
-        bool flag = UnityEngine.Random.Range(0f, 1f) < 0f;
-        int num = UnityEngine.Random.Range(0, 5);
-        Dwarf dwarf = new Dwarf(dwarfID, num, GetDwarfName(flag), obj);
+        bool isFemale = UnityEngine.Random.Range(0f, 1f) < 0f;
+        int faceId = UnityEngine.Random.Range(0, 5);
+        Dwarf dwarf = new Dwarf(dwarfID, faceId, GetDwarfName(isFemale), stats);
         dwarf.GiveItem(ItemHelpers.Instance.GetItem("Recruit Helmet", "normal"));
         dwarf.GiveItem(ItemHelpers.Instance.GetItem("Recruit Spear", "normal"));
         dwarf.hairId = UnityEngine.Random.Range(0, 5);
-        List<DwarfColor> list = new List<DwarfColor>
+        List<DwarfColor> colors = new List<DwarfColor>
     {
         DwarfColor.brown,
         DwarfColor.blonde,
@@ -1082,9 +1082,9 @@ public class MainManager : MonoBehaviour
     };
         if (IsBeardDLCEnabled())
         {
-            list.Add(DwarfColor.green);
+            colors.Add(DwarfColor.green);
         }
-        dwarf.dwarfColor = list[UnityEngine.Random.Range(0, list.Count)];
+        dwarf.dwarfColor = colors[UnityEngine.Random.Range(0, colors.Count)];
         if (randomize)
         {
             for (int i = 0; i < 15; i++)
@@ -1108,7 +1108,7 @@ public class MainManager : MonoBehaviour
 
     private void CreateVeteranDwarf()
     {
-        Dictionary<MainStat, int> obj = new Dictionary<MainStat, int> {
+        Dictionary<MainStat, int> stats = new Dictionary<MainStat, int> {
             { MainStat.Stamina, 51 + UnityEngine.Random.Range(0, 10) },
             { MainStat.Wisdom, 16 + UnityEngine.Random.Range(0, 5) },
             { MainStat.Intelligence, 16 + UnityEngine.Random.Range(0, 5) },
@@ -1118,11 +1118,11 @@ public class MainManager : MonoBehaviour
             { MainStat.Weight, 190 + (UnityEngine.Random.Range(0, 10) * 10) }
         };
         // Roughly 10% of veterans are female. These get hair ID 1 or 2 and the rose color.
-        bool flag = UnityEngine.Random.Range(0f, 1f) < 0.1f;
-        int num = UnityEngine.Random.Range(0, 3);
-        Dwarf dwarf = new Dwarf(dwarfID, num, Instance.GetDwarfVeteranName(flag), obj);
+        bool isFemale = UnityEngine.Random.Range(0f, 1f) < 0.1f;
+        int faceId = UnityEngine.Random.Range(0, 3);
+        Dwarf dwarf = new Dwarf(dwarfID, faceId, Instance.GetDwarfVeteranName(isFemale), stats);
         dwarf.bodyId = 2;
-        if (flag)
+        if (isFemale)
         {
             dwarf.hairId = UnityEngine.Random.Range(1, 3);
             dwarf.dwarfColor = DwarfColor.rose;
@@ -1130,13 +1130,13 @@ public class MainManager : MonoBehaviour
         else
         {
             dwarf.hairId = UnityEngine.Random.Range(0, 5);
-            List<DwarfColor> list = new List<DwarfColor>
+            List<DwarfColor> colors = new List<DwarfColor>
         {
             DwarfColor.crimson,
             DwarfColor.violet,
             DwarfColor.blue
         };
-            dwarf.dwarfColor = list[UnityEngine.Random.Range(0, list.Count)];
+            dwarf.dwarfColor = colors[UnityEngine.Random.Range(0, colors.Count)];
         }
         dwarf.items["Passive"] = ItemPassiveDatabase.Instance.GetRandomPassiveItem();
         dwarf.GiveItem(ItemHelpers.Instance.GetItem("Veteran Helmet", "normal"));
@@ -1146,16 +1146,16 @@ public class MainManager : MonoBehaviour
 
     private void CreateGimli()
     {
-        Dictionary<MainStat, int> obj = new Dictionary<MainStat, int> {
+        Dictionary<MainStat, int> stats = new Dictionary<MainStat, int> {
         { MainStat.Stamina, 500000 },
         { MainStat.Wisdom, 10 },
         { MainStat.Intelligence, 10 },
         { MainStat.Strength, 10 },
         { MainStat.Dexterity, 10 },
         { MainStat.Speed, 25 }, { MainStat.Weight, 500 } };
-        Dwarf dwarf = new Dwarf(dwarfID, UnityEngine.Random.Range(0, 5), GetDwarfName(), obj);
+        Dwarf dwarf = new Dwarf(dwarfID, UnityEngine.Random.Range(0, 5), GetDwarfName(), stats);
         dwarf.hairId = UnityEngine.Random.Range(0, 5);
-        List<DwarfColor> list = new List<DwarfColor>
+        List<DwarfColor> colors = new List<DwarfColor>
     {
         DwarfColor.brown,
         DwarfColor.blonde,
@@ -1163,7 +1163,7 @@ public class MainManager : MonoBehaviour
         DwarfColor.red,
         DwarfColor.grey
     };
-        dwarf.dwarfColor = list[UnityEngine.Random.Range(0, list.Count)];
+        dwarf.dwarfColor = colors[UnityEngine.Random.Range(0, colors.Count)];
         dwarf.statsGrowth[MainStat.Stamina] = 10;
         dwarf.statsGrowth[MainStat.Wisdom] = 10;
         dwarf.statsGrowth[MainStat.Strength] = 10;
@@ -1240,54 +1240,54 @@ public class MainManager : MonoBehaviour
 
     public string GetDwarfName(bool isFemale = false)
     {
-        int num;
+        int nameIndex;
         string localizedString;
         if (isFemale)
         {
-            num = UnityEngine.Random.Range(0, 15);
-            localizedString = LocalizationManager.Instance.GetLocalizedString("Dwarves", "dwarf female " + num);
+            nameIndex = UnityEngine.Random.Range(0, 15);
+            localizedString = LocalizationManager.Instance.GetLocalizedString("Dwarves", "dwarf female " + nameIndex);
         }
         else
         {
-            num = UnityEngine.Random.Range(0, DwarfDatabase.DwarfNames.Count);
-            localizedString = LocalizationManager.Instance.GetLocalizedString("Dwarves", DwarfDatabase.DwarfNames[num]);
+            nameIndex = UnityEngine.Random.Range(0, DwarfDatabase.DwarfNames.Count);
+            localizedString = LocalizationManager.Instance.GetLocalizedString("Dwarves", DwarfDatabase.DwarfNames[nameIndex]);
         }
-        string text = localizedString;
+        string dwarfName = localizedString;
         // Tries the bare name first, then adds suffixes II to XI. If all eleven names are taken,
         // the last suffixed name is returned even though it is a duplicate.
         for (int i = 0; i < 10; i++)
         {
-            if (CheckDwarfName(text))
+            if (CheckDwarfName(dwarfName))
             {
-                return text;
+                return dwarfName;
             }
-            text = localizedString + " " + _romanNumbers[i];
+            dwarfName = localizedString + " " + _romanNumbers[i];
         }
-        return text;
+        return dwarfName;
     }
 
     public string GetDwarfVeteranName(bool isFemale = false)
     {
         if (LocalizationManager.Instance.IsVeteranNameStatic())
         {
-            int num = UnityEngine.Random.Range(0, 15);
-            string text = LocalizationManager.Instance.GetLocalizedString("Dwarf Veterans", "dwarf " + num);
+            int nameIndex = UnityEngine.Random.Range(0, 15);
+            string veteranName = LocalizationManager.Instance.GetLocalizedString("Dwarf Veterans", "dwarf " + nameIndex);
             if (isFemale)
             {
-                text = LocalizationManager.Instance.GetLocalizedString("Dwarf Veterans", "dwarf female " + num);
+                veteranName = LocalizationManager.Instance.GetLocalizedString("Dwarf Veterans", "dwarf female " + nameIndex);
             }
-            return text;
+            return veteranName;
         }
-        int index = UnityEngine.Random.Range(0, DwarfDatabase.DwarfVeteranFirstNames.Count);
-        string text2 = DwarfDatabase.DwarfVeteranFirstNames[index];
+        int firstNameIndex = UnityEngine.Random.Range(0, DwarfDatabase.DwarfVeteranFirstNames.Count);
+        string firstName = DwarfDatabase.DwarfVeteranFirstNames[firstNameIndex];
         if (isFemale)
         {
-            index = UnityEngine.Random.Range(0, DwarfDatabase.DwarfVeteranFirstNamesFemale.Count);
-            text2 = DwarfDatabase.DwarfVeteranFirstNamesFemale[index];
+            firstNameIndex = UnityEngine.Random.Range(0, DwarfDatabase.DwarfVeteranFirstNamesFemale.Count);
+            firstName = DwarfDatabase.DwarfVeteranFirstNamesFemale[firstNameIndex];
         }
-        int index2 = UnityEngine.Random.Range(0, DwarfDatabase.DwarfVeteranLastNames.Count);
-        string text3 = DwarfDatabase.DwarfVeteranLastNames[index2];
-        return text2 + " " + text3;
+        int lastNameIndex = UnityEngine.Random.Range(0, DwarfDatabase.DwarfVeteranLastNames.Count);
+        string lastName = DwarfDatabase.DwarfVeteranLastNames[lastNameIndex];
+        return firstName + " " + lastName;
     }
 
     private bool CheckDwarfName(string dwarfName)
@@ -1301,19 +1301,19 @@ public class MainManager : MonoBehaviour
 
     public int GetNewDwarfCost()
     {
-        int num = 50;
+        int cost = 50;
         // The count is capped at 10. For example, 1 dwarf costs 50, 2 cost 100, 4 cost 300, and 10
         // or more cost 900.
-        int num2 = Mathf.Min(10, playerDwarfs.Count + tavernDwarfs.Count);
-        if (num2 >= 2)
+        int clanSize = Mathf.Min(10, playerDwarfs.Count + tavernDwarfs.Count);
+        if (clanSize >= 2)
         {
-            num += 50;
+            cost += 50;
         }
-        if (num2 >= 3)
+        if (clanSize >= 3)
         {
-            num *= num2 - 1;
+            cost *= clanSize - 1;
         }
-        return num;
+        return cost;
     }
 
     public float GetRecruitChance()
@@ -1342,21 +1342,21 @@ public class MainManager : MonoBehaviour
         {
             checkLevel = (int)level;
         }
-        int num = 0;
+        int eliteLevel = 0;
         // Up to level 80, every tenth level is elite, at tier level/10 - 1 (level 30 is tier 2).
         // Above 80, every fifth level is, and level 85 is tier 8.
         if (checkLevel > 80)
         {
             if (checkLevel % 5 == 0)
             {
-                num = 7 + Mathf.FloorToInt((checkLevel - 80) / 5);
+                eliteLevel = 7 + Mathf.FloorToInt((checkLevel - 80) / 5);
             }
         }
         else if (checkLevel % 10 == 0)
         {
-            num = Mathf.FloorToInt(checkLevel / 10) - 1;
+            eliteLevel = Mathf.FloorToInt(checkLevel / 10) - 1;
         }
-        return num;
+        return eliteLevel;
     }
 
     public bool IsArtifactEvent()
@@ -1404,20 +1404,20 @@ public class MainManager : MonoBehaviour
     {
         int lastArtifactPicked = SaveDataManager.Instance.GetLastArtifactPicked();
         int totalArtifactPicks = GetTotalArtifactPicks((int)(level - 1));
-        int totalArtifactPicks2 = GetTotalArtifactPicks(lastArtifactPicked);
-        return Mathf.Max(0, totalArtifactPicks - totalArtifactPicks2);
+        int totalArtifactPicksAtLastPick = GetTotalArtifactPicks(lastArtifactPicked);
+        return Mathf.Max(0, totalArtifactPicks - totalArtifactPicksAtLastPick);
     }
 
     private int GetTotalArtifactPicks(int checkLevel)
     {
         // One pick per ten levels up to 84, then one per five from 85. For example, level 90 gives
         // 8 + 2 = 10 picks.
-        int num = Mathf.Max(0, Mathf.FloorToInt(Mathf.Min(84, checkLevel) / 10));
+        int totalPicks = Mathf.Max(0, Mathf.FloorToInt(Mathf.Min(84, checkLevel) / 10));
         if (checkLevel >= 85)
         {
-            num += Mathf.FloorToInt((checkLevel - 80) / 5);
+            totalPicks += Mathf.FloorToInt((checkLevel - 80) / 5);
         }
-        return num;
+        return totalPicks;
     }
 
     public int GetTotalAcquiredGems()
@@ -1426,34 +1426,34 @@ public class MainManager : MonoBehaviour
         {
             return 0;
         }
-        int num = (int)(level - 1);
-        int num2 = 0;
-        if (num >= 10)
+        int levelsCleared = (int)(level - 1);
+        int gems = 0;
+        if (levelsCleared >= 10)
         {
-            int num3 = Mathf.FloorToInt(num / 10);
+            int gemTiers = Mathf.FloorToInt(levelsCleared / 10);
             // Gems earned at each tenth level are min(tier + 4, 15). For example, level 31 gives 5
             // + 6 + 7 = 18.
-            for (int i = 1; i <= num3; i++)
+            for (int i = 1; i <= gemTiers; i++)
             {
-                num2 += Mathf.Min(i + 4, 15);
+                gems += Mathf.Min(i + 4, 15);
             }
         }
-        int num4 = 1;
+        int modeMultiplier = 1;
         // Glory doubles gems and Death triples them. Any other mode keeps them at 1x.
         if (SaveDataManager.Instance.GetModeForClan() == "Glory")
         {
-            num4 = 2;
+            modeMultiplier = 2;
         }
         else if (SaveDataManager.Instance.GetModeForClan() == "Death")
         {
-            num4 = 3;
+            modeMultiplier = 3;
         }
         // A run still at its rune-granted start level reports no acquired gems.
         if (level <= (int)RuneCircleManager.Instance.GetOutOfCombatStats()[OutOfCombatStat.extraStartBattles] + 1)
         {
-            num2 = 0;
+            gems = 0;
         }
-        return num2 * num4;
+        return gems * modeMultiplier;
     }
 
     public int GetGemReward()
@@ -1462,23 +1462,23 @@ public class MainManager : MonoBehaviour
         {
             return 0;
         }
-        int num = (int)(level - 1);
-        int num2 = 0;
+        int levelsCleared = (int)(level - 1);
+        int gems = 0;
         if (battleType == BattleType.RaidTroll)
         {
-            num2 = EnemyDatabase.TrollInfo.gems;
+            gems = EnemyDatabase.TrollInfo.gems;
         }
         else if (battleType == BattleType.RaidSpider)
         {
-            num2 = EnemyDatabase.SpiderInfo.gems;
+            gems = EnemyDatabase.SpiderInfo.gems;
         }
         else if (battleType == BattleType.RaidDragon)
         {
-            num2 = EnemyDatabase.DragonInfo.gems;
+            gems = EnemyDatabase.DragonInfo.gems;
         }
         else if (battleType == BattleType.RaidDemon)
         {
-            num2 = EnemyDatabase.DemonInfo.gems;
+            gems = EnemyDatabase.DemonInfo.gems;
         }
         else if (battleMode == BattleMode.Eternal)
         {
@@ -1488,46 +1488,46 @@ public class MainManager : MonoBehaviour
             {
                 if (i % 10 == 0)
                 {
-                    num2 += Mathf.Min(Mathf.FloorToInt(i / 10) + 4, 15);
+                    gems += Mathf.Min(Mathf.FloorToInt(i / 10) + 4, 15);
                 }
             }
         }
         else
         {
             // Normal battles give gems only when the levels cleared so far are a multiple of 10.
-            if (num % 10 != 0)
+            if (levelsCleared % 10 != 0)
             {
                 return 0;
             }
-            num2 = Mathf.Min(Mathf.FloorToInt(num / 10) + 4, 15);
+            gems = Mathf.Min(Mathf.FloorToInt(levelsCleared / 10) + 4, 15);
         }
-        int num3 = 1;
+        int modeMultiplier = 1;
         if (SaveDataManager.Instance.GetModeForClan() == "Glory")
         {
-            num3 = 2;
+            modeMultiplier = 2;
         }
         else if (SaveDataManager.Instance.GetModeForClan() == "Death")
         {
-            num3 = 3;
+            modeMultiplier = 3;
         }
-        return num2 * num3;
+        return gems * modeMultiplier;
     }
 
     public int GetCurrentRerollCosts()
     {
         // Linear below 100. From 100 it switches to a power curve, and level 100 costs floor(212 +
         // 3^1.3) = 216. Above 300 a steeper term is added.
-        int num = 14 + 2 * (level - 1);
+        int cost = 14 + 2 * (level - 1);
         if (level >= 100)
         {
-            float num2 = 212f + Mathf.Pow(level - 97, 1.3f);
+            float curveCost = 212f + Mathf.Pow(level - 97, 1.3f);
             if (level > 300)
             {
-                num2 += Mathf.Pow(level - 300, 1.5f);
+                curveCost += Mathf.Pow(level - 300, 1.5f);
             }
-            num = Mathf.FloorToInt(num2);
+            cost = Mathf.FloorToInt(curveCost);
         }
-        return num;
+        return cost;
     }
 
     public bool IsConquestVLevel(int levelToCheck = -1)
