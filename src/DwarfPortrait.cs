@@ -133,47 +133,47 @@ public class DwarfPortrait : RewiredSelectable
 		_tooltipText = "<align=center><b>" + dwarfData.name + "</b>\n";
 		_tooltipText += "</color><size=80%>";
 		_tooltipText = _tooltipText + _localizedStrings["LEVEL"] + ": " + startLevel.ToString() + " (+" + _levelUps.ToString() + ")</align>\n\n<align=left>";
-		string text = "";
-		foreach (StatusHandler.Buff item in Enum.GetValues(typeof(StatusHandler.Buff)))
+		string buffsText = "";
+		foreach (StatusHandler.Buff buff in Enum.GetValues(typeof(StatusHandler.Buff)))
 		{
-			if (!dwarfCombat.statusHandler.HasBuff(item))
+			if (!dwarfCombat.statusHandler.HasBuff(buff))
 			{
 				continue;
 			}
-			if (dwarfCombat.statusHandler.buffs[item].quantity > 0f)
+			if (dwarfCombat.statusHandler.buffs[buff].quantity > 0f)
 			{
-				float num = dwarfCombat.statusHandler.buffs[item].quantity;
+				float buffQuantity = dwarfCombat.statusHandler.buffs[buff].quantity;
 				// These buffs store a fraction, so 0.25 is shown as "25%". Other buffs show their
 				// raw quantity.
-				if (item == StatusHandler.Buff.AttackUp || item == StatusHandler.Buff.BlessingOfProtection || item == StatusHandler.Buff.HeavyFire
-				|| item == StatusHandler.Buff.Overcharged)
+				if (buff == StatusHandler.Buff.AttackUp || buff == StatusHandler.Buff.BlessingOfProtection || buff == StatusHandler.Buff.HeavyFire
+				|| buff == StatusHandler.Buff.Overcharged)
 				{
-					num *= 100f;
-					text = text + LocalizationManager.Instance.GetLocalizedString("Battlefield", item.ToString()) + " (" + num.ToString("0") + "%), ";
+					buffQuantity *= 100f;
+					buffsText = buffsText + LocalizationManager.Instance.GetLocalizedString("Battlefield", buff.ToString()) + " (" + buffQuantity.ToString("0") + "%), ";
 				}
 				else
 				{
-					text = text + LocalizationManager.Instance.GetLocalizedString("Battlefield", item.ToString()) + " (" + num.ToString("0") + "), ";
+					buffsText = buffsText + LocalizationManager.Instance.GetLocalizedString("Battlefield", buff.ToString()) + " (" + buffQuantity.ToString("0") + "), ";
 				}
 			}
 			else
 			{
-				text = text + LocalizationManager.Instance.GetLocalizedString("Battlefield", item.ToString()) + ", ";
+				buffsText = buffsText + LocalizationManager.Instance.GetLocalizedString("Battlefield", buff.ToString()) + ", ";
 			}
 		}
 		// Each buff entry ends in ", ", and Substring drops the last two characters of that
 		// trailing separator.
-		if (text != "")
+		if (buffsText != "")
 		{
-			_tooltipText = _tooltipText + _localizedStrings["BUFFS"] + ": " + UIHelpers.lightBlueColorString + text.Substring(0, text.Length - 2) + "</color>\n\n";
+			_tooltipText = _tooltipText + _localizedStrings["BUFFS"] + ": " + UIHelpers.lightBlueColorString + buffsText.Substring(0, buffsText.Length - 2) + "</color>\n\n";
 		}
 		// A multiplier of 1.2 shows as "20%". A value below 1 shows as a negative percentage.
-		float num2 = (dwarfCombat.combatStats.GetCombatDamageMultiplier() - 1f) * 100f;
-		_tooltipText = _tooltipText + _localizedStrings["CURRENT_DAMAGE_MODIFIER"] + ": " + num2.ToString("0") + "%\n";
-		float num3 = dwarfCombat.combatStats.GetCurrentCritChance() * 100f;
-		_tooltipText = _tooltipText + _localizedStrings["CURRENT_CRIT_CHANCE"] + ": " + num3.ToString("0") + "%\n";
-		float num4 = dwarfCombat.combatStats.GetCurrentAttackSpeed();
-		_tooltipText = _tooltipText + _localizedStrings["CURRENT_ATTACK_SPEED"] + ": " + num4.ToString("0.00") + "\n\n";
+		float damageModifierPercent = (dwarfCombat.combatStats.GetCombatDamageMultiplier() - 1f) * 100f;
+		_tooltipText = _tooltipText + _localizedStrings["CURRENT_DAMAGE_MODIFIER"] + ": " + damageModifierPercent.ToString("0") + "%\n";
+		float critChancePercent = dwarfCombat.combatStats.GetCurrentCritChance() * 100f;
+		_tooltipText = _tooltipText + _localizedStrings["CURRENT_CRIT_CHANCE"] + ": " + critChancePercent.ToString("0") + "%\n";
+		float attackSpeed = dwarfCombat.combatStats.GetCurrentAttackSpeed();
+		_tooltipText = _tooltipText + _localizedStrings["CURRENT_ATTACK_SPEED"] + ": " + attackSpeed.ToString("0.00") + "\n\n";
 		_tooltipText = _tooltipText + _localizedStrings["HP"] + ": " + dwarfCombat.combatStats.GetCurrentHealth().ToString("0") + "/" + dwarfCombat.combatStats.GetCurrentMaxHealth().ToString("0") + "\n";
 		_tooltipText = _tooltipText + _localizedStrings["MANA"] + ": " + dwarfCombat.dwarfStats.GetCurrentMana().ToString("0") + "/" + dwarfCombat.dwarfStats.getMaxMana().ToString("0") + "\n\n";
 		_tooltipText = _tooltipText + _localizedStrings["KILLS"] + ": " + dwarfCombat.combatStats.battleStats.killCount.ToString() + "\n";
@@ -343,11 +343,11 @@ public class DwarfPortrait : RewiredSelectable
 		{
 			return;
 		}
-		RectTransform component = tooltip.gameObject.GetComponent<RectTransform>();
+		RectTransform tooltipRectTransform = tooltip.gameObject.GetComponent<RectTransform>();
 		tooltip.tooltipText.text = _tooltipText;
 		tooltip.UpdateLayoutAndActivate();
-		RectTransform component2 = GetComponentInParent<TooltipFrameReference>().RectTransform;
-		tooltip.transform.position = component2.position;
+		RectTransform frameRectTransform = GetComponentInParent<TooltipFrameReference>().RectTransform;
+		tooltip.transform.position = frameRectTransform.position;
 	}
 
 	public override void OnPointerEnter(PointerEventData eventData)
