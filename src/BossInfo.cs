@@ -21,14 +21,14 @@ public class BossInfo : RewiredSelectable, IPointerClickHandler, IEventSystemHan
 		}
 		// One symbol goes on this panel and one on each extra boss image; all start disabled until
 		// the gamepad scheme enables them.
-		UISymbol item = base.gameObject.AddComponent<UISymbol>();
-		_controllerUiSymbols.Add(item);
-		item.enabled = false;
+		UISymbol panelSymbol = base.gameObject.AddComponent<UISymbol>();
+		_controllerUiSymbols.Add(panelSymbol);
+		panelSymbol.enabled = false;
 		foreach (Image image in this.bossImageAdds)
 		{
-			UISymbol item2 = image.gameObject.AddComponent<UISymbol>();
-			_controllerUiSymbols.Add(item2);
-			item2.enabled = false;
+			UISymbol imageSymbol = image.gameObject.AddComponent<UISymbol>();
+			_controllerUiSymbols.Add(imageSymbol);
+			imageSymbol.enabled = false;
 		}
 	}
 
@@ -74,71 +74,71 @@ public class BossInfo : RewiredSelectable, IPointerClickHandler, IEventSystemHan
 		}
 		// In Eternal mode the level offset is 50, scaled by tier: x1 for trolls, x2 for spiders,
 		// x3 for dragons and x4 for demons. Example: Black Widow gets 150 + 100 = 250.
-		int num = 0;
+		int eternalLevelOffset = 0;
 		if (MainManager.Instance.battleMode == MainManager.BattleMode.Eternal)
 		{
-			num = 50;
+			eternalLevelOffset = 50;
 		}
 		// Level lists are indexed by raid order from 0 to 9; a replacement list must keep at least
 		// ten entries.
-		List<int> list = new List<int>(BossInfo.RAID_LEVELS);
+		List<int> raidLevels = new List<int>(BossInfo.RAID_LEVELS);
 		if (MainManager.Instance.IsConquestVRun())
 		{
-			list = DwarfDatabase.CONQUEST_V_LEVELS;
+			raidLevels = DwarfDatabase.CONQUEST_V_LEVELS;
 		}
 		if (this.raidTitle == RaidTitle.TrollCave)
 		{
-			this._boss = EnemyDatabase.Instance.GetCaveTroll(list[0] + num);
-			string trolltoothRewardForBiome = this.GetTrolltoothRewardForBiome(MainManager.Instance.currentBiome);
-			this._boss.lootItem = ArtifactDatabase.Instance.GetArtifact(trolltoothRewardForBiome, EnemyDatabase.Instance.GetRarityForBossArtifact(), true);
+			this._boss = EnemyDatabase.Instance.GetCaveTroll(raidLevels[0] + eternalLevelOffset);
+			string trolltoothReward = this.GetTrolltoothRewardForBiome(MainManager.Instance.currentBiome);
+			this._boss.lootItem = ArtifactDatabase.Instance.GetArtifact(trolltoothReward, EnemyDatabase.Instance.GetRarityForBossArtifact(), true);
 			this._boss.lootItem.locked = true;
 		}
 		else if (this.raidTitle == RaidTitle.TrollMountain)
 		{
-			this._boss = EnemyDatabase.Instance.GetMountainTroll(list[1] + num);
-			string trolltoothRewardForBiome2 = this.GetTrolltoothRewardForBiome(MainManager.Instance.currentBiome);
-			this._boss.lootItem = ArtifactDatabase.Instance.GetArtifact(trolltoothRewardForBiome2, EnemyDatabase.Instance.GetRarityForBossArtifact(), true);
+			this._boss = EnemyDatabase.Instance.GetMountainTroll(raidLevels[1] + eternalLevelOffset);
+			string trolltoothReward = this.GetTrolltoothRewardForBiome(MainManager.Instance.currentBiome);
+			this._boss.lootItem = ArtifactDatabase.Instance.GetArtifact(trolltoothReward, EnemyDatabase.Instance.GetRarityForBossArtifact(), true);
 			this._boss.lootItem.locked = true;
 		}
 		else if (this.raidTitle == RaidTitle.TrollForest)
 		{
-			this._boss = EnemyDatabase.Instance.GetForestTroll(list[2] + num);
+			this._boss = EnemyDatabase.Instance.GetForestTroll(raidLevels[2] + eternalLevelOffset);
 			this._boss.lootItem = ArtifactDatabase.Instance.GetArtifact("Blood Necklace", EnemyDatabase.Instance.GetRarityForBossArtifact(), true);
 			this._boss.lootItem.locked = true;
 		}
 		else if (this.raidTitle == RaidTitle.SpiderBlack)
 		{
-			this._boss = EnemyDatabase.Instance.GetSpider(list[3] + num * 2, "Black Widow");
+			this._boss = EnemyDatabase.Instance.GetSpider(raidLevels[3] + eternalLevelOffset * 2, "Black Widow");
 			this._boss.lootItem = ArtifactDatabase.Instance.GetArtifact("Spider Idol (Lower Half)", EnemyDatabase.Instance.GetRarityForBossArtifact(), true);
 			this._boss.lootItem.locked = true;
 		}
 		else if (this.raidTitle == RaidTitle.SpiderShadow)
 		{
-			this._boss = EnemyDatabase.Instance.GetSpider(list[4] + num * 2, "Shadow Twins");
+			this._boss = EnemyDatabase.Instance.GetSpider(raidLevels[4] + eternalLevelOffset * 2, "Shadow Twins");
 			this._boss.lootItem = ArtifactDatabase.Instance.GetArtifact("Spider Idol (Upper Half)", EnemyDatabase.Instance.GetRarityForBossArtifact(), true);
 			this._boss.lootItem.locked = true;
 		}
 		else if (this.raidTitle == RaidTitle.SpiderTrinity)
 		{
-			this._boss = EnemyDatabase.Instance.GetSpider(list[5] + num * 2, "Venomous Trinity");
+			this._boss = EnemyDatabase.Instance.GetSpider(raidLevels[5] + eternalLevelOffset * 2, "Venomous Trinity");
 			this._boss.lootItem = ArtifactDatabase.Instance.GetArtifact("Black Lotus Ring", EnemyDatabase.Instance.GetRarityForBossArtifact(), true);
 			this._boss.lootItem.locked = true;
 		}
 		else if (this.raidTitle == RaidTitle.DragonFire)
 		{
-			this._boss = EnemyDatabase.Instance.GetFlameWyvern(list[6] + num * 3);
+			this._boss = EnemyDatabase.Instance.GetFlameWyvern(raidLevels[6] + eternalLevelOffset * 3);
 		}
 		else if (this.raidTitle == RaidTitle.DragonIce)
 		{
-			this._boss = EnemyDatabase.Instance.GetIceWyvern(list[7] + num * 3);
+			this._boss = EnemyDatabase.Instance.GetIceWyvern(raidLevels[7] + eternalLevelOffset * 3);
 		}
 		else if (this.raidTitle == RaidTitle.DragonStorm)
 		{
-			this._boss = EnemyDatabase.Instance.GetStormWyvern(list[8] + num * 3);
+			this._boss = EnemyDatabase.Instance.GetStormWyvern(raidLevels[8] + eternalLevelOffset * 3);
 		}
 		else if (this.raidTitle == RaidTitle.DemonForge)
 		{
-			this._boss = EnemyDatabase.Instance.GetForgeDemon(list[9] + num * 4);
+			this._boss = EnemyDatabase.Instance.GetForgeDemon(raidLevels[9] + eternalLevelOffset * 4);
 		}
 		if (this._rewardPreview == null)
 		{
@@ -183,9 +183,9 @@ public class BossInfo : RewiredSelectable, IPointerClickHandler, IEventSystemHan
 		{
 			return result;
 		}
-		List<MainManager.Biome> list = new List<MainManager.Biome>(DwarfDatabase.TROLLTOOTH_REWARDS.Keys);
+		List<MainManager.Biome> biomes = new List<MainManager.Biome>(DwarfDatabase.TROLLTOOTH_REWARDS.Keys);
 		// When the biome has no entry, a random one of the configured rewards is chosen.
-		return DwarfDatabase.TROLLTOOTH_REWARDS[list[UnityEngine.Random.Range(0, list.Count)]];
+		return DwarfDatabase.TROLLTOOTH_REWARDS[biomes[UnityEngine.Random.Range(0, biomes.Count)]];
 	}
 
 	public void BattleTroll()
@@ -196,9 +196,9 @@ public class BossInfo : RewiredSelectable, IPointerClickHandler, IEventSystemHan
 		{
 			// The forest raid adds a second copy of the boss without loot, so only one reward
 			// drops.
-			Dwarf dwarf = new Dwarf(this._boss);
-			dwarf.lootItem = null;
-			MainManager.Instance.enemyTrolls.Add(dwarf);
+			Dwarf bossCopy = new Dwarf(this._boss);
+			bossCopy.lootItem = null;
+			MainManager.Instance.enemyTrolls.Add(bossCopy);
 		}
 		MainManager.Instance.battleChosen = true;
 		MainManager.Instance.battleType = MainManager.BattleType.RaidTroll;
@@ -212,19 +212,19 @@ public class BossInfo : RewiredSelectable, IPointerClickHandler, IEventSystemHan
 		MainManager.Instance.enemySpiders.Add(this._boss);
 		if (MainManager.Instance.GetCurrentRaidTitle() == RaidTitle.SpiderShadow)
 		{
-			Dwarf dwarf = new Dwarf(this._boss);
-			dwarf.lootItem = null;
-			MainManager.Instance.enemySpiders.Add(dwarf);
+			Dwarf bossCopy = new Dwarf(this._boss);
+			bossCopy.lootItem = null;
+			MainManager.Instance.enemySpiders.Add(bossCopy);
 		}
 		// Trinity adds two loot-less copies, giving three enemies in total.
 		if (MainManager.Instance.GetCurrentRaidTitle() == RaidTitle.SpiderTrinity)
 		{
-			Dwarf dwarf2 = new Dwarf(this._boss);
-			dwarf2.lootItem = null;
-			MainManager.Instance.enemySpiders.Add(dwarf2);
-			Dwarf dwarf3 = new Dwarf(this._boss);
-			dwarf3.lootItem = null;
-			MainManager.Instance.enemySpiders.Add(dwarf3);
+			Dwarf bossCopy1 = new Dwarf(this._boss);
+			bossCopy1.lootItem = null;
+			MainManager.Instance.enemySpiders.Add(bossCopy1);
+			Dwarf bossCopy2 = new Dwarf(this._boss);
+			bossCopy2.lootItem = null;
+			MainManager.Instance.enemySpiders.Add(bossCopy2);
 		}
 		MainManager.Instance.battleChosen = true;
 		MainManager.Instance.battleType = MainManager.BattleType.RaidSpider;
@@ -372,18 +372,18 @@ public class BossInfo : RewiredSelectable, IPointerClickHandler, IEventSystemHan
 
 	private void CheckIfOutlineIsEnabled()
 	{
-		bool flag = MainManager.CurrentControlScheme == EControlScheme.Gamepad;
+		bool usingGamepad = MainManager.CurrentControlScheme == EControlScheme.Gamepad;
 		// Symbols are highlighted only while using a gamepad, when this panel is selected, and
 		// when the boss is not shadowed.
-		bool flag2 = base.currentSelectionState == Selectable.SelectionState.Selected && flag;
+		bool selectedWithGamepad = base.currentSelectionState == Selectable.SelectionState.Selected && usingGamepad;
 		foreach (UISymbol uisymbol in this._controllerUiSymbols)
 		{
-			if (!flag)
+			if (!usingGamepad)
 			{
 				uisymbol.OnDeselect(null);
 			}
-			uisymbol.enabled = (flag && !this._isShadow);
-			if (flag2 && !this._isShadow)
+			uisymbol.enabled = (usingGamepad && !this._isShadow);
+			if (selectedWithGamepad && !this._isShadow)
 			{
 				uisymbol.OnSelect(null);
 			}
