@@ -63,16 +63,16 @@ public class KugelblitzBehaviour : MonoBehaviour
             Destroy(gameObject);
             return;
         }
-        Vector3 position = _target.transform.position;
-        float num = Vector3.Distance(transform.position, position);
-        float num2 = _speed * Time.deltaTime;
-        if (num2 > num)
+        Vector3 targetPosition = _target.transform.position;
+        float distance = Vector3.Distance(transform.position, targetPosition);
+        float step = _speed * Time.deltaTime;
+        if (step > distance)
         {
-            num2 = num;
+            step = distance;
         }
-        transform.position = Vector3.MoveTowards(transform.position, position, num2);
+        transform.position = Vector3.MoveTowards(transform.position, targetPosition, step);
         // Hit counts when the ball ends within 0.1 units of the target.
-        if (num - num2 < 0.1f)
+        if (distance - step < 0.1f)
         {
             _target.ReceiveDamage(_damageAndEffectContainer);
             // Each hit adds 0.5 speed until it reaches 10, e.g. 5, 5.5, ... 10.
@@ -102,48 +102,48 @@ public class KugelblitzBehaviour : MonoBehaviour
 
     public DwarfCombat GetRandomCloseTarget()
     {
-        int num;
+        int layerMask;
         if (_isPlayer)
         {
-            num = 1 << LayerMask.NameToLayer("Enemy");
+            layerMask = 1 << LayerMask.NameToLayer("Enemy");
         }
         else
         {
-            num = 1 << LayerMask.NameToLayer("Player");
+            layerMask = 1 << LayerMask.NameToLayer("Player");
         }
-        Collider2D[] array = Physics2D.OverlapCircleAll(transform.position, 1.5f, num);
-        var list = new System.Collections.Generic.List<DwarfCombat>();
-        foreach (Collider2D collider2D in array)
+        Collider2D[] colliders = Physics2D.OverlapCircleAll(transform.position, 1.5f, layerMask);
+        var candidates = new System.Collections.Generic.List<DwarfCombat>();
+        foreach (Collider2D collider2D in colliders)
         {
-            DwarfCombat component = collider2D.GetComponent<DwarfCombat>();
+            DwarfCombat combat = collider2D.GetComponent<DwarfCombat>();
             // The current target is excluded so the ball never hits the same dwarf twice in a row.
-            if (component != null && component != _target)
+            if (combat != null && combat != _target)
             {
                 // A dwarf carrying this item is chosen at once, ahead of everyone else.
-                if (component.dwarfStats.specialItems.Contains("Lightning Rod"))
+                if (combat.dwarfStats.specialItems.Contains("Lightning Rod"))
                 {
-                    return component;
+                    return combat;
                 }
-                list.Add(collider2D.GetComponent<DwarfCombat>());
+                candidates.Add(collider2D.GetComponent<DwarfCombat>());
             }
         }
-        if (list.Count == 0)
+        if (candidates.Count == 0)
         {
             return null;
         }
         // Forking needs at least two candidates so the fork and the original can go to different
         // targets.
-        if (_forkChance > 0f && list.Count >= 2 && Random.Range(0f, 1f) < _forkChance)
+        if (_forkChance > 0f && candidates.Count >= 2 && Random.Range(0f, 1f) < _forkChance)
         {
-            DwarfCombat target = list[Random.Range(0, list.Count)];
-            GameObject newInferno = GameObject.Instantiate(gameObject, transform.position, Quaternion.identity);
+            DwarfCombat target = candidates[Random.Range(0, candidates.Count)];
+            GameObject fork = GameObject.Instantiate(gameObject, transform.position, Quaternion.identity);
             // The fork gets half the remaining hits rounded up, e.g. 3 left gives 2, while the
             // original keeps its own count.
             int remainingBolts = Mathf.CeilToInt(_life / 2f);
-            newInferno.GetComponent<KugelblitzBehaviour>().SetCasterAndTarget(_damageAndEffectContainer, _combatOrigin, target, remainingBolts, _speed);
-            list.Remove(target);
-            return list[Random.Range(0, list.Count)];
+            fork.GetComponent<KugelblitzBehaviour>().SetCasterAndTarget(_damageAndEffectContainer, _combatOrigin, target, remainingBolts, _speed);
+            candidates.Remove(target);
+            return candidates[Random.Range(0, candidates.Count)];
         }
-        return list[Random.Range(0, list.Count)];
+        return candidates[Random.Range(0, candidates.Count)];
     }
 }
