@@ -224,11 +224,11 @@ public class UIManagerEventScene : MonoBehaviour
 		rerollButton.UpdateRerollCosts();
 	}
 
-	private void SetGameObjectsActive(bool active, GameObject[] array)
+	private void SetGameObjectsActive(bool active, GameObject[] icons)
 	{
-		foreach (GameObject gameObject in array)
+		foreach (GameObject icon in icons)
 		{
-			gameObject.SetActive(active);
+			icon.SetActive(active);
 		}
 	}
 
@@ -264,18 +264,18 @@ public class UIManagerEventScene : MonoBehaviour
 			dwarfText.text = LocalizationManager.Instance.GetLocalizedString("Battle Preparation", "dwarves") + ": <color=#40c4ffff>" + MainManager.Instance.playerDwarfs.Count.ToString() + "</color>/10";
 		}
 		// Battles won is level minus one, clamped at zero: level 1 shows 0, level 5 shows 4.
-		int num = MainManager.Instance.level - 1;
-		if (num < 0)
+		int battlesWon = MainManager.Instance.level - 1;
+		if (battlesWon < 0)
 		{
-			num = 0;
+			battlesWon = 0;
 		}
-		battlesText.text = LocalizationManager.Instance.GetLocalizedString("Battle Preparation", "battles won") + ": " + num.ToString();
+		battlesText.text = LocalizationManager.Instance.GetLocalizedString("Battle Preparation", "battles won") + ": " + battlesWon.ToString();
 		// The shown count is one more than the stored remaining picks, and the line is blanked
 		// unless that total exceeds 1. A stored 2 shows 3; a stored 0 shows nothing.
-		int num2 = MainManager.Instance.GetRemainingArtifactPicks() + 1;
-		if (num2 > 1)
+		int artifactPicksShown = MainManager.Instance.GetRemainingArtifactPicks() + 1;
+		if (artifactPicksShown > 1)
 		{
-			artifactPicksLeftText.text = LocalizationManager.Instance.GetLocalizedString("Battle Preparation", "ARTIFACT_PICKS_LEFT") + ": <color=black>" + num2.ToString() + "</color>";
+			artifactPicksLeftText.text = LocalizationManager.Instance.GetLocalizedString("Battle Preparation", "ARTIFACT_PICKS_LEFT") + ": <color=black>" + artifactPicksShown.ToString() + "</color>";
 		}
 		else
 		{
