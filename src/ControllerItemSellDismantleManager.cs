@@ -134,11 +134,11 @@ public class ControllerItemSellDismantleManager : MonoBehaviour
 
 	private void UpdateHoldVisualProgress(float progress)
 	{
-		int num = ((CurrentDestroyMode == DestroyMode.Sell) ? 1 : (-1));
+		int direction = ((CurrentDestroyMode == DestroyMode.Sell) ? 1 : (-1));
 		// The arrow sweeps 180 degrees over the hold, from -90 to 90 in Sell and mirrored in
 		// Dismantle. Half progress points it at 0.
-		float z = (180f * progress - 90f) * (float)num;
-		_arrowTransform.rotation = Quaternion.AngleAxis(z, Vector3.forward);
+		float angle = (180f * progress - 90f) * (float)direction;
+		_arrowTransform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
 	}
 
 	private void UpdateImageTransparencies(float holdProgress)
@@ -153,9 +153,9 @@ public class ControllerItemSellDismantleManager : MonoBehaviour
 		}
 		void SetAlpha(Image image, float alpha)
 		{
-			Color color2 = image.color;
-			color2.a = alpha;
-			image.color = color2;
+			Color color = image.color;
+			color.a = alpha;
+			image.color = color;
 		}
 		switch (CurrentDestroyMode)
 		{
