@@ -85,20 +85,20 @@ public class TooltipItem : FindableBaseTooltip
         // Sprites are looked up by array index from the DwarfDatabase maps. An index past the
         // loaded sheet throws here, and a duplicate key throws on Add.
         var basicSprites = Resources.LoadAll<Sprite>("abilities/icons_abilities_basic");
-        foreach (var item in DwarfDatabase.BasicAttackSpriteIndex)
+        foreach (var spriteIndex in DwarfDatabase.BasicAttackSpriteIndex)
         {
-            _basicSprites.Add(item.Key, basicSprites[item.Value]);
+            _basicSprites.Add(spriteIndex.Key, basicSprites[spriteIndex.Value]);
         }
         var ultimateSprites =
             Resources.LoadAll<Sprite>("abilities/icons_abilities_ultimate");
-        foreach (var item in DwarfDatabase.UltimateSpriteIndex)
+        foreach (var spriteIndex in DwarfDatabase.UltimateSpriteIndex)
         {
-            _ultimateSprites.Add(item.Key, ultimateSprites[item.Value]);
+            _ultimateSprites.Add(spriteIndex.Key, ultimateSprites[spriteIndex.Value]);
         }
         var passiveSprites = Resources.LoadAll<Sprite>("abilities/icons_abilities_passive");
-        foreach (var item in DwarfDatabase.PassiveSpriteIndex)
+        foreach (var spriteIndex in DwarfDatabase.PassiveSpriteIndex)
         {
-            _passiveSprites.Add(item.Key, passiveSprites[item.Value]);
+            _passiveSprites.Add(spriteIndex.Key, passiveSprites[spriteIndex.Value]);
         }
       
         // turn off by default
@@ -148,32 +148,32 @@ public class TooltipItem : FindableBaseTooltip
         // Item.Stats - Increases Dwarf Stats
         if (item.stats.Count > 0)
         {
-            foreach (var item2 in item.stats)
+            foreach (var stat in item.stats)
             {
-                if (item2.Value > 0)
+                if (stat.Value > 0)
                 {
                     // All Stats but AttackMin or AttackMax
-                    if (!item2.Key.ToString().Contains("Attack"))
+                    if (!stat.Key.ToString().Contains("Attack"))
                     {
-                        details += Localize("Classes and Stats", item2.Key.ToString());
-                        details += ":<indent=140>" + item2.Value + "</indent>";
+                        details += Localize("Classes and Stats", stat.Key.ToString());
+                        details += ":<indent=140>" + stat.Value + "</indent>";
                         // upgradeDiff is only built when showUpgrade is true, and the && stops the
                         // lookup otherwise. When it is built, it must contain every stat key shown
                         // here or the indexer throws.
-                        if (showUpgrade && upgradeDiff[item2.Key] > 0)
+                        if (showUpgrade && upgradeDiff[stat.Key] > 0)
                         {
-                            details += "<indent=220><color=green>+" + upgradeDiff[item2.Key] + "</color></indent>";
+                            details += "<indent=220><color=green>+" + upgradeDiff[stat.Key] + "</color></indent>";
                         } 
                         details += "\n";
                     }
-                    else if (item2.Key.ToString().Contains("AttackMin"))
-                        minDamage = item2.Value;
-                    else if (item2.Key.ToString().Contains("AttackMax"))
-                        maxDamage = item2.Value;
-                    else if (item2.Key.ToString().Contains("AttackSpeed"))
-                        speed = item2.Value;
-                    else if (item2.Key.ToString().Contains("AttackMana"))
-                        manaCost = item2.Value;
+                    else if (stat.Key.ToString().Contains("AttackMin"))
+                        minDamage = stat.Value;
+                    else if (stat.Key.ToString().Contains("AttackMax"))
+                        maxDamage = stat.Value;
+                    else if (stat.Key.ToString().Contains("AttackSpeed"))
+                        speed = stat.Value;
+                    else if (stat.Key.ToString().Contains("AttackMana"))
+                        manaCost = stat.Value;
                 }
             }
 
@@ -261,12 +261,12 @@ public class TooltipItem : FindableBaseTooltip
             setinfo += DwarfHelpers.Instance.CreateAutoAttackDetails(damageType);
         }
         
-        var (set, coat) = ItemHelpers.Instance.GetSetForItem(item);
+        var (set, setSize) = ItemHelpers.Instance.GetSetForItem(item);
         if (set != "")
         {
-            // The set counts as applied only when the equipped count equals coat exactly. The grey
+            // The set counts as applied only when the equipped count equals setSize exactly. The grey
             // colour is used otherwise, including when setCount is 0.
-            bool setIsApplied = setCount == coat;
+            bool setIsApplied = setCount == setSize;
             if (setIsApplied) {
                 setinfo += "\n<size=80%><color=#00ffffff>";
             }
@@ -277,11 +277,11 @@ public class TooltipItem : FindableBaseTooltip
             // "(4)".
             if (setCount > 0)
             {
-                setinfo += Localize("Items", set) + " (" + setCount + "/" + coat + ")";
+                setinfo += Localize("Items", set) + " (" + setCount + "/" + setSize + ")";
             }
             else
             {
-                setinfo += Localize("Items", set) + " (" + coat + ")";
+                setinfo += Localize("Items", set) + " (" + setSize + ")";
             }
             if (showDetails || setIsApplied)
             {
@@ -332,20 +332,20 @@ public class TooltipItem : FindableBaseTooltip
                     passiveDetails = "</line-height>";
                 }
                 int i = 0;
-                foreach (var item2 in item.specialStats)
+                foreach (var specialStat in item.specialStats)
                 {
                     if (i != 0) passives += ", ";
-                    passives += Localize("Ultimates and Passives", item2.Key);
+                    passives += Localize("Ultimates and Passives", specialStat.Key);
                     if (showDetails)
                     {
-                        passiveDetails += DwarfHelpers.Instance.CreatePassiveDetails(item2);
+                        passiveDetails += DwarfHelpers.Instance.CreatePassiveDetails(specialStat);
                     }
 
                     i++;
                     iconImage2.color = Color.white;
                     // Each pass overwrites the sprite, so only the last passive in enumeration
                     // order supplies the icon.
-                    iconImage2.sprite = _passiveSprites[item2.Key];
+                    iconImage2.sprite = _passiveSprites[specialStat.Key];
                 }
                 if (showDetails)
                 {
@@ -406,27 +406,27 @@ public class TooltipItem : FindableBaseTooltip
             else
             {
                 Dictionary<string, int> growthBoosts = new Dictionary<string, int>();
-                foreach (var item2 in DwarfDatabase.AttributesToShort)
+                foreach (var attribute in DwarfDatabase.AttributesToShort)
                 {
                     // Growth boosts are stored as special stats keyed "lvlUp" plus the short
                     // attribute name from AttributesToShort.
-                    if (item.specialStats.ContainsKey("lvlUp" + item2.Value))
+                    if (item.specialStats.ContainsKey("lvlUp" + attribute.Value))
                     {
-                        growthBoosts[item2.Key.ToString()] = item.specialStats["lvlUp" + item2.Value];
+                        growthBoosts[attribute.Key.ToString()] = item.specialStats["lvlUp" + attribute.Value];
                     }
                 }
                 if (growthBoosts.Count > 0)
                 {
                     setinfo += _localizedStrings["GROWTH_ON_LEVEL_UP"] + "\n" + UIHelpers.growthColorString + "<indent=20>";
                     bool first = true;
-                    foreach (var item2 in growthBoosts)
+                    foreach (var growthBoost in growthBoosts)
                     {
                         if (!first)
                         {
                             setinfo += ", ";
                         }
-                        var growthStat = Localize("Classes and Stats", item2.Key.ToString());
-                        setinfo += string.Format(            "{0}: +{1}",  growthStat, item2.Value);
+                        var growthStat = Localize("Classes and Stats", growthBoost.Key.ToString());
+                        setinfo += string.Format(            "{0}: +{1}",  growthStat, growthBoost.Value);
                         first = false;
                     }
                     setinfo += "</indent>\n";
@@ -440,12 +440,12 @@ public class TooltipItem : FindableBaseTooltip
                 }
                 setinfo += "<color=green>";
                 hasDetails = true;
-                foreach (var item2 in item.stats)
+                foreach (var stat in item.stats)
                 {
-                    if (item2.Value > 0)
+                    if (stat.Value > 0)
                     {
-                        setinfo += Localize("Classes and Stats", item2.Key.ToString());
-                        setinfo += ":<indent=140>" + item2.Value + "</indent>";
+                        setinfo += Localize("Classes and Stats", stat.Key.ToString());
+                        setinfo += ":<indent=140>" + stat.Value + "</indent>";
                         setinfo += "\n";
                     }
 
@@ -461,19 +461,19 @@ public class TooltipItem : FindableBaseTooltip
                     }
 
                     setinfo += "<color=green>";
-                    foreach (var item2 in item.statModifiers)
+                    foreach (var modifier in item.statModifiers)
                     {
                         // Keys containing "battleEssence" and values of zero or less are skipped.
                         // Only keys containing "damageIncrease" get a percent sign.
-                        if (!item2.Key.ToString().Contains("battleEssence") && item2.Value > 0) {
-                            setinfo += Localize("Classes and Stats", item2.Key.ToString());
-                            if (item2.Key.ToString().Contains("damageIncrease"))
+                        if (!modifier.Key.ToString().Contains("battleEssence") && modifier.Value > 0) {
+                            setinfo += Localize("Classes and Stats", modifier.Key.ToString());
+                            if (modifier.Key.ToString().Contains("damageIncrease"))
                             {
-                                setinfo += ":<indent=140>" + item2.Value + "%</indent>";
+                                setinfo += ":<indent=140>" + modifier.Value + "%</indent>";
                             }
                             else
                             {
-                                setinfo += ":<indent=140>" + item2.Value + "</indent>";
+                                setinfo += ":<indent=140>" + modifier.Value + "</indent>";
                             }
 
 
@@ -499,18 +499,18 @@ public class TooltipItem : FindableBaseTooltip
                 passiveDetails = "</line-height>";
             }
 
-            foreach (var item2 in item.specialStats)
+            foreach (var specialStat in item.specialStats)
             {
                 if (passives != "") passives += ", ";
-                passives += Localize("Ultimates and Passives", item2.Key);
+                passives += Localize("Ultimates and Passives", specialStat.Key);
                 if (showDetails)
                 {
-                    passiveDetails += DwarfHelpers.Instance.CreatePassiveDetails(item2);
+                    passiveDetails += DwarfHelpers.Instance.CreatePassiveDetails(specialStat);
                 }
 
                 
                 iconImage2.color = Color.white;
-                iconImage2.sprite = _passiveSprites[item2.Key];
+                iconImage2.sprite = _passiveSprites[specialStat.Key];
                 _tooltipTitle.margin = new Vector4(37, 0, 37, 0);
             }
             passives += "</color>";
@@ -539,32 +539,32 @@ public class TooltipItem : FindableBaseTooltip
         {
             setinfo += "<line-height=85%><color=" + ItemHelpers.Instance.GetRarityColorHex(item.rarity) + ">";
             // Item.StatModifiers - boosts to ability stats
-            foreach (var item2 in item.statModifiers.OrderBy(pair => pair.Key))
+            foreach (var modifier in item.statModifiers.OrderBy(pair => pair.Key))
             {
-                string itemString = item2.Key.ToString();
-                setinfo += Localize("Classes and Stats", itemString);
+                string modifierKey = modifier.Key.ToString();
+                setinfo += Localize("Classes and Stats", modifierKey);
             
                 //adds a percent % symbol
-                if (itemString.Contains("critChance") || itemString.Contains("critDamage") || itemString.Contains("ailmentChance"))
+                if (modifierKey.Contains("critChance") || modifierKey.Contains("critDamage") || modifierKey.Contains("ailmentChance"))
                 {
-                    setinfo += ":<indent=140>" + item2.Value + "%</indent>\n";
+                    setinfo += ":<indent=140>" + modifier.Value + "%</indent>\n";
                 }
                 else
                 {
-                    setinfo += ":<indent=140>" + item2.Value + "</indent>\n";
+                    setinfo += ":<indent=140>" + modifier.Value + "</indent>\n";
                 }
                 
             }
             if (item.mythicModifiers.Count > 0)
             {
                 setinfo += "<line-height=20%>\n</line-height><align=center>";
-                foreach (var item2 in item.mythicModifiers)
+                foreach (var mythicModifier in item.mythicModifiers)
                 {
                     // Each mythic modifier's localized string is a format pattern that takes the
                     // value as {0}.
                     setinfo += string.Format(
-                        Localize("Classes and Stats", item2.Key.ToString() + "Forge"),
-                        item2.Value.ToString());
+                        Localize("Classes and Stats", mythicModifier.Key.ToString() + "Forge"),
+                        mythicModifier.Value.ToString());
                 }
 
                 setinfo += "</align>";
