@@ -62,9 +62,9 @@ public class FrostboltBehaviour : Projectile
         // the left.
         _targetAngle = -1f * _direction * Random.Range(10f, aimDifference);
         // Force magnitude 5 before scaling by elapsed time in FixedUpdate.
-        float num = _direction * 5f;
-        _forceVector.x = num * Mathf.Cos(_targetAngle * ((float)System.Math.PI / 180f));
-        _forceVector.y = num * Mathf.Sin(_targetAngle * ((float)System.Math.PI / 180f)); 
+        float forceMagnitude = _direction * 5f;
+        _forceVector.x = forceMagnitude * Mathf.Cos(_targetAngle * ((float)System.Math.PI / 180f));
+        _forceVector.y = forceMagnitude * Mathf.Sin(_targetAngle * ((float)System.Math.PI / 180f)); 
         _renderer.enabled = true;
         _collider.enabled = true;
         _icePS.Play();
@@ -83,20 +83,20 @@ public class FrostboltBehaviour : Projectile
         });
         // Chill strength adds up: formation gives 0.1, set gives 0.5, both give 0.6; with neither
         // no chill is applied.
-        float num2 = 0f;
+        float chillStrength = 0f;
         if (dwarfStats.formations.ContainsKey(ClanHelpers.Formation.OrderOfFrost))
         {
-            num2 += 0.1f;
+            chillStrength += 0.1f;
         }
         if (dwarfCombat.dwarfStats.itemSet.Contains("Frost Set"))
         {
-            num2 += 0.5f;
+            chillStrength += 0.5f;
         }
-        if (num2 > 0f)
+        if (chillStrength > 0f)
         {
             _attackEffects.debuffs.Add(StatusHandler.Debuff.Chilled, new List<float>
             {
-                num2,
+                chillStrength,
                 StatusHandler.DebuffStandardDuration[StatusHandler.Debuff.Chilled]
             });
         }
@@ -136,12 +136,12 @@ public class FrostboltBehaviour : Projectile
 
     private void OnTriggerEnter2D(Collider2D collider)
     {
-        CombatDummy component = collider.GetComponent<CombatDummy>();
-        if (component == null)
+        CombatDummy combatDummy = collider.GetComponent<CombatDummy>();
+        if (combatDummy == null)
         {
             return;
         }
-        DwarfCombat availableDwarfCombat = component.GetAvailableDwarfCombat();
+        DwarfCombat availableDwarfCombat = combatDummy.GetAvailableDwarfCombat();
         if (availableDwarfCombat == null)
         {
             return;
