@@ -123,25 +123,25 @@ public class GrenadeBehaviour : Projectile
     {
         _audioSource.clip = _clipExplosion;
         _audioSource.Play();
-        int num;
+        int layerMask;
         if (_isPlayer)
         {
             // Player grenades only hit Enemy layer colliders and vice versa.
-            num = 1 << LayerMask.NameToLayer("Enemy");
+            layerMask = 1 << LayerMask.NameToLayer("Enemy");
         }
         else
         {
-            num = 1 << LayerMask.NameToLayer("Player");
+            layerMask = 1 << LayerMask.NameToLayer("Player");
         }
-        Collider2D[] array = Physics2D.OverlapCircleAll(transform.position, 0.8f, num);
-        for (int i = 0; i < array.Length; i++)
+        Collider2D[] colliders = Physics2D.OverlapCircleAll(transform.position, 0.8f, layerMask);
+        for (int i = 0; i < colliders.Length; i++)
         {
-            CombatDummy component = array[i].GetComponent<CombatDummy>();
-            if (component == null)
+            CombatDummy combatDummy = colliders[i].GetComponent<CombatDummy>();
+            if (combatDummy == null)
             {
                 continue;
             }
-            DwarfCombat availableDwarfCombat = component.GetAvailableDwarfCombat();
+            DwarfCombat availableDwarfCombat = combatDummy.GetAvailableDwarfCombat();
             // Dead dwarves are skipped so they are neither poisoned nor damaged again.
             if (availableDwarfCombat == null || availableDwarfCombat.dwarfStats.isDead)
             {
