@@ -63,8 +63,8 @@ public class FrostboltBehaviour : Projectile
         _targetAngle = -1f * _direction * Random.Range(10f, aimDifference);
         // Force magnitude 5 before scaling by elapsed time in FixedUpdate.
         float forceMagnitude = _direction * 5f;
-        _forceVector.x = forceMagnitude * Mathf.Cos(_targetAngle * ((float)System.Math.PI / 180f));
-        _forceVector.y = forceMagnitude * Mathf.Sin(_targetAngle * ((float)System.Math.PI / 180f)); 
+        _forceVector.x = forceMagnitude * Mathf.Cos(_targetAngle * Mathf.Deg2Rad);
+        _forceVector.y = forceMagnitude * Mathf.Sin(_targetAngle * Mathf.Deg2Rad); 
         _renderer.enabled = true;
         _collider.enabled = true;
         _icePS.Play();
