@@ -49,13 +49,13 @@ public class IconFormationInventory : IconButton
 			this._tooltipText = this._tooltipText + "<color=#b0b0b0ff>" + LocalizationManager.Instance.GetLocalizedString("Battle Preparation", "BONUS_FORMATIONS") + " (" + this._formations.Count.ToString() + "):</color>";
 		}
 		this._tooltipText += "<color=green>";
-		foreach (KeyValuePair<ClanHelpers.Formation, int> keyValuePair in this._formations)
+		foreach (KeyValuePair<ClanHelpers.Formation, int> formation in this._formations)
 		{
-			this._tooltipText = this._tooltipText + "\n" + LocalizationManager.Instance.GetLocalizedString("Battle Preparation", keyValuePair.Key.ToString());
+			this._tooltipText = this._tooltipText + "\n" + LocalizationManager.Instance.GetLocalizedString("Battle Preparation", formation.Key.ToString());
 			// A count is shown only when a formation occurs more than once, e.g. "Wedge - 2".
-			if (keyValuePair.Value > 1)
+			if (formation.Value > 1)
 			{
-				this._tooltipText = this._tooltipText + " - " + keyValuePair.Value.ToString();
+				this._tooltipText = this._tooltipText + " - " + formation.Value.ToString();
 			}
 		}
 		this._tooltipText += "</color>";
@@ -122,36 +122,36 @@ public class IconFormationInventory : IconButton
 			return;
 		}
 		this.indicatorText.gameObject.SetActive(false);
-		string text = "";
-		int num = 0;
+		string indicator = "";
+		int highestStatus = 0;
 		// Keeps the highest status across all quests, so a single uncollected reward (2) overrides
 		// any in-progress quest (1).
-		foreach (KeyValuePair<int, Quest> keyValuePair in QuestManager.Instance.currentQuests)
+		foreach (KeyValuePair<int, Quest> questEntry in QuestManager.Instance.currentQuests)
 		{
-			int num2 = this.CheckQuestStatus(keyValuePair.Value);
-			if (num2 > num)
+			int questStatus = this.CheckQuestStatus(questEntry.Value);
+			if (questStatus > highestStatus)
 			{
-				num = num2;
+				highestStatus = questStatus;
 			}
 		}
 		// Resets the outline first, so with status 0 no highlight remains from an earlier enable.
 		this._uiSymbol.SetOutlineColor(Color.white);
 		this._uiSymbol.SetOutlineInactive();
-		if (num == 1)
+		if (highestStatus == 1)
 		{
-			text = "<color=yellow>?</color>";
+			indicator = "<color=yellow>?</color>";
 			this._uiSymbol.SetOutlineColor(Color.yellow);
 			this._uiSymbol.SetOutlineActive();
-			this.indicatorText.text = text;
+			this.indicatorText.text = indicator;
 			this.indicatorText.gameObject.SetActive(true);
 			return;
 		}
-		if (num == 2)
+		if (highestStatus == 2)
 		{
-			text = "<color=green>!</color>";
+			indicator = "<color=green>!</color>";
 			this._uiSymbol.SetOutlineColor(Color.green);
 			this._uiSymbol.SetOutlineActive();
-			this.indicatorText.text = text;
+			this.indicatorText.text = indicator;
 			this.indicatorText.gameObject.SetActive(true);
 		}
 	}
