@@ -85,54 +85,54 @@ public class UIRecruit : MonoBehaviour, IPointerEnterHandler, IEventSystemHandle
 	/// </summary>
 	private int CalculateRecruitCosts(Dwarf dwarf)
 	{
-		int num = 0;
+		int cost = 0;
 		foreach (KeyValuePair<MainStat, int> stat in dwarf.stats)
 		{
 			if (stat.Key == MainStat.Strength)
 			{
-				num += stat.Value - 10;
+				cost += stat.Value - 10;
 			}
 			else if (stat.Key == MainStat.Weight)
 			{
-				num += stat.Value / 10 - 8;
+				cost += stat.Value / 10 - 8;
 			}
 			else if (stat.Key == MainStat.Speed)
 			{
-				num += stat.Value - 5;
+				cost += stat.Value - 5;
 			}
 			else
 			{
-				num += stat.Value;
+				cost += stat.Value;
 			}
 		}
-		num *= 10;
+		cost *= 10;
 		if (dwarf.items["WeaponMainhand"] != null)
 		{
-			num += ItemHelpers.Instance.GetItemTotalCost(dwarf.items["WeaponMainhand"]);
+			cost += ItemHelpers.Instance.GetItemTotalCost(dwarf.items["WeaponMainhand"]);
 		}
 		if (dwarf.items["WeaponOffhand"] != null)
 		{
-			num += ItemHelpers.Instance.GetItemTotalCost(dwarf.items["WeaponOffhand"]);
+			cost += ItemHelpers.Instance.GetItemTotalCost(dwarf.items["WeaponOffhand"]);
 		}
 		if (dwarf.items["Helmet"] != null)
 		{
-			num += ItemHelpers.Instance.GetItemTotalCost(dwarf.items["Helmet"]);
+			cost += ItemHelpers.Instance.GetItemTotalCost(dwarf.items["Helmet"]);
 		}
 		if (dwarf.items["Shoulders"] != null)
 		{
-			num += ItemHelpers.Instance.GetItemTotalCost(dwarf.items["Shoulders"]);
+			cost += ItemHelpers.Instance.GetItemTotalCost(dwarf.items["Shoulders"]);
 		}
 		if (dwarf.items["Shield"] != null)
 		{
-			num += ItemHelpers.Instance.GetItemTotalCost(dwarf.items["Shield"]);
+			cost += ItemHelpers.Instance.GetItemTotalCost(dwarf.items["Shield"]);
 		}
 		// Passive is looked up only if present; the five gear keys above are read directly and
 		// must exist in items.
 		if (dwarf.items.ContainsKey("Passive") && dwarf.items["Passive"] != null)
 		{
-			num += 1000;
+			cost += 1000;
 		}
-		return num;
+		return cost;
 	}
 
 	/// <summary>
@@ -177,9 +177,9 @@ public class UIRecruit : MonoBehaviour, IPointerEnterHandler, IEventSystemHandle
 	{
 		if (base.gameObject.activeSelf)
 		{
-			RectTransform component = base.gameObject.GetComponent<RectTransform>();
-			Vector2 vector = (Vector2)component.InverseTransformPoint(Input.mousePosition);
-			if (component.rect.Contains(vector))
+			RectTransform slotRect = base.gameObject.GetComponent<RectTransform>();
+			Vector2 localMousePosition = (Vector2)slotRect.InverseTransformPoint(Input.mousePosition);
+			if (slotRect.rect.Contains(localMousePosition))
 			{
 				PopulateTooltip();
 			}
