@@ -43,8 +43,7 @@ public class UIRecruit : MonoBehaviour, IPointerEnterHandler, IEventSystemHandle
 	public void UpdateDwarf(Dwarf dwarf, bool isFree = false)
 	{
 		this.dwarf = dwarf;
-		Image[] array = spriteImages;
-		foreach (Image spriteImage in array)
+		foreach (Image spriteImage in spriteImages)
 		{
 			if (this.dwarf == null)
 			{
