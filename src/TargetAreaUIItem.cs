@@ -13,8 +13,8 @@ using UnityEngine.UI;
 /// </summary>
 public class TargetAreaUIItem : TargetAreaBase<UIItem>
 {
-    private const int LockItemActionId = 26;
-    private const int ConfirmActionId = 13;
+    private const int LockItemActionId = RewiredConsts.Action.ToggleLockItem;
+    private const int SellActionId = RewiredConsts.Action.UiSell;
 
     private UIInventory _uiInventory;
     private bool _lockDown;
@@ -86,7 +86,7 @@ public class TargetAreaUIItem : TargetAreaBase<UIItem>
 
         // Short press only: released between 0.2 and 0.8 seconds after pressing, so a long hold
         // used elsewhere does not sell or dismantle.
-        if (RewiredHelper.CheckActionUp(player, ConfirmActionId, ref _sellDown, Common.UI.PressBehaviour.Short, ref _sellPressedTime, 0.2f, 0.8f))
+        if (RewiredHelper.CheckActionUp(player, SellActionId, ref _sellDown, Common.UI.PressBehaviour.Short, ref _sellPressedTime, 0.2f, 0.8f))
         {
             // Early tutorial steps block selling and dismantling.
             if (MainManager.Instance.IsTutorial() && MainManager.Instance.tutorialNumber < 16)
