@@ -106,14 +106,14 @@ public class TargetAreaUIStorageSlot : Common.TargetAreaBase<UIStorageSlot>
             return;
         }
         
-        if(RewiredHelper.CheckActionUp(player, 26, ref _lockDown))
+        if(RewiredHelper.CheckActionUp(player, RewiredConsts.Action.ToggleLockItem, ref _lockDown))
         {
             _targetObject.TryLockItem();
         }
             
         // Sell and quick-swap fire only on a short press, using the 0.2 and 0.8 timing values;
         // longer holds are left to other handlers.
-        if(RewiredHelper.CheckActionUp(player, 13, ref _sellDown, Common.UI.PressBehaviour.Short, ref _sellPressedTime, 0.2f, 0.8f))
+        if(RewiredHelper.CheckActionUp(player, RewiredConsts.Action.UiSell, ref _sellDown, Common.UI.PressBehaviour.Short, ref _sellPressedTime, 0.2f, 0.8f))
         {
             // One button serves both actions; the global destroy mode decides whether it sells or
             // dismantles.
@@ -128,7 +128,7 @@ public class TargetAreaUIStorageSlot : Common.TargetAreaBase<UIStorageSlot>
             }
         }
 
-        if (RewiredHelper.CheckActionUp(player, 14, ref _quickSwapDown, Common.UI.PressBehaviour.Short, ref _quickSwapPressedTime, 0.2f, 0.8f))
+        if (RewiredHelper.CheckActionUp(player, RewiredConsts.Action.UiSecondaryAction, ref _quickSwapDown, Common.UI.PressBehaviour.Short, ref _quickSwapPressedTime, 0.2f, 0.8f))
         {
             TryQuickSwap();
         }
