@@ -178,7 +178,7 @@ public class CameraMovement : MonoBehaviour
         if (player == null) return;
         
         // Rewired action id 27 drives zoom, scaled the same way as the scroll wheel.
-        float zoomDelta = player.GetAxis(27);
+        float zoomDelta = player.GetAxis((int)PlayerActions.Zoom);
         if (zoomDelta != 0)
         {
             ChangeZoom(zoomDelta * _zoomChangeAmount);
