@@ -813,7 +813,7 @@ public class EventButton : RewiredSelectable, IPointerClickHandler, IDragHandler
 	protected override void AdditionalButtonsToCheck(Rewired.Player player)
 	{
 		// Cancel: leave the sub navigation or close the current context
-		if (_buttonCreator.cardType == ButtonCreator.CardType.Battle && player.CheckActionUp(1, ref _cancelPressed))
+		if (_buttonCreator.cardType == ButtonCreator.CardType.Battle && player.CheckActionUp(RewiredConsts.Action.UiCancel, ref _cancelPressed))
 		{
 			if (_isInSubNavigation)
 			{
@@ -826,7 +826,7 @@ public class EventButton : RewiredSelectable, IPointerClickHandler, IDragHandler
 		}
 
 		// ToggleInformation -> Show Enemy Information
-		if (player.CheckActionUp(25, ref _toggleInfoPressed))
+		if (player.CheckActionUp(RewiredConsts.Action.ToggleInfo, ref _toggleInfoPressed))
 		{
 			TrySelectEnemyNavigation();
 		}
@@ -837,14 +837,14 @@ public class EventButton : RewiredSelectable, IPointerClickHandler, IDragHandler
 			return;
 		}
 		// Only a short press of 0.2 to 0.8 seconds counts as a lock.
-		if (player.CheckActionUp(14, ref _lockPressed, PressBehaviour.Short, ref _lockPressedTime, 0.2f, 0.8f))
+		if (player.CheckActionUp(RewiredConsts.Action.UiSecondaryAction, ref _lockPressed, PressBehaviour.Short, ref _lockPressedTime, 0.2f, 0.8f))
 		{
 			PerformAction(UserIntention.LockCard);
 		}
 
 		if (_buttonCreator.cardType == ButtonCreator.CardType.Battle)
 		{
-			if (player.CheckActionUp(3, ref _selectPressed))
+			if (player.CheckActionUp(RewiredConsts.Action.UiSelect, ref _selectPressed))
 			{
 				OpenObtainableItemsPopup();
 			}
