@@ -30,10 +30,10 @@ public class InventoryManager : MonoBehaviour
 		this.uIInventory = GameObject.Find("InventoryPanel").GetComponent<UIInventory>();
 		this.uIInventoryDwarf = GameObject.Find("CharacterPanel").GetComponent<UIInventoryDwarf>();
 		this._selectedItem = GameObject.Find("SelectedItem").GetComponent<UIItem>();
-		GameObject gameObject = GameObject.Find("SelectedDwarf");
-		if (gameObject != null)
+		GameObject selectedDwarfObject = GameObject.Find("SelectedDwarf");
+		if (selectedDwarfObject != null)
 		{
-			this._selectedDwarf = gameObject.GetComponentInChildren<UIDwarf>();
+			this._selectedDwarf = selectedDwarfObject.GetComponentInChildren<UIDwarf>();
 		}
 	}
 
@@ -72,10 +72,10 @@ public class InventoryManager : MonoBehaviour
 		// the popup is open.
 		this._selectedPotion = this._selectedItem.item;
 		this._selectedItem.UpdateItem(null);
-		string text = "<color=" + ItemHelpers.Instance.GetRarityColorHex(this._selectedPotion.rarity) + ">" + LocalizationManager.Instance.GetLocalizedString("Artifacts", this._selectedPotion.title) + "</color>";
-		string text2 = "<color=green>" + dwarf.name + "</color>";
+		string potionText = "<color=" + ItemHelpers.Instance.GetRarityColorHex(this._selectedPotion.rarity) + ">" + LocalizationManager.Instance.GetLocalizedString("Artifacts", this._selectedPotion.title) + "</color>";
+		string dwarfText = "<color=green>" + dwarf.name + "</color>";
 		this.confirmPopout.gameObject.SetActive(true);
-		this.confirmPopout.SetConfirmText(string.Format(LocalizationManager.Instance.GetLocalizedString("Battle Preparation", "POTION_CONFIRMATION_INVENTORY"), text, text2));
+		this.confirmPopout.SetConfirmText(string.Format(LocalizationManager.Instance.GetLocalizedString("Battle Preparation", "POTION_CONFIRMATION_INVENTORY"), potionText, dwarfText));
 		this.confirmPopout.SetConfirmAction(delegate()
 		{
 			if (DwarfHelpers.Instance.GiveConsumable(dwarf, this._selectedPotion))
@@ -113,10 +113,10 @@ public class InventoryManager : MonoBehaviour
 			return;
 		}
 		// Shows the same retirement experience that RetireDwarf shares out.
-		string text = UIHelpers.blueColorString + DwarfHelpers.Instance.GetTotalExpOfDwarf(dwarf, MainManager.RETIREMENT_EXP_PERC).ToString("0") + "</color>";
-		string text2 = "<color=red>" + dwarf.name + "</color>";
+		string expText = UIHelpers.blueColorString + DwarfHelpers.Instance.GetTotalExpOfDwarf(dwarf, MainManager.RETIREMENT_EXP_PERC).ToString("0") + "</color>";
+		string dwarfText = "<color=red>" + dwarf.name + "</color>";
 		this.confirmPopout.gameObject.SetActive(true);
-		this.confirmPopout.SetConfirmText(string.Format(LocalizationManager.Instance.GetLocalizedString("Battle Preparation", "RETIREMENT_CONFIRMATION_INVENTORY"), text2, text));
+		this.confirmPopout.SetConfirmText(string.Format(LocalizationManager.Instance.GetLocalizedString("Battle Preparation", "RETIREMENT_CONFIRMATION_INVENTORY"), dwarfText, expText));
 		this.confirmPopout.SetConfirmAction(delegate()
 		{
 			if (this.RetireDwarf(dwarf))
@@ -171,12 +171,12 @@ public class InventoryManager : MonoBehaviour
 		MainManager.Instance.playerDwarfs.Remove(dwarf);
 		// Integer division drops the remainder: 1000 exp over 3 dwarves gives 333 each. The
 		// divisor is nonzero only because the squad had more than one dwarf.
-		int num = totalExpOfDwarf / MainManager.Instance.playerDwarfs.Count;
-		foreach (Dwarf dwarf2 in MainManager.Instance.playerDwarfs)
+		int expPerDwarf = totalExpOfDwarf / MainManager.Instance.playerDwarfs.Count;
+		foreach (Dwarf remainingDwarf in MainManager.Instance.playerDwarfs)
 		{
 			Dictionary<string, double> dictionary = new Dictionary<string, double>();
-			dictionary.Add("levelUps", (double)dwarf2.GainExpRetirement(num));
-			dwarf2.GrantStatGrowth(DwarfHelpers.Instance.GetStatIncreaseFromLastBattle(dwarf2, dictionary, false));
+			dictionary.Add("levelUps", (double)remainingDwarf.GainExpRetirement(expPerDwarf));
+			remainingDwarf.GrantStatGrowth(DwarfHelpers.Instance.GetStatIncreaseFromLastBattle(remainingDwarf, dictionary, false));
 		}
 		this.uIInventoryDwarf.UpdateAll();
 		return true;
@@ -259,7 +259,7 @@ public class InventoryManager : MonoBehaviour
 		}
 		// Fires on release of action 1 for player 0. _cancelUp carries the button state between
 		// frames.
-		if (RewiredHelper.CheckActionUp(ReInput.players.GetPlayer(0), 1, ref _cancelUp, null))
+		if (RewiredHelper.CheckActionUp(ReInput.players.GetPlayer(0), RewiredConsts.Action.UiCancel, ref _cancelUp, null))
 		{
 			this.TryCancelControllerAction();
 		}
