@@ -23,7 +23,7 @@ namespace Platforms.Ui
 
 		private void Update() {
 			// Received Escape Key / Mobile Back Button
-			if (RewiredHelper.CheckActionUp(ReInput.players.GetPlayer(0), 1, ref _cancelDown, null)) {
+			if (RewiredHelper.CheckActionUp(ReInput.players.GetPlayer(0), RewiredConsts.Action.UiCancel, ref _cancelDown, null)) {
 				ActionReceived();
 			}
 		}
