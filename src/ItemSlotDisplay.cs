@@ -140,11 +140,11 @@ public class ItemSlotDisplay : RewiredSelectable, IPointerClickHandler
         V = Mathf.Clamp01(V + 0.25f);
         S = Mathf.Clamp01(S - 0.25f);
         
-        Color newC = Color.HSVToRGB(H, S, V);
-        newC.a = borderImage.color.a;
+        Color highlightColor = Color.HSVToRGB(H, S, V);
+        highlightColor.a = borderImage.color.a;
         
-        borderImage.color = newC;
-        itemImage.color = newC;
+        borderImage.color = highlightColor;
+        itemImage.color = highlightColor;
         
         _tooltip.GenerateTooltip(_item, false, false, DwarfHelpers.Instance.GetItemSetCount(_dwarf, _item), showDetails);
     }
@@ -228,7 +228,7 @@ public class ItemSlotDisplay : RewiredSelectable, IPointerClickHandler
         }
         
         // Fires on release of action 14, and only while this slot is selected.
-        if (Utility.RewiredHelper.CheckActionUp(player, 14, ref _secondaryPressed))
+        if (Utility.RewiredHelper.CheckActionUp(player, RewiredConsts.Action.UiSecondaryAction, ref _secondaryPressed))
         {
             OnUnequipItem?.Invoke(this, EventArgs.Empty);
         }
