@@ -302,9 +302,9 @@ public class UIArtifact : Common.UI.RewiredSelectable, IPointerClickHandler, IDr
             Color.RGBToHSV(borderImage.color, out var H, out var S, out var V);
             V = Mathf.Clamp01(V + 0.25f);
             S = Mathf.Clamp01(S - 0.25f);
-            var couleur = Color.HSVToRGB(H, S, V);
-            couleur.a = borderImage.color.a;
-            borderImage.color = couleur;
+            var borderColor = Color.HSVToRGB(H, S, V);
+            borderColor.a = borderImage.color.a;
+            borderImage.color = borderColor;
         }
     }
 
@@ -333,7 +333,7 @@ public class UIArtifact : Common.UI.RewiredSelectable, IPointerClickHandler, IDr
         }
         // Action 14 on release acts as a right click, returning the artifact to the inventory. It
         // is checked only while this slot is selected.
-        if (RewiredHelper.CheckActionUp(player, 14, ref _secondaryPressed))
+        if (RewiredHelper.CheckActionUp(player, RewiredConsts.Action.UiSecondaryAction, ref _secondaryPressed))
         {
             OnPointerClick(new PointerEventData(EventSystem.current){button = PointerEventData.InputButton.Right});
         }
