@@ -397,7 +397,7 @@ public class NavigationPanel : MonoBehaviour
 
         var player = ReInput.players.GetPlayer(0);
         // Rewired action 2 on release opens Menu and skips bumper cycling for this frame.
-        if (player.GetButtonUp(2))
+        if (player.GetButtonUp(RewiredConsts.Action.UiPause))
         {
             quickNavigation = NavigationOption.Menu;
             return;
@@ -406,9 +406,9 @@ public class NavigationPanel : MonoBehaviour
         if (quickNavigation == NavigationOption.Invalid)
         {
             var shift = 0;
-            if (player.GetButtonDown(15))
+            if (player.GetButtonDown(RewiredConsts.Action.PreviousView))
                 shift = 1;
-            else if (player.GetButtonDown(16))
+            else if (player.GetButtonDown(RewiredConsts.Action.NextView))
                 shift = -1;
             if (shift == 0)
                 return;
