@@ -214,10 +214,10 @@ namespace Common.UI {
             AdditionalButtonsToCheck(player);
 
             // Exceptions needed for stuff like slider
-            if ((_inputAction == 5 ||
-                 _inputAction == 4 ||
-                 _inputAction == 16 ||
-                 _inputAction == 15) &&
+            if ((_inputAction == RewiredConsts.Action.NextTab ||
+                 _inputAction == RewiredConsts.Action.PreviousTab ||
+                 _inputAction == RewiredConsts.Action.NextView ||
+                 _inputAction == RewiredConsts.Action.PreviousView) &&
                 player.GetButtonDown(_inputAction)) {
                 SymbolClicked();
                 return;
@@ -244,7 +244,7 @@ namespace Common.UI {
             // Action 0 is checked as submit while selected, using the same press behaviour and
             // hold timing as the main action.
             if (currentSelectionState == SelectionState.Selected && _allowUiSubmitWhenSelected &&
-                RewiredHelper.CheckActionUp(player, 0, ref _pressedSelectButton,
+                RewiredHelper.CheckActionUp(player, RewiredConsts.Action.UiSubmit, ref _pressedSelectButton,
                     _activateOnPressBehaviour, ref _pressedSelectDownTime, _holdDuration, .8f, null, null)) {
                 SymbolClicked();
             }
@@ -393,9 +393,9 @@ namespace Common.UI {
             }
             
             if (instant) {
-                var tempColor = _selectFrame.color;
-                tempColor.a = isVisible ? 1f : 0f;
-                _selectFrame.color = tempColor;
+                var frameColor = _selectFrame.color;
+                frameColor.a = isVisible ? 1f : 0f;
+                _selectFrame.color = frameColor;
             } else {
                 _selectFrame.DOFade(isVisible ? 1f : 0f, 0.2f);
             }
