@@ -19,24 +19,24 @@ public class DetailsSingleItem : MonoBehaviour, ITargetAreaPointerReceiver
 	/// </summary>
 	private void Awake()
 	{
-		Sprite[] array;
+		Sprite[] slotSprites;
 		if (this.isArtifact)
 		{
-			array = Resources.LoadAll<Sprite>("misc/artifact_slots_details");
+			slotSprites = Resources.LoadAll<Sprite>("misc/artifact_slots_details");
 		}
 		else
 		{
-			array = Resources.LoadAll<Sprite>("misc/item_slots");
+			slotSprites = Resources.LoadAll<Sprite>("misc/item_slots");
 		}
 		// These keys must match the rarity strings on items, because UpdateItem indexes this
 		// dictionary by item.rarity and throws on an unknown key.
-		this.rarityBorderSprites.Add("empty", array[0]);
-		this.rarityBorderSprites.Add("normal", array[1]);
-		this.rarityBorderSprites.Add("good", array[2]);
-		this.rarityBorderSprites.Add("rare", array[3]);
-		this.rarityBorderSprites.Add("epic", array[4]);
-		this.rarityBorderSprites.Add("legendary", array[5]);
-		this.rarityBorderSprites.Add("mythic", array[6]);
+		this.rarityBorderSprites.Add("empty", slotSprites[0]);
+		this.rarityBorderSprites.Add("normal", slotSprites[1]);
+		this.rarityBorderSprites.Add("good", slotSprites[2]);
+		this.rarityBorderSprites.Add("rare", slotSprites[3]);
+		this.rarityBorderSprites.Add("epic", slotSprites[4]);
+		this.rarityBorderSprites.Add("legendary", slotSprites[5]);
+		this.rarityBorderSprites.Add("mythic", slotSprites[6]);
 		this.spriteImage = base.GetComponent<Image>();
 		if (this.tooltip == null)
 		{

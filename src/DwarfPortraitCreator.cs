@@ -76,15 +76,15 @@ public class DwarfPortraitCreator : MonoBehaviour
 	public void CreateDwarfPortrait(DwarfStats stats, Dwarf dwarfData, DwarfCombat dwarfCombat)
 	{
 		GameObject gameObject = Instantiate(dwarfPortraitPrefab, new Vector3(0f, 0f, 0f), Quaternion.identity, transform);
-		DwarfPortrait component = gameObject.GetComponent<DwarfPortrait>();
-		component.characterStats = stats;
-		component.dwarfCombat = dwarfCombat;
-		component.dwarfData = dwarfData;
-		component.startLevel = (int)dwarfData.level;
-		component.startExp = (int)dwarfData.exp;
-		component.tooltip = tooltipBase;
-		component.onClickAction = OnFocusChanged;
-		_dwarfPortraits.Add(component);
+		DwarfPortrait dwarfPortrait = gameObject.GetComponent<DwarfPortrait>();
+		dwarfPortrait.characterStats = stats;
+		dwarfPortrait.dwarfCombat = dwarfCombat;
+		dwarfPortrait.dwarfData = dwarfData;
+		dwarfPortrait.startLevel = (int)dwarfData.level;
+		dwarfPortrait.startExp = (int)dwarfData.exp;
+		dwarfPortrait.tooltip = tooltipBase;
+		dwarfPortrait.onClickAction = OnFocusChanged;
+		_dwarfPortraits.Add(dwarfPortrait);
 		// Status effects get the portrait object so they can decide which side their tooltips open
 		// on.
 		gameObject.GetComponentInChildren<DwarfPortraitStatusEffects>().Init(dwarfCombat, tooltipBase, gameObject);
