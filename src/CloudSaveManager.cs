@@ -194,13 +194,14 @@ public class CloudSaveManager : MonoBehaviour
         
         // If either save fails to decode or parse, the catch below forces the local bytes to the
         // cloud only when the local save itself parses; otherwise the server save is left as is.
+        GameSaveData localSave = null;
         try
         {
             // Parse both save files
             string localJson = System.Text.Encoding.UTF8.GetString(localData);
             string serverJson = System.Text.Encoding.UTF8.GetString(serverData);
             
-            GameSaveData localSave = JsonUtility.FromJson<GameSaveData>(localJson);
+            localSave = JsonUtility.FromJson<GameSaveData>(localJson);
             GameSaveData serverSave = JsonUtility.FromJson<GameSaveData>(serverJson);
             
             // Keep the newest save (by timestamp)
@@ -209,7 +210,7 @@ public class CloudSaveManager : MonoBehaviour
         catch (System.Exception e)
         {
             Debug.LogError($"Failed to resolve conflict: {e.Message}");
-            if (IsParsableSave(localData))
+            if (localSave != null)
             {
                 // Fallback: Keep local version
                 Debug.LogWarning("Fallback: Keeping local version");
@@ -219,18 +220,6 @@ public class CloudSaveManager : MonoBehaviour
             {
                 Debug.LogWarning("Fallback: Local save is unreadable, keeping server version");
             }
-        }
-    }
-
-    private bool IsParsableSave(byte[] data)
-    {
-        try
-        {
-            return JsonUtility.FromJson<GameSaveData>(System.Text.Encoding.UTF8.GetString(data)) != null;
-        }
-        catch (System.Exception)
-        {
-            return false;
         }
     }
     
