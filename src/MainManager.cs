@@ -102,7 +102,6 @@ public class MainManager : MonoBehaviour
     private List<string> _romanNumbers = new List<string> { "II", "III", "IV", "V", "VI", "VII", "VIII", "IX", "X", "XI" };
     private int dwarfID = 0;
     private ProtectedInt32 lastBattleExp = 0;
-    private bool _applyStartRuneEffects = true;
 
     private int _tutorialNumber;
     public int tutorialNumber
@@ -859,8 +858,7 @@ public class MainManager : MonoBehaviour
         }
         ClanManager.Instance.ClearPhalanxSpeeds();
         ClanManager.Instance.ClearAllFormations();
-        _applyStartRuneEffects = applyRuneEffects;
-        InitDwarfs();
+        InitDwarfs(applyRuneEffects);
         // InitDwarfs must run before InitItems, because ResetFirstRoundItems and the start items
         // are set up after the recruits exist.
         InitItems(applyRuneEffects);
@@ -915,7 +913,7 @@ public class MainManager : MonoBehaviour
         lootMythril.Add("mythic", 0);
     }
 
-    private void InitDwarfs()
+    private void InitDwarfs(bool applyRuneEffects)
     {
         dwarfID = 0;
         playerDwarfs.Clear();
@@ -930,7 +928,7 @@ public class MainManager : MonoBehaviour
 
         // One veteran is granted per 10 extra start battles, rounded down. For example, 25 gives 2
         // veterans.
-        int veteranCount = _applyStartRuneEffects ? (int)(RuneCircleManager.Instance.GetOutOfCombatStats()[OutOfCombatStat.extraStartBattles] / 10f) : 0;
+        int veteranCount = applyRuneEffects ? (int)(RuneCircleManager.Instance.GetOutOfCombatStats()[OutOfCombatStat.extraStartBattles] / 10f) : 0;
         for (int i = 0; i < veteranCount; i++)
         {
             dwarfID++;
