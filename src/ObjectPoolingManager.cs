@@ -622,7 +622,7 @@ public class ObjectPoolingManager : MonoBehaviour
         else
         {
             // With no explicit duration, the effect lives exactly one play of its clip.
-            se.aliveTime = GetClipLength(phase);
+            se.aliveTime = _effectClipLengths[specialEffect];
         }
        
         se.Init(phase);
