@@ -39,8 +39,8 @@ public class LoadoutVisibility : MonoBehaviour
             // Refreshes the UI so the new gem count shows at once.
             RuneCircle.Instance.UpdateUI();
             ShowUnlockedInfo(extraReward);
-            
-            gameObject.SetActive(true);
         }
+        
+        gameObject.SetActive(true);
     }
 }

@@ -178,14 +178,16 @@ public class RuneCircleTests : GameTest
         NoExceptions();
     }
 
-    /// <summary>Opens the circle of a player with gems for all of it, buys every arm point, slot level and class, and opens the loadout window that this unlocks.</summary>
-    void OpenLoadoutsOfAFullCircle()
+    /// <summary>Opens the circle of a player with gems for all of it, buys every arm point, slot level and class, and opens the loadout window that this unlocks, or that another clan unlocked before.</summary>
+    void OpenLoadoutsOfAFullCircle(bool unlockedBefore = false)
     {
         OpenRuneCircle(RuneCircleManager.MAX_RUNE_POINTS);
+        if (unlockedBefore) SaveDataManager.Instance.globalData.unlockedFunctionalities.Add("loadouts");
         foreach (var arm in Object.FindObjectsOfType<RuneArm>()) for (int i = 0; i < 15; i++) Click(arm);
         foreach (var button in Object.FindObjectsOfType<RuneUpgradeButton>()) for (int i = 0; i < 5; i++) Click(button);
         foreach (var button in Object.FindObjectsOfType<AdvancedClassButton>()) Click(button);
-        Assert.Equal((300, RuneCircleManager.MAX_RUNE_POINTS), (RuneCircleManager.Instance.gems, RuneCircleManager.Instance.investedRunePoints));
+        Assert.Equal((unlockedBefore ? 0 : 300, RuneCircleManager.MAX_RUNE_POINTS), (RuneCircleManager.Instance.gems, RuneCircleManager.Instance.investedRunePoints));
+        Assert.True(Find<LoadoutVisibility>().gameObject.activeSelf);
         Click(Find<LoadoutVisibility>());
         Frames(2);
     }
@@ -194,10 +196,12 @@ public class RuneCircleTests : GameTest
 
     static RuneCircleLoadoutEntry[] Entries() => Object.FindObjectsOfType<RuneCircleLoadoutEntry>();
 
-    [Fact]
-    public void AFullCircleIsSavedAsALoadoutUnderAValidName()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void AFullCircleIsSavedAsALoadoutUnderAValidName(bool unlockedByAnotherClan)
     {
-        OpenLoadoutsOfAFullCircle();
+        OpenLoadoutsOfAFullCircle(unlockedByAnotherClan);
         Click(LoadoutButton("SAVE_RUNE_CIRCLE_LOADOUT"));
         var popout = Find<SaveNamePopout>();
         popout.inputFieldRef.text = "a/b";
