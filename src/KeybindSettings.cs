@@ -4,8 +4,8 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// A click puts the button into waiting mode; the next key press on keyboard or mouse is stored as
-/// the binding.
+/// A click puts the button into waiting mode; the next key press on the keyboard is stored as the
+/// binding. Mouse buttons and joystick codes are skipped, as in HotkeySelectWindow.
 /// </summary>
 public class KeybindSettings : MonoBehaviour, IPointerClickHandler {
     public TMP_Text buttonLabel;

@@ -231,6 +231,11 @@ public class UIArtifact : Common.UI.RewiredSelectable, IPointerClickHandler, IDr
 
         if (itemToEquip != null)
         {
+            // An artifact already in the slot goes back to the player's items
+            if (dwarfSlot.dwarf.items["Artifact" + slotID] != null)
+            {
+                MainManager.Instance.playerItems.Add(dwarfSlot.dwarf.items["Artifact" + slotID]);
+            }
             dwarfSlot.dwarf.items["Artifact" + slotID] = itemToEquip;
             MainManager.Instance.playerItems.Remove(itemToEquip);
             dwarfSlot.UpdateDwarf(dwarfSlot.dwarf);
